@@ -1,0 +1,67 @@
+using System.Collections;
+using UnityEngine;
+
+public class MGShotTrigger : MonoBehaviour
+{
+	public UbhBaseShot shot;
+
+	public Enemy desOnFire;
+
+	public float desDelay;
+
+	public Collider2D desCol;
+
+	public GameObject[] disableOnFire;
+
+	public float[] randomSpeed;
+
+	public Animator anim;
+
+	public void Fire()
+	{
+		shot.Shot();
+		GameObject[] array = disableOnFire;
+		foreach (GameObject gameObject in array)
+		{
+			gameObject.SetActive(value: false);
+		}
+		if (desOnFire != null)
+		{
+			if (desDelay > 0f)
+			{
+				StartCoroutine(DelayDes());
+			}
+			else
+			{
+				desOnFire.Des();
+			}
+		}
+	}
+
+	private void OnEnable()
+	{
+		if (desCol != null)
+		{
+			desCol.enabled = true;
+		}
+		GameObject[] array = disableOnFire;
+		foreach (GameObject gameObject in array)
+		{
+			gameObject.SetActive(value: true);
+		}
+		if (randomSpeed.Length == 2)
+		{
+			anim.speed = Random.Range(randomSpeed[0], randomSpeed[1]);
+		}
+	}
+
+	private IEnumerator DelayDes()
+	{
+		if (desCol != null)
+		{
+			desCol.enabled = false;
+		}
+		yield return new WaitForSeconds(desDelay);
+		desOnFire.Des();
+	}
+}

@@ -1,0 +1,7 @@
+using Localization;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Nightmare : MonoBehaviour
+{
+}

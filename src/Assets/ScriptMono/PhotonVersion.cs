@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PhotonVersion : MonoBehaviour
+{
+	public InputField inputCode;
+
+	public void OnValueChange()
+	{
+		string text = this.inputCode.text;
+		PlayerPrefs.SetString("photonVersion", text);
+	}
+}

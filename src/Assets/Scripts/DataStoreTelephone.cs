@@ -1,0 +1,18 @@
+using DarkTonic.MasterAudio;
+using System.Collections.Generic;
+using ABIPlugins;
+using Sound;
+
+public class FriendListData
+{
+	public List<ChatUserData> friendsList = new List<ChatUserData> ();
+
+	public string[] FriendListString ()
+	{
+		string[] arrayString = new string[friendsList.Count];
+		for (int i = 0; i < friendsList.Count; i++) {
+			arrayString [i] = friendsList [i].SenderID;
+		}
+		return arrayString;
+	}
+}

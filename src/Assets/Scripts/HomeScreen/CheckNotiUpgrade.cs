@@ -1,0 +1,133 @@
+using UnityEngine;
+
+public class CheckNotiUpgrade : MonoBehaviour
+{
+	public bool isHome = false;
+	public GameObject notiUnlock = null;
+	public GameObject notiUpgrade = null;
+
+	private int[] levelUnlock = { 0, 0, 0,4, 12, 20, 28, 35, 47, 60};
+	private int[] costUnlock = {0, 0,0, 10000, 20000, 40000, 60000, 200,300,50};
+	private int[] conditionLimit = { 1, 6, 11, 2, 7, 12, 3, 8, 13, 5, 10, 15, 14, 19, 24, 23, 29, 35, 30, 37, 44, 38, 45, 52, 48, 58, 68, 65, 80, 95 };
+	private int[] costLimit = { 1000, 20000, 50000, 2000, 10000, 30000, 3000, 15000, 35000, 4000, 20000, 40000, 5000, 25000, 50000, 6000, 30000, 60000, 7000, 40000, 80000, 10000, 50000, 100000, 20000, 60000, 150000, 5, 10, 20 };
+	private int[] conditionPower = { 0, 4, 8, 12, 16, 20, 24, 28, 32, 36, 1, 4, 7, 10, 13, 16, 19, 22, 25, 28, 2, 5, 8, 11, 14, 17, 20, 23, 26, 29, 5, 9, 13, 17, 21, 25, 29, 33, 37, 41, 13, 17, 21, 25, 29, 33, 37, 41, 45, 49, 22, 27, 32, 37, 42, 47, 52, 57, 62, 67, 29, 34, 39, 44, 49, 54, 59, 64, 69, 74, 36, 41, 46, 51, 56, 61, 66, 71, 76, 81, 49, 54, 59, 64, 69, 74, 79, 84, 89, 94, 62, 67, 72, 77, 82, 87, 92, 97, 102, 107};
+	private int[] costPower = { 1000, 3000, 8000, 12000, 16000, 20000, 24000, 20, 25, 30, 2000, 3000, 5000, 7000, 9000, 11000, 13000, 15000, 17000, 19000, 3000, 4000, 6000, 8000, 10000, 12000, 14000, 16000, 18000, 20000, 4000, 6000, 9000, 12000, 15000, 18000, 21000, 24000, 27000, 30000, 5000, 8000, 12000, 16000, 20000, 24000, 28000, 32000, 36000, 40000, 6000, 10000, 15000, 20000, 25000, 30000, 35000, 40000, 45000, 50000, 7000, 12000, 18000, 24000, 30000, 36000, 42000, 48000, 54000, 60000, 8000, 14000, 21000, 28000, 35000, 42000, 49000, 56000, 63000, 70000, 10000, 20000, 30000, 40000, 60000, 80000, 100000, 40, 50, 60, 2, 4, 6, 8, 10, 12, 14, 16, 18, 20 };
+	private int[] ticketUnlockMini = { 10, 20, 30, 40, 50, 60, 70, 80 };
+	private int[] goldUnlockMini = { 2000, 5000, 10000, 17000, 26000, 37000, 50000, 70000 };
+	private int[] pieceUnlockMini = { 10,20,30,40,50,60,70,80};
+
+	// Use this for initialization
+	void Start ()
+	{
+		if (CheckNotiUnlock ()) {
+			notiUnlock.SetActive (true);
+		} else if (CheckNotiUnlockMini ()) {
+			notiUnlock.SetActive (true);
+
+		} else if (CheckNotiUpgradeLv ()) {
+			if (isHome && ItemManager.clickUpgradeHome == 0) {
+				notiUpgrade.SetActive (true);
+			} else if (!isHome && ItemManager.clickUpgradeGame == 0) {
+				notiUpgrade.SetActive (true);
+			}
+		}
+	}
+
+	bool CheckNotiUnlock ()
+	{
+		for (int i = 4; i <= 10; i++) {
+			if (DecodeData.Get (GAMESTATE.LEVEL, 0) > levelUnlock [i - 1] && PlayerPrefs.GetInt (UpgradeWP.GetSpaceShipPrefs (i)) == 0) {
+				if (i >= 4 && i <= 7) {
+					if ((Singleton<GoldInapp>.Instance.CheckGold (costUnlock [i - 1]) && Singleton<ItemManager>.Instance.GetSeenNewShip (i) == 0)) {
+						ItemManager.shipNotiRequire = i;
+						return true;
+					}
+				} else if (i == 8 || i == 9) {
+					if ((Singleton<GoldInapp>.Instance.CheckCrystal (costUnlock [i - 1]) && Singleton<ItemManager>.Instance.GetSeenNewShip (i) == 0)) {
+						ItemManager.shipNotiRequire = i;
+						return true;
+					}
+				} else if (i == 10 ) {
+						if ((Singleton<ItemManager>.Instance.GetPiece() >= SyncDataUtil.PIECE_UNLOCK_GUN10  && Singleton<ItemManager>.Instance.GetSeenNewShip (i) == 0)) {
+								ItemManager.shipNotiRequire = i;
+								return true;
+						}
+				}
+			}
+		}
+		return false;
+	} 
+
+
+	bool CheckNotiUpgradeLv ()
+	{
+		int powerlv = 0;
+		int limitlv = 0;
+		for (int i = 1; i <= 10; i++) {
+			if (PlayerPrefs.GetInt (UpgradeWP.GetSpaceShipPrefs (i)) != 0) {
+				powerlv = DecodeData.Get (GAMESTATE.POWER_UP_SHIP + i, 0);
+				if (DecodeData.Get (GAMESTATE.LEVEL, 0) > conditionPower [((i-1)*3)+powerlv] && powerlv < 10) {
+					if (i == 10) {
+							if (Singleton<ItemManager>.Instance.GetPiece () >= costPower [powerlv] ) {
+								ItemManager.shipNotiRequire = i;
+								return true;
+							}
+					} else {
+						if (i == 1 || i == 9) {
+							if (powerlv >= 7) {
+								if (Singleton<GoldInapp>.Instance.CheckCrystal (costPower [powerlv])) {
+									ItemManager.shipNotiRequire = i;
+									return true;
+								}
+							} else {
+								if (Singleton<GoldInapp>.Instance.CheckGold (costPower [powerlv])) {
+									ItemManager.shipNotiRequire = i;
+									return true;
+								}
+							}
+						} else {
+							if (Singleton<GoldInapp>.Instance.CheckGold (costPower [powerlv])) {
+								ItemManager.shipNotiRequire = i;
+								return true;
+							}
+						}
+					}
+				}
+					
+				limitlv = DecodeData.Get (GAMESTATE.LIMIT_POWER + i, 0);
+				if (limitlv < 3 && DecodeData.Get (GAMESTATE.LEVEL, 0) > conditionLimit [((i-1)*3) +limitlv]) {
+					if (i == 10) {
+							if (Singleton<ItemManager>.Instance.GetPiece () >= costLimit [limitlv]) {
+								ItemManager.shipNotiRequire = i;
+								return true;
+						}
+					} else {
+						if (Singleton<GoldInapp>.Instance.CheckGold (costLimit [limitlv])) {
+							ItemManager.shipNotiRequire = i;
+							return true;
+						}
+					}
+				}
+			}
+		}
+		return false;
+	}
+
+	public bool CheckNotiUnlockMini() {
+		int level = 0;
+		for (int i = 1; i <= SyncDataUtil.MAX_DRONE; i++) {
+			if (Singleton<ItemManager>.Instance.GetMiniShip (i) == 1) {
+				level = i;
+			}
+		}
+		if (Singleton<ItemManager>.Instance.GetMiniShip (level + 1) == 0) {
+			if ((Singleton<ItemManager>.Instance.GetTicketMiniship () >= ticketUnlockMini[level] && Singleton<GoldInapp>.Instance.CheckGold(goldUnlockMini[level])) || Singleton<ItemManager>.Instance.GetPiece() >= pieceUnlockMini[level]) {
+				if (Singleton<ItemManager>.Instance.GetSeenNewMini (level+1) == 0) {
+					ItemManager.droneNotiRequire = (level + 1);
+					return true;
+				}
+			} 
+		}
+		return false;
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PVPTeamRoomManager : RoomManager
+{
+    public override void UpdatePlayerListUI(PvPPlayerData[] listPlayerDatas, DataIn dataPlace)
+    {
+        base.UpdatePlayerListUI(listPlayerDatas, dataPlace);
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class ButtonLeader : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+
+}

@@ -1,0 +1,148 @@
+using ABIPlugins;
+using Localization;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIQuickPlay1vs3 : SingletonPopup<UIQuickPlay1vs3>
+{
+	public GameObject groupButton;
+	public GameObject groupHelp;
+	public Button btnHelpOK;
+	public Button btnHelp;
+	public Button btnClose;
+	public Button btnGold20000;
+	public Button btnCrystal2;
+	public Button btnCrystal7;
+	public Text txtTitle;
+
+	private void Start()
+	{
+		btnClose.onClick.AddListener(delegate
+		{
+			ClickClose();
+		});
+		txtTitle.text = LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.btn_quick_play);
+	}
+
+	public void Show()
+	{
+		btnGold20000.onClick.AddListener(delegate
+		{
+			ClickGoldQuickPlay(20000, 10);
+		});
+		btnCrystal2.onClick.AddListener(delegate
+		{
+			ClickOnlineCrystal(2);
+		});
+		btnCrystal7.onClick.AddListener(delegate
+		{
+			ClickOnlineCrystal(7);
+		});
+		btnHelp.onClick.AddListener(delegate
+		{
+			ClickHelpPvPCrazy();
+		});
+		btnHelpOK.onClick.AddListener(delegate
+		{
+			OnClickHelpOK();
+		});
+		Show(null, true);
+	}
+
+	private void ClickClose()
+	{
+		Singleton<SoundManager>.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+		Hide();
+	}
+
+	private void ClickGoldQuickPlay(int gold, int index)
+	{
+		Singleton<SoundManager>.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+		if (!UIQuickPlay1vs1.CheckPlayCondition(8, 70000))
+		{
+			return;
+		}
+		PvPGameConfig config = PvPGameConfig.CreateGameConfig(4, gold, BetType.Gold, string.Empty, PVPType.PvP1vs3, 3);
+		if (Singleton<GoldInapp>.Instance.CheckGold(gold))
+		{
+			GameManager.difficultLevelCampaign = 0;
+			Hide(delegate
+			{
+				UIQuickPlay1vs1.GetQuickRoomFilter(config, ItemManager.combatPower, delegate(int[] roomFilter)
+				{
+					ItemManager.ParsePvPRandomConfig(ref config);
+					config.roomFilters = roomFilter;
+					TSingleton<PvPGameFlowHandler>.Instance.QuickPlay(config);
+				});
+			});
+		}
+		else
+		{
+			Hide(delegate
+			{
+				UIQuickPlay1vs1.ShowNotEnoghGold();
+			});
+		}
+	}
+
+	private void ClickOnlineCrystal(int crystal)
+	{
+		Singleton<SoundManager>.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+		if (!UIQuickPlay1vs1.CheckPlayCondition(8))
+		{
+			return;
+		}
+		PVPType pVPType = ((crystal != 7) ? PVPType.PvP1vs3 : PVPType.PvP1vs3Super);
+		PvPGameConfig config = PvPGameConfig.CreateGameConfig(4, crystal, BetType.Crystal, string.Empty, pVPType, 3);
+		if (Singleton<GoldInapp>.Instance.CheckCrystal(crystal))
+		{
+			if (crystal == 7)
+			{
+				if (!UIQuickPlay1vs1.CheckCPCrazyMode(crystal, 200000))
+				{
+					return;
+				}
+				ItemManager.isPvpFullSkill = true;
+				ItemManager.DisableSkinSuperLeague();
+			}
+			else if (ItemManager.combatPower < 70000)
+			{
+				string localizedValue = LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.txt_cp_at_least_x, 70000);
+				SingletonPopup<DialogConfirm>.Instance.Show(localizedValue);
+				return;
+			}
+			GameManager.difficultLevelCampaign = 0;
+			Hide(delegate
+			{
+				UIQuickPlay1vs1.GetQuickRoomFilter(config, ItemManager.combatPower, delegate(int[] roomFilter)
+				{
+					ItemManager.ParsePvPRandomConfig(ref config);
+					config.roomFilters = roomFilter;
+					TSingleton<PvPGameFlowHandler>.Instance.QuickPlay(config);
+					Singleton<AnalysticManager>.Instance.PlayMode(ModePlay.PvP4);
+				});
+			});
+		}
+		else
+		{
+			Hide(delegate
+			{
+				UIQuickPlay1vs1.ShowNotEnoughCrystal();
+			});
+		}
+	}
+
+	private void ClickHelpPvPCrazy()
+	{
+		Singleton<SoundManager>.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+		groupHelp.SetActive(true);
+		groupButton.SetActive(false);
+	}
+
+	public void OnClickHelpOK()
+	{
+		Singleton<SoundManager>.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+		groupHelp.SetActive(false);
+		groupButton.SetActive(true);
+	}
+}

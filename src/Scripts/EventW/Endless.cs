@@ -1,0 +1,33 @@
+using System;
+using TSingletonExample;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Endless : MonoBehaviour
+{
+    public UserEndless thisUser;
+
+    public int rank;
+    public Text time, highWave, name;
+    public Image avatar, Flag;
+    void Start()
+    {
+        thisUser = GAMESTATE.ENDLESS[rank-1];
+        name.text = thisUser.name;
+        highWave.text = thisUser.hightWave.ToString();
+        Singleton<FBAvatarDownloader>.Instance.DownloadAvatar(avatar, thisUser.id);
+        time.text = ReturnTime(thisUser.Second);
+        Flag.sprite = TSingleton<FlagManager>.Instance.GetCountryFlag(thisUser.idCountry);
+    }
+
+    public string ReturnTime(int second)
+    {
+        DateTime d1 = Singleton<TimeFromToGoogle>.Instance.Now().AddSeconds(second);
+        DateTime d2 = Singleton<TimeFromToGoogle>.Instance.Now();
+
+        TimeSpan difference = d1 - d2;
+        String diff = string.Format("{0}:{1:D2}:{2:D2}",
+         difference.Hours, difference.Minutes, difference.Seconds);
+        return diff;
+    }
+}

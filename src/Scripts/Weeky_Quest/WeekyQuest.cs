@@ -1,0 +1,21 @@
+using UnityEngine;
+using ABIPlugins;
+using System;
+using Randomize = UnityEngine.Random;
+
+public class WeekyQuest
+{
+	public WeekyQuest ()
+	{
+	}
+
+	public int questID{ get; set; }
+
+	public string questName{ get; set; }
+
+	public int target{ get; set; }
+
+	public int reward1{ get; set; }
+
+	public int reward2{ get; set; }
+}
