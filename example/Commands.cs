@@ -1,0 +1,64 @@
+// The lines the start reads:
+//   Component.Method [args]  calls that public method on the scene's component (as a button's persistent listener does)
+//   click Name               clicks the Button on the object named Name
+//   wait Seconds             runs frames for that long
+//   scene Name               loads a scene
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public static class Commands
+{
+    public static void Run(string line)
+    {
+        string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#")) return;
+        string rest = string.Join(" ", words.Skip(1));
+        switch (words[0])
+        {
+            case "wait":
+                EngineHost.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+                return;
+            case "scene":
+                SceneManager.LoadScene(rest);
+                return;
+            case "click":
+                Click(rest);
+                return;
+        }
+        int dot = words[0].IndexOf('.');
+        if (dot > 0) Call(words[0].Substring(0, dot), words[0].Substring(dot + 1), words.Skip(1).ToArray());
+        else Console.WriteLine("Unknown command: " + line);
+    }
+
+    static void Click(string name)
+    {
+        Button button = GameObject.Find(name)?.GetComponent<Button>();
+        if (button == null) Console.WriteLine($"No button named {name}");
+        else button.OnPointerClick(null);
+    }
+
+    static void Call(string type, string method, string[] args)
+    {
+        Component target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(true)
+            .OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1)
+            .FirstOrDefault(c => c.GetType().Name == type);
+        MethodInfo m = target?.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+            .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+        if (m == null)
+        {
+            Console.WriteLine($"No {type}.{method} taking {args.Length} argument(s) in the scene");
+            return;
+        }
+        object[] values = m.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
+        try { m.Invoke(target, values); }
+        catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+    }
+
+    static object Parse(string text, Type type) =>
+        type.IsEnum ? Enum.Parse(type, text, true) : Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+}

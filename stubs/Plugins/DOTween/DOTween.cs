@@ -1,0 +1,228 @@
+// Replacement for DOTween (Demigiant), not served by any registry: tweens run over the engine's frames with
+// ease, loops, delay and OnComplete; called members only.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public enum Ease
+    {
+        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
+        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InCirc, OutCirc,
+        InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce
+    }
+
+    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+
+    public delegate T DOGetter<out T>();
+    public delegate void DOSetter<in T>(T value);
+    public delegate void TweenCallback();
+
+    public abstract class Tween
+    {
+        internal object target;
+        internal float duration, delay, elapsed;
+        internal int loops = 1;
+        internal LoopType loopType;
+        internal Ease ease = Ease.OutQuad;
+        internal TweenCallback onComplete;
+        internal bool active = true, started;
+
+        internal abstract void Begin();
+        internal abstract void Apply(float easedTime, int loop);
+
+        /// <summary>Advances the tween; false once it has ended.</summary>
+        internal bool Update(float dt)
+        {
+            if (!active) return false;
+            if (target is UnityEngine.Object o && o == null) return active = false;
+            if (delay > 0)
+            {
+                delay -= dt;
+                if (delay > 0) return true;
+                dt = -delay;
+            }
+            if (!started)
+            {
+                started = true;
+                Begin();
+            }
+            elapsed += dt;
+            bool ended = loops >= 0 && (duration <= 0 || elapsed >= duration * loops);
+            float t = ended ? duration * Math.Max(loops, 1) : elapsed;
+            int loop = duration <= 0 ? Math.Max(loops - 1, 0) : Math.Min((int)(t / duration), loops < 0 ? int.MaxValue : loops - 1);
+            float local = duration <= 0 ? 1 : Mathf.Clamp01((t - loop * duration) / duration);
+            if (loopType == LoopType.Yoyo && loop % 2 == 1) local = 1 - local;
+            Apply(Easing.Evaluate(ease, local), loopType == LoopType.Incremental ? loop : 0);
+            if (!ended) return true;
+            active = false;
+            onComplete?.Invoke();
+            return false;
+        }
+    }
+
+    public class Tweener : Tween
+    {
+        readonly Action begin;
+        readonly Action<float, int> apply;
+        internal Tweener(Action begin, Action<float, int> apply) { this.begin = begin; this.apply = apply; }
+        internal override void Begin() => begin();
+        internal override void Apply(float easedTime, int loop) => apply(easedTime, loop);
+    }
+
+    public static class DOTween
+    {
+        internal static Tweener Add(Tweener t, float duration, object target = null)
+        {
+            t.duration = duration;
+            t.target = target;
+            DOTweenComponent.Instance.tweens.Add(t);
+            return t;
+        }
+
+        static Tweener To<T>(DOGetter<T> getter, DOSetter<T> setter, T endValue, float duration, Func<T, T, float, T> lerp, Func<T, T, int, T> step)
+        {
+            T start = default;
+            return Add(new Tweener(() => start = getter(), (t, loop) =>
+            {
+                T from = step(start, endValue, loop), to = step(start, endValue, loop + 1);
+                setter(lerp(from, to, t));
+            }), duration);
+        }
+
+        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
+            To(getter, setter, endValue, duration, Mathf.LerpUnclamped, (s, e, n) => s + (e - s) * n);
+        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) =>
+            To(getter, setter, endValue, duration, Vector3.LerpUnclamped, (s, e, n) => s + (e - s) * n);
+    }
+
+    /// <summary>The hidden object that updates the tweens each frame, as DOTween's own does.</summary>
+    public class DOTweenComponent : MonoBehaviour
+    {
+        static DOTweenComponent instance;
+        internal readonly List<Tween> tweens = new List<Tween>();
+
+        internal static DOTweenComponent Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    var go = new GameObject("[DOTween]");
+                    DontDestroyOnLoad(go);
+                    instance = go.AddComponent<DOTweenComponent>();
+                }
+                return instance;
+            }
+        }
+
+        void Update()
+        {
+            foreach (Tween t in tweens.ToArray())
+                if (!t.Update(Time.deltaTime)) tweens.Remove(t);
+        }
+    }
+
+    public static class TweenSettingsExtensions
+    {
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
+        public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.loopType = loopType; return t; }
+        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+    }
+
+    public static class TweenExtensions
+    {
+        public static void Kill(this Tween t, bool complete = false)
+        {
+            if (!t.active) return;
+            if (complete)
+            {
+                if (!t.started) { t.started = true; t.Begin(); }
+                t.Apply(1f, Math.Max(t.loops, 1) - 1);
+                t.active = false;
+                t.onComplete?.Invoke();
+            }
+            t.active = false;
+        }
+        public static bool IsActive(this Tween t) => t.active;
+        public static bool IsPlaying(this Tween t) => t.active && t.delay <= 0;
+    }
+
+    public static class ShortcutExtensions
+    {
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        {
+            Vector3 start = default, end = endValue;
+            return DOTween.Add(new Tweener(() =>
+            {
+                start = target.localEulerAngles;
+                if (mode == RotateMode.Fast)
+                    end = start + new Vector3(Mathf.DeltaAngle(start.x, endValue.x), Mathf.DeltaAngle(start.y, endValue.y), Mathf.DeltaAngle(start.z, endValue.z));
+            }, (t, loop) => target.localRotation = Quaternion.Euler(Vector3.LerpUnclamped(start, end, t))), duration, target);
+        }
+
+        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
+        {
+            float start = 0;
+            return DOTween.Add(new Tweener(() => start = target.localScale.y, (t, loop) =>
+            {
+                Vector3 s = target.localScale;
+                target.localScale = new Vector3(s.x, Mathf.LerpUnclamped(start, endValue, t), s.z);
+            }), duration, target);
+        }
+    }
+
+    static class Easing
+    {
+        const float Back = 1.70158f;
+
+        internal static float Evaluate(Ease ease, float t)
+        {
+            switch (ease)
+            {
+                case Ease.Linear: return t;
+                case Ease.InSine: return 1 - Mathf.Cos(t * Mathf.PI / 2);
+                case Ease.OutSine: return Mathf.Sin(t * Mathf.PI / 2);
+                case Ease.InOutSine: return -(Mathf.Cos(Mathf.PI * t) - 1) / 2;
+                case Ease.InQuad: return t * t;
+                case Ease.OutQuad: return 1 - (1 - t) * (1 - t);
+                case Ease.InOutQuad: return InOut(t, 2);
+                case Ease.InCubic: return t * t * t;
+                case Ease.OutCubic: return 1 - Mathf.Pow(1 - t, 3);
+                case Ease.InOutCubic: return InOut(t, 3);
+                case Ease.InQuart: return Mathf.Pow(t, 4);
+                case Ease.OutQuart: return 1 - Mathf.Pow(1 - t, 4);
+                case Ease.InOutQuart: return InOut(t, 4);
+                case Ease.InQuint: return Mathf.Pow(t, 5);
+                case Ease.OutQuint: return 1 - Mathf.Pow(1 - t, 5);
+                case Ease.InOutQuint: return InOut(t, 5);
+                case Ease.InExpo: return t == 0 ? 0 : Mathf.Pow(2, 10 * t - 10);
+                case Ease.OutExpo: return t == 1 ? 1 : 1 - Mathf.Pow(2, -10 * t);
+                case Ease.InOutExpo: return t == 0 || t == 1 ? t : t < 0.5f ? Mathf.Pow(2, 20 * t - 10) / 2 : (2 - Mathf.Pow(2, -20 * t + 10)) / 2;
+                case Ease.InCirc: return 1 - Mathf.Sqrt(1 - t * t);
+                case Ease.OutCirc: return Mathf.Sqrt(1 - (t - 1) * (t - 1));
+                case Ease.InOutCirc: return t < 0.5f ? (1 - Mathf.Sqrt(1 - 4 * t * t)) / 2 : (Mathf.Sqrt(1 - Mathf.Pow(-2 * t + 2, 2)) + 1) / 2;
+                case Ease.InBack: return (Back + 1) * t * t * t - Back * t * t;
+                case Ease.OutBack: return 1 + (Back + 1) * Mathf.Pow(t - 1, 3) + Back * Mathf.Pow(t - 1, 2);
+                case Ease.InOutBack: return t < 0.5f ? Evaluate(Ease.InBack, 2 * t) / 2 : (1 + Evaluate(Ease.OutBack, 2 * t - 1)) / 2;
+                case Ease.InElastic: return 1 - Evaluate(Ease.OutElastic, 1 - t);
+                case Ease.OutElastic: return t == 0 || t == 1 ? t : Mathf.Pow(2, -10 * t) * Mathf.Sin((t * 10 - 0.75f) * 2 * Mathf.PI / 3) + 1;
+                case Ease.InOutElastic: return t < 0.5f ? Evaluate(Ease.InElastic, 2 * t) / 2 : (1 + Evaluate(Ease.OutElastic, 2 * t - 1)) / 2;
+                case Ease.InBounce: return 1 - Evaluate(Ease.OutBounce, 1 - t);
+                case Ease.OutBounce:
+                    if (t < 1 / 2.75f) return 7.5625f * t * t;
+                    if (t < 2 / 2.75f) return 7.5625f * (t -= 1.5f / 2.75f) * t + 0.75f;
+                    if (t < 2.5f / 2.75f) return 7.5625f * (t -= 2.25f / 2.75f) * t + 0.9375f;
+                    return 7.5625f * (t -= 2.625f / 2.75f) * t + 0.984375f;
+                case Ease.InOutBounce: return t < 0.5f ? Evaluate(Ease.InBounce, 2 * t) / 2 : (1 + Evaluate(Ease.OutBounce, 2 * t - 1)) / 2;
+                default: return Evaluate(Ease.OutQuad, t);
+            }
+        }
+
+        static float InOut(float t, float p) => t < 0.5f ? Mathf.Pow(2, p - 1) * Mathf.Pow(t, p) : 1 - Mathf.Pow(-2 * t + 2, p) / 2;
+    }
+}
