@@ -48,13 +48,14 @@ public static class Commands
             .OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1)
             .FirstOrDefault(c => c.GetType().Name == type);
         MethodInfo m = target?.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-            .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
+            .FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= args.Length &&
+                x.GetParameters().Skip(args.Length).All(p => p.IsOptional));
         if (m == null)
         {
             Console.WriteLine($"No {type}.{method} taking {args.Length} argument(s) in the scene");
             return;
         }
-        object[] values = m.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
+        object[] values = m.GetParameters().Select((p, i) => i < args.Length ? Parse(args[i], p.ParameterType) : p.DefaultValue).ToArray();
         try { m.Invoke(target, values); }
         catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
     }

@@ -44,6 +44,11 @@ namespace UnityEngine
         }
     }
 
+    public class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+    }
+
     public class ParticleSystemRenderer : Renderer { }
 
     public class ParticleSystem : Component
@@ -91,15 +96,19 @@ namespace UnityEngine
     {
         public float speed { get; set; } = 1f;
         internal string state;
+        internal readonly HashSet<string> triggers = new HashSet<string>();
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
+        public void SetTrigger(string name) => triggers.Add(name);
     }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
+        public bool loop { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class Camera : Behaviour

@@ -65,6 +65,13 @@ namespace UnityEngine
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }
 
+    public static class SystemInfo
+    {
+        /// <summary>A stable id of this machine and user, as a device's id.</summary>
+        public static string deviceUniqueIdentifier =>
+            Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
+    }
+
     public static class QualitySettings
     {
         public static int vSyncCount { get; set; } = 1;

@@ -9,6 +9,20 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
 
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
+        public void Invoke(T0 arg0)
+        {
+            foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0);
+        }
+    }
+
     [Serializable]
     public class UnityEvent
     {
@@ -44,9 +58,16 @@ namespace UnityEngine.UI
         float fill = 1f;
         public Sprite sprite { get; set; }
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
+        public void SetNativeSize() { }
     }
 
     public class Text : MaskableGraphic
+    {
+        string value = "";
+        public string text { get => value; set => this.value = value ?? ""; }
+    }
+
+    public class InputField : Selectable
     {
         string value = "";
         public string text { get => value; set => this.value = value ?? ""; }
@@ -65,6 +86,7 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public Image image => GetComponent<Image>();
 
         /// <summary>A click: runs onClick when the button is active, enabled and interactable.</summary>
         public void OnPointerClick(PointerEventData eventData)

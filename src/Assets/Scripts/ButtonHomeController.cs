@@ -1,10 +1,6 @@
 using System;
-using ABIPlugins;
 using Facebook.Unity;
 using UnityEngine;
-using DarkTonic.MasterAudio;
-using Sound;
-using Stage;
 
 public class ButtonHomeController : MonoBehaviour
 {

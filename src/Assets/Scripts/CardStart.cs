@@ -1,6 +1,4 @@
 using UnityEngine;
-using ABIPlugins;
-using Sound;
 
 public class CardStart : Singleton <CardStart>
 {

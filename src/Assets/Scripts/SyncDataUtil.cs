@@ -15,6 +15,7 @@ public class SyncDataUtil
     public static int MAX_SKIN = 50;
 
     public static int LIMIT_POWER = 4;
+    public static int minLevelToJoinClan = 20;
     public static int[] maxValueCr = new int[] { 2, 2, 2, 3, 3, 3, 3, 4, 4, 4, 4, 4, 5, 5, 5, 5, 5, 5, 6, 6, 6, 6, 6, 6, 6, 7, 7, 7, 7, 7, 7, 7, 7, 7, 7, 8, 8, 8, 8 };
     public static SyncData GetAllPlayerPrefData()
     {

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using TSingletonExample;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -46,12 +45,12 @@ public class Giftcontrol : Singleton<Giftcontrol>
     public void ClickMessage()
     {
         Singleton<SoundManager>.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK, false);
-        ABIPlugins.SingletonPopup<UIDialogMessage>.Instance.Show(GAMESTATE.Mes.Content);
+        SingletonPopup<UIDialogMessage>.Instance.Show(GAMESTATE.Mes.Content);
     }
 
     public void ClickSubs()
     {
         Singleton<SoundManager>.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK, false);
-        ABIPlugins.SingletonPopup<UiSubscription>.Instance.Show();
+        SingletonPopup<UiSubscription>.Instance.Show();
     }
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ABIPlugins;
 using System;
 using Randomize = UnityEngine.Random;
 

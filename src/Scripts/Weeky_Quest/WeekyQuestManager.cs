@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 using System;
 
 using LitJson;

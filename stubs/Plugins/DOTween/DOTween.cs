@@ -165,13 +165,30 @@ namespace DG.Tweening
             }, (t, loop) => target.localRotation = Quaternion.Euler(Vector3.LerpUnclamped(start, end, t))), duration, target);
         }
 
-        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
+        public static Tweener DOScale(this Transform target, float endValue, float duration) =>
+            Vector(target, () => target.localScale, v => target.localScale = v, Vector3.one * endValue, duration);
+        public static Tweener DOScaleY(this Transform target, float endValue, float duration) =>
+            Axis(target, () => target.localScale, v => target.localScale = v, 1, endValue, duration);
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration) =>
+            Axis(target, () => target.position, v => target.position = v, 0, endValue, duration);
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration) =>
+            Axis(target, () => target.position, v => target.position = v, 1, endValue, duration);
+
+        static Tweener Vector(Transform target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration)
+        {
+            Vector3 start = default;
+            return DOTween.Add(new Tweener(() => start = get(), (t, loop) => set(Vector3.LerpUnclamped(start, end, t))), duration, target);
+        }
+
+        // Tweens one axis of a vector property, leaving the others as they are.
+        static Tweener Axis(Transform target, Func<Vector3> get, Action<Vector3> set, int axis, float end, float duration)
         {
             float start = 0;
-            return DOTween.Add(new Tweener(() => start = target.localScale.y, (t, loop) =>
+            return DOTween.Add(new Tweener(() => start = get()[axis], (t, loop) =>
             {
-                Vector3 s = target.localScale;
-                target.localScale = new Vector3(s.x, Mathf.LerpUnclamped(start, endValue, t), s.z);
+                Vector3 v = get();
+                v[axis] = Mathf.LerpUnclamped(start, end, t);
+                set(v);
             }), duration, target);
         }
     }

@@ -1,0 +1,57 @@
+public static class GAMESTATE
+{
+	// Keys of the values kept encoded through DecodeData.
+	public const string LEVEL = "LevelDC";
+	public const string GOLD = "GoldDC";
+	public const string CRYSTAl = "CrystalDC";
+	public const string VIP = "VipDC";
+	public const string VIP_POINT = "VipPointDC";
+	public const string PASS_CAMPAIGN = "PassCampaignDC";
+	public const string MINI_SHIP = "MiniShipDC";
+	public const string POWER_MINI_SHIP = "PowerMiniShipDC";
+	public const string LIMIT_POWER = "LimitPowerDC";
+	public const string POWER_UP_SHIP = "PowerUpShipDC";
+	public const string SKIN = "SkinDC";
+	public const string CARD_SUPER_TIME = "CardSuperTimeDC";
+	public const string CARD_DAMAGE = "CardDamageDC";
+	public const string CARD_POWER = "CardPowerDC";
+	public const string CARD_SLOW_BULLET = "CardSlowBulletDC";
+	public const string CARD_SLOW_ENEMY = "CardSlowEnemyDC";
+	public const string CARD_SHEILD_TIME = "CardSheildTimeDC";
+	public const string CARD_BOMB_DAME = "CardBombDameDC";
+	public const string CARD_DRONE_TIME = "CardDroneTimeDC";
+	public const string CARD_QUEST_DROP = "CardQuestDropDC";
+	public const string CARD_LUCKY_SHIP = "CardLuckyShipDC";
+	public const string PVP_POINT = "PvPPointDC";
+	public const string LEVEL_BOSS = "LevelBossDC";
+
+	// PlayerPrefs keys.
+	public const string PREF_CLAIM_ITEM_QUEST = "ClaimItemQuest";
+	public const string PREF_ITEM_QUEST_PROGRESS = "ItemQuestProgress";
+	public const string PREF_ITEM_QUEST_ID = "ItemQuestId";
+	public const string PREF_CLAIM_DAILY_QUEST = "ClaimDailyQuest";
+	public const string CLAIM_CHEST_BOSS = "ClaimChestBoss";
+	public const string EPIC_CHEST = "EpicChest";
+	public const string NORMAL_CHEST = "NormalChest";
+	public const string PIECE = "Piece";
+	public const string TICKET = "Ticket";
+	public const string STATE_GUN10_ENDLESS = "StateGun10Endless";
+
+	// Sound names, as the clips are named under Resources/Sounds.
+	public const string SOUND_CLICK = "Click";
+	public const string SOUND_CLICK_GETCOINDAILY = "ClickGetcoindaily";
+	public const string SOUND_COIN = "Coin";
+	public const string SOUND_DAILYTASK_SUCCESS = "DailytaskSuccess";
+	public const string SOUND_SHIPSWITCH = "Shipswitch";
+	public const string SOUND_SPIN = "Spin";
+
+	// The message the game server left for the player, shown by the home gift strip when IsMessage is 1.
+	public static int IsMessage;
+
+	public static GameMessage Mes = new GameMessage();
+}
+
+public class GameMessage
+{
+	public string Content = string.Empty;
+}

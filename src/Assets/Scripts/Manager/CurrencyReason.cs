@@ -1,0 +1,20 @@
+// Why gold, crystals, chests or tickets come or go.
+public enum CollectGold
+{
+	IAP, Spin, WatchVideoBonus, WatchVideoX2, DailyQuest, Campaign, BossReward, DroneMission, Endless, Event, LuckyBonus, PvP, PvPClan, SpecialMode
+}
+
+public enum SpendGold
+{
+	Spin, Card, ItemInGame, Relife, CreateClan, PvP, PvPClan
+}
+
+public enum CollectCrystal
+{
+	IAP, Spin, VideoReward, DailyQuest, DroneMission, Event, BossDrop, BossReward, LuckyBonus, PvP, PvPClan
+}
+
+public enum SpendCrystal
+{
+	Card, Relife, CreateClan, PvP, PvPClan
+}

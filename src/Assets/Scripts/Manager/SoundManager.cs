@@ -1,0 +1,45 @@
+using UnityEngine;
+
+// Plays the music and the sounds by name; the clips are under Resources/Sounds.
+public class SoundManager : Singleton<SoundManager>
+{
+	private AudioSource music;
+
+	private AudioSource soundUI;
+
+	private AudioSource soundFx;
+
+	private void Awake()
+	{
+		music = gameObject.AddComponent<AudioSource>();
+		soundUI = gameObject.AddComponent<AudioSource>();
+		soundFx = gameObject.AddComponent<AudioSource>();
+	}
+
+	public void PlayMusic(string name, bool loop = true)
+	{
+		Play(music, name, loop);
+	}
+
+	public void PlaySoundUI(string name, bool loop = false)
+	{
+		Play(soundUI, name, loop);
+	}
+
+	public void PlaySoundFx(string name)
+	{
+		soundFx.PlayOneShot(Resources.Load<AudioClip>("Sounds/" + name));
+	}
+
+	public void StopSoundUI()
+	{
+		soundUI.Stop();
+	}
+
+	private static void Play(AudioSource source, string name, bool loop)
+	{
+		source.clip = Resources.Load<AudioClip>("Sounds/" + name);
+		source.loop = loop;
+		source.Play();
+	}
+}

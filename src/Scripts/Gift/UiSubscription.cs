@@ -1,0 +1,4 @@
+// The subscription offer.
+public class UiSubscription : SingletonPopup<UiSubscription>
+{
+}
