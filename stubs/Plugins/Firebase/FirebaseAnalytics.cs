@@ -13,5 +13,7 @@ namespace Firebase.Analytics
 
         public static void LogEvent(string name, string parameterName, int parameterValue) =>
             Debug.Log($"Analytics: {name} {parameterName}={parameterValue}");
+
+        public static void SetUserProperty(string name, string property) => Debug.Log($"Analytics: user {name}={property}");
     }
 }

@@ -9,6 +9,16 @@ public enum SpendGold
 	Spin, Card, ItemInGame, Relife, CreateClan, PvP, PvPClan
 }
 
+public enum CollectChest
+{
+	IAP, DailyQuest, Boss
+}
+
+public enum CollectTicket
+{
+	Inapp, BestSale
+}
+
 public enum CollectCrystal
 {
 	IAP, Spin, VideoReward, DailyQuest, DroneMission, Event, BossDrop, BossReward, LuckyBonus, PvP, PvPClan
