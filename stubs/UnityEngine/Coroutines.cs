@@ -15,6 +15,19 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    /// <summary>Work that ends later (a web request, a load); a coroutine that yields it resumes once it is done.</summary>
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; protected internal set; }
+        public float progress => isDone ? 1f : 0f;
+        public event Action<AsyncOperation> completed;
+        protected internal void Complete()
+        {
+            isDone = true;
+            completed?.Invoke(this);
+        }
+    }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
@@ -115,6 +128,7 @@ namespace UnityEngine
                 case WaitForSeconds _: return Time.time >= c.resumeAt;
                 case Coroutine inner: return inner.done;
                 case CustomYieldInstruction y: return !y.keepWaiting;
+                case AsyncOperation op: return op.isDone;
                 default: return true;
             }
         }
