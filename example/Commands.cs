@@ -1,5 +1,5 @@
 // The lines the start reads:
-//   Component.Method [args]  calls that public method on the scene's component (as a button's persistent listener does)
+//   Component.Method [args]  calls that method on the scene's component (as a button's listener does)
 //   click Name               clicks the Button on the object named Name
 //   wait Seconds             runs frames for that long
 //   scene Name               loads a scene
@@ -47,7 +47,7 @@ public static class Commands
         Component target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>(true)
             .OrderBy(c => c.gameObject.activeInHierarchy ? 0 : 1)
             .FirstOrDefault(c => c.GetType().Name == type);
-        MethodInfo m = target?.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+        MethodInfo m = target?.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
             .FirstOrDefault(x => x.Name == method && x.GetParameters().Length >= args.Length &&
                 x.GetParameters().Skip(args.Length).All(p => p.IsOptional));
         if (m == null)

@@ -10,8 +10,14 @@ public static class Program
     {
         Scenes.Register();
         SceneManager.LoadScene(args.Length > 0 ? args[0] : "Home");
-        string line;
-        while ((line = Console.ReadLine()) != null) Commands.Run(line);
+        string line, shown = "";
+        do
+        {
+            // The host shows which scene is open, as the editor's title does.
+            if (EngineHost.ActiveScene != shown) Console.WriteLine("Scene: " + (shown = EngineHost.ActiveScene));
+            line = Console.ReadLine();
+            if (line != null) Commands.Run(line);
+        } while (line != null);
         PlayerPrefs.Save();
         return 0;
     }

@@ -1,4 +1,5 @@
 // The scene and prefab builders: each scene's root objects and components, as the Unity scene would hold them.
+using ABIPlugins;
 using FiBTournament;
 using UnityEngine;
 using UnityEngine.Events;
@@ -10,18 +11,26 @@ public static class Scenes
     {
         EngineHost.RegisterScene("Home", Home);
         // Scenes the joined scripts load, not built yet.
-        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift" })
+        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Upgrade", "DailyTask", "Vip", "Card", "EndLessChose", "NewLeaderBoard" })
             EngineHost.RegisterScene(name, () => { });
     }
 
     static void Home()
     {
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-        new GameObject("LoadDataJson").AddComponent<LoadDataJson>();
+        // Kept across scenes, as the loading scene leaves them: made on the first load only.
+        if (Object.FindObjectOfType<ItemManager>() == null)
+        {
+            new GameObject("LoadDataJson").AddComponent<LoadDataJson>();
+            new GameObject("ItemManager").AddComponent<ItemManager>();
+            new GameObject("DailyQuestManager").AddComponent<DailyQuestManager>();
+        }
         new GameObject("WeekyQuestManager").AddComponent<WeekyQuestManager>();
         new GameObject("Notification").AddComponent<Notification>();
         new GameObject("HomeManager").AddComponent<HomeManager>();
         new GameObject("ButtonHomeController").AddComponent<ButtonHomeController>();
+        new GameObject("EventBackButton").AddComponent<EventBackButton>();
+        new GameObject("FBManager").AddComponent<FBManager>();
         new GameObject("WaitScene").AddComponent<WaitScene>().objLoading = Ui("Loading", null, false);
 
         Transform canvas = Ui("Canvas", null).transform;
@@ -34,8 +43,95 @@ public static class Scenes
         gift.btnMessage = Button("BtnMessage", gift.transform, null, false);
         gift.btnGift = Button("BtnGift", gift.transform, null);
         gift.btnSubscription = Button("BtnSubscription", gift.transform, null, false);
-        gift.listSubs = new System.Collections.Generic.List<Sprite> { new Sprite(), new Sprite(), new Sprite() };
+        gift.listSubs = Sprites(3);
 
+        var reward = Ui("UIRewardAll", canvas).AddComponent<UIRewardAll>();
+        reward.panel = Ui("Panel", reward.transform, false);
+        reward.txtReward = Label("TextReward", reward.panel.transform);
+        reward.animGold = Ui("AnimGold", reward.transform).AddComponent<Animator>();
+        reward.animCrystal = Ui("AnimCrystal", reward.transform).AddComponent<Animator>();
+
+        Spin(canvas);
+        Popups(canvas);
+
+        var buy = new GameObject("DialogBuyItem").AddComponent<DialogBuyItem>();
+        buy.transform.position = new Vector3(0, -10, 0);
+        buy.images = new GameObject("Image").AddComponent<ImageChange>();
+        buy.images.transform.SetParent(buy.transform, false);
+        buy.images.gameObject.AddComponent<SpriteRenderer>();
+        buy.images.listSprite = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+        buy.goldText = new GameObject("TextGold").AddComponent<TextMesh>();
+        buy.goldText.transform.SetParent(buy.transform, false);
+
+        // Made after the canvas, so that the popups, destroyed first when the scene goes, still find it.
+        var home = Ui("HomeController", canvas).AddComponent<HomeController>();
+        Transform t = home.transform;
+        home.btnSingleplayer = Button("BtnSingleplayer", t);
+        home.btnMultiplayer = Button("BtnMultiplayer", t);
+        home.btnUpgrade = Button("BtnUpgrade", t);
+        home.btnDailyTask = Button("BtnDailyTask", t);
+        home.btnLeader = Button("BtnLeader", t);
+        home.btnService = Button("BtnService", t);
+        home.btnSpin = Button("BtnSpin", t);
+        home.btnClan = Button("BtnClan", t);
+        home.btnFirsttime = Button("BtnFirsttime", t, null, false);
+        home.btnVip = Button("BtnVip", t);
+        home.btnCard = Button("BtnCard", t);
+        home.btnBestSale = Button("BtnBestSale", t, null, false);
+        home.btnAvatar = Button("BtnAvatar", t);
+        home.txtFirsttime = Label("TextFirsttime", home.btnFirsttime.transform);
+        home.avatarFrame = Ui("AvatarFrame", t);
+        home.imgAvatar = Ui("ImageAvatar", home.avatarFrame.transform).AddComponent<Image>();
+        home.backObj = Ui("Back", t, false);
+        home.txtLevelMax = Label("TextLevel", t);
+        home.notiQuest = Ui("NotiQuest", home.btnDailyTask.transform, false);
+        home.iconShip = Ui("IconShip", home.btnFirsttime.transform, false);
+        home.iconShip.AddComponent<Image>();
+        home.imgShipSale = Ui("ImageShipSale", t).AddComponent<Image>();
+        home.listSprShip = Sprites(6);
+        home.listShipSale = Sprites(6);
+        foreach (string best in new[] { "Crystal", "Terminator", "Epic", "Ball", "Gold", "Ticket", "Friday" })
+            typeof(HomeController).GetField("objBestSale" + best).SetValue(home, Ui("BestSale" + best, home.btnBestSale.transform, false));
+    }
+
+    // The lucky wheel popup (SpinController) and what it finds.
+    static void Spin(Transform canvas)
+    {
+        var spin = Ui("SpinController", canvas, false).AddComponent<SpinController>();
+        Transform t = spin.transform;
+        spin.panelSpin = Ui("PanelSpin", t);
+        spin.panelChest = Ui("PanelChest", t, false);
+        spin.btnTabSpin = Button("BtnTabSpin", t);
+        spin.btnTabChest = Button("BtnTabChest", t);
+        spin.aboutSpin = Ui("AboutSpin", t, false);
+        spin.spinTrans = Ui("Wheel", spin.panelSpin.transform).transform;
+        spin.bgSpin = Ui("BgSpin", spin.panelSpin.transform).transform;
+        spin.btnClose = Button("BtnClose", t);
+        spin.btnSpin = Button("BtnSpinWheel", spin.panelSpin.transform);
+        spin.txtNumSpin = Label("TextNumSpin", spin.panelSpin.transform);
+        spin.btnGoldSpin = Button("BtnGoldSpin", spin.panelSpin.transform);
+        Label("TextCost", spin.btnGoldSpin.transform);
+        spin.btnFreeSpin = Button("BtnFreeSpin", spin.panelSpin.transform);
+        spin.txtFree = Label("TextFree", spin.btnFreeSpin.transform);
+        spin.btnDisableFree = Ui("BtnDisableFree", spin.panelSpin.transform, false);
+        spin.btnVideoAds = Button("BtnVideoAds", spin.panelSpin.transform);
+        spin.objTime = Ui("Time", spin.panelSpin.transform, false);
+        spin.coutDownFree = Label("TextCountDown", spin.objTime.transform);
+        spin.notiFree = Ui("NotiFree", spin.btnFreeSpin.transform, false);
+        spin.notiFreeVideo = Ui("NotiFreeVideo", spin.btnVideoAds.transform, false);
+        spin.animIconSpin = Ui("IconSpin", t).AddComponent<Animator>();
+        spin.btnAbout = Ui("BtnAbout", t);
+        spin.aboutNormal = Ui("AboutNormal", t, false);
+        spin.aboutVip = Ui("AboutVip", t, false);
+        spin.bgSpinNormal = Ui("BgSpinNormal", spin.panelSpin.transform, false);
+        spin.bgSpinVip = Ui("BgSpinVip", spin.panelSpin.transform, false);
+        spin.noticeSpin = Ui("NoticeSpin", spin.btnTabSpin.transform, false);
+        spin.noticeChest = Ui("NoticeChest", spin.btnTabChest.transform, false);
+        spin.rectTrans = (RectTransform)t;
+    }
+
+    static void Popups(Transform canvas)
+    {
         var confirm = Ui("DialogConfirm", canvas, false).AddComponent<DialogConfirm>();
         confirm.textContent = Label("TextContent", confirm.transform);
         confirm.txtTit = Label("TextTitle", confirm.transform);
@@ -43,17 +139,26 @@ public static class Scenes
         confirm.NoButton = Button("No", confirm.transform, confirm.OnClickNo);
         confirm.OkButton = Button("Ok", confirm.transform, confirm.OnClickOk);
 
-        Ui("UIDialogMessage", canvas, false).AddComponent<UIDialogMessage>().txtContent = Label("TextContent", canvas.Find("UIDialogMessage"));
+        var message = Ui("UIDialogMessage", canvas, false).AddComponent<UIDialogMessage>();
+        message.txtContent = Label("TextContent", message.transform);
         Ui("UiSubscription", canvas, false).AddComponent<UiSubscription>();
-
-        var buy = new GameObject("DialogBuyItem").AddComponent<DialogBuyItem>();
-        buy.transform.position = new Vector3(0, -10, 0);
-        buy.images = new GameObject("Image").AddComponent<ImageChange>();
-        buy.images.transform.SetParent(buy.transform, false);
-        buy.images.gameObject.AddComponent<SpriteRenderer>();
-        buy.images.sprites = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
-        buy.goldText = new GameObject("TextGold").AddComponent<TextMesh>();
-        buy.goldText.transform.SetParent(buy.transform, false);
+        var update = Ui("PopupUpdate", canvas, false).AddComponent<PopupUpdate>();
+        update.txtMessage = Label("TextMessage", update.transform);
+        var friend = Ui("UIFriendLeaderboard", canvas, false).AddComponent<UIFriendLeaderboard>();
+        friend.imgAvatar = Ui("ImageAvatar", friend.transform).AddComponent<Image>();
+        friend.txtRankGlobal = Label("TextRankGlobal", friend.transform);
+        friend.txtRankCountry = Label("TextRankCountry", friend.transform);
+        Ui("UIWating", canvas, false).AddComponent<UIWating>();
+        Ui("UIInputName", canvas, false).AddComponent<UIInputName>();
+        Ui("DialogInapp", canvas, false).AddComponent<DialogInapp>();
+        Ui("MoreAdsControllerPopup", canvas, false).AddComponent<MoreAdsControllerPopup>();
+        Ui("UIRecommendPlay", canvas, false).AddComponent<UIRecommendPlay>();
+        Ui("UIDailyGiftNew", canvas, false).AddComponent<UIDailyGiftNew>();
+        Ui("UIBestSale", canvas, false).AddComponent<UIBestSale>();
+        Ui("DialogSaleItem", canvas, false).AddComponent<DialogSaleItem>();
+        Ui("UIService", canvas, false).AddComponent<UIService>();
+        Ui("StartPackController", canvas, false).AddComponent<StartPackController>();
+        Ui("UIRecommendStartpack", canvas, false).AddComponent<UIRecommendStartpack>();
     }
 
     static GameObject Ui(string name, Transform parent, bool active = true)
@@ -66,11 +171,18 @@ public static class Scenes
 
     static Text Label(string name, Transform parent, bool active = true) => Ui(name, parent, active).AddComponent<Text>();
 
-    static Button Button(string name, Transform parent, UnityAction onClick, bool active = true)
+    static Button Button(string name, Transform parent, UnityAction onClick = null, bool active = true)
     {
         var button = Ui(name, parent, active).AddComponent<Button>();
         button.gameObject.AddComponent<Image>();
         if (onClick != null) button.onClick.AddListener(onClick);
         return button;
+    }
+
+    static System.Collections.Generic.List<Sprite> Sprites(int n)
+    {
+        var list = new System.Collections.Generic.List<Sprite>();
+        for (int i = 0; i < n; i++) list.Add(new Sprite());
+        return list;
     }
 }

@@ -1,10 +1,6 @@
-using TordeFen;
-using Common;
-using DigitalForGooglePlay;
 using Facebook.Unity;
 using Firebase.Analytics;
 using Newtonsoft.Json;
-using SkyGameKit;
 using System;
 using UnityEngine;
 using UnityEngine.SceneManagement;

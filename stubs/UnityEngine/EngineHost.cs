@@ -14,6 +14,9 @@ namespace UnityEngine
         /// <summary>Length of one frame, in unscaled seconds.</summary>
         public static float FrameTime = 1f / 60f;
 
+        /// <summary>Whether the device is online, as Application.internetReachability reports it.</summary>
+        public static NetworkReachability InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Component> tickers = new List<Component>();
@@ -38,6 +41,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); tickers.Clear(); prefabs.Clear(); destroys.Clear();
             Coroutines.Clear(); Invokes.Clear(); Physics2D.Clear();
             Time.Reset();
+            InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             pendingScene = null; ActiveScene = "";
             PlayerPrefs.Reload();
         }
@@ -106,6 +110,14 @@ namespace UnityEngine
                 if (!b.destroyed && b.enabledCalled && b.started) Send(b, message);
         }
 
+        /// <summary>The app lost or regained focus (e.g. a full-screen ad opened over it, then closed): sends
+        /// OnApplicationFocus(hasFocus) to every active and enabled MonoBehaviour, as Unity does.</summary>
+        public static void SendApplicationFocus(bool hasFocus)
+        {
+            foreach (MonoBehaviour b in behaviours.ToList())
+                if (!b.destroyed && b.enabledCalled) Send(b, "OnApplicationFocus", hasFocus);
+        }
+
         // ---- scenes and prefabs ----
 
         internal static void LoadScene(string name)
@@ -116,7 +128,11 @@ namespace UnityEngine
                 Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings.");
                 return;
             }
-            foreach (GameObject go in objects.Where(o => o.transform.parent == null && !o.keepOnLoad).ToList()) DestroyNow(go);
+            // As Unity unloads a scene: every object gets OnDisable, then OnDestroy, while all still stand.
+            List<GameObject> unloaded = objects.Where(o => o.transform.parent == null && !o.keepOnLoad).ToList();
+            foreach (GameObject go in unloaded) if (go.activeInHierarchy) Deactivate(go);
+            foreach (GameObject go in unloaded) SendDestroy(go);
+            foreach (GameObject go in unloaded) Forget(go);
             ActiveScene = name;
             Time.timeSinceLevelLoad = 0;
             Build(build, false, true);
@@ -256,7 +272,8 @@ namespace UnityEngine
             if (obj is GameObject go)
             {
                 if (go.activeInHierarchy && go.inScene) Deactivate(go);
-                DestroyTree(go);
+                SendDestroy(go);
+                Forget(go);
                 go.transform.parentRef?.children.Remove(go.transform);
             }
             else if (obj is Component c)
@@ -270,11 +287,16 @@ namespace UnityEngine
             else obj.destroyed = true;
         }
 
-        static void DestroyTree(GameObject go)
+        static void SendDestroy(GameObject go)
         {
             foreach (Component c in go.components.ToList())
-                if (c is Behaviour b && b.awoken) Send(c, "OnDestroy");
-            foreach (Transform child in go.transform.children.ToList()) DestroyTree(child.gameObject);
+                if (c is Behaviour b && b.awoken && !c.destroyed) Send(c, "OnDestroy");
+            foreach (Transform child in go.transform.children.ToList()) SendDestroy(child.gameObject);
+        }
+
+        static void Forget(GameObject go)
+        {
+            foreach (Transform child in go.transform.children.ToList()) Forget(child.gameObject);
             foreach (Component c in go.components) Forget(c);
             go.destroyed = true;
             objects.Remove(go);

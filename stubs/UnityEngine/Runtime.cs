@@ -61,7 +61,7 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static string version => "1.0";
         public static int targetFrameRate { get; set; } = -1;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static NetworkReachability internetReachability => EngineHost.InternetReachability;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
     }
 
@@ -81,6 +81,34 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
+        public static int sleepTimeout { get; set; }
+    }
+
+    public static class Input
+    {
+        public static bool multiTouchEnabled { get; set; } = true;
+    }
+
+    public static class AudioListener
+    {
+        public static bool pause { get; set; }
+        public static float volume { get; set; } = 1f;
+    }
+
+    /// <summary>The Android bridge, for a device with nothing on it beyond the game: every object the game asks
+    /// for is there, lists are empty, values are their defaults.</summary>
+    public class AndroidJavaObject
+    {
+        public AndroidJavaObject(string className, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) => Make<T>();
+        public T Get<T>(string fieldName) => Make<T>();
+        internal static T Make<T>() => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject("") : default;
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+        public T GetStatic<T>(string fieldName) => Make<T>();
     }
 
     /// <summary>Kept in a JSON file: its path is the PLAYERPREFS_FILE setting (default PlayerPrefs.json),

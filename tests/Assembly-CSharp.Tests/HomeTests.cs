@@ -49,7 +49,7 @@ public class HomeTests : SceneTest
         dialog.Show(2, 1500, () => bought = true);
         EngineHost.Run(0.5f);
         Assert.Equal(("1500", 0f), (dialog.goldText.text, dialog.transform.position.y));
-        Assert.Same(dialog.images.sprites[2], dialog.images.GetComponent<SpriteRenderer>().sprite);
+        Assert.Same(dialog.images.listSprite[2], dialog.images.GetComponent<SpriteRenderer>().sprite);
         dialog.OnClickYes();
         Assert.Equal((true, -10f, false), (bought, dialog.transform.position.y, dialog.checkShow));
     }

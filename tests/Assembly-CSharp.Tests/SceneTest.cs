@@ -33,9 +33,32 @@ public abstract class SceneTest : IDisposable
         return go;
     }
 
+    GameServer.Server server;
+
+    /// <summary>Starts the game server stand-in on a free loopback port and points the game at it.</summary>
+    protected GameServer.Server StartServer()
+    {
+        server = GameServer.Server.Start(0);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+        return server;
+    }
+
+    /// <summary>Runs the action and returns what the game logged meanwhile.</summary>
+    protected static string Log(Action action)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();
         File.Delete(prefs);
+        Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+        server?.Dispose();
     }
 }

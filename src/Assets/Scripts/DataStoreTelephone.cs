@@ -1,7 +1,5 @@
-using DarkTonic.MasterAudio;
 using System.Collections.Generic;
 using ABIPlugins;
-using Sound;
 
 public class FriendListData
 {

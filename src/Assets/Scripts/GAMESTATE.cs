@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 public static class GAMESTATE
 {
 	// Keys of the values kept encoded through DecodeData.
@@ -37,6 +39,11 @@ public static class GAMESTATE
 	public const string TICKET = "Ticket";
 	public const string STATE_GUN10_ENDLESS = "StateGun10Endless";
 
+	public const string FIRST_PLAY_PVP = "FirstPlayPvP";
+	public const string FIRST_PLAY_CLAN = "FirstPlayClan";
+	public const string FIRST_PLAY_BOSSWORLD = "FirstPlayBossWorld";
+	public const string FIRST_PLAY_EVENT = "FirstPlayEvent";
+
 	// Sound names, as the clips are named under Resources/Sounds.
 	public const string SOUND_CLICK = "Click";
 	public const string SOUND_CLICK_GETCOINDAILY = "ClickGetcoindaily";
@@ -44,6 +51,36 @@ public static class GAMESTATE
 	public const string SOUND_DAILYTASK_SUCCESS = "DailytaskSuccess";
 	public const string SOUND_SHIPSWITCH = "Shipswitch";
 	public const string SOUND_SPIN = "Spin";
+	public const string MUSIC_MENU1 = "Menu1";
+	public const string MUSIC_MENU2 = "Menu2";
+
+	// The player as the game server knows them.
+	public static string user_id = string.Empty;
+
+	public static string name = string.Empty;
+
+	public static User Us = new User();
+
+	// What the game server and remote config told this run.
+	public static bool isCheckUpdate;
+
+	public static bool isPushNotification;
+
+	public static bool isClan = true;
+
+	public static bool isBestSale;
+
+	public static BestSaleData dataBestSale = new BestSaleData();
+
+	public static bool GetEvent;
+
+	public static bool isBossWorld;
+
+	public static bool isBossWorldGoing;
+
+	public static BossWorldData bossWorld = new BossWorldData();
+
+	public static List<string> firstTimeInitChat = new List<string>();
 
 	// The message the game server left for the player, shown by the home gift strip when IsMessage is 1.
 	public static int IsMessage;
@@ -54,4 +91,20 @@ public static class GAMESTATE
 public class GameMessage
 {
 	public string Content = string.Empty;
+}
+
+public class BestSaleData
+{
+	public int type;
+}
+
+public class BossWorldData
+{
+	public string id = string.Empty;
+
+	public int bossType;
+
+	public long startHp;
+
+	public long currHp;
 }

@@ -1,5 +1,4 @@
 using System;
-using TordeFen;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;

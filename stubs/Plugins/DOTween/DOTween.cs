@@ -154,19 +154,26 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
+            Rotate(target, () => target.localEulerAngles, q => target.localRotation = q, endValue, duration, mode);
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
+            Rotate(target, () => target.eulerAngles, q => target.rotation = q, endValue, duration, mode);
+
+        // Fast takes the shortest way to the end angles; FastBeyond360 turns through the whole difference.
+        static Tweener Rotate(Transform target, Func<Vector3> get, Action<Quaternion> set, Vector3 endValue, float duration, RotateMode mode)
         {
             Vector3 start = default, end = endValue;
             return DOTween.Add(new Tweener(() =>
             {
-                start = target.localEulerAngles;
+                start = get();
                 if (mode == RotateMode.Fast)
                     end = start + new Vector3(Mathf.DeltaAngle(start.x, endValue.x), Mathf.DeltaAngle(start.y, endValue.y), Mathf.DeltaAngle(start.z, endValue.z));
-            }, (t, loop) => target.localRotation = Quaternion.Euler(Vector3.LerpUnclamped(start, end, t))), duration, target);
+            }, (t, loop) => set(Quaternion.Euler(Vector3.LerpUnclamped(start, end, t)))), duration, target);
         }
 
-        public static Tweener DOScale(this Transform target, float endValue, float duration) =>
-            Vector(target, () => target.localScale, v => target.localScale = v, Vector3.one * endValue, duration);
+        public static Tweener DOScale(this Transform target, float endValue, float duration) => DOScale(target, Vector3.one * endValue, duration);
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
+            Vector(target, () => target.localScale, v => target.localScale = v, endValue, duration);
         public static Tweener DOScaleY(this Transform target, float endValue, float duration) =>
             Axis(target, () => target.localScale, v => target.localScale = v, 1, endValue, duration);
         public static Tweener DOMoveX(this Transform target, float endValue, float duration) =>

@@ -79,6 +79,11 @@ public class AnalysticManager : Singleton<AnalysticManager>
 		FirebaseAnalytics.LogEvent("LoseDroneMission", "level", level);
 	}
 
+	public void JoinPvPFromChat(int bet)
+	{
+		FirebaseAnalytics.LogEvent("JoinPvPFromChat", "bet", bet);
+	}
+
 	public void LeageTournament(int league)
 	{
 		FirebaseAnalytics.LogEvent("LeagueTournament", "league", league);

@@ -10,6 +10,10 @@ public class GoldInapp : Singleton<GoldInapp>
 
 	public Text txtGoldUp;
 
+	public Image imgBtnGold;
+
+	public Sprite sprGoldSale;
+
 	private int Gold
 	{
 		get
@@ -59,6 +63,15 @@ public class GoldInapp : Singleton<GoldInapp>
 	public void UpdateCrystal(int crystal, SpendCrystal reason)
 	{
 		AddCrystal(crystal);
+	}
+
+	// Marks the gold shop button while a sale is on.
+	public void ActiveSpriteSale()
+	{
+		if (imgBtnGold != null)
+		{
+			imgBtnGold.sprite = sprGoldSale;
+		}
 	}
 
 	// Shows the gold just earned above the balance for a moment.

@@ -1,12 +1,23 @@
 using UnityEngine;
+using UnityEngine.UI;
 
-// Switches its sprite among a set, by index.
+// Switches its sprite among a set, by index: the SpriteRenderer's in the world, the Image's in the UI.
 public class ImageChange : MonoBehaviour
 {
-	public Sprite[] sprites;
+	public Sprite[] listSprite;
 
 	public void ChangeImage(int index)
 	{
-		GetComponent<SpriteRenderer>().sprite = sprites[index];
+		GetComponent<SpriteRenderer>().sprite = listSprite[index];
+	}
+
+	public void ChangeImageUI(int index, bool isSetNativeSize = true)
+	{
+		Image image = GetComponent<Image>();
+		image.sprite = listSprite[index];
+		if (isSetNativeSize)
+		{
+			image.SetNativeSize();
+		}
 	}
 }

@@ -1,9 +1,10 @@
 using System;
+using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 
 // A popup the scene holds, shown or hidden; Instance is null where the scene holds none.
-public class SingletonPopup<T> : MonoBehaviour where T : MonoBehaviour
+public class SingletonPopup<T> : PopupBase where T : MonoBehaviour
 {
 	private static T instance;
 
@@ -21,20 +22,17 @@ public class SingletonPopup<T> : MonoBehaviour where T : MonoBehaviour
 		}
 	}
 
-	public bool IsShowing
-	{
-		get
-		{
-			return gameObject.activeSelf;
-		}
-	}
-
 	// Shows the popup on top; with animate it scales in and onShown runs when it stands. onHidden runs when it is hidden.
 	public void Show(Action onShown = null, bool animate = false, Action onHidden = null)
 	{
 		this.onHidden = onHidden;
 		transform.SetAsLastSibling();
 		gameObject.SetActive(true);
+		Stack<PopupBase> stack = PopupManager.Instance.popupStacks;
+		if (!stack.Contains(this))
+		{
+			stack.Push(this);
+		}
 		if (animate)
 		{
 			transform.localScale = Vector3.one * 0.5f;
@@ -52,7 +50,7 @@ public class SingletonPopup<T> : MonoBehaviour where T : MonoBehaviour
 		}
 	}
 
-	public void Hide()
+	public override void Hide()
 	{
 		Hide(null);
 	}
@@ -60,6 +58,19 @@ public class SingletonPopup<T> : MonoBehaviour where T : MonoBehaviour
 	public void Hide(Action callback)
 	{
 		gameObject.SetActive(false);
+		Stack<PopupBase> stack = PopupManager.Instance.popupStacks;
+		if (stack.Contains(this))
+		{
+			PopupBase[] shown = stack.ToArray();
+			stack.Clear();
+			for (int i = shown.Length - 1; i >= 0; i--)
+			{
+				if (shown[i] != this)
+				{
+					stack.Push(shown[i]);
+				}
+			}
+		}
 		Action hidden = onHidden;
 		onHidden = null;
 		if (callback != null)

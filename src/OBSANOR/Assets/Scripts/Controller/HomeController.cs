@@ -5,8 +5,8 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DG.Tweening;
-using UnityEngine.UI.Extensions;
 using Facebook.Unity;
+using ABIPlugins;
 using Random = UnityEngine.Random;
 
 public class HomeController : Singleton<HomeController>
@@ -92,7 +92,7 @@ public class HomeController : Singleton<HomeController>
         if (ItemManager.rate_Slow_Motion == 0) ItemManager.rate_Slow_Motion = 0.1f;
 
 
-        PvPSington<PvPPhotonEventHandler>.Instance.Disconnect();
+        TSingleton<PvPPhotonEventHandler>.Instance.Disconnect();
         ChatHandler.Instance.Disconnected();
         DailyQuestManager.instance.CheckTimePlay();
         string url = PlayerPrefs.GetString("countryIpUrl", string.Empty);

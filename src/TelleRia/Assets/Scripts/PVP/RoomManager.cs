@@ -6,7 +6,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using Newtonsoft.Json;
-using TordeFen;
+using ABIPlugins;
 using BraroTo;
 using BraroTo.Data;
 using Localization;

@@ -1,0 +1,5 @@
+// The kinds of hit effect.
+public enum ImpactType
+{
+	BulletImpact
+}

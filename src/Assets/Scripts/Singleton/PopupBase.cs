@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// What every popup can do, whatever its type: be hidden.
+public abstract class PopupBase : MonoBehaviour
+{
+	public abstract void Hide();
+}

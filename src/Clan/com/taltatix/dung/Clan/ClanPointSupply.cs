@@ -1,0 +1,6 @@
+// Where contributed clan points come from.
+public enum ClanPointSupply
+{
+    DailyQuest,
+    PvP
+}

@@ -1,0 +1,35 @@
+using System;
+using AbiClientLib.Request;
+
+namespace AbiClientLib
+{
+    // The game server's requests. The server's address is the GAME_SERVER_URL setting.
+    public class RequestMananger : Singleton<RequestMananger>
+    {
+        public const string DEFAULT_SERVER_URL = "http://127.0.0.1:5080";
+
+        public ReadPvPRandomInfoBehaviour ReadPvPRandomInfoBehaviour;
+
+        public PlayTournament PlayTournament = new PlayTournament();
+
+        public UpdateTopTournament UpdateTopTournament = new UpdateTopTournament();
+
+        public static string ServerUrl
+        {
+            get
+            {
+                string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+                return (string.IsNullOrEmpty(url) ? DEFAULT_SERVER_URL : url).TrimEnd('/');
+            }
+        }
+
+        private void Awake()
+        {
+            ReadPvPRandomInfoBehaviour = GetComponent<ReadPvPRandomInfoBehaviour>();
+            if (ReadPvPRandomInfoBehaviour == null)
+            {
+                ReadPvPRandomInfoBehaviour = gameObject.AddComponent<ReadPvPRandomInfoBehaviour>();
+            }
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+
+namespace ABIPlugins
+{
+	// Offers a sale pack: the one asked for, or the random pack of the day.
+	public class DialogSaleItem : SingletonPopup<DialogSaleItem>
+	{
+		public int pack;
+
+		public bool isSale = true;
+
+		public void Show(int pack)
+		{
+			this.pack = pack;
+			isSale = true;
+			Show();
+		}
+
+		public void ShowRandom(Action onHidden, bool isSale = true)
+		{
+			pack = (int)ItemManager.showedPack;
+			this.isSale = isSale;
+			Show(null, false, onHidden);
+		}
+	}
+}

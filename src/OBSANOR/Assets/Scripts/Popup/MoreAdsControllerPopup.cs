@@ -1,0 +1,4 @@
+// The maker's other games.
+public class MoreAdsControllerPopup : SingletonPopup<MoreAdsControllerPopup>
+{
+}

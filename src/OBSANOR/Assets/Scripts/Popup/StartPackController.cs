@@ -1,0 +1,7 @@
+namespace ABIPlugins
+{
+	// Shows the start packs.
+	public class StartPackController : SingletonPopup<StartPackController>
+	{
+	}
+}

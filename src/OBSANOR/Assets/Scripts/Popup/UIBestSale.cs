@@ -1,0 +1,14 @@
+namespace ABIPlugins
+{
+	// Shows the best-sale pack on offer.
+	public class UIBestSale : SingletonPopup<UIBestSale>
+	{
+		public int pack;
+
+		public void Show(int pack)
+		{
+			this.pack = pack;
+			Show();
+		}
+	}
+}

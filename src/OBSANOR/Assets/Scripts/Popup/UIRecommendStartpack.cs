@@ -1,0 +1,14 @@
+namespace ABIPlugins
+{
+	// Recommends the next start pack.
+	public class UIRecommendStartpack : SingletonPopup<UIRecommendStartpack>
+	{
+		public int indexStartPack;
+
+		public void Show(int index)
+		{
+			indexStartPack = index;
+			Show();
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace ABIPlugins
+{
+	// The service popup: invite friends and the support links.
+	public class UIService : SingletonPopup<UIService>
+	{
+	}
+}

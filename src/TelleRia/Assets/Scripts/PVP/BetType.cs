@@ -1,0 +1,6 @@
+// The currency a PvP match's bet is in.
+public enum BetType
+{
+	Gold,
+	Crystal
+}

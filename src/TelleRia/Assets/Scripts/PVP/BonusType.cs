@@ -1,0 +1,6 @@
+// The currency a reward is paid in.
+public enum BonusType
+{
+	Gold,
+	Crystal
+}

@@ -1,0 +1,198 @@
+// Stand-in for the game's own server (not rebuilt): listens on 127.0.0.1 and answers the game's requests from what it keeps in memory.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Threading;
+
+namespace GameServer
+{
+    /// <summary>
+    /// Every request is a POST of a JSON object to a path named after the game's request; every answer is a JSON
+    /// object with "status" (0 = done). Requests are handled one at a time, so each sees the data the one before left.
+    /// </summary>
+    public sealed class Server : IDisposable
+    {
+        HttpListener listener;
+        readonly Dictionary<string, Func<JsonObject, JsonObject>> routes = new Dictionary<string, Func<JsonObject, JsonObject>>(StringComparer.OrdinalIgnoreCase);
+        readonly object gate = new object();
+        Thread loop;
+
+        public ClanPoints ClanPoints { get; } = new ClanPoints();
+        public VersionCheck VersionCheck { get; } = new VersionCheck();
+        public PvPRandomSchedule PvPRandom { get; } = new PvPRandomSchedule();
+        public Leaderboard Leaderboard { get; } = new Leaderboard();
+        public PvPArena PvPArena { get; } = new PvPArena();
+        public BossWorlds BossWorlds { get; } = new BossWorlds();
+        public ChatChannels ChatChannels { get; } = new ChatChannels();
+        public CloudSaves CloudSaves { get; } = new CloudSaves();
+
+        /// <summary>The base address the game is pointed at (GAME_SERVER_URL), e.g. http://127.0.0.1:5080.</summary>
+        public string Url { get; private set; }
+
+        public int Port { get; private set; }
+
+        Server()
+        {
+            routes["/clan/ContributeClanPoint"] = ClanPoints.Contribute;
+            routes["/CheckVersionUpdate"] = VersionCheck.Check;
+            routes["/ReadPvPRandomInfo"] = PvPRandom.Read;
+            routes["/UpdateLeaderBoardUser"] = Leaderboard.Update;
+            routes["/ReadLeaderBoard"] = Leaderboard.Read;
+            routes["/StorePvPArenaRecord"] = PvPArena.Store;
+            routes["/ReadTopPvPArena"] = PvPArena.ReadTop;
+            routes["/JoinBossWorld"] = BossWorlds.Join;
+            routes["/AddChannelMessage"] = ChatChannels.Add;
+            routes["/LoadChannelHistory"] = ChatChannels.LoadHistory;
+            routes["/SendSyncData"] = CloudSaves.Send;
+        }
+
+        /// <summary>Starts listening on 127.0.0.1 at the port; port 0 takes a free one. The server answers until stopped.</summary>
+        public static Server Start(int port)
+        {
+            var server = new Server();
+            for (int attempt = 0; ; attempt++)
+            {
+                int chosen = port != 0 ? port : FreePort();
+                try
+                {
+                    server.Listen(chosen);
+                    return server;
+                }
+                catch (HttpListenerException) when (port == 0 && attempt < 10)
+                {
+                    // Another program took the free port first: take another.
+                }
+            }
+        }
+
+        static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        void Listen(int port)
+        {
+            listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Prefixes.Add("http://localhost:" + port + "/");
+            try
+            {
+                listener.Start();
+            }
+            catch (HttpListenerException)
+            {
+                listener.Close();
+                throw;
+            }
+            Port = port;
+            Url = "http://127.0.0.1:" + port;
+            loop = new Thread(Serve) { IsBackground = true, Name = "GameServer " + port };
+            loop.Start();
+        }
+
+        void Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = listener.GetContext();
+                }
+                catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException)
+                {
+                    return;
+                }
+                try
+                {
+                    Answer(context);
+                }
+                catch (Exception e) when (e is HttpListenerException || e is IOException)
+                {
+                    // The caller went away before the answer was written.
+                }
+            }
+        }
+
+        void Answer(HttpListenerContext context)
+        {
+            HttpListenerRequest request = context.Request;
+            int code;
+            JsonObject answer;
+            Func<JsonObject, JsonObject> route;
+            if (!routes.TryGetValue(request.Url.AbsolutePath.TrimEnd('/'), out route))
+            {
+                code = 404;
+                answer = Error("no request " + request.Url.AbsolutePath);
+            }
+            else if (request.HttpMethod != "POST")
+            {
+                code = 405;
+                answer = Error("requests are POSTed");
+            }
+            else
+            {
+                JsonObject body = null;
+                string text;
+                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
+                {
+                    text = reader.ReadToEnd();
+                }
+                try
+                {
+                    body = JsonNode.Parse(string.IsNullOrWhiteSpace(text) ? "{}" : text) as JsonObject;
+                }
+                catch (JsonException)
+                {
+                }
+                if (body == null)
+                {
+                    code = 400;
+                    answer = Error("the body is not a JSON object");
+                }
+                else
+                {
+                    lock (gate)
+                    {
+                        answer = route(body);
+                    }
+                    code = 200;
+                }
+            }
+
+            byte[] bytes = Encoding.UTF8.GetBytes(answer.ToJsonString());
+            context.Response.StatusCode = code;
+            context.Response.ContentType = "application/json; charset=utf-8";
+            context.Response.ContentLength64 = bytes.Length;
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+
+        static JsonObject Error(string message)
+        {
+            return new JsonObject { ["error"] = message };
+        }
+
+        public void Stop()
+        {
+            if (listener == null || !listener.IsListening) return;
+            listener.Stop();
+            listener.Close();
+            if (loop != null && loop != Thread.CurrentThread) loop.Join();
+        }
+
+        public void Dispose()
+        {
+            Stop();
+        }
+    }
+}
