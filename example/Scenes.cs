@@ -10,21 +10,25 @@ public static class Scenes
     public static void Register()
     {
         EngineHost.RegisterScene("Home", Home);
+        EngineHost.RegisterScene("DailyTask", DailyTask);
         // Scenes the joined scripts load, not built yet.
-        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Upgrade", "DailyTask", "Vip", "Card", "EndLessChose", "NewLeaderBoard" })
+        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Upgrade", "Vip", "Card", "EndLessChose", "EndlessChose", "NewLeaderBoard" })
             EngineHost.RegisterScene(name, () => { });
+    }
+
+    // Kept across scenes, as the loading scene leaves them: made on the first load only.
+    static void Managers()
+    {
+        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+        if (Object.FindObjectOfType<ItemManager>() != null) return;
+        new GameObject("LoadDataJson").AddComponent<LoadDataJson>();
+        new GameObject("ItemManager").AddComponent<ItemManager>();
+        new GameObject("DailyQuestManager").AddComponent<DailyQuestManager>();
     }
 
     static void Home()
     {
-        new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
-        // Kept across scenes, as the loading scene leaves them: made on the first load only.
-        if (Object.FindObjectOfType<ItemManager>() == null)
-        {
-            new GameObject("LoadDataJson").AddComponent<LoadDataJson>();
-            new GameObject("ItemManager").AddComponent<ItemManager>();
-            new GameObject("DailyQuestManager").AddComponent<DailyQuestManager>();
-        }
+        Managers();
         new GameObject("WeekyQuestManager").AddComponent<WeekyQuestManager>();
         new GameObject("Notification").AddComponent<Notification>();
         new GameObject("HomeManager").AddComponent<HomeManager>();
@@ -45,11 +49,7 @@ public static class Scenes
         gift.btnSubscription = Button("BtnSubscription", gift.transform, null, false);
         gift.listSubs = Sprites(3);
 
-        var reward = Ui("UIRewardAll", canvas).AddComponent<UIRewardAll>();
-        reward.panel = Ui("Panel", reward.transform, false);
-        reward.txtReward = Label("TextReward", reward.panel.transform);
-        reward.animGold = Ui("AnimGold", reward.transform).AddComponent<Animator>();
-        reward.animCrystal = Ui("AnimCrystal", reward.transform).AddComponent<Animator>();
+        Rewards(canvas);
 
         Spin(canvas);
         Popups(canvas);
@@ -92,6 +92,83 @@ public static class Scenes
         home.listShipSale = Sprites(6);
         foreach (string best in new[] { "Crystal", "Terminator", "Epic", "Ball", "Gold", "Ticket", "Friday" })
             typeof(HomeController).GetField("objBestSale" + best).SetValue(home, Ui("BestSale" + best, home.btnBestSale.transform, false));
+    }
+
+    // The quests screen: daily quests with their milestone chests, achievements, and the daily tasks.
+    static void DailyTask()
+    {
+        Managers();
+        new GameObject("EventBackButton").AddComponent<EventBackButton>().type = 1;
+        Transform canvas = Ui("Canvas", null).transform;
+        Rewards(canvas);
+        Popups(canvas);
+        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
+        gold.txtGold = Label("TextGold", canvas);
+        gold.txtCrystal = Label("TextCrystal", canvas);
+
+        var quest = Ui("UIQuest", canvas).AddComponent<UIQuest>();
+        quest.btnDailyTask = Button("BtnDailyTask", quest.transform);
+        quest.btnAchievement = Button("BtnAchievement", quest.transform);
+        quest.panelDailyTask = Ui("PanelDailyTask", quest.transform);
+        quest.panelAchievement = Ui("PanelAchievement", quest.transform, false);
+        quest.notiDailyQuest = Ui("NotiDailyQuest", quest.btnDailyTask.transform, false);
+        quest.notiAchievement = Ui("NotiAchievement", quest.btnAchievement.transform, false);
+
+        Transform panel = quest.panelDailyTask.transform;
+        var daily = Ui("UIDailyQuest", panel).AddComponent<UIDailyQuest>();
+        daily.listQuest = new System.Collections.Generic.List<QuestItem>();
+        for (int i = 1; i <= 6; i++)
+        {
+            int index = i;
+            var item = Ui("Quest" + i, daily.transform).AddComponent<QuestItem>();
+            item.txtNameQuest = Label("TextName", item.transform);
+            item.btnClaim = Button("BtnClaim" + i, item.transform, () => daily.ClickClaimItemQuest(index));
+            item.txtClaim = Label("TextClaim", item.btnClaim.transform);
+            item.imgProgress = Ui("Progress", item.transform).AddComponent<Image>();
+            item.animClaim = item.btnClaim.gameObject.AddComponent<Animator>();
+            daily.listQuest.Add(item);
+        }
+        foreach (int step in new[] { 1, 3, 5 })
+        {
+            Button claim = Button("BtnClaimStep" + step, daily.transform, () => daily.ClickClaimDailyQuest(step));
+            claim.interactable = false;
+            claim.gameObject.AddComponent<Animator>();
+            typeof(UIDailyQuest).GetField("btnClaimStep" + step).SetValue(daily, claim);
+            typeof(UIDailyQuest).GetField("txtClaimStep" + step).SetValue(daily, Label("TextClaim", claim.transform));
+            typeof(UIDailyQuest).GetField("txtGoldReward" + step).SetValue(daily, Label("TextGold", claim.transform));
+        }
+        daily.txtCrystalReward3 = Label("TextCrystal", daily.btnClaimStep3.transform);
+        daily.txtCrystalReward5 = Label("TextCrystal", daily.btnClaimStep5.transform);
+        daily.vip = Ui("Vip", daily.transform, false);
+        daily.txtQuestComplete = Label("TextQuestComplete", daily.transform);
+        daily.questCompleted = new System.Collections.Generic.List<GameObject>();
+        for (int i = 0; i < 6; i++)
+        {
+            GameObject done = Ui("QuestCompleted" + i, daily.transform, false);
+            done.AddComponent<Image>();
+            done.AddComponent<Animator>();
+            daily.questCompleted.Add(done);
+        }
+
+        var tasks = Ui("DailyTaskView", canvas).AddComponent<DailyTaskView>();
+        foreach (string mode in new[] { "Campaign", "Boss", "Endless", "PVP", "AllCollection" })
+            typeof(DailyTaskView).GetField("view" + mode).SetValue(tasks, Ui("View" + mode, tasks.transform).AddComponent<Image>());
+        for (int i = 1; i <= 4; i++)
+        {
+            Button claim = Button("Btn" + i + "000", tasks.transform);
+            typeof(DailyTaskView).GetField("btn" + i + "000").SetValue(tasks, claim);
+            typeof(DailyTaskView).GetField("txtClaim" + i).SetValue(tasks, Label("TextClaim", claim.transform));
+        }
+        tasks.listVip = new System.Collections.Generic.List<GameObject> { Ui("Vip", tasks.transform, false) };
+    }
+
+    static void Rewards(Transform canvas)
+    {
+        var reward = Ui("UIRewardAll", canvas).AddComponent<UIRewardAll>();
+        reward.panel = Ui("Panel", reward.transform, false);
+        reward.txtReward = Label("TextReward", reward.panel.transform);
+        reward.animGold = Ui("AnimGold", reward.transform).AddComponent<Animator>();
+        reward.animCrystal = Ui("AnimCrystal", reward.transform).AddComponent<Animator>();
     }
 
     // The lucky wheel popup (SpinController) and what it finds.

@@ -3,7 +3,7 @@ public static class ITEM_TYPE
 {
 	public const int Gold = 1;
 
-	public const int Crystal = 3;
+	public const int Crystal = 2;
 
 	public static string Name(int id)
 	{

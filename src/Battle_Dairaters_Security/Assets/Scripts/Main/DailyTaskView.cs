@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using ABIPlugins;
+using Localization;
 using DG.Tweening;
 
 public class DailyTaskView : MonoBehaviour {
