@@ -24,6 +24,8 @@ public static class Scenes
         new GameObject("LoadDataJson").AddComponent<LoadDataJson>();
         new GameObject("ItemManager").AddComponent<ItemManager>();
         new GameObject("DailyQuestManager").AddComponent<DailyQuestManager>();
+        new GameObject("AdmobManager").AddComponent<AdmobManager>();
+        new GameObject("AchivermentManager").AddComponent<AchivermentManager>();
     }
 
     static void Home()

@@ -44,8 +44,10 @@ public class AchivermentManager : Singleton<AchivermentManager>
 
 	private JsonData table;
 
+	// Made at the game's start and kept, so that the counters are read before anything raises them.
 	private void Awake()
 	{
+		DontDestroyOnLoad(gameObject);
 		for (int i = 0; i < counters.Length; i++)
 		{
 			typeof(AchivermentManager).GetField(counters[i]).SetValue(null, PlayerPrefs.GetInt(counters[i], 0));
