@@ -1,6 +1,6 @@
 // The lines the start reads:
 //   Component.Method [args]  calls that method on the scene's component (as a button's listener does)
-//   click Name               clicks the Button on the object named Name
+//   click Name               clicks the Button on the object named Name, or taps it if it has a collider
 //   wait Seconds             runs frames for that long
 //   scene Name               loads a scene
 using System;
@@ -35,11 +35,15 @@ public static class Commands
         else Console.WriteLine("Unknown command: " + line);
     }
 
+    // A Button is clicked; an object with an enabled collider is tapped (OnMouseUpAsButton).
     static void Click(string name)
     {
-        Button button = GameObject.Find(name)?.GetComponent<Button>();
-        if (button == null) Console.WriteLine($"No button named {name}");
-        else button.OnPointerClick(null);
+        GameObject target = GameObject.Find(name);
+        Button button = target?.GetComponent<Button>();
+        Collider2D collider = target?.GetComponent<Collider2D>();
+        if (button != null) button.OnPointerClick(null);
+        else if (collider != null && collider.enabled) target.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+        else Console.WriteLine($"No button named {name}");
     }
 
     static void Call(string type, string method, string[] args)

@@ -1,5 +1,6 @@
 // The scene and prefab builders: each scene's root objects and components, as the Unity scene would hold them.
 using ABIPlugins;
+using System.Linq;
 using FiBTournament;
 using UnityEngine;
 using UnityEngine.Events;
@@ -11,8 +12,9 @@ public static class Scenes
     {
         EngineHost.RegisterScene("Home", Home);
         EngineHost.RegisterScene("DailyTask", DailyTask);
+        EngineHost.RegisterScene("Card", Card);
         // Scenes the joined scripts load, not built yet.
-        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Upgrade", "Vip", "Card", "EndLessChose", "EndlessChose", "NewLeaderBoard" })
+        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Upgrade", "Vip", "EndLessChose", "EndlessChose", "NewLeaderBoard" })
             EngineHost.RegisterScene(name, () => { });
     }
 
@@ -26,6 +28,19 @@ public static class Scenes
         new GameObject("DailyQuestManager").AddComponent<DailyQuestManager>();
         new GameObject("AdmobManager").AddComponent<AdmobManager>();
         new GameObject("AchivermentManager").AddComponent<AchivermentManager>();
+        var shop = new GameObject("InAppManager").AddComponent<InAppManager>();
+        shop.skuListAndroid = new System.Collections.Generic.List<string>(Skus);
+        shop.lincenseKey = "GOOGLE_PLAY_LICENSE_KEY";
+    }
+
+    // The game's store products (InAppManager's list, by index) and their prices in the store's console.
+    public static readonly string[] Skus = System.Linq.Enumerable.Range(0, 69).Select(i => "com.example.spaceshooter.item" + i).ToArray();
+    static readonly decimal[] prices = { 0.99m, 1.99m, 4.99m, 9.99m, 19.99m, 49.99m, 99.99m };
+
+    static Scenes()
+    {
+        for (int i = 0; i < Skus.Length; i++)
+            UnityEngine.Purchasing.StoreCatalog.Set(Skus[i], prices[i % prices.Length]);
     }
 
     static void Home()
@@ -65,6 +80,19 @@ public static class Scenes
         buy.goldText = new GameObject("TextGold").AddComponent<TextMesh>();
         buy.goldText.transform.SetParent(buy.transform, false);
 
+        // The start-pack tile, tapped in the world.
+        var pack = new GameObject("StartPack").AddComponent<BuyStartPack>();
+        pack.gameObject.AddComponent<BoxCollider2D>().enabled = false;
+        pack.index = 1;
+        pack.sku = Skus[18];
+        pack.priceDefault = "$0.99";
+        pack.txtPrice = new GameObject("TextPrice").AddComponent<TextMesh>();
+        pack.txtPrice.transform.SetParent(pack.transform, false);
+        pack.doneBuy = new GameObject("Bought");
+        pack.doneBuy.transform.SetParent(pack.transform, false);
+        pack.activeBuy = new GameObject("Buy");
+        pack.activeBuy.transform.SetParent(pack.transform, false);
+
         // Made after the canvas, so that the popups, destroyed first when the scene goes, still find it.
         var home = Ui("HomeController", canvas).AddComponent<HomeController>();
         Transform t = home.transform;
@@ -78,7 +106,8 @@ public static class Scenes
         home.btnClan = Button("BtnClan", t);
         home.btnFirsttime = Button("BtnFirsttime", t, null, false);
         home.btnVip = Button("BtnVip", t);
-        home.btnCard = Button("BtnCard", t);
+        home.btnCard = Button("BtnCard", t, null, false);
+        new GameObject("CardStart").AddComponent<CardStart>().objCard = home.btnCard.gameObject;
         home.btnBestSale = Button("BtnBestSale", t, null, false);
         home.btnAvatar = Button("BtnAvatar", t);
         home.txtFirsttime = Label("TextFirsttime", home.btnFirsttime.transform);
@@ -164,6 +193,51 @@ public static class Scenes
         tasks.listVip = new System.Collections.Generic.List<GameObject> { Ui("Vip", tasks.transform, false) };
     }
 
+    // The cards: ten cards, each bought a level at a time with gold, crystals or in the store.
+    public static readonly string[] CardIds =
+        { "CardSheildTime", "CardSuperTime", "CardDamage", "CardPower", "CardSlowBullet", "CardSlowEnemy", "CardBombDame", "CardDroneTime", "CardQuestDrop", "CardLuckyShip" };
+
+    static void Card()
+    {
+        Managers();
+        Transform canvas = Ui("Canvas", null).transform;
+        Rewards(canvas);
+        Popups(canvas);
+        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
+        gold.txtGold = Label("TextGold", canvas);
+        gold.txtCrystal = Label("TextCrystal", canvas);
+        var cards = Ui("CardManager", canvas).AddComponent<CardManager>();
+        cards.rectScrollCard = (RectTransform)Ui("Scroll", cards.transform).transform;
+        cards.listCard = new GameObject[CardIds.Length];
+        cards.listSelect = new GameObject[CardIds.Length];
+        cards.changeList = new ImageChange[CardIds.Length];
+        for (int c = 0; c < CardIds.Length; c++)
+        {
+            Transform card = Ui(CardIds[c], cards.rectScrollCard).transform;
+            cards.listCard[c] = Ui("Detail", card, false);
+            cards.listSelect[c] = Ui("Select", card, false);
+            cards.changeList[c] = Ui("Color", card).AddComponent<ImageChange>();
+            cards.changeList[c].gameObject.AddComponent<Image>();
+            cards.changeList[c].listSprite = Sprites(4).ToArray();
+            // Level 1 for gold, level 2 for crystals (10 stars), level 3 in the store.
+            for (int level = 1; level <= 3; level++)
+            {
+                Button button = Button("Buy" + CardIds[c] + level, cards.listCard[c].transform);
+                Label("TextCost", button.transform);
+                var buy = button.gameObject.AddComponent<BuyCardManager>();
+                buy.typeBuy = level - 1;
+                buy.typeCard = level;
+                buy.idCard = CardIds[c];
+                buy.cost = level == 1 ? 2000 : 50;
+                buy.requireStar = level == 2 ? 10 : 0;
+                buy.skuInapp = Skus[36 - CardIds.Length + c];
+                buy.costInapp = "$1.99";
+                buy.txtHaveThis = Ui("Have" + level, cards.listCard[c].transform, false);
+                buy.txtRequire = Label("TextRequire", button.transform);
+            }
+        }
+    }
+
     static void Rewards(Transform canvas)
     {
         var reward = Ui("UIRewardAll", canvas).AddComponent<UIRewardAll>();
@@ -238,6 +312,8 @@ public static class Scenes
         Ui("UIService", canvas, false).AddComponent<UIService>();
         Ui("StartPackController", canvas, false).AddComponent<StartPackController>();
         Ui("UIRecommendStartpack", canvas, false).AddComponent<UIRecommendStartpack>();
+        var vip = Ui("DialogGetVipPoint", canvas, false).AddComponent<DialogGetVipPoint>();
+        vip.txtVipPoint = Label("TextVipPoint", vip.transform);
     }
 
     static GameObject Ui(string name, Transform parent, bool active = true)

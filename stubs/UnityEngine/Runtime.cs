@@ -52,7 +52,7 @@ namespace UnityEngine
         public static void LogException(Exception e) => Console.WriteLine("Exception: " + e);
     }
 
-    public enum RuntimePlatform { WindowsEditor, OSXEditor, LinuxEditor, Android, IPhonePlayer, LinuxPlayer }
+    public enum RuntimePlatform { WindowsEditor, OSXEditor, LinuxEditor, Android, IPhonePlayer, LinuxPlayer, OSXPlayer }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     public static class Application
@@ -60,6 +60,7 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
         public static string version => "1.0";
+        public static string identifier => "com.example.spaceshooter";
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability => EngineHost.InternetReachability;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);

@@ -74,6 +74,7 @@ public class HomeCoreTests : SceneTest
     [Fact]
     public void HomeButtonsOpenTheirScenes()
     {
+        DecodeData.Set(GAMESTATE.LEVEL, 8);
         foreach (var (button, scene) in new[] { ("BtnSingleplayer", "ChoseLevel"), ("BtnUpgrade", "Upgrade"), ("BtnDailyTask", "DailyTask"), ("BtnVip", "Vip"), ("BtnCard", "Card") })
         {
             StartHome();

@@ -1,8 +1,8 @@
+using Localization;
 using UnityEngine;
 using ABIPlugins;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using Sound;
 
 public class BuyCardManager : MonoBehaviour
 {

@@ -1,3 +1,4 @@
+using Localization;
 using UnityEngine;
 using ABIPlugins;
 using UnityEngine.Purchasing;

@@ -1,6 +1,5 @@
 using ABIPlugins;
-using DarkTonic.MasterAudio;
-using Sound;
+using Localization;
 using UnityEngine;
 
 public class CardManager : Singleton <CardManager>

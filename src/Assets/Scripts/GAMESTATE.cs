@@ -59,6 +59,9 @@ public static class GAMESTATE
 
 	public static string name = string.Empty;
 
+	// The event running now, whose coins are kept under "coin" + nameEvent.
+	public static string nameEvent = string.Empty;
+
 	public static User Us = new User();
 
 	// What the game server and remote config told this run.

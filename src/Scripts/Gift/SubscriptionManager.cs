@@ -4,6 +4,16 @@ using UnityEngine;
 public class SubscriptionManager : Singleton<SubscriptionManager>
 {
 	public static SubType showSubscription;
+
+	// A bought subscription: it runs from now, its days counted from 0 (the pref keys the cloud save keeps).
+	public void GetSubscription(SubscriptionState state)
+	{
+		string name = state == SubscriptionState.GoldenSubscription ? "Golden" : state == SubscriptionState.CrystalSubcription ? "Crystal" : "Legendary";
+		PlayerPrefs.SetInt(state == SubscriptionState.CrystalSubcription ? "Crystal_Subcription" : name + "_Subscription", 1);
+		PlayerPrefs.SetInt("TotalDayIn" + name + "Subscription", 0);
+		PlayerPrefs.SetString(state.ToString(), TimeFromToGoogle.Instance.UtcNow().ToBinary().ToString());
+		showSubscription = SubType.NONE;
+	}
 }
 
 public enum SubType

@@ -134,6 +134,16 @@ public class AnalysticManager : Singleton<AnalysticManager>
 		FirebaseAnalytics.LogEvent("FirstIAP", "sku", sku);
 	}
 
+	public void IapX2Gold(string pack)
+	{
+		FirebaseAnalytics.LogEvent("IAPX2Gold", "pack", pack);
+	}
+
+	public void IapX2Crystal(string pack)
+	{
+		FirebaseAnalytics.LogEvent("IAPX2Crystal", "pack", pack);
+	}
+
 	public void IapTimes(string sku, int times)
 	{
 		FirebaseAnalytics.LogEvent("IAPTimes_" + sku, "times", times);

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ABIPlugins;
+using Localization;
 using UnityEngine;
 // 3 thư viện bên dưới dành cho purchase
 using UnityEngine.Purchasing;

@@ -23,7 +23,8 @@ public class UIRewardAll : MonoBehaviour
 		instance = this;
 	}
 
-	public void ShowItem(int[] itemIds, int[] amounts, bool showPanel = true)
+	// Shows the rewards, with the coins' sound unless asked for silence.
+	public void ShowItem(int[] itemIds, int[] amounts, bool playSound = true)
 	{
 		this.itemIds = itemIds;
 		this.amounts = amounts;
@@ -33,17 +34,21 @@ public class UIRewardAll : MonoBehaviour
 			text += (i > 0 ? "\n" : string.Empty) + ITEM_TYPE.Name(itemIds[i]) + " x" + amounts[i];
 		}
 		txtReward.text = text;
-		panel.SetActive(showPanel);
+		panel.SetActive(true);
+		if (playSound)
+		{
+			Singleton<SoundManager>.Instance.PlaySoundFx(GAMESTATE.SOUND_COIN);
+		}
 	}
 
-	public void ShowGold(int gold)
+	public void ShowGold(int gold, bool playSound = true)
 	{
-		ShowItem(new[] { ITEM_TYPE.Gold }, new[] { gold });
+		ShowItem(new[] { ITEM_TYPE.Gold }, new[] { gold }, playSound);
 	}
 
-	public void ShowCrystal(int crystal)
+	public void ShowCrystal(int crystal, bool playSound = true)
 	{
-		ShowItem(new[] { ITEM_TYPE.Crystal }, new[] { crystal });
+		ShowItem(new[] { ITEM_TYPE.Crystal }, new[] { crystal }, playSound);
 	}
 
 	// Plays the coins (or crystals) flying to the balance, without the panel.

@@ -1,0 +1,98 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class ShopTests : SceneTest
+{
+    static BuyStartPack Pack => Object.FindObjectOfType<BuyStartPack>();
+
+    static void OpenHome(int level = 5)
+    {
+        DecodeData.Set(GAMESTATE.LEVEL, level);
+        SceneManager.LoadScene("Home");
+        EngineHost.Run(0.3f);
+    }
+
+    static int Gold => DecodeData.Get(GAMESTATE.GOLD);
+
+    [Fact]
+    public void AStorePurchaseIsAnsweredUnpaidAndGrantsNothing()
+    {
+        OpenHome();
+        Commands.Run("click StartPack");
+        Assert.Equal("Payment failed", DialogConfirm.Instance.textContent.text);
+        Assert.Equal((0, 0, 0), (Gold, DecodeData.Get(GAMESTATE.VIP_POINT), PlayerPrefs.GetInt("StartPackNew1")));
+        Assert.True(Pack.activeBuy.activeSelf);
+    }
+
+    [Fact]
+    public void APaidPurchaseIsValidatedAndGrantsThePackAndVipPointsOnce()
+    {
+        OpenHome();
+        StoreCatalog.PayNextPurchase();
+        Commands.Run("click StartPack");
+        Assert.Equal((10000, 10, 50, 6), (Gold, DecodeData.Get(GAMESTATE.CRYSTAl), DecodeData.Get(GAMESTATE.VIP_POINT), DecodeData.Get(GAMESTATE.VIP)));
+        Assert.Equal((true, false), (Pack.doneBuy.activeSelf, Pack.activeBuy.activeSelf));
+        Assert.Equal("+50", DialogGetVipPoint.Instance.txtVipPoint.text);
+
+        Commands.Run("click StartPack");
+        Assert.Equal("You already have this", DialogConfirm.Instance.textContent.text);
+        Assert.Equal(10000, Gold);
+    }
+
+    [Fact]
+    public void AnInvalidReceiptGrantsNothing()
+    {
+        OpenHome();
+        StoreCatalog.PayNextPurchase(validReceipt: false);
+        Commands.Run("click StartPack");
+        Assert.Equal((0, 0, 0), (Gold, DecodeData.Get(GAMESTATE.VIP_POINT), PlayerPrefs.GetInt("StartPackNew1")));
+        Assert.True(Pack.activeBuy.activeSelf);
+    }
+
+    [Fact]
+    public void PricesComeFromTheStore()
+    {
+        OpenHome();
+        Assert.Equal("$19.99", Pack.txtPrice.text);
+        SceneManager.LoadScene("Card");
+        EngineHost.Run(0.1f);
+        Commands.Run("CardManager.OnLickCard 2");
+        EngineHost.Run(0.05f);
+        Button inStore = GameObject.Find("BuyCardDamage3").GetComponent<Button>();
+        Assert.Equal(InAppManager.Instance.GetPrice(Scenes.Skus[28]), inStore.GetComponentInChildren<Text>().text);
+        Assert.StartsWith("$", inStore.GetComponentInChildren<Text>().text);
+    }
+
+    [Fact]
+    public void CardsAreBoughtALevelAtATimeWhenTheBalanceAllows()
+    {
+        DecodeData.Set(GAMESTATE.LEVEL, 12);
+        DecodeData.Set(GAMESTATE.GOLD, 2500);
+        DecodeData.Set(GAMESTATE.CRYSTAl, 40);
+        SceneManager.LoadScene("Card");
+        EngineHost.Run(0.1f);
+        Commands.Run("CardManager.OnLickCard 2");
+        EngineHost.Run(0.05f);
+        Commands.Run("click BuyCardDamage1");
+        Assert.Equal((1, 500), (DecodeData.Get(GAMESTATE.CARD_DAMAGE), Gold));
+        Commands.Run("click BuyCardDamage2");
+        Assert.Equal("Not enough crystals", DialogConfirm.Instance.textContent.text);
+        Assert.Equal(1, DecodeData.Get(GAMESTATE.CARD_DAMAGE));
+        Commands.Run("click No");
+        GoldInapp.Instance.UpdateCrystal(10, CollectCrystal.Spin);
+        Commands.Run("click BuyCardDamage2");
+        Assert.Equal((2, 0), (DecodeData.Get(GAMESTATE.CARD_DAMAGE), DecodeData.Get(GAMESTATE.CRYSTAl)));
+    }
+
+    [Fact]
+    public void TheCardFeatureOpensAtLevel8()
+    {
+        OpenHome(level: 7);
+        Assert.False(HomeController.Instance.btnCard.gameObject.activeSelf);
+        OpenHome(level: 8);
+        Assert.True(HomeController.Instance.btnCard.gameObject.activeSelf);
+    }
+}
