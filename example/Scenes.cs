@@ -13,8 +13,9 @@ public static class Scenes
         EngineHost.RegisterScene("Home", Home);
         EngineHost.RegisterScene("DailyTask", DailyTask);
         EngineHost.RegisterScene("Card", Card);
+        EngineHost.RegisterScene("Upgrade", Upgrade);
         // Scenes the joined scripts load, not built yet.
-        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Upgrade", "Vip", "EndLessChose", "EndlessChose", "NewLeaderBoard" })
+        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Vip", "EndLessChose", "EndlessChose", "NewLeaderBoard" })
             EngineHost.RegisterScene(name, () => { });
     }
 
@@ -99,6 +100,7 @@ public static class Scenes
         home.btnSingleplayer = Button("BtnSingleplayer", t);
         home.btnMultiplayer = Button("BtnMultiplayer", t);
         home.btnUpgrade = Button("BtnUpgrade", t);
+        Badges(home.btnUpgrade.transform, true);
         home.btnDailyTask = Button("BtnDailyTask", t);
         home.btnLeader = Button("BtnLeader", t);
         home.btnService = Button("BtnService", t);
@@ -236,6 +238,88 @@ public static class Scenes
                 buy.txtRequire = Label("TextRequire", button.transform);
             }
         }
+    }
+
+    // The upgrade screen: the main ship tab (ship picker, stars, power, combat power) and the drone tab.
+    static void Upgrade()
+    {
+        Managers();
+        Transform canvas = Ui("Canvas", null).transform;
+        Rewards(canvas);
+        Popups(canvas);
+        var cpInfo = Ui("PanelCPInfo", canvas, false).AddComponent<PanelCPInfo>();
+        cpInfo.txtCP = Label("TextCP", cpInfo.transform);
+        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
+        gold.txtGold = Label("TextGold", canvas);
+        gold.txtCrystal = Label("TextCrystal", canvas);
+
+        var ui = Ui("UIUpgradeShip", canvas).AddComponent<UIUpgradeShip>();
+        Transform t = ui.transform;
+        ui.tabMainShip = Button("TabMainShip", t);
+        Ui("Text", ui.tabMainShip.transform).AddComponent<Gradient>();
+        ui.tabMiniShip = Button("TabMiniShip", t);
+        Ui("Text", ui.tabMiniShip.transform).AddComponent<Gradient>();
+        ui.rectTabMini = (RectTransform)Ui("TabsMini", t).transform;
+        ui.selectMain = Ui("SelectMain", t);
+        ui.selectMini = Ui("SelectMini", t, false);
+        ui.groupMain = Ui("GroupMain", t);
+        ui.groupMini = Ui("GroupMini", t, false);
+        ui.uiMain = Ui("UiMain", t);
+        ui.uiMini = Ui("UiMini", t, false);
+        ui.uiMainUnlocked = Ui("UiMainUnlocked", ui.uiMain.transform, false);
+        ui.txtNameMini = Label("TextNameMini", ui.uiMini.transform);
+        ui.btnBack = Button("BtnBack", ui.uiMini.transform);
+        ui.btnNext = Button("BtnNext", ui.uiMini.transform);
+        ui.btnInfoCP = Button("BtnInfoCP", t);
+        ui.listMainLock = new GameObject[10];
+        ui.listMainUnlock = new GameObject[10];
+        for (int i = 0; i < 10; i++)
+        {
+            ui.listMainLock[i] = Ui("Lock" + (i + 1), ui.uiMain.transform, false);
+            ui.listMainUnlock[i] = Ui("Unlock" + (i + 1), ui.uiMainUnlocked.transform, false);
+        }
+        ui.txtPieceLock = Label("TextPieceLock", ui.uiMain.transform);
+        ui.txtPieceUnlock = Label("TextPieceUnlock", ui.uiMain.transform);
+        ui.starMain = new Image[5];
+        for (int i = 0; i < 5; i++) ui.starMain[i] = Ui("Star" + i, ui.uiMain.transform).AddComponent<Image>();
+        ui.listMiniShip = new GameObject[8];
+        ui.btnMiniShip = new Button[8];
+        ui.notiUnlockMini = new GameObject[8];
+        for (int i = 0; i < 8; i++)
+        {
+            int index = i;
+            ui.listMiniShip[i] = Ui("Drone" + (i + 1), ui.groupMini.transform, false);
+            ui.btnMiniShip[i] = Button("BtnDrone" + (i + 1), ui.rectTabMini, () => ui.ClickSelectMini(index));
+            ui.btnMiniShip[i].gameObject.AddComponent<ImageChange>().listSprite = Sprites(2).ToArray();
+            ui.notiUnlockMini[i] = Ui("Noti", ui.btnMiniShip[i].transform, false);
+        }
+        ui.uiMiniShip = Ui("UIMiniShip", ui.uiMini.transform).AddComponent<UIMiniShip>();
+        ui.uiMiniShip.txtTicket = Label("TextTicket", ui.uiMiniShip.transform);
+        ui.notiMiniTab = Ui("NotiMiniTab", ui.tabMiniShip.transform, false);
+        ui.notiSkin = Ui("NotiSkin", t, false);
+        ui.uiMainSkin = Ui("UiMainSkin", t, false);
+        ui.rectUnlock = (RectTransform)Ui("Unlock", t).transform;
+        ui.srShipMenuMini = Ui("ScrollMini", ui.groupMini.transform).AddComponent<ScrollRect>();
+
+        var pick = Ui("IconPickUpgrade", ui.groupMain.transform).AddComponent<IconPickUpgrade>();
+        ui.iconPickUpgrade = pick;
+        pick.mainSpaceship = Ui("MainSpaceship", pick.transform).transform;
+        pick.fxSkinShip = Ui("FxSkinShip", pick.transform, false);
+        pick.fxUnlock = Ui("FxUnlock", pick.transform, false);
+        pick.txtPower = Label("TextPower", pick.transform);
+        pick.txtCP = Label("TextCP", pick.transform);
+        pick.notiSpaceship = new GameObject[10];
+        for (int i = 0; i < 10; i++) pick.notiSpaceship[i] = Ui("NotiShip" + (i + 1), pick.transform, false);
+        Badges(ui.tabMainShip.transform, false);
+    }
+
+    // The unlock and upgrade badges (CheckNotiUpgrade) on a button.
+    static void Badges(Transform parent, bool isHome)
+    {
+        var badges = Ui("CheckNotiUpgrade", parent).AddComponent<CheckNotiUpgrade>();
+        badges.isHome = isHome;
+        badges.notiUnlock = Ui("NotiUnlock", badges.transform, false);
+        badges.notiUpgrade = Ui("NotiUpgrade", badges.transform, false);
     }
 
     static void Rewards(Transform canvas)

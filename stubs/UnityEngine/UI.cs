@@ -67,6 +67,13 @@ namespace UnityEngine.UI
         public string text { get => value; set => this.value = value ?? ""; }
     }
 
+    public class ScrollRect : Behaviour
+    {
+        public RectTransform content { get; set; }
+        public float horizontalNormalizedPosition { get; set; }
+        public float verticalNormalizedPosition { get; set; }
+    }
+
     public class InputField : Selectable
     {
         string value = "";

@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TordeFen;
-using Syvaza;
 using DG.Tweening;
 using Localization;
 

@@ -369,7 +369,7 @@ public class UIUpgradeShip : MonoBehaviour {
 	}
 	public void ClickRequireVip ()
 	{
-		SoundManager.instance.PlaySoundUI (GAMESTATE.SOUND_CLICK);
+		SoundManager.Instance.PlaySoundUI (GAMESTATE.SOUND_CLICK);
 		SceneManager.LoadScene ("Vip");
 	}
 }

@@ -1,0 +1,45 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class UpgradeTests : SceneTest
+{
+    [Fact]
+    public void TheUpgradeScreenOpensOnTheShipTabThenShowsTheDrones()
+    {
+        DecodeData.Set(GAMESTATE.POWER_UP_SHIP + 1, 3);
+        SceneManager.LoadScene("Home");
+        EngineHost.Run(0.2f);
+        Commands.Run("click BtnUpgrade");
+        EngineHost.Run(0.2f);
+        UIUpgradeShip ui = UIUpgradeShip.instance;
+        Assert.Equal("Upgrade", SceneManager.GetActiveScene().name);
+        Assert.True(ui.groupMain.activeSelf && !ui.groupMini.activeSelf);
+        Assert.Equal(1, ui.starMain.Count(s => s.sprite == ui.sprStarActive));
+        Assert.True(ui.listMainUnlock[0].activeSelf);
+        Assert.Equal("Lv 3", IconPickUpgrade.Instance.txtPower.text);
+        Assert.Equal(new CombatPowerManager().CalculateTotalCP().ToString("n0"), IconPickUpgrade.Instance.txtCP.text);
+
+        DecodeData.Set(GAMESTATE.MINI_SHIP + 1, 1);
+        Commands.Run("click TabMiniShip");
+        Assert.True(ui.groupMini.activeSelf && !ui.groupMain.activeSelf);
+        Assert.Equal(("Drone 1", true), (ui.txtNameMini.text, ui.listMiniShip[0].activeSelf));
+    }
+
+    [Fact]
+    public void BadgesShowWhereAShipUnlockIsAffordable()
+    {
+        DecodeData.Set(GAMESTATE.LEVEL, 5);
+        DecodeData.Set(GAMESTATE.GOLD, 9999);
+        SceneManager.LoadScene("Home");
+        EngineHost.Run(0.2f);
+        CheckNotiUpgrade badges = Object.FindObjectOfType<CheckNotiUpgrade>();
+        Assert.False(badges.notiUnlock.activeSelf);
+        GoldInapp.Instance.UpdateGold(1, CollectGold.Spin);
+        SceneManager.LoadScene("Home");
+        EngineHost.Run(0.2f);
+        Assert.True(Object.FindObjectOfType<CheckNotiUpgrade>().notiUnlock.activeSelf);
+        Assert.Equal(4, ItemManager.shipNotiRequire);
+    }
+}
