@@ -30,6 +30,7 @@ namespace GameServer
         public BossWorlds BossWorlds { get; } = new BossWorlds();
         public ChatChannels ChatChannels { get; } = new ChatChannels();
         public CloudSaves CloudSaves { get; } = new CloudSaves();
+        public PvPTraffic PvPTraffic { get; } = new PvPTraffic();
 
         /// <summary>The base address the game is pointed at (GAME_SERVER_URL), e.g. http://127.0.0.1:5080.</summary>
         public string Url { get; private set; }
@@ -49,6 +50,9 @@ namespace GameServer
             routes["/AddChannelMessage"] = ChatChannels.Add;
             routes["/LoadChannelHistory"] = ChatChannels.LoadHistory;
             routes["/SendSyncData"] = CloudSaves.Send;
+            routes["/PvPBalanceTraffic"] = PvPTraffic.Balance;
+            routes["/PvPRandomTraffic"] = PvPTraffic.RandomShip;
+            routes["/ValidateBeforePlay"] = PvPTraffic.Validate;
         }
 
         /// <summary>Starts listening on 127.0.0.1 at the port; port 0 takes a free one. The server answers until stopped.</summary>

@@ -219,6 +219,13 @@ namespace UnityEngine
         public override string ToString() => $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})";
     }
 
+    public struct Bounds
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; }
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+    }
+
     public struct Rect
     {
         public float x, y, width, height;

@@ -87,6 +87,37 @@ namespace UnityEngine
         }
 
         internal bool Overlaps(Collider2D other) => Overlaps(other.Center, other.HalfExtents, other.Radius);
+
+        // How far along a ray (unit direction) it enters this collider: 0 when it starts inside, -1 when it misses.
+        internal float RayEntry(Vector2 origin, Vector2 dir)
+        {
+            Vector2 c = Center;
+            if (Radius >= 0)
+            {
+                Vector2 m = origin - c;
+                float b = Vector2.Dot(m, dir), k = m.sqrMagnitude - Radius * Radius;
+                if (k <= 0) return 0;
+                if (b > 0 || b * b < k) return -1;
+                return -b - Mathf.Sqrt(b * b - k);
+            }
+            Vector2 h = HalfExtents;
+            float near = 0, far = float.PositiveInfinity;
+            for (int axis = 0; axis < 2; axis++)
+            {
+                float o = axis == 0 ? origin.x : origin.y, d = axis == 0 ? dir.x : dir.y;
+                float lo = axis == 0 ? c.x - h.x : c.y - h.y, hi = axis == 0 ? c.x + h.x : c.y + h.y;
+                if (Mathf.Abs(d) < 1e-8f)
+                {
+                    if (o < lo || o > hi) return -1;
+                    continue;
+                }
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
+                if (near > far) return -1;
+            }
+            return near;
+        }
     }
 
     public class BoxCollider2D : Collider2D
@@ -174,6 +205,22 @@ namespace UnityEngine
             foreach (GameObject go in targets)
                 foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
                     EngineHost.Send(mb, (trigger ? "OnTrigger" : "OnCollision") + phase, arg);
+        }
+
+        /// <summary>The nearest collider a ray from origin along direction meets within distance (one it starts in, at 0).</summary>
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            Vector2 dir = direction.normalized;
+            var nearest = new RaycastHit2D();
+            if (dir == Vector2.zero) return nearest;
+            foreach (Collider2D c in ActiveColliders())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                float d = c.RayEntry(origin, dir);
+                if (d < 0 || d > distance || (nearest.collider != null && d >= nearest.distance)) continue;
+                nearest = new RaycastHit2D { collider = c, point = origin + dir * d, distance = d };
+            }
+            return nearest;
         }
 
         /// <summary>The colliders a box meets moving from origin along direction, nearest first (angle ignored).</summary>

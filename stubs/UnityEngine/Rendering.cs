@@ -12,10 +12,15 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
     }
 
+    public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
+
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
+        public SpriteMaskInteraction maskInteraction { get; set; }
+        /// <summary>Sprites carry no size here: the bounds are the point where the renderer is.</summary>
+        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
     public class TrailRenderer : Renderer, ITicker
@@ -97,14 +102,31 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         internal string state;
         internal readonly HashSet<string> triggers = new HashSet<string>();
+        internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        /// <summary>The controller's parameters; the scene or prefab builder declares them, as the controller asset does.</summary>
+        public AnimatorControllerParameter[] parameters { get; set; } = new AnimatorControllerParameter[0];
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
         public void SetTrigger(string name) => triggers.Add(name);
+        public void SetBool(string name, bool value) => values[name] = value;
+        public bool GetBool(string name) => values.TryGetValue(name, out object v) && v is bool b && b;
+        public void SetInteger(string name, int value) => values[name] = value;
+        public int GetInteger(string name) => values.TryGetValue(name, out object v) && v is int i ? i : 0;
+        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
+            string.IsNullOrEmpty(state) ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = new AnimationClip { name = state } } };
     }
+
+    public class AnimatorControllerParameter { public string name { get; set; } = ""; }
+    public class AnimationClip : Object { }
+    public struct AnimatorClipInfo { public AnimationClip clip { get; set; } }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
+        public float pitch { get; set; } = 1f;
+        public UnityEngine.Audio.AudioMixerGroup outputAudioMixerGroup { get; set; }
+        /// <summary>Unity's delay in samples at 44.1 kHz: nothing is heard here, so it plays at once.</summary>
+        public void Play(ulong delay) => isPlaying = true;
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;

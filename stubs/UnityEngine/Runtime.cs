@@ -64,6 +64,7 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability => EngineHost.InternetReachability;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+        public static string streamingAssetsPath => System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
     }
 
     public static class SystemInfo
@@ -88,7 +89,23 @@ namespace UnityEngine
     public static class Input
     {
         public static bool multiTouchEnabled { get; set; } = true;
+
+        static readonly Dictionary<KeyCode, int> downFrames = new Dictionary<KeyCode, int>();
+        static readonly Dictionary<KeyCode, int> upFrames = new Dictionary<KeyCode, int>();
+
+        /// <summary>The player presses and releases the key (e.g. the device's Back button, Escape): the next
+        /// frame sees it go down, the one after sees it come up.</summary>
+        public static void PressKey(KeyCode key)
+        {
+            downFrames[key] = Time.frameCount + 1;
+            upFrames[key] = Time.frameCount + 2;
+        }
+
+        public static bool GetKeyDown(KeyCode key) => downFrames.TryGetValue(key, out int frame) && frame == Time.frameCount;
+        public static bool GetKeyUp(KeyCode key) => upFrames.TryGetValue(key, out int frame) && frame == Time.frameCount;
     }
+
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class AudioListener
     {

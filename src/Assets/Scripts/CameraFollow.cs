@@ -1,11 +1,6 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using ABIPlugins;
 using DG.Tweening;
-using Stage;
-using Effect;
-using Sound;
-using Google4Unity;
 
 public class CameraFollow : MonoBehaviour {
 

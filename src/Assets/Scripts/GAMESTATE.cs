@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 public static class GAMESTATE
 {
@@ -43,6 +44,7 @@ public static class GAMESTATE
 	public const string FIRST_PLAY_CLAN = "FirstPlayClan";
 	public const string FIRST_PLAY_BOSSWORLD = "FirstPlayBossWorld";
 	public const string FIRST_PLAY_EVENT = "FirstPlayEvent";
+	public const string FIRST_PLAY_TOURNAMENT = "FirstPlayTournament";
 
 	// Sound names, as the clips are named under Resources/Sounds.
 	public const string SOUND_CLICK = "Click";
@@ -51,8 +53,18 @@ public static class GAMESTATE
 	public const string SOUND_DAILYTASK_SUCCESS = "DailytaskSuccess";
 	public const string SOUND_SHIPSWITCH = "Shipswitch";
 	public const string SOUND_SPIN = "Spin";
+	public const string SOUND_ENEMY_DIE = "EnemyDie";
+	public const string SOUND_TELEPORT = "Teleport";
+	public const string SOUND_EXPLOSE1 = "Explose1";
 	public const string MUSIC_MENU1 = "Menu1";
 	public const string MUSIC_MENU2 = "Menu2";
+	public const string MUSIC_GAMEPLAY1 = "Gameplay1";
+	public const string MUSIC_GAMEPLAY2 = "Gameplay2";
+	public const string MUSIC_GAMEPLAY3 = "Gameplay3";
+	public const string MUSIC_GAMEPLAY4 = "Gameplay4";
+	public const string MUSIC_BOSS_WORLD = "BossWorld";
+	public const string MUSIC_VICTORY2 = "Victory2";
+	public const string MUSIC_DEFEAT = "Defeat";
 
 	// The player as the game server knows them.
 	public static string user_id = string.Empty;
@@ -83,7 +95,22 @@ public static class GAMESTATE
 
 	public static BossWorldData bossWorld = new BossWorldData();
 
+	// The clan boss being fought: its health at the start and now, in parts.
+	public static ClanBossData clanBoss = new ClanBossData();
+
+	// The campaign level last lost; 0 once a level is won.
+	public static int lastLoseLevel;
+
 	public static List<string> firstTimeInitChat = new List<string>();
+
+	// How many times each ship (0 to 9) has dropped as a bonus in the level being played.
+	public static int[] turnDropSpaceShip = new int[10];
+
+	// Whether the game stands still under the dialog shown after a paid revive (DialogPauseAds).
+	public static bool isPauseAds;
+
+	// The help page of each campaign level (index level - 1), where the game's config gives one; empty: no help.
+	public static string[] Url = Enumerable.Repeat(string.Empty, SyncDataUtil.MAX_LEVEL).ToArray();
 
 	// The message the game server left for the player, shown by the home gift strip when IsMessage is 1.
 	public static int IsMessage;
@@ -110,4 +137,11 @@ public class BossWorldData
 	public long startHp;
 
 	public long currHp;
+}
+
+public class ClanBossData
+{
+	public long[] startHp = new long[0];
+
+	public long[] currHp = new long[0];
 }

@@ -21,4 +21,54 @@ public static class MGUtils
 		T component = go.GetComponent<T>();
 		return component != null ? component : go.AddComponent<T>();
 	}
+
+	/// <summary>A random value between min and max, with a random sign.</summary>
+	public static float GetRandomPosOrNeg(float min, float max)
+	{
+		float value = Random.Range(min, max);
+		return Random.value > 0.5f ? value : -value;
+	}
+
+	/// <summary>The angle in degrees around Z of the direction from 'from' to 'target' (0 along +X).</summary>
+	public static float Get2DRotationToward(Vector3 target, Vector3 from)
+	{
+		Vector3 dir = target - from;
+		return Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
+	}
+
+	public static bool HasParameter(this Animator animator, string paramName)
+	{
+		foreach (AnimatorControllerParameter param in animator.parameters)
+		{
+			if (param.name == paramName)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	public static void SetLocalPositionY(this Transform transform, float y)
+	{
+		Vector3 pos = transform.localPosition;
+		pos.y = y;
+		transform.localPosition = pos;
+	}
+
+	/// <summary>Puts the transform on its parent: zero local position and rotation, unit local scale, each if asked.</summary>
+	public static void ZeroToParent(this Transform transform, bool position, bool rotation = true, bool scale = true)
+	{
+		if (position)
+		{
+			transform.localPosition = Vector3.zero;
+		}
+		if (rotation)
+		{
+			transform.localRotation = Quaternion.identity;
+		}
+		if (scale)
+		{
+			transform.localScale = Vector3.one;
+		}
+	}
 }

@@ -15,6 +15,8 @@ namespace DG.Tweening
 
     public enum LoopType { Restart, Yoyo, Incremental }
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum PathType { Linear, CatmullRom }
+    public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
 
     public delegate T DOGetter<out T>();
     public delegate void DOSetter<in T>(T value);
@@ -180,6 +182,107 @@ namespace DG.Tweening
             Axis(target, () => target.position, v => target.position = v, 0, endValue, duration);
         public static Tweener DOMoveY(this Transform target, float endValue, float duration) =>
             Axis(target, () => target.position, v => target.position = v, 1, endValue, duration);
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration) =>
+            Axis(target, () => target.localPosition, v => target.localPosition = v, 1, endValue, duration);
+
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration) =>
+            Vector(target, () => target.position, v => target.position = v, endValue, duration);
+
+        // Shakes the local position about where it starts, vibrato times a second, by up to strength (less and less
+        // with fadeOut), back where it started at the end.
+        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10,
+            float randomness = 90f, bool snapping = false, bool fadeOut = true)
+        {
+            Vector3 start = default, offset = default;
+            int shake = -1;
+            float angle = UnityEngine.Random.Range(0f, 360f);
+            return DOTween.Add(new Tweener(() => start = target.localPosition, (t, loop) =>
+            {
+                if (t >= 1f) { target.localPosition = start; return; }
+                int now = (int)(t * duration * vibrato);
+                if (now != shake)
+                {
+                    shake = now;
+                    angle += 180f + UnityEngine.Random.Range(-randomness, randomness);
+                    float power = fadeOut ? strength * (1f - t) : strength;
+                    offset = new Vector3(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad), 0) * power;
+                    if (snapping) offset = new Vector3(Mathf.Round(offset.x), Mathf.Round(offset.y), 0);
+                }
+                target.localPosition = start + offset;
+            }), duration, target).SetEase(Ease.Linear);
+        }
+
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
+            Axis(target, () => target.localPosition, v => target.localPosition = v, 0, endValue, duration);
+
+        public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration)
+        {
+            Quaternion start = default;
+            return DOTween.Add(new Tweener(() => start = target.rotation,
+                (t, loop) => target.rotation = Quaternion.Slerp(start, endValue, t)), duration, target);
+        }
+
+        // Moves to endValue in numJumps arcs, each jumpPower high.
+        public static Tweener DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
+        {
+            Vector3 start = default;
+            return DOTween.Add(new Tweener(() => start = target.localPosition, (t, loop) =>
+            {
+                float f = t * numJumps % 1f;
+                target.localPosition = Vector3.LerpUnclamped(start, endValue, t) + Vector3.up * (jumpPower * 4f * f * (1f - f));
+            }), duration, target);
+        }
+
+        // Moves through the waypoints from where the target is, at an even speed; CatmullRom goes through them on a
+        // smooth curve (each segment measured in resolution steps). The path modes (how the target faces) are not applied.
+        public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear,
+            PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
+        {
+            Vector3[] waypoints = (Vector3[])path.Clone();
+            Vector3[] points = null;
+            float[] lengths = null;
+            return DOTween.Add(new Tweener(() =>
+            {
+                points = new Vector3[waypoints.Length + 1];
+                points[0] = target.position;
+                waypoints.CopyTo(points, 1);
+                lengths = new float[points.Length - 1];
+                int steps = pathType == PathType.CatmullRom ? Math.Max(resolution, 1) : 1;
+                for (int i = 0; i < lengths.Length; i++)
+                {
+                    Vector3 last = points[i];
+                    for (int k = 1; k <= steps; k++)
+                    {
+                        Vector3 next = PathPoint(points, i, (float)k / steps, pathType);
+                        lengths[i] += Vector3.Distance(last, next);
+                        last = next;
+                    }
+                }
+            }, (t, loop) =>
+            {
+                if (lengths.Length == 0) return;
+                float total = 0;
+                foreach (float l in lengths) total += l;
+                float at = t * total;
+                int i = 0;
+                while (i < lengths.Length - 1 && at > lengths[i])
+                {
+                    at -= lengths[i];
+                    i++;
+                }
+                target.position = PathPoint(points, i, lengths[i] > 0 ? Mathf.Clamp01(at / lengths[i]) : 1f, pathType);
+            }), duration, target);
+        }
+
+        static Vector3 PathPoint(Vector3[] points, int segment, float t, PathType pathType)
+        {
+            Vector3 p1 = points[segment], p2 = points[segment + 1];
+            if (pathType == PathType.Linear) return Vector3.LerpUnclamped(p1, p2, t);
+            Vector3 p0 = segment > 0 ? points[segment - 1] : p1;
+            Vector3 p3 = segment + 2 < points.Length ? points[segment + 2] : p2;
+            float t2 = t * t, t3 = t2 * t;
+            return 0.5f * (2f * p1 + (p2 - p0) * t + (2f * p0 - 5f * p1 + 4f * p2 - p3) * t2 + (3f * p1 - p0 - 3f * p2 + p3) * t3);
+        }
 
         static Tweener Vector(Transform target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration)
         {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using TordeFen;
 using Localization;
 
 public class UIDoubleGold : MonoBehaviour {
@@ -25,9 +24,9 @@ public class UIDoubleGold : MonoBehaviour {
 
     public void Show()
     {
-        if(TordeFen.CrossAdsManager.Instance.Config!=null)
+        if(ABIPlugins.CrossAdsManager.Instance.Config!=null)
         {
-            secondReset= TordeFen.CrossAdsManager.Instance.Config.timeDelayVideoDoubleGold;
+            secondReset= ABIPlugins.CrossAdsManager.Instance.Config.timeDelayVideoDoubleGold;
         }
         if(TSingleton<GameContext>.Instance.isTutorial)
         {
@@ -140,7 +139,7 @@ public class UIDoubleGold : MonoBehaviour {
 
     void ClickDoubleGold()
     {
-        SoundManager.instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+        SoundManager.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
         AnalysticManager.Instance.ClickDoubleGold();
         ItemManager.Instance.SetCountClickVideoReward();
         AnalysticManager.Instance.VideoPopupClick("DoubleGold"); 
@@ -150,7 +149,7 @@ public class UIDoubleGold : MonoBehaviour {
 
     void ClickBonusGold()
     {
-        SoundManager.instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+        SoundManager.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
         AnalysticManager.Instance.ClickBonus();
         ItemManager.Instance.SetCountClickVideoReward();
         TSingleton<AdmobManager>.Instance.ShowVideo(BonusGoldDone());

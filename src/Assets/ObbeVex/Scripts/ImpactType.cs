@@ -1,5 +1,6 @@
 // The kinds of hit effect.
 public enum ImpactType
 {
-	BulletImpact
+	BulletImpact,
+	DeadExplosion
 }

@@ -239,7 +239,7 @@ public partial class MGLoadBundle : MonoBehaviour {
 
 			if (DialogConfirm.Instance != null)
 			{
-				DialogConfirm.Instance.Show(TSingleton<Localization.LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_check_internet));
+				DialogConfirm.Instance.Show(TSingleton<Localization.LocalizationManager>.Instance.GetLocalizedValue(Localization.LocalizationKey.msg_check_internet));
 			}
 		}
 	}

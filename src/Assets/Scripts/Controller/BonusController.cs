@@ -1,10 +1,156 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// A bonus dropped in a level.
+// A bonus dropped in a level (from "Bonus" in the "Pools" pool): a ship (type 0 to 9), a gun level (10) or the super
+// power (11). It jumps out, falls, and gives itself to the player's ship it meets: another ship is taken with the gun
+// level kept, the ship already flown (or any ship in a random-ship PvP match) a gun level.
 public class BonusController : MonoBehaviour
 {
 	public const int MAX_SHIP = 10;
+	public const int TYPE_POWER = 10;
+	public const int TYPE_SUPER = 11;
+	// Seconds between two drops of one type of bonus, by enemies and by a boss.
+	public const float TIME_DROP_ENEMY = 5f;
+	public const float TIME_DROP_BOSS = 2f;
+	// The most times one ship drops in a level.
+	public const int MAX_TURN_DROP_SHIP = 3;
+	// Out of 100: how often a bonus is a gun level while the gun can still go up.
+	public const int PERCENT_POWER = 70;
+
+	private static readonly Dictionary<int, float> timeDrops = new Dictionary<int, float>();
+
+	public SpriteRenderer sprBonus;
+	public List<Sprite> listSprBonus;
+	public int type;
+
+	private Transform mTrans;
+	private Rigidbody2D rBody;
+	private float speed = 5f;
+	private Vector3 posJump;
+	private bool isTaken;
+
+	void Awake()
+	{
+		mTrans = transform;
+		rBody = GetComponent<Rigidbody2D>();
+	}
+
+	void OnEnable()
+	{
+		isTaken = false;
+		if (mTrans.position.x >= 2.7f)
+		{
+			posJump.Set(Random.Range(-0.2f, 0), 0.7f, 1f);
+		}
+		else if (mTrans.position.x <= -2.7f)
+		{
+			posJump.Set(Random.Range(0, 0.2f), 0.7f, 1f);
+		}
+		else
+		{
+			posJump.Set(Random.Range(-0.2f, 0.2f), 0.7f, 1f);
+		}
+		rBody.velocity = Vector2.zero;
+		rBody.AddForce(posJump * speed, ForceMode2D.Impulse);
+	}
+
+	void Update()
+	{
+		if (mTrans.position.y <= -10f)
+		{
+			PoolUtils.Despawn(mTrans);
+		}
+	}
+
+	void OnTriggerEnter2D(Collider2D col)
+	{
+		if (!isTaken && col.CompareTag("Player"))
+		{
+			Take();
+		}
+	}
+
+	public void SetType(int type)
+	{
+		this.type = type;
+		sprBonus.sprite = listSprBonus[type];
+	}
+
+	public void SuperPower()
+	{
+		SetType(TYPE_SUPER);
+	}
+
+	void Take()
+	{
+		isTaken = true;
+		Player player = Player.Instance;
+		PlayerController playerCtrl = PlayerController.Instance;
+		Singleton<SoundManager>.Instance.PlaySoundFx(GAMESTATE.SOUND_COIN);
+		player.SpawEffectTakeBonus();
+		if (type == TYPE_SUPER)
+		{
+			player.SuperPower();
+		}
+		else if (IsShip(type) && type != playerCtrl.typeBull && !playerCtrl.isRandomShipEnable)
+		{
+			playerCtrl.typeBull = type;
+			player.ChangePlayer(type);
+			playerCtrl.LevelBullUp(0);
+		}
+		else
+		{
+			playerCtrl.LevelBullUp(1);
+		}
+		if (SingletonGame<PowerController>.Instance != null)
+		{
+			SingletonGame<PowerController>.Instance.UpdateText();
+		}
+		PoolUtils.Despawn(mTrans);
+	}
+
+	// What an enemy of a player with that ship and gun level drops: a gun level while the gun can go up (most often),
+	// else one of the other ships the player owns; -1 for nothing.
+	public static int GetRandomType(int typeBull, int levelBull)
+	{
+		ShipType ship = new RandomBonusManager(GetUnlockedShips()).GetRandomShip(typeBull + 1);
+		if (levelBull < PlayerController.GetMaxLevel(typeBull) && (ship == ShipType.NoThing || Random.Range(0, 100) < PERCENT_POWER))
+		{
+			return TYPE_POWER;
+		}
+		if (ship == ShipType.NoThing)
+		{
+			return -1;
+		}
+		return (int)ship - 1;
+	}
+
+	// Whether a bonus of that type may drop now: not within a while of the last one of its type (a shorter while for a
+	// boss's drops), and a ship not more than MAX_TURN_DROP_SHIP times a level. A drop that may is counted.
+	public static bool IsDropBonusTimePass(int type, bool isEnemy = true)
+	{
+		float wait = isEnemy ? TIME_DROP_ENEMY : TIME_DROP_BOSS;
+		float last;
+		if (timeDrops.TryGetValue(type, out last) && Time.time >= last && Time.time < last + wait)
+		{
+			return false;
+		}
+		if (IsShip(type))
+		{
+			if (GAMESTATE.turnDropSpaceShip[type] >= MAX_TURN_DROP_SHIP)
+			{
+				return false;
+			}
+			GAMESTATE.turnDropSpaceShip[type]++;
+		}
+		timeDrops[type] = Time.time;
+		return true;
+	}
+
+	public static bool IsShip(int type)
+	{
+		return type >= 0 && type < MAX_SHIP;
+	}
 
 	// The ships (1 to MAX_SHIP) the player owns.
 	public static List<int> GetUnlockedShips()

@@ -352,7 +352,7 @@ public class MGBossController : MGBaseModule {
 
       foreach (AudioSource audioSource in audioSources)
       {
-        audioSource.outputAudioMixerGroup = SoundManager.instance.mixerGroupSFX;
+        audioSource.outputAudioMixerGroup = SoundManager.Instance.mixerGroupSFX;
         oriPitch[audioSource] = audioSource.pitch;
       }
     }

@@ -17,8 +17,8 @@ public class FBRemoteConfigManager : TSingleton<FBRemoteConfigManager>
 		{ RemoteConfigKey.show_ads_handler, string.Empty },
 		{ RemoteConfigKey.spend_users_gold_index, "1" },
 		{ RemoteConfigKey.not_spend_users_gold_index, "1" },
-		{ RemoteConfigKey.spend_users_get_crystal_percent, "10" },
-		{ RemoteConfigKey.not_spend_users_get_crystal_percent, "10" },
+		{ RemoteConfigKey.spend_users_get_crystal_percent, "0.1" },
+		{ RemoteConfigKey.not_spend_users_get_crystal_percent, "0.1" },
 		{ RemoteConfigKey.spend_users_get_crystal_downrate, "1" },
 		{ RemoteConfigKey.not_spend_users_get_crystal_downrate, "1" }
 	};
@@ -49,6 +49,12 @@ public class FBRemoteConfigManager : TSingleton<FBRemoteConfigManager>
 	public float GetFloatValue(RemoteConfigKey key)
 	{
 		return float.Parse(values[key], CultureInfo.InvariantCulture);
+	}
+
+	// Whether the player has bought something in the store: VIP points come only with purchases.
+	public bool IsSpendUserGroup()
+	{
+		return DecodeData.Get(GAMESTATE.VIP_POINT, 0) > 0;
 	}
 }
 

@@ -1,8 +1,14 @@
 using UnityEngine;
+using UnityEngine.Audio;
 
 // Plays the music and the sounds by name; the clips are under Resources/Sounds.
 public class SoundManager : Singleton<SoundManager>
 {
+	// The listener's volume while the game plays (the pause turns it down to 0).
+	public const float MAX_VOLUME = 1f;
+
+	public AudioMixerGroup mixerGroupSFX;
+
 	private AudioSource music;
 
 	private AudioSource soundUI;

@@ -5,6 +5,12 @@ public static class ITEM_TYPE
 
 	public const int Crystal = 2;
 
+	public const int NORMAL_BOX = 24;
+
+	public const int EPIC_BOX = 25;
+
+	public const int Ticket = 34;
+
 	public static string Name(int id)
 	{
 		switch (id)
@@ -13,6 +19,12 @@ public static class ITEM_TYPE
 			return "Gold";
 		case Crystal:
 			return "Crystal";
+		case NORMAL_BOX:
+			return "Normal chest";
+		case EPIC_BOX:
+			return "Epic chest";
+		case Ticket:
+			return "Ticket";
 		default:
 			return "Item " + id;
 		}

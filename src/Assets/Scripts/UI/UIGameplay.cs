@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
-using UnityEngine.Video;
 using ABIPlugins;
 using Localization;
 
@@ -300,7 +299,7 @@ public class UIGameplay : MonoBehaviour
             {
                 return;
             }
-            else if (GameManager.state == GameManager.State.Init)
+            else if (GameManager.state == GameManager.State.StartGame)
             {
                 return;
             }

@@ -39,14 +39,14 @@ public class MGShipSkinController : MonoBehaviour
         {
             if (index == skins.Length - 1)
             {
-                if ((IconPickUpgrade.instance.index <= 3 && index == 3) || (IconPickUpgrade.instance.index > 3 && index == 2))
+                if ((IconPickUpgrade.Instance.index <= 3 && index == 3) || (IconPickUpgrade.Instance.index > 3 && index == 2))
                 {
-                    IconPickUpgrade.instance.fxSkinShip.SetActive(true);
+                    IconPickUpgrade.Instance.fxSkinShip.SetActive(true);
                 }
             }
             else
             {
-                IconPickUpgrade.instance.fxSkinShip.SetActive(false);
+                IconPickUpgrade.Instance.fxSkinShip.SetActive(false);
             }
         }
 

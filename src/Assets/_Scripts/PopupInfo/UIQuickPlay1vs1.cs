@@ -223,7 +223,7 @@ public class UIQuickPlay1vs1 : SingletonPopup<UIQuickPlay1vs1>
 
 	public static int[] GetCreateRoomFilter()
 	{
-		float aliveMinCp = RoomManager.CalcCPRange();
+		float aliveMinCp = (float)RoomManager.CalcCPRange();
 		return RoomManager.CalcDevideCPRange(true, (int)aliveMinCp);
 	}
 

@@ -29,6 +29,17 @@ public class DungRequestBehaviour : Singleton<DungRequestBehaviour>
         return request;
     }
 
+    // The sum of the parts (a clan boss's health is kept in parts).
+    public long SumLongArray(long[] values)
+    {
+        long sum = 0;
+        foreach (long value in values)
+        {
+            sum += value;
+        }
+        return sum;
+    }
+
     // Opens the clan screen.
     public void InitClan()
     {

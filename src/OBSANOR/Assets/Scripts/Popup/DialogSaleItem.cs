@@ -16,6 +16,13 @@ namespace ABIPlugins
 			Show();
 		}
 
+		public void Show(int pack, bool isSale, Action onHidden)
+		{
+			this.pack = pack;
+			this.isSale = isSale;
+			Show(null, false, onHidden);
+		}
+
 		public void ShowRandom(Action onHidden, bool isSale = true)
 		{
 			pack = (int)ItemManager.showedPack;

@@ -10,5 +10,11 @@ namespace ABIPlugins
 			this.pack = pack;
 			Show();
 		}
+
+		public void Show(int pack, System.Action onHidden)
+		{
+			this.pack = pack;
+			Show(null, false, onHidden);
+		}
 	}
 }

@@ -10,5 +10,11 @@ namespace ABIPlugins
 			indexStartPack = index;
 			Show();
 		}
+
+		public void Show(int index, System.Action onHidden)
+		{
+			indexStartPack = index;
+			Show(null, false, onHidden);
+		}
 	}
 }

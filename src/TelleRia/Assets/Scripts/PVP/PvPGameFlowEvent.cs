@@ -8,11 +8,14 @@ public enum PvPGameFlowEvent
 	Disconnected
 }
 
-// What a scene tells PvPGameFlowHandler: the room's scene is ready, or the local player's data changed.
+// What a scene tells PvPGameFlowHandler: the room's scene is ready, the local player's data changed (in the room or
+// in the game), or the local player's ship died for good.
 public enum PvPSyncDataCode
 {
 	LoadRoomCompleted,
-	RoomDataChange
+	RoomDataChange,
+	GameDataChange,
+	Death
 }
 
 // Where the players' data changed.

@@ -1,17 +1,23 @@
 using System;
 using System.Collections;
 using System.Linq;
+using Localization;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 using Newtonsoft.Json;
 using UnityEngine;
 
-// Runs a PvP match's flow over Photon, from the waiting room to the game scene. Each player puts its data in its
+// Runs a PvP match's flow over Photon, from the waiting room to the game scene. A match starts with a quick play
+// (the first room not yet full among those named after the config and its room filters) or a room made with a code;
+// once in the Photon room, the waiting room's scene loads. Each player puts its data in its
 // Photon properties, and the room's scene part (PvPRoomMonoBehaviour) is shown the players as their data comes.
 // Once the room is full, the master client makes the level data and sends it to all; each player then counts down,
 // takes the bet and goes to the game scene. A player leaving before that stops the countdown.
 public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 {
 	public const int START_GAME_DELAY_SECONDS = 3;
+
+	// The scene of the waiting room (RoomManager).
+	public const string ROOM_SCENE = "PvPRoom";
 
 	private const string PLAYER_DATA_KEY = "pvpPlayerData";
 	private const byte SYNC_LEVEL_DATA_EVENT = 1;
@@ -21,7 +27,14 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 	private Action onLeftRoom;
 	private Coroutine startGameCountdown;
 
-	public PvPGameConfig Config { get; private set; }
+	// Entering a room: the quick-play room tried now (-1 for a room with a code), and the room of the last match,
+	// which a quick play for another opponent passes over.
+	private bool isEnteringRoom;
+	private int quickRoomIndex = -1;
+	private string enteringRoomName;
+	private string lastRoomName;
+
+	public PvPGameConfig Config { get; private set; } = new PvPGameConfig();
 
 	public PVPController PVPController { get; } = new PVPController();
 
@@ -44,7 +57,8 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 	}
 
 	// LoadRoomCompleted: the room's scene is ready, and the local player's data (from the room) goes to the Photon
-	// room, now or when joined. RoomDataChange: the local player's changed data goes to the room.
+	// room, now or when joined. RoomDataChange, GameDataChange: the local player's changed data goes to the room.
+	// Death: the local player is marked defeated in the room.
 	public void FireGameEvent(PvPSyncDataCode code, PvPPlayerData playerData = null)
 	{
 		switch (code)
@@ -59,9 +73,88 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 			}
 			break;
 		case PvPSyncDataCode.RoomDataChange:
+		case PvPSyncDataCode.GameDataChange:
 			SendLocalPlayerData(playerData);
 			break;
+		case PvPSyncDataCode.Death:
+			PvPGameManager.playerData.isDefeat = true;
+			SendLocalPlayerData(PvPGameManager.playerData);
+			break;
 		}
+	}
+
+	// Finds a match for the config: the first quick-play room for its mode, bet and room filters that is not full.
+	public void QuickPlay(PvPGameConfig config)
+	{
+		Config = config;
+		EnterQuickRoom(0);
+	}
+
+	// Makes the private room of the config's code (its password), which friends join with the code.
+	public void CreateRoomWithCode(PvPGameConfig config)
+	{
+		Config = config;
+		quickRoomIndex = -1;
+		ConnectThenJoin("Code_" + config.password);
+	}
+
+	// After a match: the same room again, to meet the same opponents.
+	public void Replay()
+	{
+		string room = lastRoomName;
+		int index = quickRoomIndex;
+		LeaveRoom(() =>
+		{
+			quickRoomIndex = index;
+			ConnectThenJoin(room);
+		});
+	}
+
+	// After a match: a quick play with the config (its room filters as they are now) for another opponent.
+	public void QuickPlayOther()
+	{
+		LeaveRoom(() =>
+		{
+			EnterQuickRoom(0);
+		});
+	}
+
+	private void EnterQuickRoom(int index)
+	{
+		quickRoomIndex = index;
+		string room = QuickRoomName(Config, index);
+		if (room == lastRoomName)
+		{
+			EnterQuickRoom(index + 1);
+			return;
+		}
+		ConnectThenJoin(room);
+	}
+
+	private static string QuickRoomName(PvPGameConfig config, int index)
+	{
+		return "Quick_" + config.pvpType + "_" + config.betType + "_" + config.bet + "_" + string.Join("-", config.roomFilters) + "_" + index;
+	}
+
+	private void ConnectThenJoin(string roomName)
+	{
+		isEnteringRoom = true;
+		enteringRoomName = roomName;
+		if (PhotonNetwork.connected)
+		{
+			JoinEnteringRoom();
+		}
+		else
+		{
+			PhotonNetwork.ConnectUsingSettings(Application.version);
+		}
+	}
+
+	private void JoinEnteringRoom()
+	{
+		RoomOptions options = new RoomOptions();
+		options.MaxPlayers = (byte)Config.maxPlayer;
+		PhotonNetwork.JoinOrCreateRoom(enteringRoomName, options, TypedLobby.Default);
 	}
 
 	// Leaves the Photon room, if in one; onLeft runs once it has left.
@@ -158,7 +251,8 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 
 	private IEnumerator StartGameCountdown()
 	{
-		for (int remainSeconds = START_GAME_DELAY_SECONDS; remainSeconds > 0; remainSeconds--)
+		int delay = Config.startDelaySeconds > 0 ? Config.startDelaySeconds : START_GAME_DELAY_SECONDS;
+		for (int remainSeconds = delay; remainSeconds > 0; remainSeconds--)
 		{
 			PvPRoomMonoBehaviour counting = CurrentRoom;
 			if (counting != null)
@@ -195,9 +289,32 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 
 	// Photon's callbacks.
 
+	private void OnConnectedToMaster()
+	{
+		if (isEnteringRoom)
+		{
+			JoinEnteringRoom();
+		}
+	}
+
+	private void OnFailedToConnectToPhoton(DisconnectCause cause)
+	{
+		if (isEnteringRoom)
+		{
+			isEnteringRoom = false;
+			SingletonPopup<DialogConfirm>.Instance.Show(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_check_internet));
+		}
+	}
+
 	private void OnJoinedRoom()
 	{
 		RefreshPlayers();
+		if (isEnteringRoom)
+		{
+			isEnteringRoom = false;
+			lastRoomName = enteringRoomName;
+			WaitScene.Instance.LoadScene(ROOM_SCENE);
+		}
 	}
 
 	private void OnPhotonPlayerConnected(PhotonPlayer player)
@@ -227,6 +344,17 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 
 	private void OnPhotonJoinRoomFailed(object[] codeAndMsg)
 	{
+		if (isEnteringRoom)
+		{
+			if (quickRoomIndex >= 0)
+			{
+				EnterQuickRoom(quickRoomIndex + 1);
+				return;
+			}
+			isEnteringRoom = false;
+			SingletonPopup<DialogConfirm>.Instance.Show(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_join_room_failed));
+			return;
+		}
 		PvPRoomMonoBehaviour room = CurrentRoom;
 		if (isRoomLoaded && room != null)
 		{

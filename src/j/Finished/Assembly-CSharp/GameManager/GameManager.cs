@@ -1,11 +1,8 @@
 using ABIPlugins;
 using DG.Tweening;
-using DRCore.Bundle;
 using Firebase.Analytics;
 using Localization;
 using Newtonsoft.Json.Linq;
-using NClient;
-using NClient.Core.Client;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -521,7 +518,7 @@ public class GameManager : PvPGameMonoBehaviour
             Time.timeScale = 1f;
             ItemManager.isPause = false;
             AudioListener.volume = SoundManager.MAX_VOLUME;
-            ABIPlugins.SingletonPopup<UIPause>.Instance.Hide(() => { OnTournamentEvent(tstate); });
+            SingletonPopup<UIPause>.Instance.Hide(() => { OnTournamentEvent(tstate); });
             return;
         }
 
@@ -537,7 +534,7 @@ public class GameManager : PvPGameMonoBehaviour
                     PlayerController.Instance.gameObject.SetActive(false);
                     showEndTournament = true;
 
-                    ABIPlugins.SingletonPopup<DialogConfirm>.Instance.Show(endTournamentMesage, null, () => { Singleton<WaitScene>.Instance.LoadScene("Tournament"); },
+                    SingletonPopup<DialogConfirm>.Instance.Show(endTournamentMesage, null, () => { Singleton<WaitScene>.Instance.LoadScene("Tournament"); },
                     string.Empty);
                 }
             }
@@ -547,7 +544,7 @@ public class GameManager : PvPGameMonoBehaviour
                 {
                     UIGameplay.instance.HideSaveMe();
                     showEndTournament = true;
-                    ABIPlugins.SingletonPopup<DialogConfirm>.Instance.Show(endTournamentMesage,
+                    SingletonPopup<DialogConfirm>.Instance.Show(endTournamentMesage,
                                                                 null,
                                                                 () => { Singleton<WaitScene>.Instance.LoadScene("Tournament"); },
                                                                 string.Empty);
@@ -557,7 +554,7 @@ public class GameManager : PvPGameMonoBehaviour
                 {
                     UIGameplay.instance.dialogEndless.SetActive(false);
                     showEndTournament = true;
-                    ABIPlugins.SingletonPopup<DialogConfirm>.Instance.Show(endTournamentMesage,
+                    SingletonPopup<DialogConfirm>.Instance.Show(endTournamentMesage,
                                                                 null,
                                                                 () => { Singleton<WaitScene>.Instance.LoadScene("Tournament"); },
                                                                 string.Empty);

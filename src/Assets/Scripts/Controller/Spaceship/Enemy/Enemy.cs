@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using DG.Tweening;
 using System;
-using MobileGame;
 
 public class Enemy : MonoBehaviour
 {
@@ -421,7 +420,7 @@ public class Enemy : MonoBehaviour
         mAnimatior.SetInteger("state", 2);
         mAnimatior.SetBool("isHide", true);
         yield return new WaitForSeconds(1);
-        SoundManager.instance.PlaySoundFx(GAMESTATE.SOUND_TELEPORT);
+        SoundManager.Instance.PlaySoundFx(GAMESTATE.SOUND_TELEPORT);
         BulletController.SpawnImpact("FxEnemyTele", mTransform.position, Quaternion.identity, ImpactType.BulletImpact);
         boxCollider.enabled = false;
         newPosTele.Set(UnityEngine.Random.Range(-3f, 3f), UnityEngine.Random.Range(-2f, -6f), 0);
@@ -435,7 +434,7 @@ public class Enemy : MonoBehaviour
         PoolUtils.Spawn("FxNotiTele", newPosTele, Quaternion.identity);
         yield return new WaitForSeconds(1f);
         boxCollider.enabled = true;
-        SoundManager.instance.PlaySoundFx(GAMESTATE.SOUND_TELEPORT);
+        SoundManager.Instance.PlaySoundFx(GAMESTATE.SOUND_TELEPORT);
         BulletController.SpawnImpact("FxEnemyTele", newPosTele, Quaternion.identity, ImpactType.BulletImpact);
         mTransform.position = newPosTele;
         mAnimatior.SetBool("isShow", true);

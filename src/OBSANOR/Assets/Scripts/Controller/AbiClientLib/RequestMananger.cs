@@ -10,6 +10,16 @@ namespace AbiClientLib
 
         public ReadPvPRandomInfoBehaviour ReadPvPRandomInfoBehaviour;
 
+        public PvPRandomTrafficBehaviour PvPRandomTrafficBehaviour;
+
+        public PvPBalanceTrafficBehaviour PvPBalanceTrafficBehaviour1Vs1;
+
+        public PvPBalanceTrafficBehaviour PvPBalanceTrafficBehaviour1Vs3;
+
+        public PvPBalanceTrafficBehaviour PvPBalanceTrafficBehaviour2Vs2;
+
+        public ValidateBeforePlayBehaviour ValidateBeforePlayBehaviour;
+
         public PlayTournament PlayTournament = new PlayTournament();
 
         public UpdateTopTournament UpdateTopTournament = new UpdateTopTournament();
@@ -30,6 +40,17 @@ namespace AbiClientLib
             {
                 ReadPvPRandomInfoBehaviour = gameObject.AddComponent<ReadPvPRandomInfoBehaviour>();
             }
+            PvPRandomTrafficBehaviour = gameObject.AddComponent<PvPRandomTrafficBehaviour>();
+            PvPBalanceTrafficBehaviour1Vs1 = gameObject.AddComponent<PvPBalanceTrafficBehaviour>();
+            PvPBalanceTrafficBehaviour1Vs3 = gameObject.AddComponent<PvPBalanceTrafficBehaviour>();
+            PvPBalanceTrafficBehaviour2Vs2 = gameObject.AddComponent<PvPBalanceTrafficBehaviour>();
+            ValidateBeforePlayBehaviour = gameObject.AddComponent<ValidateBeforePlayBehaviour>();
+        }
+
+        // Asks the server whether the player may play a private PvP match now: result gets the answer.
+        public static void ValidateBeforePlay(Action<bool> result)
+        {
+            Singleton<RequestMananger>.Instance.ValidateBeforePlayBehaviour.Request(result);
         }
     }
 }

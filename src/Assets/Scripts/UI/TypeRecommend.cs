@@ -1,0 +1,5 @@
+// What UIRecommnedGun recommends.
+public enum TypeRecommend
+{
+    SHIP
+}

@@ -1,0 +1,51 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+// The popup before a level is played again: Play starts it (an endless run from its first wave), Close goes back to
+// the level choice.
+public class UICustomItem : SingletonPopup<UICustomItem>
+{
+    public Button btnPlay;
+    public Button btnClose;
+
+    public bool endless;
+
+    void Start()
+    {
+        btnPlay.onClick.AddListener(ClickPlay);
+        btnClose.onClick.AddListener(ClickClose);
+    }
+
+    public void Show(bool endless)
+    {
+        this.endless = endless;
+        Show(null, true);
+    }
+
+    void ClickPlay()
+    {
+        SoundManager.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+        Hide(() =>
+        {
+            GameManager.relifeInlevel = false;
+            if (endless)
+            {
+                PlayerPrefs.SetInt("SaveGameNew", 0);
+                WaitScene.Instance.LoadScene("LoadingEndLess");
+            }
+            else
+            {
+                WaitScene.Instance.LoadScene("Loading");
+            }
+        });
+    }
+
+    void ClickClose()
+    {
+        SoundManager.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+        Hide(() =>
+        {
+            WaitScene.Instance.LoadScene(endless ? "EndLessChose" : "ChoseLevel");
+        });
+    }
+}
