@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     public static void Register()
     {
@@ -14,8 +14,11 @@ public static class Scenes
         EngineHost.RegisterScene("DailyTask", DailyTask);
         EngineHost.RegisterScene("Card", Card);
         EngineHost.RegisterScene("Upgrade", Upgrade);
+        EngineHost.RegisterScene("Loading", Loading);
+        GameplayPrefabs();
         // Scenes the joined scripts load, not built yet.
-        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Vip", "EndLessChose", "EndlessChose", "NewLeaderBoard" })
+        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Vip", "EndLessChose", "EndlessChose", "NewLeaderBoard",
+            "Event", "LoadingBoss", "LoadingEndLess", "BossWorldLoopy", "PvPRoom" })
             EngineHost.RegisterScene(name, () => { });
     }
 
@@ -25,6 +28,7 @@ public static class Scenes
         new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
         if (Object.FindObjectOfType<ItemManager>() != null) return;
         new GameObject("LoadDataJson").AddComponent<LoadDataJson>();
+        new GameObject("LoadLevelDesign").AddComponent<LoadLevelDesign>();
         new GameObject("ItemManager").AddComponent<ItemManager>();
         new GameObject("DailyQuestManager").AddComponent<DailyQuestManager>();
         new GameObject("AdmobManager").AddComponent<AdmobManager>();

@@ -1,0 +1,181 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class GameplayTests : SceneTest
+{
+    // Loads the campaign level as the level choice does, and runs its first frames.
+    static void Play(int level = 1)
+    {
+        GameManager.levelScene = level;
+        GameManager.difficultLevelCampaign = 0;
+        Random.InitState(7);
+        SceneManager.LoadScene("Loading");
+        EngineHost.Run(0.1f);
+    }
+
+    static Enemy[] Enemies() => Object.FindObjectsOfType<Enemy>();
+
+    // Clears each wave as it comes (as a player's shots would) until the last is cleared and the level is won.
+    static void WinLevel()
+    {
+        for (int i = 0; i < 200 && GameManager.state != GameManager.State.WaitWin; i++)
+        {
+            EngineHost.Run(0.5f);
+            foreach (Enemy enemy in Enemies()) enemy.TakeDame(100000);
+        }
+        EngineHost.Run(4.5f);
+        Assert.Equal(GameManager.State.Win, GameManager.state);
+    }
+
+    // An enemy bullet falls onto the player's ship.
+    static void HitPlayer()
+    {
+        Vector3 above = Player.Instance.transform.position + Vector3.up;
+        PoolUtils.Spawn<EBull>("BullEnemy", above, Quaternion.identity).speed = 5f;
+        EngineHost.Run(0.5f);
+    }
+
+    [Fact]
+    public void ACampaignLevelIsPlayedThroughAndWon()
+    {
+        PlayerPrefs.SetInt("x2Gold", 1);
+        Play();
+        int gold = DecodeData.Get(GAMESTATE.GOLD, 0);
+        Assert.NotNull(SingletonGame<LevelManager>.Instance);
+        Assert.Equal(10, SingletonGame<LevelManager>.Instance.GetNumOfWave());
+        EngineHost.Run(1f);
+        Assert.NotEmpty(Object.FindObjectsOfType<BulletController>());
+
+        // The first wave flies in; the ship's stream takes the ships in front of it, the others open fire.
+        EngineHost.Run(4f);
+        Assert.Equal(1, SingletonGame<LevelManager>.Instance.GetWave());
+        Assert.Equal(2, SpawnEnemy.count);
+        EngineHost.Run(1.5f);
+        Assert.NotEmpty(Object.FindObjectsOfType<EBull>());
+
+        // Under a ship, the bullets take its HP, then kill it: it counts, and it drops a bonus.
+        Enemy target = Enemies().OrderBy(e => e.transform.position.x).First();
+        target.percentBonus = 100;
+        float hp = target.health;
+        int kills = AchivermentManager.coutChickenKill;
+        Player.Instance.transform.position = new Vector3(target.transform.position.x, -1, 0);
+        for (int i = 0; i < 60 && target.health == hp; i++) EngineHost.Frame();
+        Assert.Equal(hp - PlayerController.Instance.GetDamage(), target.health);
+        for (int i = 0; i < 60 && target.gameObject.activeSelf; i++) EngineHost.Frame();
+        Assert.Equal((1, kills + 1), (SpawnEnemy.count, AchivermentManager.coutChickenKill));
+        Assert.Contains(Object.FindObjectsOfType<BonusController>(), b => Vector3.Distance(b.transform.position, target.transform.position) < 0.5f);
+        Player.Instance.transform.position = new Vector3(0, -4, 0);
+
+        WinLevel();
+        UIEndgameController win = UIGameplay.instance.dialogWin.GetComponent<UIEndgameController>();
+        Assert.True(UIGameplay.instance.dialogWin.activeSelf);
+        Assert.Equal(TimeController.Instance.timebonus.ToString(), win.txtTime.text);
+        Assert.True(TimeController.Instance.timebonus > 20);
+        Assert.Equal(("700", "350", "Level 1"), (win.txtGold.text, win.txtTotalGold.text, win.txtLevel.text));
+        Assert.Equal(gold + 700, DecodeData.Get(GAMESTATE.GOLD, 0));
+        EngineHost.Run(3.5f);
+        Assert.Equal("700", win.txtTotalGold.text);
+        Assert.Equal(1, DecodeData.Get(GAMESTATE.PASS_CAMPAIGN + 1, 0));
+        Assert.True(ItemManager.isPassCampaign);
+    }
+
+    [Fact]
+    public void TheShipIsLostThenRevivedForGoldOrCrystalOrTheRunEndsWithPartialGold()
+    {
+        DecodeData.Set(GAMESTATE.VIP, 5);
+        DecodeData.Set(GAMESTATE.GOLD, 5000);
+        DecodeData.Set(GAMESTATE.CRYSTAl, 3);
+        Play();
+        EngineHost.Run(4.5f);
+        foreach (Enemy enemy in Enemies()) enemy.TakeDame(100000);
+        EngineHost.Run(2f);
+        Assert.Equal(2, SingletonGame<LevelManager>.Instance.GetWave());
+
+        HitPlayer();
+        Assert.False(Player.Instance.gameObject.activeSelf);
+        Assert.True(UIGameplay.instance.dialogSaveMe.activeSelf);
+        Assert.Equal("2,000", UISaveMe.instance.txtGoldCost.text);
+        Commands.Run("click BtnRelifeGold");
+        Assert.Equal((3000, 0f), (DecodeData.Get(GAMESTATE.GOLD, 0), Time.timeScale));
+        EngineHost.Run(0.5f);
+        Commands.Run("click BtnContinue");
+        Assert.Equal((GameManager.State.Playing, 1f), (GameManager.state, Time.timeScale));
+        Assert.True(Player.Instance.gameObject.activeSelf);
+
+        EngineHost.Run(3.5f);
+        HitPlayer();
+        Assert.True(UIGameplay.instance.dialogSaveMe.activeSelf);
+        Commands.Run("click BtnRelifeCrystal");
+        EngineHost.Run(0.5f);
+        Commands.Run("click BtnContinue");
+        Assert.Equal((2, GameManager.State.Playing), (DecodeData.Get(GAMESTATE.CRYSTAl, 0), GameManager.state));
+
+        EngineHost.Run(3.5f);
+        HitPlayer();
+        Commands.Run("click BtnSkip");
+        Assert.True(UIGameplay.instance.dialogLose.activeSelf);
+        Assert.Equal("3", UIGameplay.instance.dialogLose.GetComponent<UIEndgameController>().txtGold.text);
+        Assert.Equal(3003, DecodeData.Get(GAMESTATE.GOLD, 0));
+    }
+
+    [Fact]
+    public void PauseStopsTimeAndResumeRestartsIt()
+    {
+        Play();
+        EngineHost.Run(3f);
+        Commands.Run("click BtnPause");
+        Assert.True(UIPause.Instance.gameObject.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+        int played = TimeController.Instance.timebonus;
+        Vector3 ship = Enemies().First().transform.position;
+        EngineHost.Run(2f);
+        Assert.Equal((played, ship), (TimeController.Instance.timebonus, Enemies().First().transform.position));
+
+        Commands.Run("click BtnResume");
+        Assert.False(UIPause.Instance.gameObject.activeSelf);
+        Assert.Equal(1f, Time.timeScale);
+        EngineHost.Run(2f);
+        Assert.Equal(played + 2, TimeController.Instance.timebonus);
+    }
+
+    [Fact]
+    public void TheEndScreenButtonsLoadReplayNextLevelAndHome()
+    {
+        Play();
+        WinLevel();
+        Commands.Run("click BtnReplayWin");
+        EngineHost.Run(0.5f);
+        Assert.True(UICustomItem.Instance.gameObject.activeSelf);
+        Commands.Run("click BtnPlay");
+        EngineHost.Run(0.1f);
+        Assert.Equal(("Loading", 1), (SceneManager.GetActiveScene().name, GameManager.levelScene));
+        Assert.False(UIGameplay.instance.dialogWin.activeSelf);
+
+        WinLevel();
+        Commands.Run("click BtnNext");
+        EngineHost.Run(0.1f);
+        Assert.Equal(("ChoseLevel", 2), (SceneManager.GetActiveScene().name, GameManager.levelScene));
+
+        Play(2);
+        WinLevel();
+        Commands.Run("click BtnHome");
+        EngineHost.Run(0.1f);
+        Assert.Equal("Home", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void APowerBonusRaisesTheGunLevelThePowerHudShows()
+    {
+        Play();
+        EngineHost.Run(1f);
+        Assert.Equal("Power 1", SingletonGame<PowerController>.Instance.mesh.text);
+        BonusController bonus = PoolUtils.Spawn<BonusController>("Bonus", Player.Instance.transform.position, Quaternion.identity);
+        bonus.SetType(BonusController.TYPE_POWER);
+        EngineHost.Run(0.1f);
+        Assert.False(bonus.gameObject.activeSelf);
+        Assert.Equal(1, PlayerController.Instance.levelBull);
+        Assert.Equal("Power 2", SingletonGame<PowerController>.Instance.mesh.text);
+    }
+}
