@@ -41,9 +41,17 @@ public static class Commands
         GameObject target = GameObject.Find(name);
         Button button = target?.GetComponent<Button>();
         Collider2D collider = target?.GetComponent<Collider2D>();
-        if (button != null) button.OnPointerClick(null);
-        else if (collider != null && collider.enabled) target.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
-        else Console.WriteLine($"No button named {name}");
+        try
+        {
+            if (button != null) button.OnPointerClick(null);
+            else if (collider != null && collider.enabled) target.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+            else Console.WriteLine($"No button named {name}");
+        }
+        catch (Exception e)
+        {
+            // As Unity's event system does, a script's exception is logged and the game goes on.
+            Debug.LogException(e);
+        }
     }
 
     static void Call(string type, string method, string[] args)

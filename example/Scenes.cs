@@ -81,7 +81,7 @@ public static partial class Scenes
         buy.images = new GameObject("Image").AddComponent<ImageChange>();
         buy.images.transform.SetParent(buy.transform, false);
         buy.images.gameObject.AddComponent<SpriteRenderer>();
-        buy.images.listSprite = new[] { new Sprite(), new Sprite(), new Sprite(), new Sprite() };
+        buy.images.listSprite = Sprites(16).ToArray();
         buy.goldText = new GameObject("TextGold").AddComponent<TextMesh>();
         buy.goldText.transform.SetParent(buy.transform, false);
 

@@ -63,6 +63,8 @@ namespace UnityEngine.UI
 
     public class Text : MaskableGraphic
     {
+        public int fontSize { get; set; } = 14;
+        public int resizeTextMaxSize { get; set; } = 40;
         string value = "";
         public string text { get => value; set => this.value = value ?? ""; }
     }

@@ -41,7 +41,7 @@ public class UIPopupSpecialDrone : SingletonPopup<UIPopupSpecialDrone>
 
     private void HidePopup()
     {
-        SoundManager.instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+        SoundManager.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
         Hide();
 
     }
@@ -151,7 +151,7 @@ public class UIPopupSpecialDrone : SingletonPopup<UIPopupSpecialDrone>
 
     public void ClickSelectMode(int index)
     {
-        SoundManager.instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+        SoundManager.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
         for (int i = 0; i < selectState.Length;i++)
         {
             selectState[i].SetActive(false);
@@ -165,7 +165,7 @@ public class UIPopupSpecialDrone : SingletonPopup<UIPopupSpecialDrone>
 
     private void ClickStart()
     {
-        SoundManager.instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+        SoundManager.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
         if (!disableDrone.activeInHierarchy) 
         {
             if(CheckRequireSkin())

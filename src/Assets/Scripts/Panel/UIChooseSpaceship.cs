@@ -1,4 +1,5 @@
 using ABIPlugins;
+using UIDialogBuyItem = DialogBuyItem;
 using Localization;
 using UnityEngine;
 using UnityEngine.UI;

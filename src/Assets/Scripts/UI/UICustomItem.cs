@@ -10,6 +10,11 @@ public class UICustomItem : SingletonPopup<UICustomItem>
 
     public bool endless;
 
+    // The support ship chosen for the level (0: none) and the mark that one is chosen.
+    public Image imgSpaceship;
+    public Sprite[] sprSpaceship;
+    public GameObject objChosen;
+
     void Start()
     {
         btnPlay.onClick.AddListener(ClickPlay);
@@ -20,6 +25,12 @@ public class UICustomItem : SingletonPopup<UICustomItem>
     {
         this.endless = endless;
         Show(null, true);
+    }
+
+    public void ChangeImageSpaceship(int ship, bool isChosen)
+    {
+        imgSpaceship.sprite = sprSpaceship[ship];
+        objChosen.SetActive(isChosen);
     }
 
     void ClickPlay()
