@@ -16,6 +16,7 @@ public static partial class Scenes
         EngineHost.RegisterScene("Upgrade", Upgrade);
         EngineHost.RegisterScene("Loading", Loading);
         GameplayPrefabs();
+        RegisterClan();
         // Scenes the joined scripts load, not built yet.
         foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Vip", "EndLessChose", "EndlessChose", "NewLeaderBoard",
             "Event", "LoadingBoss", "LoadingEndLess", "BossWorldLoopy", "PvPRoom" })

@@ -23,6 +23,7 @@ namespace GameServer
         Thread loop;
 
         public ClanPoints ClanPoints { get; } = new ClanPoints();
+        public Clans Clans { get; }
         public VersionCheck VersionCheck { get; } = new VersionCheck();
         public PvPRandomSchedule PvPRandom { get; } = new PvPRandomSchedule();
         public Leaderboard Leaderboard { get; } = new Leaderboard();
@@ -39,7 +40,26 @@ namespace GameServer
 
         Server()
         {
-            routes["/clan/ContributeClanPoint"] = ClanPoints.Contribute;
+            Clans = new Clans(ClanPoints);
+            routes["/clan/ContributeClanPoint"] = Clans.Contribute;
+            routes["/clan/CreateClan"] = Clans.Create;
+            routes["/clan/ReadClanInfo"] = Clans.Read;
+            routes["/clan/ReadFullClanInfo"] = Clans.ReadFull;
+            routes["/clan/EditClan"] = Clans.Edit;
+            routes["/clan/ExpandClanSize"] = Clans.Expand;
+            routes["/clan/DeleteClan"] = Clans.Delete;
+            routes["/clan/LeaveClan"] = Clans.Leave;
+            routes["/clan/KickMember"] = Clans.Kick;
+            routes["/clan/FetchRandomClan"] = Clans.FetchRandom;
+            routes["/clan/SendJoinClan"] = Clans.SendJoin;
+            routes["/clan/ApproveJoinClan"] = Clans.ApproveJoin;
+            routes["/clan/FetchJoinClan"] = Clans.FetchJoin;
+            routes["/clan/FetchSentJoinClan"] = Clans.FetchSentJoin;
+            routes["/clan/DonateClan"] = Clans.Donate;
+            routes["/clan/ConsumeClanGold"] = Clans.Consume;
+            routes["/clan/AskClanAid"] = Clans.AskAid;
+            routes["/clan/AcceptClanAid"] = Clans.AcceptAid;
+            routes["/clan/GetClanAidInfo"] = Clans.AidInfo;
             routes["/CheckVersionUpdate"] = VersionCheck.Check;
             routes["/ReadPvPRandomInfo"] = PvPRandom.Read;
             routes["/UpdateLeaderBoardUser"] = Leaderboard.Update;

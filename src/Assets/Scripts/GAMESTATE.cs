@@ -98,6 +98,22 @@ public static class GAMESTATE
 	// The clan boss being fought: its health at the start and now, in parts.
 	public static ClanBossData clanBoss = new ClanBossData();
 
+	// The player's clan as the clan server last told it (ReadClanInfor): empty when in none.
+	public static Clan.ClanInfo clanInfo = new Clan.ClanInfo();
+
+	public static Clan.MemberInfo memberInfo = new Clan.MemberInfo();
+
+	public static string idLeader = string.Empty;
+
+	public static string nameLeader = string.Empty;
+
+	public static int rankClan;
+
+	// The clan gold the next growth of the clan costs.
+	public static int expandCost;
+
+	public static Clan.ClanPvPMatch clanPvPMatch = new Clan.ClanPvPMatch();
+
 	// The campaign level last lost; 0 once a level is won.
 	public static int lastLoseLevel;
 

@@ -61,6 +61,82 @@ public class DungRequestBehaviour : Singleton<DungRequestBehaviour>
         });
     }
 
+    // The clan screen's requests to the clan server.
+    public static CreatClan mCreatClan
+    {
+        get { return Instance.GetRequest<CreatClan>(); }
+    }
+
+    public static ReadClanInfor mReadClanInfor
+    {
+        get { return Instance.GetRequest<ReadClanInfor>(); }
+    }
+
+    public static ReadFullClanInfor mReadFullClanInfor
+    {
+        get { return Instance.GetRequest<ReadFullClanInfor>(); }
+    }
+
+    public static EditClan mEditClan
+    {
+        get { return Instance.GetRequest<EditClan>(); }
+    }
+
+    public static ExpandClan mExpandClan
+    {
+        get { return Instance.GetRequest<ExpandClan>(); }
+    }
+
+    public static DeleteClan mDeleteClan
+    {
+        get { return Instance.GetRequest<DeleteClan>(); }
+    }
+
+    public static LeaveClan mLeaveClan
+    {
+        get { return Instance.GetRequest<LeaveClan>(); }
+    }
+
+    public static KichMember mKichMember
+    {
+        get { return Instance.GetRequest<KichMember>(); }
+    }
+
+    public static FetchRandomClan mFetchRandomClan
+    {
+        get { return Instance.GetRequest<FetchRandomClan>(); }
+    }
+
+    public static FetchJoinClan mFetchJoinClan
+    {
+        get { return Instance.GetRequest<FetchJoinClan>(); }
+    }
+
+    public static FethSentJoinClan mFethSentJoinClan
+    {
+        get { return Instance.GetRequest<FethSentJoinClan>(); }
+    }
+
+    public static DonateClan mDonateClan
+    {
+        get { return Instance.GetRequest<DonateClan>(); }
+    }
+
+    public static ConsumeClanGold mConsumeClanGold
+    {
+        get { return Instance.GetRequest<ConsumeClanGold>(); }
+    }
+
+    public static AskClanAid mAskClanAid
+    {
+        get { return Instance.GetRequest<AskClanAid>(); }
+    }
+
+    public static GetClanAidInfo mGetClanAidInfo
+    {
+        get { return Instance.GetRequest<GetClanAidInfo>(); }
+    }
+
     public string ConverClanSttToString(ClanStt stt)
     {
         switch (stt)
@@ -69,8 +145,43 @@ public class DungRequestBehaviour : Singleton<DungRequestBehaviour>
                 return "Done";
             case ClanStt.NotInClan:
                 return "You are not in a clan";
+            case ClanStt.AlreadyInClan:
+                return "You are already in a clan";
+            case ClanStt.ClanNotFound:
+                return "This clan no longer exists";
+            case ClanStt.ClanNameExisted:
+                return "This clan name is taken";
+            case ClanStt.NotLeader:
+                return "Only the clan leader can do this";
+            case ClanStt.MemberNotFound:
+                return "This player is not in your clan";
+            case ClanStt.LeaderCannotLeave:
+                return "The leader cannot leave the clan";
+            case ClanStt.ClanFull:
+                return "The clan is full";
+            case ClanStt.NotEnoughClanGold:
+                return "Not enough clan gold";
+            case ClanStt.AidNotReady:
+                return "You cannot ask for aid yet";
+            case ClanStt.MaxClanSize:
+                return "The clan cannot grow any more";
+            case ClanStt.RequestNotFound:
+                return "This request no longer exists";
             default:
                 return "Error " + (int)stt;
         }
+    }
+
+    // The aid request as the clan chat carries it.
+    public ClanAidData ConvertToClanAidData(ClanAid aid)
+    {
+        ClanAidData data = new ClanAidData();
+        data.aidId = aid.aidId;
+        data.userId = aid.userId;
+        data.name = aid.name;
+        data.clanId = GAMESTATE.clanInfo.clanId;
+        data.type = aid.type;
+        data.time = aid.time;
+        return data;
     }
 }

@@ -4,6 +4,18 @@ namespace Clan
     public enum ClanStt
     {
         Success = 0,
-        NotInClan = 101
+        Error = 1,
+        AlreadyInClan = 100,
+        NotInClan = 101,
+        ClanNotFound = 102,
+        ClanNameExisted = 103,
+        NotLeader = 104,
+        MemberNotFound = 105,
+        LeaderCannotLeave = 106,
+        ClanFull = 107,
+        NotEnoughClanGold = 108,
+        AidNotReady = 109,
+        MaxClanSize = 110,
+        RequestNotFound = 111
     }
 }

@@ -11,6 +11,7 @@ public class CreatClan : ClanRequestBehaviour<Clan.CreateClanRequest, Clan.Creat
         this.result = result;
         this.resultString = resultString;
         CreateClanRequest _request = new CreateClanRequest();
+        crystalCreat = 10;
         if (clan.avatarVip == 1)
         {
             crystalCreat += 10;

@@ -54,7 +54,6 @@ public class ReadClanInfor : ClanRequestBehaviour<Clan.ReadClanInfoRequest, Clan
             }
             else
             {
-                result.Invoke(false);
                 var stt = Singleton<DungRequestBehaviour>.Instance.ConverClanSttToString((ClanStt)data.status);
                 result.Invoke(false);
                 resultString.Invoke(stt);

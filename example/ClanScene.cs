@@ -1,0 +1,45 @@
+// The clan screen ("Clan", opened by DungRequestBehaviour.InitClan): the player's gold, the clan aid buttons (one UiBegClan
+// for each kind of aid) and the clan aid popup, and the popups that tell the player how a clan request went.
+using System;
+using Clan;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    internal static void RegisterClan()
+    {
+        EngineHost.RegisterScene("Clan", ClanScreen);
+    }
+
+    static void ClanScreen()
+    {
+        Managers();
+        Transform canvas = Ui("Canvas", null).transform;
+        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
+        gold.txtGold = Label("TextGold", canvas);
+        gold.txtCrystal = Label("TextCrystal", canvas);
+        gold.txtGoldUp = Label("TextGoldUp", canvas, false);
+
+        var popup = Ui("PopupClanAid", canvas, false).AddComponent<PopupClanAid>();
+        popup.txtAskTime = Label("TextAskTime", popup.transform);
+        popup.txtAcceptTime = Label("TextAcceptTime", popup.transform);
+        Button("BtnClose", popup.transform, popup.Hide);
+
+        Transform aid = Ui("ClanAid", canvas).transform;
+        foreach (ClanAidType type in Enum.GetValues(typeof(ClanAidType)))
+        {
+            var beg = Ui("Beg" + type, aid).AddComponent<UiBegClan>();
+            beg.type = type;
+            beg.btnBeg = Button("BtnBeg" + type, beg.transform);
+            beg.mPopupClanAid = popup;
+        }
+
+        var confirm = Ui("DialogConfirm", canvas, false).AddComponent<DialogConfirm>();
+        confirm.textContent = Label("TextContent", confirm.transform);
+        confirm.txtTit = Label("TextTitle", confirm.transform);
+        confirm.YesButton = Button("Yes", confirm.transform, confirm.OnClickYes);
+        confirm.NoButton = Button("No", confirm.transform, confirm.OnClickNo);
+        confirm.OkButton = Button("Ok", confirm.transform, confirm.OnClickOk);
+        Ui("UIWating", canvas, false).AddComponent<UIWating>();
+    }
+}

@@ -1,0 +1,13 @@
+namespace Clan
+{
+    public class ConsumeClanGoldRequest
+    {
+        public string userId;
+        public int price;
+    }
+
+    public class ConsumeClanGoldResponse
+    {
+        public int status;
+    }
+}
