@@ -25,7 +25,7 @@ public static partial class Scenes
             EngineHost.RegisterPrefab(bullet, () => Bullet(bullet, "bull").AddComponent<BulletController>().gameObject);
         }
         EngineHost.RegisterPrefab("BullEnemy", () => Bullet("BullEnemy", "Ebull").AddComponent<EBull>().gameObject);
-        EngineHost.RegisterPrefab("Rock", () => Bullet("Rock", "Ebull"));
+        EngineHost.RegisterPrefab("Rock", () => Bullet("Rock", "Ebull").AddComponent<Stone>().gameObject);
         EngineHost.RegisterPrefab("Bonus", BonusPrefab);
         EngineHost.RegisterPrefab("BonusMini", BonusMiniPrefab);
         EngineHost.RegisterPrefab("BonusQuest", BonusQuestPrefab);
@@ -91,8 +91,10 @@ public static partial class Scenes
         talk.imgItem = Ui("ImageItem", talk.objTalk.transform).AddComponent<Image>();
         talk.listSprItem = Sprites(11);
         talk.txtValue = Label("TextValue", talk.objTalk.transform);
+        Boosters(player);
         UIGameplay ui = GameplayUi(canvas, cameraFollow, time);
         GameplayPopups(canvas);
+        DroneMissionResult(ui, time);
 
         var gameManager = Obj("GameManager", null, false).AddComponent<GameManager>();
         gameManager.isCampaign = true;
@@ -304,6 +306,7 @@ public static partial class Scenes
         box.isTrigger = true;
         box.size = new Vector2(0.8f, 0.8f);
         Transform body = Obj("Body", root.transform).transform;
+        body.gameObject.AddComponent<Animator>();
         var image = Obj("Image", body);
         enemy.sprBody = image.AddComponent<SpriteRenderer>();
         image.AddComponent<ImageChange>().listSprite = Sprites(EnemyTypes).ToArray();
@@ -394,9 +397,9 @@ public static partial class Scenes
         GameObject go = Drop("BonusLucky");
         var lucky = go.AddComponent<ItemLuckyController>();
         lucky.sprBonus = Obj("Image", go.transform).AddComponent<SpriteRenderer>();
-        lucky.listSprLucky = Sprites(8);
+        lucky.listSprLucky = Sprites(11);
         lucky.scaleItem = new List<float>();
-        for (int i = 0; i < 8; i++) lucky.scaleItem.Add(1f);
+        for (int i = 0; i < 11; i++) lucky.scaleItem.Add(1f);
         return go;
     }
 

@@ -17,6 +17,7 @@ public static partial class Scenes
         EngineHost.RegisterScene("Loading", Loading);
         GameplayPrefabs();
         RegisterClan();
+        RegisterBoosters();
         // Scenes the joined scripts load, not built yet.
         foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Vip", "EndLessChose", "EndlessChose", "NewLeaderBoard",
             "Event", "LoadingBoss", "LoadingEndLess", "BossWorldLoopy", "PvPRoom" })

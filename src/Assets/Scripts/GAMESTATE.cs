@@ -56,6 +56,7 @@ public static class GAMESTATE
 	public const string SOUND_ENEMY_DIE = "EnemyDie";
 	public const string SOUND_TELEPORT = "Teleport";
 	public const string SOUND_EXPLOSE1 = "Explose1";
+	public const string SOUND_BOMB = "Bomb";
 	public const string MUSIC_MENU1 = "Menu1";
 	public const string MUSIC_MENU2 = "Menu2";
 	public const string MUSIC_GAMEPLAY1 = "Gameplay1";

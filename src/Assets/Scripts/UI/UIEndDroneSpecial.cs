@@ -72,7 +72,7 @@ public class UIEndDroneSpecial : MonoBehaviour
 	    {
 	        lightStar.SetActive(true);
 	        txtTitle.text = TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.popup_victory);
-	        if (ItemManager.Instance.GetPassDroneSpecial(ItemManager.levelDroneSpecial) == 0)
+	        if (ItemManager.Instance.GetPassDroneSpecial(ItemManager.levelDroneSpecial) == ItemManager.droneSpecialMode)
 	        {
 	            valueCoinReward = coinValue[((ItemManager.levelDroneSpecial - 1)*3) + ItemManager.droneSpecialMode];
                 valueTicketReward = ticketValue[ItemManager.levelDroneSpecial-1];
@@ -139,7 +139,7 @@ public class UIEndDroneSpecial : MonoBehaviour
 	                        break;
 	                }
 	            }
-	            ItemManager.Instance.SetPassDroneSpecial(ItemManager.levelDroneSpecial, ItemManager.droneSpecialMode);
+	            ItemManager.Instance.SetPassDroneSpecial(ItemManager.levelDroneSpecial, ItemManager.droneSpecialMode + 1);
 	        }
 	        else
 	        {
