@@ -45,7 +45,10 @@ public static partial class Scenes
     }
 
     // A campaign level: GameManager loads the prefab "Level" + GameManager.levelScene.
-    static void Loading()
+    static void Loading() => Gameplay(gameManager => gameManager.isCampaign = true);
+
+    // The gameplay scene; mode sets the GameManager's mode, and what that mode adds to the scene, before it starts.
+    static void Gameplay(System.Action<GameManager> mode)
     {
         Managers();
         Camera.main.transform.position = new Vector3(0, 0, -10);
@@ -97,7 +100,6 @@ public static partial class Scenes
         DroneMissionResult(ui, time);
 
         var gameManager = Obj("GameManager", null, false).AddComponent<GameManager>();
-        gameManager.isCampaign = true;
         gameManager.uiGameplayController = ui;
         gameManager.player = player;
         gameManager.timeController = time;
@@ -107,6 +109,7 @@ public static partial class Scenes
         for (int i = 0; i < 3; i++) gameManager.groupLife.lifes[i] = Obj("Life" + i, gameManager.groupLife.transform, false);
         gameManager.fxSpecialMode = Obj("FxSpecialMode", gameManager.transform, false);
         gameManager.fxSpecialSkin = Obj("FxSpecialSkin", gameManager.transform, false);
+        mode(gameManager);
         gameManager.gameObject.SetActive(true);
     }
 

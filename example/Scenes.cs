@@ -18,10 +18,11 @@ public static partial class Scenes
         GameplayPrefabs();
         RegisterClan();
         RegisterBoosters();
+        RegisterBoss();
         // Scenes the joined scripts load, not built yet.
-        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Vip", "EndLessChose", "EndlessChose", "NewLeaderBoard",
-            "Event", "LoadingBoss", "LoadingEndLess", "BossWorldLoopy", "PvPRoom" })
+        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Vip", "NewLeaderBoard", "BossWorldLoopy", "PvPRoom" })
             EngineHost.RegisterScene(name, () => { });
+        RegisterEndless();
     }
 
     // Kept across scenes, as the loading scene leaves them: made on the first load only.
@@ -77,6 +78,7 @@ public static partial class Scenes
 
         Spin(canvas);
         Popups(canvas);
+        EventButtons(canvas);
 
         var buy = new GameObject("DialogBuyItem").AddComponent<DialogBuyItem>();
         buy.transform.position = new Vector3(0, -10, 0);

@@ -32,6 +32,8 @@ namespace GameServer
         public ChatChannels ChatChannels { get; } = new ChatChannels();
         public CloudSaves CloudSaves { get; } = new CloudSaves();
         public PvPTraffic PvPTraffic { get; } = new PvPTraffic();
+        public Events Events { get; } = new Events();
+        public EndlessTop EndlessTop { get; } = new EndlessTop();
 
         /// <summary>The base address the game is pointed at (GAME_SERVER_URL), e.g. http://127.0.0.1:5080.</summary>
         public string Url { get; private set; }
@@ -73,6 +75,11 @@ namespace GameServer
             routes["/PvPBalanceTraffic"] = PvPTraffic.Balance;
             routes["/PvPRandomTraffic"] = PvPTraffic.RandomShip;
             routes["/ValidateBeforePlay"] = PvPTraffic.Validate;
+            routes["/GetInforEvent"] = Events.Info;
+            routes["/GetAwardEvent"] = Events.Award;
+            routes["/PushEvent"] = Events.Push;
+            routes["/GetTopEvent"] = Events.Top;
+            routes["/PushEndless"] = EndlessTop.Push;
         }
 
         /// <summary>Starts listening on 127.0.0.1 at the port; port 0 takes a free one. The server answers until stopped.</summary>

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (not rebuilt): rendering, animation, audio and particles are plain holders of
-// the values the scripts set and read; nothing is drawn or played. A trail records where its object went.
+// Stand-in for the Unity engine (not rebuilt): rendering, audio and particles are plain holders of
+// the values the scripts set and read; nothing is drawn or played (animation: Animation.cs). A trail records where its object went.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -96,28 +96,6 @@ namespace UnityEngine
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
     }
-
-    public class Animator : Behaviour
-    {
-        public float speed { get; set; } = 1f;
-        internal string state;
-        internal readonly HashSet<string> triggers = new HashSet<string>();
-        internal readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        /// <summary>The controller's parameters; the scene or prefab builder declares them, as the controller asset does.</summary>
-        public AnimatorControllerParameter[] parameters { get; set; } = new AnimatorControllerParameter[0];
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
-        public void SetTrigger(string name) => triggers.Add(name);
-        public void SetBool(string name, bool value) => values[name] = value;
-        public bool GetBool(string name) => values.TryGetValue(name, out object v) && v is bool b && b;
-        public void SetInteger(string name, int value) => values[name] = value;
-        public int GetInteger(string name) => values.TryGetValue(name, out object v) && v is int i ? i : 0;
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
-            string.IsNullOrEmpty(state) ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = new AnimationClip { name = state } } };
-    }
-
-    public class AnimatorControllerParameter { public string name { get; set; } = ""; }
-    public class AnimationClip : Object { }
-    public struct AnimatorClipInfo { public AnimationClip clip { get; set; } }
 
     public class AudioSource : Behaviour
     {

@@ -215,7 +215,7 @@ public class OnlyBossTypeManager : MonoBehaviour
 		}
 		if (ItemManager.lvBossSee < this.bossListView[this.indexBossView].lvBoss)
 		{
-			ABIPlugins.SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_boss_not_discovered), null, null, string.Empty);
+			SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_boss_not_discovered), null, null, string.Empty);
 		}
 		else
 		{
@@ -249,7 +249,7 @@ public class OnlyBossTypeManager : MonoBehaviour
 		}));
 		if (ItemManager.lvBossSee < this.bossListView[this.indexBossView].lvBoss || PlayerPrefs.GetInt("StarBoss" + this.bossListView[this.indexBossView].lvBoss, 0) <= 0)
 		{
-			ABIPlugins.SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<LocalizationManager>.Instance.GetLocalizedValue("title_pass_campaign_defeat_boss", this.bossListView[this.indexBossView].lvBoss, null), null, null, string.Empty);
+			SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<LocalizationManager>.Instance.GetLocalizedValue("title_pass_campaign_defeat_boss", this.bossListView[this.indexBossView].lvBoss, null), null, null, string.Empty);
 		}
 		else
 		{
@@ -273,7 +273,7 @@ public class OnlyBossTypeManager : MonoBehaviour
 		}
 		if (PlayerPrefs.GetInt("StarBoss" + this.bossListView[this.indexBossView].lvBoss, 0) <= 1)
 		{
-			ABIPlugins.SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.title_defeat_boss_medium), null, null, string.Empty);
+			SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.title_defeat_boss_medium), null, null, string.Empty);
 		}
 		else
 		{

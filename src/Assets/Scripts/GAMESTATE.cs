@@ -88,7 +88,18 @@ public static class GAMESTATE
 
 	public static BestSaleData dataBestSale = new BestSaleData();
 
+	// Whether an event is on (TimeEvent), and the player's award once it has ended (their place; 0: none).
 	public static bool GetEvent;
+
+	public static int CheckClamGive;
+
+	// The endless leaderboard's top, as the game server last gave it.
+	public static List<UserEndless> ENDLESS = new List<UserEndless>();
+
+	// Whether a gun rent pack or a live-operations offer is on sale (1), as the game's remote config tells; none until then.
+	public static int _has_rentpack;
+
+	public static int hasLiveOps;
 
 	public static bool isBossWorld;
 

@@ -1,7 +1,17 @@
 using UnityEngine;
 
-// The sound a card button carries; the scripts only hold it.
+// The sound a button carries (the click sound object's); PlaySound plays it.
 public class SoundFollow : MonoBehaviour
 {
 	public AudioClip clip;
+
+	public void PlaySound()
+	{
+		AudioSource source = GetComponent<AudioSource>();
+		if (source == null)
+		{
+			source = gameObject.AddComponent<AudioSource>();
+		}
+		source.PlayOneShot(clip);
+	}
 }

@@ -22,6 +22,25 @@ public static class MGUtils
 		return component != null ? component : go.AddComponent<T>();
 	}
 
+	/// <summary>The component on the object, or on its children too when inChildren; added to the object when none is found.</summary>
+	public static T GetOrAddComponent<T>(this GameObject go, bool inChildren) where T : Component
+	{
+		T component = inChildren ? go.GetComponentInChildren<T>(true) : go.GetComponent<T>();
+		return component != null ? component : go.AddComponent<T>();
+	}
+
+	/// <summary>Puts the list's elements in a random order.</summary>
+	public static void Shuffle<T>(this IList<T> list)
+	{
+		for (int i = list.Count - 1; i > 0; i--)
+		{
+			int j = Random.Range(0, i + 1);
+			T tmp = list[i];
+			list[i] = list[j];
+			list[j] = tmp;
+		}
+	}
+
 	/// <summary>A random value between min and max, with a random sign.</summary>
 	public static float GetRandomPosOrNeg(float min, float max)
 	{
@@ -46,6 +65,20 @@ public static class MGUtils
 			}
 		}
 		return false;
+	}
+
+	public static void SetEulerAnglesZ(this Transform transform, float z)
+	{
+		Vector3 angles = transform.eulerAngles;
+		angles.z = z;
+		transform.eulerAngles = angles;
+	}
+
+	public static void SetLocalEulerAnglesZ(this Transform transform, float z)
+	{
+		Vector3 angles = transform.localEulerAngles;
+		angles.z = z;
+		transform.localEulerAngles = angles;
 	}
 
 	public static void SetLocalPositionY(this Transform transform, float y)

@@ -1,4 +1,3 @@
-using TSingletonExample;
 using UnityEngine;
 
 public class ControllerEndLess : MonoBehaviour

@@ -1,5 +1,4 @@
 using System;
-using TSingletonExample;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -22,8 +21,8 @@ public class Endless : MonoBehaviour
 
     public string ReturnTime(int second)
     {
-        DateTime d1 = Singleton<TimeFromToGoogle>.Instance.Now().AddSeconds(second);
         DateTime d2 = Singleton<TimeFromToGoogle>.Instance.Now();
+        DateTime d1 = d2.AddSeconds(second);
 
         TimeSpan difference = d1 - d2;
         String diff = string.Format("{0}:{1:D2}:{2:D2}",

@@ -24,9 +24,11 @@ public class EndlessLevelGenerator : TSingleton<EndlessLevelGenerator>
 		return GetSaveMileStone >= MAX_MILESTONE;
 	}
 
-	// Keeps the highest wave passed and the milestone it reaches.
+	// Keeps the highest wave passed and the milestone it reaches; the run (its wave and the seconds played) goes to the
+	// endless leaderboard, whose top comes back.
 	public static void SaveHighestWave(int wave)
 	{
+		DungRequestBehaviour.mPushEndless.Request(wave, Singleton<TimeController>.Instance.timebonus);
 		if (wave > PlayerPrefs.GetInt("highestEndlessWave", 0))
 		{
 			PlayerPrefs.SetInt("highestEndlessWave", wave);

@@ -237,7 +237,7 @@ public class UIRewardBoss : MonoBehaviour
 
     public void ClickClaimReward()
     {
-        SoundManager.instance.PlaySoundUI(GAMESTATE.SOUND_DAILYTASK_SUCCESS);
+        SoundManager.Instance.PlaySoundUI(GAMESTATE.SOUND_DAILYTASK_SUCCESS);
         int count = OnlyBossTypeManager.instance.indexBossView;
         if (count > 17 && count < 30)
         {

@@ -36,7 +36,7 @@ public class DialogBossCampaign : MonoBehaviour
         {
             if (isWin)
             {
-                ABIPlugins.Singleton<ABIPlugins.CrossAdsManager>.Instance.ShowFloatAds();
+                ABIPlugins.CrossAdsManager.Instance.ShowFloatAds();
             }
         }
     }
@@ -44,7 +44,7 @@ public class DialogBossCampaign : MonoBehaviour
     void OnDisable()
     {
         HiddenAll();
-        ABIPlugins.Singleton<ABIPlugins.CrossAdsManager>.Instance.HideFloatAds();
+        ABIPlugins.CrossAdsManager.Instance.HideFloatAds();
     }
 
     IEnumerator ShowGold(int goldUp)

@@ -4,7 +4,8 @@ using UnityEngine;
 /// <summary>
 /// Sits on the boss animator. The modules' own animators follow the boss animator's state (their states
 /// share its names: "P{phase}_S{shot}", "P{phase}_S{shot}_Fire"...), except the states excluded for a dead
-/// module; the animators under a path of the boss animator can be switched off.
+/// module; the animators under a path of the boss animator can be switched off. It takes the boss animator's
+/// events for the boss.
 /// </summary>
 public class MGAnimEvent : MonoBehaviour {
 
@@ -14,6 +15,12 @@ public class MGAnimEvent : MonoBehaviour {
   private Dictionary<Animator, HashSet<string>> excludedStates = new Dictionary<Animator, HashSet<string>>();
 
   private string lastState;
+
+  /// <summary>Animation event of the boss's resting states: the boss picks its next attack.</summary>
+  public void SwitchShotType()
+  {
+    owner.SwitchShotType();
+  }
 
   /// <summary>The child animator no longer follows the boss into this state.</summary>
   public void ExcludeChildAnimState(Animator childAnim, string stateName)

@@ -71,7 +71,7 @@ public class DialogEndless : MonoBehaviour
     {
         UIGameplay.instance.bgDark.SetActive(false);
         ui.SetActive(false);
-        ABIPlugins.Singleton<ABIPlugins.CrossAdsManager>.Instance.HideFloatAds();
+        Singleton<ABIPlugins.CrossAdsManager>.Instance.HideFloatAds();
     }
 
     void ShowUI()
@@ -88,7 +88,7 @@ public class DialogEndless : MonoBehaviour
         }
         if (DecodeData.Get(GAMESTATE.LEVEL, 0) > 3)
         {
-            ABIPlugins.Singleton<ABIPlugins.CrossAdsManager>.Instance.ShowFloatAds();
+            Singleton<ABIPlugins.CrossAdsManager>.Instance.ShowFloatAds();
         }
     }
 

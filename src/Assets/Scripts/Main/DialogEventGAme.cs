@@ -51,7 +51,7 @@ public class DialogEventGAme : MonoBehaviour
         {
             if (isWin)
             {
-                ABIPlugins.Singleton<ABIPlugins.CrossAdsManager>.Instance.ShowFloatAds();
+                Singleton<ABIPlugins.CrossAdsManager>.Instance.ShowFloatAds();
             }
         }
 
@@ -60,7 +60,7 @@ public class DialogEventGAme : MonoBehaviour
     void OnDisable()
     {
         DeactiveAll();
-        ABIPlugins.Singleton<ABIPlugins.CrossAdsManager>.Instance.HideFloatAds();
+        Singleton<ABIPlugins.CrossAdsManager>.Instance.HideFloatAds();
     }
 
     private void DeactiveAll()

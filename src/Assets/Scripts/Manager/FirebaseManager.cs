@@ -1,7 +1,8 @@
 using System;
 using UnityEngine;
 
-// The leaderboard kept on Firebase, which the game server now holds: its top 30 is read before the leaderboard opens.
+// What was kept on Firebase, which the game server now holds: the leaderboard's top 30, read before the leaderboard
+// opens, and the event's players and awards.
 public class FirebaseManager : TSingleton<FirebaseManager>
 {
 	public static bool GEttop30 = true;
@@ -14,5 +15,21 @@ public class FirebaseManager : TSingleton<FirebaseManager>
 			top = gameObject.AddComponent<TestQueryLeaderboard>();
 		}
 		top.RequestLeaderBoardGlobal(callback, (error) => Debug.Log("Top 30: " + error));
+	}
+
+	// Once the event has ended: whether the player has an award to take (their place, kept in GAMESTATE.CheckClamGive).
+	public void CheckGiveGift(Action<bool> callback)
+	{
+		DungRequestBehaviour.mGetAwardEvent.RequestAwardEvent((int award) =>
+		{
+			GAMESTATE.CheckClamGive = award;
+			callback(award > 0);
+		});
+	}
+
+	// Counts the player among the event's players: their coins and level are sent to the game server.
+	public void PushcountUserPlayEvent()
+	{
+		DungRequestBehaviour.mPushEvent.Requestt(DecodeData.Get("coin" + GAMESTATE.nameEvent, 0), DecodeData.Get("Level" + GAMESTATE.nameEvent, 1));
 	}
 }

@@ -1,6 +1,6 @@
 using System;
 using ABIPlugins;
-using TSingletonExample;
+using Localization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -150,7 +150,7 @@ public class EventController : MonoBehaviour
             if (Facebook.Unity.FB.IsLoggedIn) {
                 if (DecodeData.Get(GAMESTATE.LEVEL, 0) < 4)
                 {
-                    ABIPlugins.SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<Localization.LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_pass_x_lv_campaign_first, 3, null));
+                    SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<Localization.LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_pass_x_lv_campaign_first, 3, null));
                     return;
                 }
                 if (!GAMESTATE.GetEvent)
@@ -201,7 +201,7 @@ public class EventController : MonoBehaviour
             }
             else
             {
-                ABIPlugins.SingletonPopup<PopupLoginFB>.Instance.Show();
+                SingletonPopup<PopupLoginFB>.Instance.Show();
             }
         }
     }

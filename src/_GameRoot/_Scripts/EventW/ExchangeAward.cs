@@ -1,4 +1,4 @@
-using TSingletonExample;
+using Localization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -176,7 +176,7 @@ public class ExchangeAward : MonoBehaviour
                     DecodeData.Set(GAMESTATE.SKIN + 32
                         , 1);
                     exchange();
-                    ABIPlugins.SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<Localization.LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.btn_done));
+                    SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<Localization.LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.btn_done));
                     break;
                 }
                 case 9:
@@ -193,12 +193,12 @@ public class ExchangeAward : MonoBehaviour
                         exchange();
                         Singleton<ItemManager>.Instance.SetSuperWing(5,1);
                         Singleton<ItemManager>.Instance.SetSuperWingUsing(5);
-                        ABIPlugins.SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<Localization.LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.btn_done));
+                        SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<Localization.LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.btn_done));
                         PlayerPrefs.SetInt("PackEvent" + GAMESTATE.nameEvent + acoinexchange, 1);
                     }
                     else
                     {
-                        ABIPlugins.SingletonPopup<DialogConfirm>.Instance.Show("Carnival Wings require defeat boss level 10 to UNLOCK");
+                        SingletonPopup<DialogConfirm>.Instance.Show("Carnival Wings require defeat boss level 10 to UNLOCK");
                     }
                     
                     break;

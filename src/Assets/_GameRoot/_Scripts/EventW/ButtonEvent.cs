@@ -1,4 +1,4 @@
-using TSingletonExample;
+using Localization;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -97,7 +97,7 @@ public class ButtonEvent : MonoBehaviour
         {
             if (DecodeData.Get(GAMESTATE.LEVEL, 0) < 4)
             {
-                ABIPlugins.SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<Localization.LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_pass_x_lv_campaign_first, 3, null));
+                SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<Localization.LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_pass_x_lv_campaign_first, 3, null));
                 return;
             }
 

@@ -19,6 +19,31 @@ public class DungRequestBehaviour : Singleton<DungRequestBehaviour>
         get { return Instance.GetRequest<LoadChannelHisTory>(); }
     }
 
+    public static GetInforEvent mGetInforEvent
+    {
+        get { return Instance.GetRequest<GetInforEvent>(); }
+    }
+
+    public static GetAwardEvent mGetAwardEvent
+    {
+        get { return Instance.GetRequest<GetAwardEvent>(); }
+    }
+
+    public static PushEvent mPushEvent
+    {
+        get { return Instance.GetRequest<PushEvent>(); }
+    }
+
+    public static GetTopEvent mGetTopEvent
+    {
+        get { return Instance.GetRequest<GetTopEvent>(); }
+    }
+
+    public static PushEndless mPushEndless
+    {
+        get { return Instance.GetRequest<PushEndless>(); }
+    }
+
     private T GetRequest<T>() where T : MonoBehaviour
     {
         T request = GetComponent<T>();

@@ -1,0 +1,13 @@
+namespace Clan
+{
+    public class CancelSentClanPvPRequest
+    {
+        public string userId;
+        public string reqId;
+    }
+
+    public class CancelSentClanPvPResponse
+    {
+        public int status;
+    }
+}
