@@ -19,6 +19,7 @@ public static partial class Scenes
         RegisterClan();
         RegisterBoosters();
         RegisterBoss();
+        RegisterClanPvP();
         // Scenes the joined scripts load, not built yet.
         foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Vip", "NewLeaderBoard", "BossWorldLoopy", "PvPRoom" })
             EngineHost.RegisterScene(name, () => { });

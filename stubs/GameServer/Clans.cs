@@ -488,6 +488,23 @@ namespace GameServer
             return clan == null ? new List<string>() : clan.members.Select(m => m.userId).ToList();
         }
 
+        /// <summary>The clan's name; null if there is no such clan.</summary>
+        public string NameOf(int clanId)
+        {
+            Clan clan = clans.FirstOrDefault(c => c.id == clanId);
+            return clan == null ? null : clan.name;
+        }
+
+        /// <summary>The clan PvP match the clan now plays, which Read answers.</summary>
+        public void SetMatch(int clanId, string matchId)
+        {
+            Clan clan = clans.FirstOrDefault(c => c.id == clanId);
+            if (clan != null)
+            {
+                clan.matchId = matchId;
+            }
+        }
+
         JsonObject Leader(JsonObject request, out Member leader)
         {
             if (!members.TryGetValue(Json.Str(request, "userId"), out leader))

@@ -24,6 +24,7 @@ namespace GameServer
 
         public ClanPoints ClanPoints { get; } = new ClanPoints();
         public Clans Clans { get; }
+        public ClanPvP ClanPvP { get; }
         public VersionCheck VersionCheck { get; } = new VersionCheck();
         public PvPRandomSchedule PvPRandom { get; } = new PvPRandomSchedule();
         public Leaderboard Leaderboard { get; } = new Leaderboard();
@@ -62,6 +63,16 @@ namespace GameServer
             routes["/clan/AskClanAid"] = Clans.AskAid;
             routes["/clan/AcceptClanAid"] = Clans.AcceptAid;
             routes["/clan/GetClanAidInfo"] = Clans.AidInfo;
+            ClanPvP = new ClanPvP(Clans);
+            routes["/clan/SendClanPvP"] = ClanPvP.Send;
+            routes["/clan/FetchSentClanPvP"] = ClanPvP.FetchSent;
+            routes["/clan/FetchReceivedClanPvP"] = ClanPvP.FetchReceived;
+            routes["/clan/CancelSentClanPvP"] = ClanPvP.Cancel;
+            routes["/clan/ApproveClanPvP"] = ClanPvP.Approve;
+            routes["/clan/ReadClanPvPInfo"] = ClanPvP.ReadInfo;
+            routes["/clan/BeginClanPvPMatch"] = ClanPvP.Begin;
+            routes["/clan/StoreClanPvPHistory"] = ClanPvP.Store;
+            routes["/clan/ReadClanPvPHistory"] = ClanPvP.ReadHistory;
             routes["/CheckVersionUpdate"] = VersionCheck.Check;
             routes["/ReadPvPRandomInfo"] = PvPRandom.Read;
             routes["/UpdateLeaderBoardUser"] = Leaderboard.Update;

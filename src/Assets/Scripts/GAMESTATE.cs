@@ -126,6 +126,9 @@ public static class GAMESTATE
 
 	public static Clan.ClanPvPMatch clanPvPMatch = new Clan.ClanPvPMatch();
 
+	// The player's turns left in their clan's clan PvP match (ReadClanPvPInfor); the bet of a clan PvP room follows it.
+	public static int turnPlayClanPvP;
+
 	// The campaign level last lost; 0 once a level is won.
 	public static int lastLoseLevel;
 

@@ -61,7 +61,7 @@ public class ClanRoomManager : PvPRoomMonoBehaviour {
 		{
 			TSingleton<PvPGameFlowHandler>.Instance.LeaveRoom();
 			msg = TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_wait_one_player_timeout);
-			TordeFen.SingletonPopup<DialogConfirm>.Instance.Show(msg, null, () => {
+			SingletonPopup<DialogConfirm>.Instance.Show(msg, null, () => {
 			});
 			Singleton<ClanPvPChat>.Instance.HideWaiting();
 			Singleton<ClanPvPChat>.Instance.privateMessage.WaitingJoinRoom.SetActive(false);
@@ -74,7 +74,7 @@ public class ClanRoomManager : PvPRoomMonoBehaviour {
 		{
 			TSingleton<PvPGameFlowHandler>.Instance.LeaveRoom();
 			msg = TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_join_room_failed);
-			TordeFen.SingletonPopup<DialogConfirm>.Instance.Show(msg, null, () => {
+			SingletonPopup<DialogConfirm>.Instance.Show(msg, null, () => {
 			});
 			Singleton<ClanPvPChat>.Instance.HideWaiting();
 			Singleton<ClanPvPChat>.Instance.privateMessage.WaitingJoinRoom.SetActive(false);
@@ -84,7 +84,7 @@ public class ClanRoomManager : PvPRoomMonoBehaviour {
 		case PvPGameFlowEvent.Disconnected:
 		{
 			TSingleton<PvPGameFlowHandler>.Instance.LeaveRoom();
-			TordeFen.SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.popup_disconnected), null, () => {
+			SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.popup_disconnected), null, () => {
 			});
 			Singleton<ClanPvPChat>.Instance.HideWaiting();
 			Singleton<ClanPvPChat>.Instance.privateMessage.WaitingJoinRoom.SetActive(false);
@@ -104,7 +104,7 @@ public class ClanRoomManager : PvPRoomMonoBehaviour {
 		PvPPlayerData pvpData = new PvPPlayerData();
 
 		string id = string.Empty;
-		FiBPvPLeaderBoard.GetOrRandomUserId(out id);
+		FiBPvPLeaderBoard.GetOrRandomUserId(ref id);
 
 		pvpData.id = id;
 		pvpData.isDefeat = false;
@@ -123,7 +123,7 @@ public class ClanRoomManager : PvPRoomMonoBehaviour {
 		int maxSpaceship = 3;
 		for (int i = 4; i <= 10; i++)
 		{
-			int key = UpgradeWP.GetSpaceShipPrefsNew(i);
+			string key = UpgradeWP.GetSpaceShipPrefsNew(i);
 			int value = DecodeData.Get(key, 0);
 			if (value == 1)
 				maxSpaceship = i;

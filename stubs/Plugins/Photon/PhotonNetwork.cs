@@ -69,7 +69,11 @@ public static class PhotonNetwork
         {
             return false;
         }
-        PhotonRoomServer.JoinResult result = PhotonRoomServer.JoinOrCreateRoom(roomName, roomOptions != null ? roomOptions.MaxPlayers : 0, player.CustomProperties);
+        return Enter(roomName, PhotonRoomServer.JoinOrCreateRoom(roomName, roomOptions != null ? roomOptions.MaxPlayers : 0, player.CustomProperties));
+    }
+
+    static bool Enter(string roomName, PhotonRoomServer.JoinResult result)
+    {
         if (!result.joined)
         {
             Post("OnPhotonJoinRoomFailed", new object[] { result.errorCode, result.errorMessage });
@@ -83,6 +87,17 @@ public static class PhotonNetwork
         }
         Post("OnJoinedRoom");
         return true;
+    }
+
+    /// <summary>Joins the room of that name: OnJoinedRoom follows, or OnPhotonJoinRoomFailed when there is no such room
+    /// or it is full.</summary>
+    public static bool JoinRoom(string roomName)
+    {
+        if (!connected || inRoom)
+        {
+            return false;
+        }
+        return Enter(roomName, PhotonRoomServer.JoinRoom(roomName, player.CustomProperties));
     }
 
     /// <summary>Leaves the room: OnLeftRoom follows.</summary>

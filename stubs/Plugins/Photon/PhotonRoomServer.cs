@@ -11,6 +11,7 @@ using ExitGames.Client.Photon;
 public static class PhotonRoomServer
 {
     public const short ErrorGameFull = 32765;
+    public const short ErrorGameDoesNotExist = 32758;
 
     public enum MessageKind
     {
@@ -76,6 +77,25 @@ public static class PhotonRoomServer
             return new JoinResult { errorCode = ErrorGameFull, errorMessage = "Game full" };
         }
 
+        return Enter(room, playerProperties);
+    }
+
+    /// <summary>Joins the room of that name, which must be there.</summary>
+    public static JoinResult JoinRoom(string roomName, Hashtable playerProperties)
+    {
+        if (!rooms.TryGetValue(roomName, out ServerRoom room))
+        {
+            return new JoinResult { errorCode = ErrorGameDoesNotExist, errorMessage = "Game does not exist" };
+        }
+        if (room.maxPlayers > 0 && room.players.Count >= room.maxPlayers)
+        {
+            return new JoinResult { errorCode = ErrorGameFull, errorMessage = "Game full" };
+        }
+        return Enter(room, playerProperties);
+    }
+
+    static JoinResult Enter(ServerRoom room, Hashtable playerProperties)
+    {
         int actorNr = room.nextActorNr++;
         if (room.players.Count == 0)
         {

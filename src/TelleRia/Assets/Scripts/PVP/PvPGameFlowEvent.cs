@@ -4,6 +4,7 @@ public enum PvPGameFlowEvent
 	AllPlayerJoinedRoomDone,
 	StartLoadingGameScene,
 	WaitOptReplayTimeOut,
+	ReplayTimeOut,
 	JoinRoomFailed,
 	Disconnected
 }

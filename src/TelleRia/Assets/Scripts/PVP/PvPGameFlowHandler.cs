@@ -12,9 +12,14 @@ using UnityEngine;
 // Photon properties, and the room's scene part (PvPRoomMonoBehaviour) is shown the players as their data comes.
 // Once the room is full, the master client makes the level data and sends it to all; each player then counts down,
 // takes the bet and goes to the game scene. A player leaving before that stops the countdown.
+// A scene may hold its own room part (a clan room): it tells the handler so as it enters a room with a code, and then
+// no room scene loads; the others are waited for WAIT_OPPONENT_SECONDS, after which the room part is told it timed out.
 public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 {
 	public const int START_GAME_DELAY_SECONDS = 3;
+
+	// How long a room part of the scene that entered a room waits for the other players.
+	public const float WAIT_OPPONENT_SECONDS = 60f;
 
 	// The scene of the waiting room (RoomManager).
 	public const string ROOM_SCENE = "PvPRoom";
@@ -26,12 +31,18 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 	private bool isAllPlayerJoined;
 	private Action onLeftRoom;
 	private Coroutine startGameCountdown;
+	private Coroutine waitOpponents;
+
+	// Connect's callback, and its timeout.
+	private Action<bool> onConnectDone;
+	private Coroutine connectTimeout;
 
 	// Entering a room: the quick-play room tried now (-1 for a room with a code), and the room of the last match,
 	// which a quick play for another opponent passes over.
 	private bool isEnteringRoom;
 	private int quickRoomIndex = -1;
 	private string enteringRoomName;
+	private bool enteringMayCreate;
 	private string lastRoomName;
 
 	public PvPGameConfig Config { get; private set; } = new PvPGameConfig();
@@ -48,7 +59,54 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 
 	private void Awake()
 	{
+		SetPhotoEventCallback(PVPMode.PVPSingle);
+	}
+
+	// Photon's events (the level data the master client sends) come to this handler's flow for a match of that mode.
+	public void SetPhotoEventCallback(PVPMode mode)
+	{
+		PhotonNetwork.OnEventCall -= OnPhotonEvent;
 		PhotonNetwork.OnEventCall += OnPhotonEvent;
+	}
+
+	// Connects to the Photon Cloud, if not yet: onDone(true) once connected, onDone(false) when it fails or takes
+	// longer than timeoutSeconds.
+	public void Connect(Action<bool> onDone, float timeoutSeconds)
+	{
+		if (PhotonNetwork.connected)
+		{
+			onDone(true);
+			return;
+		}
+		onConnectDone = onDone;
+		if (connectTimeout != null)
+		{
+			StopCoroutine(connectTimeout);
+		}
+		connectTimeout = StartCoroutine(ConnectTimeout(timeoutSeconds));
+		PhotonNetwork.ConnectUsingSettings(Application.version);
+	}
+
+	private IEnumerator ConnectTimeout(float timeoutSeconds)
+	{
+		yield return new WaitForSeconds(timeoutSeconds);
+		connectTimeout = null;
+		EndConnect(false);
+	}
+
+	private void EndConnect(bool connected)
+	{
+		if (connectTimeout != null)
+		{
+			StopCoroutine(connectTimeout);
+			connectTimeout = null;
+		}
+		Action<bool> done = onConnectDone;
+		onConnectDone = null;
+		if (done != null)
+		{
+			done(connected);
+		}
 	}
 
 	private void OnDestroy()
@@ -98,6 +156,14 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		ConnectThenJoin("Code_" + config.password);
 	}
 
+	// Joins the private room of the config's code, which must be there.
+	public void JoinRoomWithCode(PvPGameConfig config)
+	{
+		Config = config;
+		quickRoomIndex = -1;
+		ConnectThenJoin("Code_" + config.password, false);
+	}
+
 	// After a match: the same room again, to meet the same opponents.
 	public void Replay()
 	{
@@ -136,10 +202,11 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		return "Quick_" + config.pvpType + "_" + config.betType + "_" + config.bet + "_" + string.Join("-", config.roomFilters) + "_" + index;
 	}
 
-	private void ConnectThenJoin(string roomName)
+	private void ConnectThenJoin(string roomName, bool mayCreate = true)
 	{
 		isEnteringRoom = true;
 		enteringRoomName = roomName;
+		enteringMayCreate = mayCreate;
 		if (PhotonNetwork.connected)
 		{
 			JoinEnteringRoom();
@@ -154,7 +221,14 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 	{
 		RoomOptions options = new RoomOptions();
 		options.MaxPlayers = (byte)Config.maxPlayer;
-		PhotonNetwork.JoinOrCreateRoom(enteringRoomName, options, TypedLobby.Default);
+		if (enteringMayCreate)
+		{
+			PhotonNetwork.JoinOrCreateRoom(enteringRoomName, options, TypedLobby.Default);
+		}
+		else
+		{
+			PhotonNetwork.JoinRoom(enteringRoomName);
+		}
 	}
 
 	// Leaves the Photon room, if in one; onLeft runs once it has left.
@@ -216,6 +290,7 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		if (allJoined && !isAllPlayerJoined)
 		{
 			isAllPlayerJoined = true;
+			StopWaitingOpponents();
 			room.OnGameFlowEvent(PvPGameFlowEvent.AllPlayerJoinedRoomDone);
 			if (PhotonNetwork.isMasterClient)
 			{
@@ -276,10 +351,31 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		room.OnGameFlowEvent(PvPGameFlowEvent.StartLoadingGameScene);
 	}
 
+	private IEnumerator WaitOpponents()
+	{
+		yield return new WaitForSeconds(WAIT_OPPONENT_SECONDS);
+		waitOpponents = null;
+		PvPRoomMonoBehaviour room = CurrentRoom;
+		if (isRoomLoaded && !isAllPlayerJoined && room != null)
+		{
+			room.OnGameFlowEvent(PvPGameFlowEvent.WaitOptReplayTimeOut);
+		}
+	}
+
+	private void StopWaitingOpponents()
+	{
+		if (waitOpponents != null)
+		{
+			StopCoroutine(waitOpponents);
+			waitOpponents = null;
+		}
+	}
+
 	private void ResetRoomFlow()
 	{
 		isRoomLoaded = false;
 		isAllPlayerJoined = false;
+		StopWaitingOpponents();
 		if (startGameCountdown != null)
 		{
 			StopCoroutine(startGameCountdown);
@@ -295,6 +391,7 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		{
 			JoinEnteringRoom();
 		}
+		EndConnect(true);
 	}
 
 	private void OnFailedToConnectToPhoton(DisconnectCause cause)
@@ -304,6 +401,7 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 			isEnteringRoom = false;
 			SingletonPopup<DialogConfirm>.Instance.Show(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_check_internet));
 		}
+		EndConnect(false);
 	}
 
 	private void OnJoinedRoom()
@@ -313,7 +411,14 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		{
 			isEnteringRoom = false;
 			lastRoomName = enteringRoomName;
-			WaitScene.Instance.LoadScene(ROOM_SCENE);
+			if (!isRoomLoaded)
+			{
+				WaitScene.Instance.LoadScene(ROOM_SCENE);
+			}
+			else if (!isAllPlayerJoined)
+			{
+				waitOpponents = StartCoroutine(WaitOpponents());
+			}
 		}
 	}
 
@@ -352,8 +457,11 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 				return;
 			}
 			isEnteringRoom = false;
-			SingletonPopup<DialogConfirm>.Instance.Show(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_join_room_failed));
-			return;
+			if (!isRoomLoaded)
+			{
+				SingletonPopup<DialogConfirm>.Instance.Show(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_join_room_failed));
+				return;
+			}
 		}
 		PvPRoomMonoBehaviour room = CurrentRoom;
 		if (isRoomLoaded && room != null)

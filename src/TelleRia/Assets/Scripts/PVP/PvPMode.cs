@@ -20,3 +20,9 @@ public enum PVPType
 	PVP1vs1Random,
 	PVP1vs3Random
 }
+
+// How the players of a match play: each for itself.
+public enum PVPMode
+{
+	PVPSingle
+}

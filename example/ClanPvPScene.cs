@@ -1,0 +1,47 @@
+// The clan PvP screen ("ClanPvP"): the clan PvP requests (challenges, matches, turns and history), the clan PvP chat
+// with its private conversation, and the clan PvP room (ClanRoomManager) made from it; the popups that tell the player
+// how it went. "LoadingClanEndLessMulti", the clan PvP game scene, is not built yet.
+using UnityEngine;
+
+public static partial class Scenes
+{
+    internal static void RegisterClanPvP()
+    {
+        EngineHost.RegisterScene("ClanPvP", ClanPvPScreen);
+        EngineHost.RegisterScene("LoadingClanEndLessMulti", () => { });
+    }
+
+    static void ClanPvPScreen()
+    {
+        Managers();
+        Transform canvas = Ui("Canvas", null).transform;
+        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
+        gold.txtGold = Label("TextGold", canvas);
+        gold.txtCrystal = Label("TextCrystal", canvas);
+        gold.txtGoldUp = Label("TextGoldUp", canvas, false);
+
+        var requests = new GameObject("ClanPvPRequests");
+        requests.AddComponent<SendClanPvP>();
+        requests.AddComponent<FetchSentClanPvP>();
+        requests.AddComponent<FetchReceivedClanPvP>();
+        requests.AddComponent<CancelSentClanPvP>();
+        requests.AddComponent<ApproveClanPvP>();
+        requests.AddComponent<ReadClanPvPInfor>();
+        requests.AddComponent<BeginClanPvP>();
+        requests.AddComponent<StoreClanPvPHistory>();
+        requests.AddComponent<ReadClanPvPHistory>();
+
+        var chat = Ui("ClanPvPChat", canvas).AddComponent<ClanPvPChat>();
+        chat.privateMessage = Ui("PrivateMessage", chat.transform).AddComponent<ClanPvPPrivateMessage>();
+        chat.privateMessage.WaitingJoinRoom = Ui("WaitingJoinRoom", chat.privateMessage.transform, false);
+        new GameObject("ClanRoomManager").AddComponent<ClanRoomManager>();
+
+        var confirm = Ui("DialogConfirm", canvas, false).AddComponent<DialogConfirm>();
+        confirm.textContent = Label("TextContent", confirm.transform);
+        confirm.txtTit = Label("TextTitle", confirm.transform);
+        confirm.YesButton = Button("Yes", confirm.transform, confirm.OnClickYes);
+        confirm.NoButton = Button("No", confirm.transform, confirm.OnClickNo);
+        confirm.OkButton = Button("Ok", confirm.transform, confirm.OnClickOk);
+        Ui("UIWating", canvas, false).AddComponent<UIWating>();
+    }
+}
