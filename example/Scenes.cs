@@ -20,8 +20,9 @@ public static partial class Scenes
         RegisterBoosters();
         RegisterBoss();
         RegisterClanPvP();
+        RegisterTournament();
         // Scenes the joined scripts load, not built yet.
-        foreach (string name in new[] { "ChoseLevel", "Tournament", "Gift", "Vip", "NewLeaderBoard", "BossWorldLoopy", "PvPRoom" })
+        foreach (string name in new[] { "ChoseLevel", "Gift", "Vip", "NewLeaderBoard", "BossWorldLoopy", "PvPRoom" })
             EngineHost.RegisterScene(name, () => { });
         RegisterEndless();
     }

@@ -35,6 +35,7 @@ namespace GameServer
         public PvPTraffic PvPTraffic { get; } = new PvPTraffic();
         public Events Events { get; } = new Events();
         public EndlessTop EndlessTop { get; } = new EndlessTop();
+        public Tournaments Tournaments { get; } = new Tournaments();
 
         /// <summary>The base address the game is pointed at (GAME_SERVER_URL), e.g. http://127.0.0.1:5080.</summary>
         public string Url { get; private set; }
@@ -91,6 +92,12 @@ namespace GameServer
             routes["/PushEvent"] = Events.Push;
             routes["/GetTopEvent"] = Events.Top;
             routes["/PushEndless"] = EndlessTop.Push;
+            routes["/ReadTournamentConfig"] = Tournaments.ReadConfig;
+            routes["/ReadTournamentDetail"] = Tournaments.ReadDetail;
+            routes["/PlayTournament"] = Tournaments.Play;
+            routes["/UpdateTopTournament"] = Tournaments.UpdateTop;
+            routes["/ReadTopAllTournament"] = Tournaments.ReadTopAll;
+            routes["/UpdateTopAllTournament"] = Tournaments.UpdateTopAll;
         }
 
         /// <summary>Starts listening on 127.0.0.1 at the port; port 0 takes a free one. The server answers until stopped.</summary>

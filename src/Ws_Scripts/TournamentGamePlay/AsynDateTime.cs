@@ -1,7 +1,8 @@
 using System;
 using UnityEngine;
 
-// The game's clock: the device's date and time when it is first read, carried on by the engine's real time since then.
+// The game's clock: the time of the game's servers, synced when the tournaments' config is read (Sync), carried on by the
+// engine's real time since then; before the first sync, the device's date and time when it is first read.
 public static class AsynDateTime
 {
     private static DateTime startDateTime;
@@ -20,5 +21,15 @@ public static class AsynDateTime
             }
             return startDateTime.AddSeconds(Time.realtimeSinceStartup - startRealtime);
         }
+    }
+
+    /// <summary>
+    /// Sets the clock to the servers' time, as it is now
+    /// </summary>
+    public static void Sync(DateTime serverNow)
+    {
+        startDateTime = serverNow;
+        startRealtime = Time.realtimeSinceStartup;
+        started = true;
     }
 }

@@ -55,12 +55,12 @@ public class DialogEndTour : MonoBehaviour
 	{
 		UIGameplay.instance.bgDark.SetActive(false);
 		ui.SetActive(false);
-		ABIPlugins.Singleton<ABIPlugins.CrossAdsManager>.Instance.HideFloatAds();
+		Singleton<ABIPlugins.CrossAdsManager>.Instance.HideFloatAds();
 	}
 	
 	void ShowUI()
     {
         Singleton<EventBackButton>.Instance.endGameSuccess = true;
-        if (DecodeData.Get(GAMESTATE.LEVEL, 0) > 3) ABIPlugins.Singleton<ABIPlugins.CrossAdsManager>.Instance.ShowFloatAds();
+        if (DecodeData.Get(GAMESTATE.LEVEL, 0) > 3) Singleton<ABIPlugins.CrossAdsManager>.Instance.ShowFloatAds();
     }
 }

@@ -1,12 +1,12 @@
 // Why gold, crystals, chests or tickets come or go.
 public enum CollectGold
 {
-	IAP, Spin, WatchVideoBonus, WatchVideoX2, DailyQuest, Campaign, BossReward, DroneMission, Endless, Event, LuckyBonus, PvP, PvPClan, SpecialMode
+	IAP, Spin, WatchVideoBonus, WatchVideoX2, DailyQuest, Campaign, BossReward, DroneMission, Endless, Event, LuckyBonus, PvP, PvPClan, SpecialMode, Tournament
 }
 
 public enum SpendGold
 {
-	Spin, Card, ItemInGame, Relife, CreateClan, PvP, PvPClan
+	Spin, Card, ItemInGame, Relife, CreateClan, PvP, PvPClan, Tournament
 }
 
 public enum CollectChest
@@ -21,10 +21,10 @@ public enum CollectTicket
 
 public enum CollectCrystal
 {
-	IAP, Spin, VideoReward, DailyQuest, DroneMission, Event, BossDrop, BossReward, LuckyBonus, PvP, PvPClan
+	IAP, Spin, VideoReward, DailyQuest, DroneMission, Event, BossDrop, BossReward, LuckyBonus, PvP, PvPClan, Tournament
 }
 
 public enum SpendCrystal
 {
-	Card, Relife, CreateClan, PvP, PvPClan
+	Card, Relife, CreateClan, PvP, PvPClan, Tournament
 }

@@ -3,17 +3,29 @@ using AbiClientLib.Data;
 
 namespace AbiClientLib.Request
 {
-    // Sends the player's result in the tournament of a date and start time to the game's server, which answers with the tournament's ranking.
-    public class UpdateTopTournament
+    // Sends the player's result in the tournament of their league, date and start time to the game's server, which keeps their
+    // best and answers with the tournament's prize pool, players and ranking. The callback gets that answer; it is not called
+    // when none comes or the server does not take the result (the player did not join that tournament).
+    public class UpdateTopTournament : RequestBehaviour<UpdateTopTournamentRequest, UpdateTopTournamentResponse>
     {
-        /// <summary>
-        /// The game's server keeps no tournaments yet: the callback gets an answer with no players, no prize pool and no results
-        /// </summary>
+        private Action<TournamentTopDetail> callback;
+
         public void UpdateTournament(string date, string start, TournamentUserScore userScore, Action<TournamentTopDetail> callback)
         {
-            if (callback != null)
+            this.callback = callback;
+            UpdateTopTournamentRequest request = new UpdateTopTournamentRequest();
+            request.league = ItemManager.tournamentLeague;
+            request.date = date;
+            request.start = start;
+            request.userScore = userScore;
+            PostRequest(request);
+        }
+
+        public override void Process(UpdateTopTournamentResponse data)
+        {
+            if (data != null && data.status == 0 && callback != null)
             {
-                callback(new TournamentTopDetail());
+                callback(data);
             }
         }
     }

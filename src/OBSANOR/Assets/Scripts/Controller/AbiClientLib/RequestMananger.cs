@@ -20,9 +20,9 @@ namespace AbiClientLib
 
         public ValidateBeforePlayBehaviour ValidateBeforePlayBehaviour;
 
-        public PlayTournament PlayTournament = new PlayTournament();
+        public PlayTournament PlayTournament;
 
-        public UpdateTopTournament UpdateTopTournament = new UpdateTopTournament();
+        public UpdateTopTournament UpdateTopTournament;
 
         public static string ServerUrl
         {
@@ -45,6 +45,8 @@ namespace AbiClientLib
             PvPBalanceTrafficBehaviour1Vs3 = gameObject.AddComponent<PvPBalanceTrafficBehaviour>();
             PvPBalanceTrafficBehaviour2Vs2 = gameObject.AddComponent<PvPBalanceTrafficBehaviour>();
             ValidateBeforePlayBehaviour = gameObject.AddComponent<ValidateBeforePlayBehaviour>();
+            PlayTournament = gameObject.AddComponent<PlayTournament>();
+            UpdateTopTournament = gameObject.AddComponent<UpdateTopTournament>();
         }
 
         // Asks the server whether the player may play a private PvP match now: result gets the answer.
