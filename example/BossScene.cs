@@ -93,7 +93,8 @@ public static partial class Scenes
         menu.txtCurrentCrystal = new Text[3];
         for (int i = 0; i < 3; i++) menu.txtCurrentCrystal[i] = Label("TextCrystal" + (i + 1), t);
         Transform list = new GameObject("BossList").transform;
-        menu.bossListView = new CheckBoss[BossNames.Length];
+        // The bosses past these come in the bundles (MGLoadBundle): their places stay empty until downloaded.
+        menu.bossListView = new CheckBoss[SyncDataUtil.TOTAL_BOSS];
         for (int i = 0; i < BossNames.Length; i++)
         {
             var view = Obj("Boss" + (i + 1), list);

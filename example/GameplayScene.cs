@@ -95,6 +95,7 @@ public static partial class Scenes
         talk.listSprItem = Sprites(11);
         talk.txtValue = Label("TextValue", talk.objTalk.transform);
         Boosters(player);
+        InGameButtons();
         UIGameplay ui = GameplayUi(canvas, cameraFollow, time);
         GameplayPopups(canvas);
         DroneMissionResult(ui, time);

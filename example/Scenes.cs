@@ -21,6 +21,7 @@ public static partial class Scenes
         RegisterBoss();
         RegisterClanPvP();
         RegisterTournament();
+        RegisterButtons();
         // Scenes the joined scripts load, not built yet.
         foreach (string name in new[] { "ChoseLevel", "Gift", "Vip", "NewLeaderBoard", "BossWorldLoopy", "PvPRoom" })
             EngineHost.RegisterScene(name, () => { });
@@ -38,6 +39,7 @@ public static partial class Scenes
         new GameObject("DailyQuestManager").AddComponent<DailyQuestManager>();
         new GameObject("AdmobManager").AddComponent<AdmobManager>();
         new GameObject("AchivermentManager").AddComponent<AchivermentManager>();
+        KeptLoaders();
         var shop = new GameObject("InAppManager").AddComponent<InAppManager>();
         shop.skuListAndroid = new System.Collections.Generic.List<string>(Skus);
         shop.lincenseKey = "GOOGLE_PLAY_LICENSE_KEY";

@@ -13,7 +13,8 @@ namespace GameServer
 {
     /// <summary>
     /// Every request is a POST of a JSON object to a path named after the game's request; every answer is a JSON
-    /// object with "status" (0 = done). Requests are handled one at a time, so each sees the data the one before left.
+    /// object with "status" (0 = done). A GET of a file of the game's storage (its asset bundles) answers the file.
+    /// Requests are handled one at a time, so each sees the data the one before left.
     /// </summary>
     public sealed class Server : IDisposable
     {
@@ -33,6 +34,7 @@ namespace GameServer
         public ChatChannels ChatChannels { get; } = new ChatChannels();
         public CloudSaves CloudSaves { get; } = new CloudSaves();
         public PvPTraffic PvPTraffic { get; } = new PvPTraffic();
+        public AssetBundles AssetBundles { get; } = new AssetBundles();
         public Events Events { get; } = new Events();
         public EndlessTop EndlessTop { get; } = new EndlessTop();
         public Tournaments Tournaments { get; } = new Tournaments();
@@ -84,6 +86,7 @@ namespace GameServer
             routes["/AddChannelMessage"] = ChatChannels.Add;
             routes["/LoadChannelHistory"] = ChatChannels.LoadHistory;
             routes["/SendSyncData"] = CloudSaves.Send;
+            routes["/ReadSyncData"] = CloudSaves.Read;
             routes["/PvPBalanceTraffic"] = PvPTraffic.Balance;
             routes["/PvPRandomTraffic"] = PvPTraffic.RandomShip;
             routes["/ValidateBeforePlay"] = PvPTraffic.Validate;
@@ -178,6 +181,17 @@ namespace GameServer
             int code;
             JsonObject answer;
             Func<JsonObject, JsonObject> route;
+            byte[] file = request.HttpMethod == "GET" ? AssetBundles.Download(request.RawUrl.Split('?')[0]) : null;
+            if (file != null)
+            {
+                // A file of the game's storage: its bytes.
+                context.Response.StatusCode = 200;
+                context.Response.ContentType = "application/octet-stream";
+                context.Response.ContentLength64 = file.Length;
+                context.Response.OutputStream.Write(file, 0, file.Length);
+                context.Response.Close();
+                return;
+            }
             if (!routes.TryGetValue(request.Url.AbsolutePath.TrimEnd('/'), out route))
             {
                 code = 404;

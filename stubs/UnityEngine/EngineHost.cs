@@ -24,6 +24,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Func<GameObject>> prefabBuilders = new Dictionary<string, Func<GameObject>>();
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
+        static readonly HashSet<(Component, string)> leftNone = new HashSet<(Component, string)>();
         static List<GameObject> built, toFill;
         static bool buildingAsset, inFrame;
         static string pendingScene;
@@ -33,13 +34,17 @@ namespace UnityEngine
         public static void RegisterScene(string name, Action build) => sceneBuilders[name] = build;
         public static void RegisterPrefab(string path, Func<GameObject> build) => prefabBuilders[path] = build;
 
+        /// <summary>A field the scene being built leaves None (it holds no placeholder there): the loader leaves it unset.</summary>
+        public static void LeaveNone(Component component, string field) => leftNone.Add((component, field));
+
         /// <summary>Drops every object and all running work, as a fresh start of the program.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects) MarkDestroyed(go);
             foreach (GameObject go in prefabs.Values) MarkDestroyed(go);
-            objects.Clear(); behaviours.Clear(); tickers.Clear(); prefabs.Clear(); destroys.Clear();
+            objects.Clear(); behaviours.Clear(); tickers.Clear(); prefabs.Clear(); destroys.Clear(); leftNone.Clear();
             Coroutines.Clear(); Invokes.Clear(); Physics2D.Clear();
+            AssetBundle.UnloadAllAssetBundles(true); Caching.ClearCache();
             Time.Reset();
             InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             pendingScene = null; ActiveScene = "";
@@ -387,7 +392,7 @@ namespace UnityEngine
             if (depth > 7) return;
             foreach (FieldInfo f in SerializedFields(type))
             {
-                if (IsEngineType(f.DeclaringType)) continue;
+                if (IsEngineType(f.DeclaringType) || (target is Component c && leftNone.Contains((c, f.Name)))) continue;
                 object v = f.GetValue(target);
                 if (v == null || (v is Object o && o == null)) f.SetValue(target, v = Blank(f.FieldType, f.Name, scope, depth));
                 if (v is IList list && !(v is Object))

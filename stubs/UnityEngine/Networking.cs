@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Networking (UnityWebRequest and its handlers): the request really goes over HTTP
 // (System.Net.Http). SendWebRequest sends at once and returns an operation that is already done, so a coroutine
-// that yields it resumes on the next frame with the answer in place.
+// that yields it resumes on the next frame with the answer in place. An asset bundle the engine's cache holds is taken
+// from there without sending.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -45,6 +46,7 @@ namespace UnityEngine.Networking
         public bool isDone { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError => responseCode >= 400;
+        public float downloadProgress => isDone ? 1f : 0f;
 
         public static UnityWebRequest Get(string uri)
         {
@@ -69,7 +71,14 @@ namespace UnityEngine.Networking
         {
             if (operation != null) return operation;
             operation = new UnityWebRequestAsyncOperation(this);
-            Send();
+            byte[] cached = downloadHandler?.Cached();
+            if (cached == null) Send();
+            else
+            {
+                // Taken from the engine's cache, as Unity does, without sending.
+                responseCode = 200;
+                downloadHandler.Receive(cached);
+            }
             isDone = true;
             operation.Complete();
             return operation;
@@ -170,7 +179,12 @@ namespace UnityEngine.Networking
 
         public string text => received == null ? string.Empty : Encoding.UTF8.GetString(received);
 
+        public byte[] data => received;
+
         internal void Receive(byte[] body) => received = body;
+
+        /// <summary>What the engine's cache already holds for this download; null to send it.</summary>
+        internal virtual byte[] Cached() => null;
     }
 
     public sealed class DownloadHandlerBuffer : DownloadHandler { }

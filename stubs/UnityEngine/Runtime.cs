@@ -64,6 +64,12 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static NetworkReachability internetReachability => EngineHost.InternetReachability;
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+        /// <summary>As in the editor, the run goes on: what the game saved is written out and the call is logged.</summary>
+        public static void Quit()
+        {
+            PlayerPrefs.Save();
+            Debug.Log("Application.Quit");
+        }
         public static string streamingAssetsPath => System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
     }
 

@@ -1,12 +1,16 @@
 using UnityEngine;
 
-// The sound a button carries (the click sound object's); PlaySound plays it.
+// The sound a button carries (the click sound object's); PlaySound plays it, unless the player turned sound off.
 public class SoundFollow : MonoBehaviour
 {
 	public AudioClip clip;
 
 	public void PlaySound()
 	{
+		if (Context.soundSetting == 0)
+		{
+			return;
+		}
 		AudioSource source = GetComponent<AudioSource>();
 		if (source == null)
 		{

@@ -2,13 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SoftwarePearStudio;
 using UnityEngine.SceneManagement;
-using DarkTonic.MasterAudio;
 using ABIPlugins;
 using Firebase.Analytics;
 using JsonFx.Json;
-using Photon.Pun;
+using Localization;
+using UIDialogBuyItem = DialogBuyItem;
 
 public class ButtonController : MonoBehaviour
 {
@@ -157,7 +156,7 @@ public class ButtonController : MonoBehaviour
                     });
             }
         }
-        Singleton<ItemManager>.Instance.UpdateNumLife();
+        Singleton<ItemManager>.Instance.UpdateNumLife(false);
         if (ItemManager.vip > 9)
             gob2.GetComponentInChildren<TextMesh>().text = "Unlimit";
         else
@@ -206,7 +205,7 @@ public class ButtonController : MonoBehaviour
 
             }
         }
-        Singleton<ItemManager>.Instance.UpdateNumPower();
+        Singleton<ItemManager>.Instance.UpdateNumPower(false);
         gob2.GetComponentInChildren<TextMesh>().text = "x" + ItemManager.numPower;
     }
 
@@ -246,7 +245,7 @@ public class ButtonController : MonoBehaviour
 
             }
         }
-        Singleton<ItemManager>.Instance.UpdateNumSuper();
+        Singleton<ItemManager>.Instance.UpdateNumSuper(false);
         if (ItemManager.vip > 8)
             gob2.GetComponentInChildren<TextMesh>().text = "Unlimit";
         else
@@ -497,6 +496,7 @@ public class ButtonController : MonoBehaviour
             gob.SetActive(false);
         }
         else {
+            Context.soundSetting = 0;
             gob.SetActive(true);
         }
         PlayerPrefs.SetInt("Sound", Context.soundSetting);
@@ -510,6 +510,7 @@ public class ButtonController : MonoBehaviour
             gob.SetActive(false);
         }
         else {
+            Context.musicSetting = 0;
             gob.SetActive(true);
         }
         PlayerPrefs.SetInt("Music", Context.musicSetting);
@@ -756,7 +757,7 @@ public class ButtonController : MonoBehaviour
 
             }
         }
-        Singleton<ItemManager>.Instance.UpdateNumBoom();
+        Singleton<ItemManager>.Instance.UpdateNumBoom(false);
         if (ItemManager.vip > 6)
             gob2.GetComponentInChildren<TextMesh>().text = "Unlimit";
         else
@@ -800,7 +801,7 @@ public class ButtonController : MonoBehaviour
 
             }
         }
-        Singleton<ItemManager>.Instance.UpdateNumShield();
+        Singleton<ItemManager>.Instance.UpdateNumShield(false);
         if (ItemManager.vip > 7)
             gob2.GetComponentInChildren<TextMesh>().text = "Unlimit";
         else

@@ -1,0 +1,50 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The bosses past the built-in ones, whose previews come in asset bundles from the game server stand-in.
+public class AssetBundleTests : SceneTest
+{
+    // Opens the boss-type menu on the last built-in boss (the 20th), and pages on to the next.
+    static OnlyBossTypeManager PageToTheFirstBundledBoss()
+    {
+        DecodeData.Set(GAMESTATE.LEVEL_BOSS, 80);
+        SceneManager.LoadScene("BossCampaign");
+        EngineHost.Run(0.1f);
+        OnlyBossTypeManager menu = OnlyBossTypeManager.instance;
+        Assert.Equal("20", menu.txtLevelBoss.text);
+        Assert.True(menu.bossListView[20] == null);
+        Commands.Run("click BtnNext");
+        EngineHost.Run(0.6f);
+        return menu;
+    }
+
+    [Fact]
+    public void ABossPastTheBuiltInOnesLoadsAfterItsBundleDownloads()
+    {
+        StartServer();
+        OnlyBossTypeManager menu = PageToTheFirstBundledBoss();
+        Assert.Equal("21", menu.txtLevelBoss.text);
+        CheckBoss boss = menu.bossListView[20];
+        Assert.Equal(("Boss21", 84, true), (boss.name, boss.lvBoss, boss.gameObject.activeSelf));
+        Assert.Equal("Boss30", menu.bossListView[29].name);
+
+        // The download's progress reached the end on the bar; the bundle's version is in the engine's cache.
+        MGLoadBundle loader = MGLoadBundle.instance;
+        Assert.Equal((1f, "100%", "pack0"), (loader.progBar.progress, loader.progBar.txtPercentage.text, loader.txtFileName.text));
+        Assert.False(loader.popUpProg.activeSelf);
+        Assert.False(loader.objNoConnection.activeSelf);
+        Assert.Single(loader.cachedVersions["pack0"]);
+    }
+
+    [Fact]
+    public void WithTheServerDownTheNoConnectionPanelShows()
+    {
+        StartServer().Stop();
+        OnlyBossTypeManager menu = PageToTheFirstBundledBoss();
+        Assert.True(MGLoadBundle.instance.objNoConnection.activeSelf);
+        Assert.Equal("20", menu.txtLevelBoss.text);
+        Assert.True(menu.bossListView[20] == null);
+        Assert.Empty(MGLoadBundle.instance.cachedVersions["pack0"]);
+    }
+}

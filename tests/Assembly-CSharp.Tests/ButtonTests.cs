@@ -1,0 +1,124 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The gameplay scene's buttons tapped in the world (ButtonController), as the start's `click Name` taps them.
+public class ButtonTests : SceneTest
+{
+    // Loads the campaign level as the level choice does, and runs its first frames.
+    static void Play()
+    {
+        ItemManager.powerUp = ItemManager.superPower = ItemManager.life = ItemManager.activeBoom = ItemManager.activeInvi = false;
+        GameManager.levelScene = 1;
+        GameManager.difficultLevelCampaign = 0;
+        UnityEngine.Random.InitState(7);
+        SceneManager.LoadScene("Loading");
+        EngineHost.Run(0.1f);
+    }
+
+    static void Click(string name)
+    {
+        Commands.Run("click " + name);
+        EngineHost.Frame();
+    }
+
+    static int Gold => DecodeData.Get(GAMESTATE.GOLD, 0);
+
+    static string Count(string button) => GameObject.Find(button).transform.Find("Count").GetComponent<TextMesh>().text;
+
+    // Each booster: its button, whether it is on, the prefs key of how many are carried, and its price.
+    static readonly (string button, Func<bool> on, string key, int price)[] Boosters =
+    {
+        ("BtnActivePower", () => ItemManager.powerUp, "NumPower", 1000),
+        ("BtnActiveSuper", () => ItemManager.superPower, "NumSuper", ButtonController.goldPower),
+        ("BtnActiveLife", () => ItemManager.life, "NumLife", 5000),
+        ("BtnActiveBoom", () => ItemManager.activeBoom, "NumBoom", 4000),
+        ("BtnActiveShield", () => ItemManager.activeInvi, "NumShield", ButtonController.goldSuper),
+    };
+
+    [Fact]
+    public void EachBoosterButtonUsesOneCarriedOrBuysOne()
+    {
+        foreach (var booster in Boosters) PlayerPrefs.SetInt(booster.key, 1);
+        Play();
+        foreach (var booster in Boosters)
+        {
+            // One carried: it is on, and none is left.
+            Click(booster.button);
+            Assert.True(booster.on(), booster.button);
+            Assert.Equal((0, "x0"), (PlayerPrefs.GetInt(booster.key), Count(booster.button)));
+            // Tapped again: off, and given back.
+            Click(booster.button);
+            Assert.False(booster.on(), booster.button);
+            Assert.Equal(1, PlayerPrefs.GetInt(booster.key));
+        }
+
+        foreach (var booster in Boosters)
+        {
+            PlayerPrefs.SetInt(booster.key, 0);
+            Singleton<ItemManager>.Instance.UpdateData();
+            DecodeData.Set(GAMESTATE.GOLD, booster.price);
+            // None carried: the buy dialog offers one at its price; yes buys it and turns it on.
+            Click(booster.button);
+            Assert.True(DialogBuyItem.Instance.checkShow);
+            Assert.Equal(booster.price.ToString(), DialogBuyItem.Instance.goldText.text);
+            Assert.False(booster.on());
+            Click("BtnBuyYes");
+            Assert.True(booster.on(), booster.button);
+            Assert.Equal(0, Gold);
+            Assert.False(DialogBuyItem.Instance.checkShow);
+        }
+    }
+
+    [Fact]
+    public void ABoosterIsNotBoughtWhenGoldIsShort()
+    {
+        DecodeData.Set(GAMESTATE.GOLD, 900);
+        Play();
+        Click("BtnActivePower");
+        Click("BtnBuyYes");
+        Assert.False(ItemManager.powerUp);
+        Assert.Equal(900, Gold);
+        Assert.True(DialogConfirm.Instance.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void PauseStopsTimeAndResumeRestartsIt()
+    {
+        Play();
+        Assert.Equal(GameManager.State.Playing, GameManager.state);
+        Click("BtnPauseGame");
+        Assert.Equal(0f, Time.timeScale);
+        Assert.True(ItemManager.isPause);
+        Assert.True(GameObject.Find("PausePanel") != null);
+        float time = Time.time;
+        EngineHost.Run(1f);
+        Assert.Equal(time, Time.time);
+
+        Click("BtnResumeGame");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(ItemManager.isPause);
+        Assert.True(GameObject.Find("PausePanel") == null);
+        EngineHost.Run(1f);
+        Assert.True(Time.time > time + 0.9f);
+    }
+
+    [Fact]
+    public void TheSoundAndMusicButtonsSwitchTheSettingsKeptInPrefs()
+    {
+        Play();
+        Click("BtnPauseGame");
+        Click("BtnSound");
+        Assert.Equal((0, 1), (PlayerPrefs.GetInt("Sound"), PlayerPrefs.GetInt("Music", 1)));
+        Assert.True(GameObject.Find("SoundOff") != null);
+        Click("BtnMusic");
+        Assert.Equal(0, PlayerPrefs.GetInt("Music"));
+        Assert.True(GameObject.Find("MusicOff") != null);
+
+        Click("BtnSound");
+        Click("BtnMusic");
+        Assert.Equal((1, 1), (PlayerPrefs.GetInt("Sound"), PlayerPrefs.GetInt("Music")));
+        Assert.True(GameObject.Find("SoundOff") == null && GameObject.Find("MusicOff") == null);
+    }
+}
