@@ -1,6 +1,6 @@
 // The clan PvP screen ("ClanPvP"): the clan PvP requests (challenges, matches, turns and history), the clan PvP chat
 // with its private conversation, and the clan PvP room (ClanRoomManager) made from it; the popups that tell the player
-// how it went. "LoadingClanEndLessMulti", the clan PvP game scene, is not built yet.
+// how it went. "LoadingClanEndLessMulti", the clan PvP game scene, is PvPScene.cs's 1v1 game.
 using UnityEngine;
 
 public static partial class Scenes
@@ -8,7 +8,6 @@ public static partial class Scenes
     internal static void RegisterClanPvP()
     {
         EngineHost.RegisterScene("ClanPvP", ClanPvPScreen);
-        EngineHost.RegisterScene("LoadingClanEndLessMulti", () => { });
     }
 
     static void ClanPvPScreen()

@@ -43,6 +43,7 @@ public static partial class Scenes
         custom.btnPlay = Button("BtnPlay", custom.transform);
         custom.btnClose = Button("BtnClose", custom.transform);
         Button("BtnEndless", canvas, () => UICustomItem.Instance.Show(true));
+        PvPModes(canvas);
 
         var top = Ui("ControllerEndLess", canvas).AddComponent<ControllerEndLess>();
         top.listUser = new GameObject[PushEndless.TOP_SIZE];

@@ -20,10 +20,11 @@ public static partial class Scenes
         RegisterBoosters();
         RegisterBoss();
         RegisterClanPvP();
+        RegisterPvP();
         RegisterTournament();
         RegisterButtons();
         // Scenes the joined scripts load, not built yet.
-        foreach (string name in new[] { "ChoseLevel", "Gift", "Vip", "NewLeaderBoard", "BossWorldLoopy", "PvPRoom" })
+        foreach (string name in new[] { "ChoseLevel", "Gift", "Vip", "NewLeaderBoard", "BossWorldLoopy" })
             EngineHost.RegisterScene(name, () => { });
         RegisterEndless();
     }

@@ -38,6 +38,7 @@ namespace GameServer
         public Events Events { get; } = new Events();
         public EndlessTop EndlessTop { get; } = new EndlessTop();
         public Tournaments Tournaments { get; } = new Tournaments();
+        public PhotonRooms PhotonRooms { get; } = new PhotonRooms();
 
         /// <summary>The base address the game is pointed at (GAME_SERVER_URL), e.g. http://127.0.0.1:5080.</summary>
         public string Url { get; private set; }
@@ -101,6 +102,12 @@ namespace GameServer
             routes["/UpdateTopTournament"] = Tournaments.UpdateTop;
             routes["/ReadTopAllTournament"] = Tournaments.ReadTopAll;
             routes["/UpdateTopAllTournament"] = Tournaments.UpdateTopAll;
+            routes["/photon/JoinOrCreateRoom"] = PhotonRooms.JoinOrCreate;
+            routes["/photon/JoinRoom"] = PhotonRooms.Join;
+            routes["/photon/LeaveRoom"] = PhotonRooms.Leave;
+            routes["/photon/SetPlayerProperties"] = PhotonRooms.SetProperties;
+            routes["/photon/RaiseEvent"] = PhotonRooms.RaiseEvent;
+            routes["/photon/Receive"] = PhotonRooms.Receive;
         }
 
         /// <summary>Starts listening on 127.0.0.1 at the port; port 0 takes a free one. The server answers until stopped.</summary>

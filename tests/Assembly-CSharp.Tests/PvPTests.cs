@@ -1,8 +1,15 @@
+using System;
 using System.Linq;
+using Newtonsoft.Json;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-public class PvPTests : SceneTest
+// PvP: the level data, pools and HP rules; and matches from the endless screen's PvP buttons, where the other players
+// are other copies of the game, reaching the rooms the Photon stand-in keeps in the game server stand-in.
+public class PvPTests : SceneTest, IDisposable
 {
     [Fact]
     public void LevelDataHas48WavesWithABossEverySixthAndRoundTrips()
@@ -53,5 +60,208 @@ public class PvPTests : SceneTest
         Assert.True(again.gameObject.activeSelf);
         EngineHost.Run(0.3f);
         Assert.False(again.gameObject.activeSelf);
+    }
+
+    // ---- matches ----
+
+    const string PlayerDataKey = "pvpPlayerData";
+
+    static void Click(string name) => GameObject.Find(name).GetComponent<Button>().onClick.Invoke();
+
+    static string Shown() => DialogConfirm.Instance.gameObject.activeSelf ? DialogConfirm.Instance.textContent.text : null;
+
+    // The endless screen, with the game server stand-in, for a player of that level and gold.
+    void EndlessScreen(int level, int gold, int crystal = 0)
+    {
+        StartServer();
+        DecodeData.Set(GAMESTATE.LEVEL, level);
+        DecodeData.Set(GAMESTATE.GOLD, gold);
+        DecodeData.Set(GAMESTATE.CRYSTAl, crystal);
+        PlayerPrefs.SetString("NameUser", "Ace");
+        SceneManager.LoadScene("EndLessChose");
+        EngineHost.Run(0.3f);
+        ItemManager.combatPower = 250000;
+    }
+
+    // Another copy of the game enters the room with its data.
+    static int OtherEnters(string room, int maxPlayers, string name, int pvpPoint = 100)
+    {
+        var properties = new Hashtable();
+        properties[PlayerDataKey] = JsonConvert.SerializeObject(new PvPPlayerData { id = name, name = name, life = 3, pvpPoint = pvpPoint, ownedShip = 3, countryCode = "us" });
+        PhotonRoomServer.JoinResult joined = PhotonRoomServer.JoinOrCreateRoom(room, maxPlayers, properties);
+        Assert.True(joined.joined);
+        return joined.actorNr;
+    }
+
+    static string LevelDataSentTo(string room, int actorNr) =>
+        PhotonRoomServer.Receive(room, actorNr).Where(m => m.kind == PhotonRoomServer.MessageKind.Event).Select(m => (string)m.content).Single();
+
+    [Fact]
+    public void QuickPlay1vs1ChecksTheBetFindsARoomByTheServersFilterAndStartsOnceBothAreIn()
+    {
+        EndlessScreen(5, 500);
+        Click("Btn1vs1");
+        EngineHost.Run(0.5f);
+        Click("BtnGold1000");
+        EngineHost.Run(0.5f);
+        Assert.Equal("Not enough gold", Shown());
+        DialogConfirm.Instance.OnClickYes();
+        EngineHost.Run(0.5f);
+        Assert.True(DialogInapp.Instance.gameObject.activeSelf);
+
+        DecodeData.Set(GAMESTATE.GOLD, 5000);
+        UIQuickPlay1vs1.Instance.Show(false);
+        EngineHost.Run(0.5f);
+        Click("BtnGold1000");
+        EngineHost.Run(0.5f);
+        string room = "Quick_PvP1vs1_Gold_1000_2_0";
+        Assert.Equal((room, PvPGameFlowHandler.ROOM_SCENE, 1), (PhotonNetwork.room.Name, SceneManager.GetActiveScene().name, PlayerPrefs.GetInt("PvP1Played")));
+
+        int other = OtherEnters(room, 2, "Bee");
+        EngineHost.Run(0.3f);
+        Assert.Equal(TSingleton<PvPLevelGenerator>.Instance.ToJsonString(), LevelDataSentTo(room, other));
+        EngineHost.Run(3.5f);
+        Assert.Equal(("LoadingEndLessMulti", 4000), (SceneManager.GetActiveScene().name, DecodeData.Get(GAMESTATE.GOLD)));
+    }
+
+    [Fact]
+    public void AQuickPlayRoomNobodyComesToTimesOutAndGoesBack()
+    {
+        EndlessScreen(5, 5000);
+        UIQuickPlay1vs1.Instance.Show(false);
+        EngineHost.Run(0.5f);
+        Click("BtnGold3000");
+        EngineHost.Run(0.5f);
+        Assert.Equal(PvPGameFlowHandler.ROOM_SCENE, SceneManager.GetActiveScene().name);
+        EngineHost.Run(PvPGameFlowHandler.WAIT_OPPONENT_SECONDS);
+        Assert.Equal(("No other player came in time", false), (Shown(), PhotonNetwork.inRoom));
+        DialogConfirm.Instance.OnClickOk();
+        EngineHost.Run(0.5f);
+        Assert.Equal(("EndLessChose", 5000), (SceneManager.GetActiveScene().name, DecodeData.Get(GAMESTATE.GOLD)));
+    }
+
+    [Fact]
+    public void ARoomMadeWithACodeIsJoinedByThatCodeAndAnUnknownCodeFails()
+    {
+        EndlessScreen(5, 5000);
+        PvPGameFlowHandler.Instance.JoinRoomWithCode(PvPGameConfig.CreateGameConfig(2, 1000, BetType.Gold, "1000123", PVPType.PvP1vs1, 3));
+        EngineHost.Run(0.3f);
+        Assert.Equal(("Could not join the room", false, "EndLessChose"), (Shown(), PhotonNetwork.inRoom, SceneManager.GetActiveScene().name));
+        DialogConfirm.Instance.Hide();
+
+        Click("BtnCreateRoom");
+        EngineHost.Run(0.5f);
+        Click("BtnGold1000");
+        EngineHost.Run(0.5f);
+        string code = PvPGameFlowHandler.Instance.Config.password;
+        RoomManager room = UnityEngine.Object.FindObjectOfType<RoomManager>();
+        Assert.Equal((1000, "Code_" + code, code, true), (int.Parse(code) / 1000, PhotonNetwork.room.Name, room.roomCode.text, room.roomCodeUIGroup.activeSelf));
+
+        var properties = new Hashtable();
+        properties[PlayerDataKey] = JsonConvert.SerializeObject(new PvPPlayerData { id = "bee", name = "Bee", life = 3, countryCode = "us" });
+        PhotonRoomServer.JoinResult other = PhotonRoomServer.JoinRoom("Code_" + code, properties);
+        Assert.True(other.joined);
+        EngineHost.Run(3.5f);
+        Assert.Equal(("LoadingEndLessMulti", 4000), (SceneManager.GetActiveScene().name, DecodeData.Get(GAMESTATE.GOLD)));
+    }
+
+    [Fact]
+    public void FourPlayerModesUnlockByLevelAndFirst1vs1AndLoadTheirScenesOnceFourAreIn()
+    {
+        EndlessScreen(5, 50000);
+        Button oneVs3 = GameObject.Find("Btn1vs3").GetComponent<Button>();
+        Assert.Equal((false, true), (oneVs3.interactable, oneVs3.transform.Find("Lock").gameObject.activeSelf));
+        DecodeData.Set(GAMESTATE.LEVEL, 8);
+        PlayerPrefs.SetInt("PvP1Played", 1);
+
+        foreach ((string button, string scene, int delay) in new[] { ("Btn1vs3", "Loading4PlayerGame", 3), ("Btn2vs2", "Loading4PlayerTeamGame", 5) })
+        {
+            SceneManager.LoadScene("EndLessChose");
+            EngineHost.Run(0.3f);
+            Assert.True(GameObject.Find(button).GetComponent<Button>().interactable);
+            Click(button);
+            EngineHost.Run(0.5f);
+            Click("BtnGold20000");
+            EngineHost.Run(0.5f);
+            string room = PhotonNetwork.room.Name;
+            Assert.Equal((4, PvPGameFlowHandler.ROOM_SCENE), (PhotonNetwork.room.MaxPlayers, SceneManager.GetActiveScene().name));
+            int[] others = { OtherEnters(room, 4, "Bee"), OtherEnters(room, 4, "Cid"), OtherEnters(room, 4, "Dee") };
+            EngineHost.Run(delay + 0.5f);
+            Assert.Equal(scene, SceneManager.GetActiveScene().name);
+            PvPGameFlowHandler.Instance.LeaveRoom();
+            EngineHost.Run(0.1f);
+        }
+        Assert.Equal(10000, DecodeData.Get(GAMESTATE.GOLD));
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AtTheEndTheWinnerGetsTheBetAndPointsTheLoserLosesPoints(bool win)
+    {
+        EndlessScreen(5, 5000);
+        DecodeData.Set(GAMESTATE.PVP_POINT, 500);
+        UIQuickPlay1vs1.Instance.Show(false);
+        EngineHost.Run(0.5f);
+        Click("BtnGold1000");
+        EngineHost.Run(0.5f);
+        string room = PhotonNetwork.room.Name;
+        int other = OtherEnters(room, 2, "Bee", 400);
+        EngineHost.Run(4f);
+        Assert.Equal("LoadingEndLessMulti", SceneManager.GetActiveScene().name);
+        int points = win ? RoomManager.winPointEnd : -RoomManager.losePointEnd;
+        Assert.NotEqual(0, points);
+
+        var bee = new PvPPlayerData { id = "Bee", name = "Bee", life = 1, wave = 7, waveTime = 35, ownedShip = 2, shipSkill = 1, countryCode = "us", isDefeat = win };
+        var properties = new Hashtable();
+        properties[PlayerDataKey] = JsonConvert.SerializeObject(bee);
+        PhotonRoomServer.SetPlayerProperties(room, other, properties);
+        if (!win) PvPGameFlowHandler.Instance.FireGameEvent(PvPSyncDataCode.Death);
+        EngineHost.Run(3f);
+
+        UIGameplay ui = UIGameplay.instance;
+        MultiDialogWinLose dialog = (win ? ui.dialogWin : ui.dialogLose).GetComponent<MultiDialogWinLose>();
+        Assert.True(dialog.gameObject.activeSelf);
+        Assert.Equal((500 + points, (win ? "+" : "-") + Math.Abs(points), (500 + points).ToString(), "2,000"),
+            (DecodeData.Get(GAMESTATE.PVP_POINT), dialog.bonusPoint.text, dialog.totalPoint.text, dialog.award.text));
+        Assert.Equal(win ? 6000 : 4000, DecodeData.Get(GAMESTATE.GOLD));
+
+        PVPPlayerInGame row = UnityEngine.Object.FindObjectsOfType<PVPPlayerInGame>().First();
+        row.SetData(bee, true);
+        Assert.Equal(("W: 07", "T: 35", row.imgChange.listSprite[5], false), (row.wave.text, row.waveTime.text, row.shipIcon.sprite, row.lifes[1].activeSelf));
+        Assert.Equal(win ? "Defeated" : "Bee", row.nickname.text);
+    }
+
+    [Fact]
+    public void TheArenaRankingListsTheTopPlayersAndTheRewardOfTheRun()
+    {
+        GameServer.Server server = StartServer();
+        foreach ((string id, int win) in new[] { ("a", 3), ("b", 9), ("c", 5) })
+            server.PvPArena.Store(new System.Text.Json.Nodes.JsonObject { ["id"] = id, ["nickname"] = "N" + id, ["countryCode"] = "us", ["win"] = win });
+        PlayerPrefs.SetInt("ArenaTotalWin", 3);
+        SceneManager.LoadScene("PvPRanking");
+        EngineHost.Run(0.5f);
+
+        ArenaTopPlayerItem[] rows = UnityEngine.Object.FindObjectsOfType<ArenaTopPlayerItem>();
+        Assert.Equal(new[] { ("Nb", "1"), ("Nc", "2"), ("Na", "3") }, rows.Take(3).Select(r => (r.nickName.text, r.rank.text)));
+        Assert.Equal(3, rows.Count(r => r.gameObject.activeSelf));
+
+        ArenaRewardManager manager = UnityEngine.Object.FindObjectOfType<ArenaRewardManager>();
+        Assert.Equal(("X2000", true), (manager.goldReward.text, manager.goldReward.transform.parent.gameObject.activeSelf));
+        ArenaReward reward = new PVPArenaControler().GetCurrentReward();
+        ArenaRewardItem item = UnityEngine.Object.FindObjectOfType<ArenaRewardItem>();
+        item.SetData(3, 3, reward.quality, reward.bonusType, true);
+        Assert.Equal(("Win 3", "2,000", true), (item.index.text, item.reward.text, item.claimButton.interactable));
+    }
+
+    void IDisposable.Dispose()
+    {
+        PhotonNetwork.Disconnect();
+        EngineHost.Frame();
+        PvPGameFlowHandler handler = UnityEngine.Object.FindObjectOfType<PvPGameFlowHandler>();
+        if (handler != null) UnityEngine.Object.DestroyImmediate(handler.gameObject);
+        ItemManager.combatPower = 0;
+        ItemManager.isReplayPvP = false;
+        RoomManager.winPointEnd = RoomManager.losePointEnd = 0;
     }
 }

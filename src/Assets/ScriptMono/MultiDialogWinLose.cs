@@ -146,14 +146,14 @@ public class MultiDialogWinLose : MonoBehaviour
 	{
 		if (DecodeData.Get(GAMESTATE.LEVEL, 1) > 3 && this.isWin)
 		{
-			ABIPlugins.Singleton<ABIPlugins.CrossAdsManager>.Instance.ShowFloatAds();
+			Singleton<ABIPlugins.CrossAdsManager>.Instance.ShowFloatAds();
 		}
 	}
 
 	private void OnDisable()
 	{
 		UIGameplay.instance.bgDark.SetActive(false);
-		ABIPlugins.Singleton<ABIPlugins.CrossAdsManager>.Instance.HideFloatAds();
+		Singleton<ABIPlugins.CrossAdsManager>.Instance.HideFloatAds();
 	}
 
 	private void ShowBonus()

@@ -18,6 +18,16 @@ public class PhotonPlayer
 
     public Hashtable CustomProperties { get; internal set; }
 
+    /// <summary>The player's name, which travels with its properties, as PUN's does.</summary>
+    public string NickName
+    {
+        get => CustomProperties["NickName"] as string;
+        set => SetCustomProperties(new Hashtable { { "NickName", value } });
+    }
+
+    /// <summary>The player's account id, which travels with its properties.</summary>
+    public string UserId => CustomProperties["UserId"] as string;
+
     /// <summary>Merges the properties into the player's (a null value removes the key); in a room, the local player's
     /// go to the room, which tells every player with OnPhotonPlayerPropertiesChanged.</summary>
     public void SetCustomProperties(Hashtable propertiesToSet)

@@ -1,12 +1,16 @@
 // Replacement for Photon PUN Classic (Exit Games), not served by any registry: the Photon Cloud's part, the rooms.
-// A room keeps its players (by actor number, the first one in is the master client), their custom properties and
-// an inbox per player of what the room sent it: players that joined or left, changed properties, raised events.
-// The client (PhotonNetwork) calls these operations and collects its inbox with Receive each frame.
-// For now the rooms are kept in this process; a later issue moves them into stubs/GameServer so that two running
-// copies of the game can meet (each operation then becomes a request, Receive a poll).
+// The rooms live in the game server stand-in (stubs/GameServer, PhotonRooms), at the GAME_SERVER_URL setting, so that
+// running copies of the game meet: a room keeps its players (by actor number, the first one in is the master client),
+// their custom properties and an inbox per player of what the room sent it: players that joined or left, changed
+// properties, raised events. The client (PhotonNetwork) sends these operations and polls its inbox with Receive each
+// frame. Property and event values travel as JSON: strings, whole numbers (int), other numbers (double) and booleans.
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net.Http;
+using System.Text;
 using ExitGames.Client.Photon;
+using Newtonsoft.Json.Linq;
 
 public static class PhotonRoomServer
 {
@@ -48,69 +52,38 @@ public static class PhotonRoomServer
         public Dictionary<int, Hashtable> players;
     }
 
-    class ServerRoom
-    {
-        public int maxPlayers;
-        public int nextActorNr = 1;
-        public int masterActorNr;
-        public readonly SortedDictionary<int, ServerPlayer> players = new SortedDictionary<int, ServerPlayer>();
-    }
-
-    class ServerPlayer
-    {
-        public Hashtable properties;
-        public readonly Queue<Message> inbox = new Queue<Message>();
-    }
-
-    static readonly Dictionary<string, ServerRoom> rooms = new Dictionary<string, ServerRoom>();
+    const string DefaultServerUrl = "http://127.0.0.1:5080";
+    static readonly HttpClient http = new HttpClient();
 
     /// <summary>Joins the room of that name, made with maxPlayers (0: no limit) when there is none.</summary>
     public static JoinResult JoinOrCreateRoom(string roomName, int maxPlayers, Hashtable playerProperties)
     {
-        if (!rooms.TryGetValue(roomName, out ServerRoom room))
-        {
-            room = new ServerRoom { maxPlayers = maxPlayers };
-            rooms[roomName] = room;
-        }
-        else if (room.maxPlayers > 0 && room.players.Count >= room.maxPlayers)
-        {
-            return new JoinResult { errorCode = ErrorGameFull, errorMessage = "Game full" };
-        }
-
-        return Enter(room, playerProperties);
+        return ToJoinResult(Call("JoinOrCreateRoom", new JObject { ["room"] = roomName, ["maxPlayers"] = maxPlayers, ["properties"] = ToJson(playerProperties) }));
     }
 
     /// <summary>Joins the room of that name, which must be there.</summary>
     public static JoinResult JoinRoom(string roomName, Hashtable playerProperties)
     {
-        if (!rooms.TryGetValue(roomName, out ServerRoom room))
-        {
-            return new JoinResult { errorCode = ErrorGameDoesNotExist, errorMessage = "Game does not exist" };
-        }
-        if (room.maxPlayers > 0 && room.players.Count >= room.maxPlayers)
-        {
-            return new JoinResult { errorCode = ErrorGameFull, errorMessage = "Game full" };
-        }
-        return Enter(room, playerProperties);
+        return ToJoinResult(Call("JoinRoom", new JObject { ["room"] = roomName, ["properties"] = ToJson(playerProperties) }));
     }
 
-    static JoinResult Enter(ServerRoom room, Hashtable playerProperties)
+    static JoinResult ToJoinResult(JObject answer)
     {
-        int actorNr = room.nextActorNr++;
-        if (room.players.Count == 0)
+        if (answer == null || !(bool)answer["joined"])
         {
-            room.masterActorNr = actorNr;
+            return new JoinResult
+            {
+                errorCode = answer == null ? ErrorGameDoesNotExist : (short)(int)answer["errorCode"],
+                errorMessage = answer == null ? "No server" : (string)answer["errorMessage"]
+            };
         }
-        Send(room, room.players.Keys, new Message { kind = MessageKind.PlayerJoined, actorNr = actorNr, properties = PhotonPlayer.Copy(playerProperties) });
-        room.players[actorNr] = new ServerPlayer { properties = PhotonPlayer.Copy(playerProperties) };
-
         return new JoinResult
         {
             joined = true,
-            actorNr = actorNr,
-            masterActorNr = room.masterActorNr,
-            maxPlayers = room.maxPlayers,
-            players = room.players.ToDictionary(p => p.Key, p => PhotonPlayer.Copy(p.Value.properties))
+            actorNr = (int)answer["actorNr"],
+            masterActorNr = (int)answer["masterActorNr"],
+            maxPlayers = (int)answer["maxPlayers"],
+            players = ((JObject)answer["players"]).Properties().ToDictionary(p => int.Parse(p.Name), p => ToHashtable((JObject)p.Value))
         };
     }
 
@@ -118,78 +91,101 @@ public static class PhotonRoomServer
     /// when the master client leaves.</summary>
     public static void LeaveRoom(string roomName, int actorNr)
     {
-        if (!rooms.TryGetValue(roomName, out ServerRoom room) || !room.players.Remove(actorNr))
-        {
-            return;
-        }
-        if (room.players.Count == 0)
-        {
-            rooms.Remove(roomName);
-            return;
-        }
-        if (room.masterActorNr == actorNr)
-        {
-            room.masterActorNr = room.players.Keys.First();
-        }
-        Send(room, room.players.Keys, new Message { kind = MessageKind.PlayerLeft, actorNr = actorNr, masterActorNr = room.masterActorNr });
+        Call("LeaveRoom", new JObject { ["room"] = roomName, ["actorNr"] = actorNr });
     }
 
     /// <summary>Merges the properties into the player's (a null value removes the key) and tells every player in the room.</summary>
     public static void SetPlayerProperties(string roomName, int actorNr, Hashtable properties)
     {
-        if (!rooms.TryGetValue(roomName, out ServerRoom room) || !room.players.TryGetValue(actorNr, out ServerPlayer player))
-        {
-            return;
-        }
-        PhotonPlayer.Merge(player.properties, properties);
-        Send(room, room.players.Keys, new Message { kind = MessageKind.PlayerPropertiesChanged, actorNr = actorNr, properties = properties });
+        Call("SetPlayerProperties", new JObject { ["room"] = roomName, ["actorNr"] = actorNr, ["properties"] = ToJson(properties) });
     }
 
     /// <summary>Sends an event from the player to the receivers in its room.</summary>
     public static void RaiseEvent(string roomName, int actorNr, byte eventCode, object content, ReceiverGroup receivers)
     {
-        if (!rooms.TryGetValue(roomName, out ServerRoom room) || !room.players.ContainsKey(actorNr))
-        {
-            return;
-        }
-        IEnumerable<int> targets;
-        switch (receivers)
-        {
-            case ReceiverGroup.All:
-                targets = room.players.Keys;
-                break;
-            case ReceiverGroup.MasterClient:
-                targets = new[] { room.masterActorNr };
-                break;
-            default:
-                targets = room.players.Keys.Where(nr => nr != actorNr);
-                break;
-        }
-        Send(room, targets, new Message { kind = MessageKind.Event, actorNr = actorNr, eventCode = eventCode, content = content });
+        Call("RaiseEvent", new JObject { ["room"] = roomName, ["actorNr"] = actorNr, ["eventCode"] = eventCode, ["content"] = ToJson(content), ["receivers"] = receivers.ToString() });
     }
 
     /// <summary>What the room sent the player since it last asked, in order.</summary>
     public static List<Message> Receive(string roomName, int actorNr)
     {
+        JObject answer = Call("Receive", new JObject { ["room"] = roomName, ["actorNr"] = actorNr });
         List<Message> messages = new List<Message>();
-        if (rooms.TryGetValue(roomName, out ServerRoom room) && room.players.TryGetValue(actorNr, out ServerPlayer player))
+        if (answer == null)
         {
-            while (player.inbox.Count > 0)
+            return messages;
+        }
+        foreach (JObject m in answer["messages"])
+        {
+            messages.Add(new Message
             {
-                messages.Add(player.inbox.Dequeue());
-            }
+                kind = (MessageKind)Enum.Parse(typeof(MessageKind), (string)m["kind"]),
+                actorNr = (int)m["actorNr"],
+                properties = m["properties"] is JObject properties ? ToHashtable(properties) : null,
+                masterActorNr = m["masterActorNr"] != null ? (int)m["masterActorNr"] : 0,
+                eventCode = m["eventCode"] != null ? (byte)(int)m["eventCode"] : (byte)0,
+                content = FromJson(m["content"])
+            });
         }
         return messages;
     }
 
-    static void Send(ServerRoom room, IEnumerable<int> actorNrs, Message message)
+    static JObject Call(string operation, JObject request)
     {
-        foreach (int nr in actorNrs.ToList())
+        string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+        url = (string.IsNullOrEmpty(url) ? DefaultServerUrl : url).TrimEnd('/') + "/photon/" + operation;
+        try
         {
-            if (room.players.TryGetValue(nr, out ServerPlayer player))
-            {
-                player.inbox.Enqueue(message);
-            }
+            HttpResponseMessage response = http.PostAsync(url, new StringContent(request.ToString(Newtonsoft.Json.Formatting.None), Encoding.UTF8, "application/json")).Result;
+            JObject answer = JObject.Parse(response.Content.ReadAsStringAsync().Result);
+            return (int)answer["status"] == 0 ? answer : null;
         }
+        catch (Exception e) when (e is HttpRequestException || e is AggregateException)
+        {
+            UnityEngine.Debug.LogError("Photon: no server at " + url + ": " + e.GetBaseException().Message);
+            return null;
+        }
+    }
+
+    static JToken ToJson(object value)
+    {
+        if (value is Hashtable table)
+        {
+            JObject o = new JObject();
+            foreach (var entry in table)
+            {
+                o[entry.Key.ToString()] = ToJson(entry.Value);
+            }
+            return o;
+        }
+        return value == null ? JValue.CreateNull() : new JValue(value is Enum ? Convert.ToInt32(value) : value);
+    }
+
+    static Hashtable ToHashtable(JObject o)
+    {
+        Hashtable table = new Hashtable();
+        foreach (JProperty p in o.Properties())
+        {
+            table[p.Name] = FromJson(p.Value);
+        }
+        return table;
+    }
+
+    static object FromJson(JToken token)
+    {
+        if (token == null || token.Type == JTokenType.Null)
+        {
+            return null;
+        }
+        if (token is JObject o)
+        {
+            return ToHashtable(o);
+        }
+        if (token.Type == JTokenType.Integer)
+        {
+            long l = (long)token;
+            return l >= int.MinValue && l <= int.MaxValue ? (object)(int)l : l;
+        }
+        return ((JValue)token).Value;
     }
 }

@@ -1,3 +1,4 @@
+using Localization;
 using UnityEngine;
 using UnityEngine.UI;
 

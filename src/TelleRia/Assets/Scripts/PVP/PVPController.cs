@@ -8,6 +8,15 @@ public class PVPController
 		this.players = players;
 	}
 
+	// The local player's data as the room has it; null before it came.
+	public PvPPlayerData LocalPlayer
+	{
+		get
+		{
+			return players.Length > 0 ? players[0] : null;
+		}
+	}
+
 	// The average combat power of the players whose data came; 0 while none did.
 	public int AverageCP()
 	{

@@ -14,6 +14,7 @@ using UnityEngine;
 // takes the bet and goes to the game scene. A player leaving before that stops the countdown.
 // A scene may hold its own room part (a clan room): it tells the handler so as it enters a room with a code, and then
 // no room scene loads; the others are waited for WAIT_OPPONENT_SECONDS, after which the room part is told it timed out.
+// A quick-play room's scene waits for the others as long. In the game scene, the players' data decides who won.
 public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 {
 	public const int START_GAME_DELAY_SECONDS = 3;
@@ -45,9 +46,23 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 	private bool enteringMayCreate;
 	private string lastRoomName;
 
+	// The match being played in the game scene: when it started and ended (Time.time), and whether its result is in.
+	private bool isMatchPlaying;
+	private float matchStartTime;
+	private float matchEndTime;
+
 	public PvPGameConfig Config { get; private set; } = new PvPGameConfig();
 
 	public PVPController PVPController { get; } = new PVPController();
+
+	// How many seconds the last match took, or the one being played has taken so far.
+	public int TotalMatchTime
+	{
+		get
+		{
+			return (int)((isMatchPlaying ? Time.time : matchEndTime) - matchStartTime);
+		}
+	}
 
 	private PvPRoomMonoBehaviour CurrentRoom
 	{
@@ -128,6 +143,10 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 				isRoomLoaded = true;
 				SendLocalPlayerData(room.InitLocalPlayerData());
 				RefreshPlayers();
+				if (quickRoomIndex >= 0 && !isAllPlayerJoined && waitOpponents == null)
+				{
+					waitOpponents = StartCoroutine(WaitOpponents());
+				}
 			}
 			break;
 		case PvPSyncDataCode.RoomDataChange:
@@ -169,6 +188,7 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 	{
 		string room = lastRoomName;
 		int index = quickRoomIndex;
+		ItemManager.isReplayPvP = true;
 		LeaveRoom(() =>
 		{
 			quickRoomIndex = index;
@@ -257,6 +277,7 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		{
 			return;
 		}
+		playerData.isReplay = ItemManager.isReplayPvP;
 		Hashtable properties = new Hashtable();
 		properties[PLAYER_DATA_KEY] = JsonConvert.SerializeObject(playerData);
 		PhotonNetwork.player.SetCustomProperties(properties);
@@ -280,6 +301,10 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		PVPController.SetPlayers(players);
 
 		PvPRoomMonoBehaviour room = CurrentRoom;
+		if (room == null && isMatchPlaying)
+		{
+			CheckMatchResult(players);
+		}
 		if (!isRoomLoaded || room == null)
 		{
 			return;
@@ -348,7 +373,64 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		{
 			room.OnSubOrAddBetEvent(-Config.bet, Config.betType);
 		}
+		isMatchPlaying = true;
+		matchStartTime = Time.time;
 		room.OnGameFlowEvent(PvPGameFlowEvent.StartLoadingGameScene);
+	}
+
+	// In the game scene: the local player loses once it is defeated (its side, in a team match), and wins once every
+	// opponent is defeated or gone. Teams: the first two players into the room against the last two.
+	private void CheckMatchResult(PvPPlayerData[] players)
+	{
+		GameManager game = PvPGameMonoBehaviour.Current as GameManager;
+		PvPPlayerData local = PVPController.LocalPlayer;
+		if (game == null || !(game.multiPlayer || game.fourPvP) || local == null)
+		{
+			return;
+		}
+		bool lost, won;
+		if (game.pvpTeam)
+		{
+			PhotonPlayer[] byJoin = PhotonNetwork.playerList.OrderBy(p => p.ID).ToArray();
+			int localTeam = Array.FindIndex(byJoin, p => p.IsLocal) / 2;
+			bool[] teamDefeated = new bool[2];
+			for (int team = 0; team < 2; team++)
+			{
+				teamDefeated[team] = byJoin.Where((p, i) => i / 2 == team).Select(ReadPlayerData).All(d => d == null || d.isDefeat);
+			}
+			lost = teamDefeated[localTeam];
+			won = !lost && teamDefeated[1 - localTeam];
+		}
+		else
+		{
+			lost = local.isDefeat;
+			won = !lost && players.Skip(1).All(p => p == null || p.isDefeat);
+		}
+		if (!lost && !won)
+		{
+			return;
+		}
+		isMatchPlaying = false;
+		matchEndTime = Time.time;
+		if (Config.maxPlayer == 2)
+		{
+			if (won)
+			{
+				game.ShowWinMulti();
+			}
+			else
+			{
+				game.ShowLoseMulti();
+			}
+		}
+		else if (won)
+		{
+			game.ShowWin4Multi();
+		}
+		else
+		{
+			game.ShowLose4Multi();
+		}
 	}
 
 	private IEnumerator WaitOpponents()

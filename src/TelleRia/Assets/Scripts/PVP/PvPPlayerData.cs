@@ -7,6 +7,8 @@ public class PvPPlayerData
 	public int cp;
 	public int pvpPoint;
 	public bool isDefeat;
+	// The player asked for the same match again, after it ended.
+	public bool isReplay;
 	public int winPercent;
 	public string countryCode;
 	public int wave;

@@ -1590,6 +1590,7 @@ public class GameManager : PvPGameMonoBehaviour
             DecodeData.Set(GAMESTATE.PVP_POINT, n);
             DailyTaskManager.UpdateData(0, 0, 0, gold);
             StartCoroutine(GoldUp(gold));
+            Singleton<GoldInapp>.Instance.UpdateGold(gold, CollectGold.PvP);
             uiGameplayController.HideUiObj();
             if (player != null)
             {
@@ -1676,6 +1677,7 @@ public class GameManager : PvPGameMonoBehaviour
                 gold = 0;
             StartCoroutine(GoldUp(gold));
             DailyTaskManager.UpdateData(0, 0, 0, gold);
+            Singleton<GoldInapp>.Instance.UpdateGold(gold, CollectGold.PvP);
         }
 
         int n = DecodeData.Get(GAMESTATE.PVP_POINT, 0);
