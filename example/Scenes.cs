@@ -23,6 +23,7 @@ public static partial class Scenes
         RegisterPvP();
         RegisterTournament();
         RegisterButtons();
+        RegisterChat();
         // Scenes the joined scripts load, not built yet.
         foreach (string name in new[] { "ChoseLevel", "Gift", "Vip", "NewLeaderBoard", "BossWorldLoopy" })
             EngineHost.RegisterScene(name, () => { });
@@ -84,6 +85,7 @@ public static partial class Scenes
         Spin(canvas);
         Popups(canvas);
         EventButtons(canvas);
+        Chat(canvas);
 
         var buy = new GameObject("DialogBuyItem").AddComponent<DialogBuyItem>();
         buy.transform.position = new Vector3(0, -10, 0);

@@ -32,6 +32,7 @@ namespace GameServer
         public PvPArena PvPArena { get; } = new PvPArena();
         public BossWorlds BossWorlds { get; } = new BossWorlds();
         public ChatChannels ChatChannels { get; } = new ChatChannels();
+        public PhotonChat PhotonChat { get; }
         public CloudSaves CloudSaves { get; } = new CloudSaves();
         public PvPTraffic PvPTraffic { get; } = new PvPTraffic();
         public AssetBundles AssetBundles { get; } = new AssetBundles();
@@ -48,6 +49,7 @@ namespace GameServer
         Server()
         {
             Clans = new Clans(ClanPoints);
+            PhotonChat = new PhotonChat(ChatChannels);
             routes["/clan/ContributeClanPoint"] = Clans.Contribute;
             routes["/clan/CreateClan"] = Clans.Create;
             routes["/clan/ReadClanInfo"] = Clans.Read;
@@ -86,6 +88,16 @@ namespace GameServer
             routes["/JoinBossWorld"] = BossWorlds.Join;
             routes["/AddChannelMessage"] = ChatChannels.Add;
             routes["/LoadChannelHistory"] = ChatChannels.LoadHistory;
+            routes["/chat/Connect"] = PhotonChat.Connect;
+            routes["/chat/Disconnect"] = PhotonChat.Disconnect;
+            routes["/chat/Service"] = PhotonChat.Service;
+            routes["/chat/Subscribe"] = PhotonChat.Subscribe;
+            routes["/chat/Unsubscribe"] = PhotonChat.Unsubscribe;
+            routes["/chat/Publish"] = PhotonChat.Publish;
+            routes["/chat/SendPrivate"] = PhotonChat.SendPrivate;
+            routes["/chat/AddFriends"] = PhotonChat.AddFriends;
+            routes["/chat/RemoveFriends"] = PhotonChat.RemoveFriends;
+            routes["/chat/SetStatus"] = PhotonChat.SetStatus;
             routes["/SendSyncData"] = CloudSaves.Send;
             routes["/ReadSyncData"] = CloudSaves.Read;
             routes["/PvPBalanceTraffic"] = PvPTraffic.Balance;

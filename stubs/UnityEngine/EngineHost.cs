@@ -14,6 +14,12 @@ namespace UnityEngine
         /// <summary>Length of one frame, in unscaled seconds.</summary>
         public static float FrameTime = 1f / 60f;
 
+        /// <summary>The device's id, as SystemInfo.deviceUniqueIdentifier reports it: the DEVICE_ID setting, or a stable id
+        /// of this machine and user. It outlives a fresh install (new PlayerPrefs); a second copy of the game on this
+        /// machine that stands for another device has its own.</summary>
+        public static string DeviceId = Environment.GetEnvironmentVariable("DEVICE_ID") ??
+            Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
+
         /// <summary>Whether the device is online, as Application.internetReachability reports it.</summary>
         public static NetworkReachability InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 

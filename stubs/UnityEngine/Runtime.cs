@@ -75,9 +75,8 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        /// <summary>A stable id of this machine and user, as a device's id.</summary>
-        public static string deviceUniqueIdentifier =>
-            Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "/" + Environment.UserName))).ToLowerInvariant();
+        /// <summary>The device's id, as the host sets it (EngineHost.DeviceId).</summary>
+        public static string deviceUniqueIdentifier => EngineHost.DeviceId;
     }
 
     public static class QualitySettings

@@ -78,8 +78,72 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string> { }
+
         string value = "";
         public string text { get => value; set => this.value = value ?? ""; }
+
+        /// <summary>Run with the text when the player ends editing (presses enter or leaves the field).</summary>
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+    }
+
+    /// <summary>A switch: setting isOn to a new value runs onValueChanged; in a group, turning one on turns the others off.</summary>
+    public class Toggle : Selectable
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        bool on;
+        ToggleGroup toggleGroup;
+
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+        public bool isOn
+        {
+            get => on;
+            set
+            {
+                if (on == value) return;
+                on = value;
+                if (on && toggleGroup != null) toggleGroup.NotifyToggleOn(this);
+                onValueChanged.Invoke(on);
+            }
+        }
+
+        public ToggleGroup group
+        {
+            get => toggleGroup;
+            set
+            {
+                if (toggleGroup != null) toggleGroup.UnregisterToggle(this);
+                toggleGroup = value;
+                if (toggleGroup == null) return;
+                toggleGroup.RegisterToggle(this);
+                if (on) toggleGroup.NotifyToggleOn(this);
+            }
+        }
+    }
+
+    /// <summary>The toggles of which at most one is on.</summary>
+    public class ToggleGroup : Behaviour
+    {
+        readonly List<Toggle> toggles = new List<Toggle>();
+
+        public bool allowSwitchOff { get; set; }
+
+        public void RegisterToggle(Toggle toggle)
+        {
+            if (!toggles.Contains(toggle)) toggles.Add(toggle);
+        }
+
+        public void UnregisterToggle(Toggle toggle) => toggles.Remove(toggle);
+
+        public void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (Toggle other in toggles.ToArray())
+                if (other != toggle && other != null) other.isOn = false;
+        }
     }
 
     [RequireComponent(typeof(RectTransform))]

@@ -34,6 +34,14 @@ public class ChannelData
         }
         return new ChannelData(channelInfo.Substring(0, ID_LENGTH), channelInfo.Substring(ID_LENGTH));
     }
+
+    // The private channel with a user: its id and name are the user's.
+    public static ChannelData Parse(ChatUserData user)
+    {
+        ChannelData channel = new ChannelData(user.id, user.name);
+        channel.fbId = user.fbId;
+        return channel;
+    }
 }
 
 // The kinds of chat channel; a public channel's name is its kind's name.

@@ -145,7 +145,7 @@ public class ChatHandler : MonoBehaviour, IChatClientListener
         LoadLocalFriendListData();
         for (int i = 0; i < mFriendListData.friendsList.Count; i++)
         {
-            chatClient.AddFriends(new string[] { mFriendListData.friendsList[i].id });
+            chatClient.AddFriends(new string[] { mFriendListData.friendsList[i].SenderID });
         }
         chatClient.SetOnlineStatus(ChatUserStatus.Online);
         if (mConnectSuccessCallback != null)
@@ -246,7 +246,7 @@ public class ChatHandler : MonoBehaviour, IChatClientListener
     {
         if (IsFriend(user))
         {
-            chatClient.RemoveFriends(new string[] { user.id });
+            chatClient.RemoveFriends(new string[] { user.SenderID });
             CheckRemoveWaitingRequestFriend(user);
             for (int i = 0; i < mFriendListData.friendsList.Count; i++)
             {
@@ -321,7 +321,7 @@ public class ChatHandler : MonoBehaviour, IChatClientListener
             {
                 callback(true, string.Empty);
             }
-            chatClient.AddFriends(new string[] { user.id });
+            chatClient.AddFriends(new string[] { user.SenderID });
             CheckRemoveWaitingRequestFriend(user);
             mFriendListData.friendsList.Add(user);
             SaveLocalFriendList(mFriendListData);

@@ -16,7 +16,7 @@ public class ChatHomeManager : MonoBehaviour
     {
         if (!string.IsNullOrEmpty(inputFieldUsername.text))
         {
-            PlayerPrefs.SetString("chatUsername", inputFieldUsername.text);
+            PlayerPrefs.SetString("NameUser", inputFieldUsername.text);
         }
     }
 }

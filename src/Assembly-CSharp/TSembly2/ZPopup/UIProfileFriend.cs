@@ -1,4 +1,3 @@
-using TordeFen;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

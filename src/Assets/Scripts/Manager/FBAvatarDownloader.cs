@@ -9,13 +9,23 @@ public class FBAvatarDownloader : Singleton<FBAvatarDownloader>
 
 	public void DownloadAvatar(Image image, string userId)
 	{
+		image.sprite = GetAvatar(userId);
+	}
+
+	private Sprite GetAvatar(string userId)
+	{
 		Sprite avatar;
 		if (!cache.TryGetValue(userId, out avatar))
 		{
 			avatar = Resources.Load<Sprite>("Avatars/" + userId);
 			cache[userId] = avatar;
 		}
-		image.sprite = avatar;
+		return avatar;
+	}
+
+	public void DownloadAvatarSprite(SpriteRenderer renderer, string userId)
+	{
+		renderer.sprite = GetAvatar(userId);
 	}
 
 	public void FlushCache()

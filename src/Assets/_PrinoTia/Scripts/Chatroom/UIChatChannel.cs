@@ -6,7 +6,6 @@ using DG.Tweening;
 using Facebook.Unity;
 using Localization;
 using Mp.Pvp;
-using Tacticsoft;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
