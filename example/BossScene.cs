@@ -70,10 +70,7 @@ public static partial class Scenes
         new GameObject("EventBackButton").AddComponent<EventBackButton>();
         new GameObject("WaitScene").AddComponent<WaitScene>().objLoading = Ui("Loading", null, false);
         Transform canvas = Ui("Canvas", null).transform;
-        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
-        gold.txtGold = Label("TextGold", canvas);
-        gold.txtCrystal = Label("TextCrystal", canvas);
-        gold.txtGoldUp = Label("TextGoldUp", canvas, false);
+        Wallet(canvas);
         Rewards(canvas);
         Popups(canvas);
 

@@ -15,10 +15,7 @@ public static partial class Scenes
     {
         Managers();
         Transform canvas = Ui("Canvas", null).transform;
-        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
-        gold.txtGold = Label("TextGold", canvas);
-        gold.txtCrystal = Label("TextCrystal", canvas);
-        gold.txtGoldUp = Label("TextGoldUp", canvas, false);
+        Wallet(canvas);
 
         var popup = Ui("PopupClanAid", canvas, false).AddComponent<PopupClanAid>();
         popup.txtAskTime = Label("TextAskTime", popup.transform);

@@ -35,9 +35,7 @@ public static partial class Scenes
         Transform canvas = Ui("Canvas", null).transform;
         Rewards(canvas);
         Popups(canvas);
-        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
-        gold.txtGold = Label("TextGold", canvas);
-        gold.txtCrystal = Label("TextCrystal", canvas);
+        Wallet(canvas);
 
         var custom = Ui("UICustomItem", canvas, false).AddComponent<UICustomItem>();
         custom.btnPlay = Button("BtnPlay", custom.transform);

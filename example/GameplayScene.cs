@@ -81,10 +81,7 @@ public static partial class Scenes
         GameObject player = PlayerObject();
 
         Transform canvas = Ui("Canvas", null).transform;
-        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
-        gold.txtGold = Label("TextGold", canvas);
-        gold.txtCrystal = Label("TextCrystal", canvas);
-        gold.txtGoldUp = Label("TextGoldUp", canvas, false);
+        Wallet(canvas);
         Rewards(canvas);
         Popups(canvas);
         var power = Ui("PowerController", canvas).AddComponent<PowerController>();

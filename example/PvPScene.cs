@@ -24,9 +24,7 @@ public static partial class Scenes
         new GameObject("WaitScene").AddComponent<WaitScene>().objLoading = Ui("Loading", null, false);
         Transform canvas = Ui("Canvas", null).transform;
         Popups(canvas);
-        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
-        gold.txtGold = Label("TextGold", canvas);
-        gold.txtCrystal = Label("TextCrystal", canvas);
+        Wallet(canvas);
 
         PvPGameConfig config = PvPGameFlowHandler.Instance.Config;
         bool team = config.pvpType == PVPType.PvP2vs2 || config.pvpType == PVPType.PvP2vs2Super;

@@ -30,6 +30,15 @@ public static partial class Scenes
         RegisterEndless();
     }
 
+    // The gold and crystal counters of a screen, and its "+gold" text.
+    static void Wallet(Transform canvas)
+    {
+        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
+        gold.txtGold = Label("TextGold", canvas);
+        gold.txtCrystal = Label("TextCrystal", canvas);
+        gold.txtGoldUp = Label("TextGoldUp", canvas, false);
+    }
+
     // Kept across scenes, as the loading scene leaves them: made on the first load only.
     static void Managers()
     {
@@ -69,10 +78,7 @@ public static partial class Scenes
         new GameObject("WaitScene").AddComponent<WaitScene>().objLoading = Ui("Loading", null, false);
 
         Transform canvas = Ui("Canvas", null).transform;
-        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
-        gold.txtGold = Label("TextGold", canvas);
-        gold.txtCrystal = Label("TextCrystal", canvas);
-        gold.txtGoldUp = Label("TextGoldUp", canvas, false);
+        Wallet(canvas);
 
         var gift = Ui("Giftcontrol", canvas).AddComponent<Giftcontrol>();
         gift.btnMessage = Button("BtnMessage", gift.transform, null, false);
@@ -150,9 +156,7 @@ public static partial class Scenes
         Transform canvas = Ui("Canvas", null).transform;
         Rewards(canvas);
         Popups(canvas);
-        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
-        gold.txtGold = Label("TextGold", canvas);
-        gold.txtCrystal = Label("TextCrystal", canvas);
+        Wallet(canvas);
 
         var quest = Ui("UIQuest", canvas).AddComponent<UIQuest>();
         quest.btnDailyTask = Button("BtnDailyTask", quest.transform);
@@ -220,9 +224,7 @@ public static partial class Scenes
         Transform canvas = Ui("Canvas", null).transform;
         Rewards(canvas);
         Popups(canvas);
-        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
-        gold.txtGold = Label("TextGold", canvas);
-        gold.txtCrystal = Label("TextCrystal", canvas);
+        Wallet(canvas);
         var cards = Ui("CardManager", canvas).AddComponent<CardManager>();
         cards.rectScrollCard = (RectTransform)Ui("Scroll", cards.transform).transform;
         cards.listCard = new GameObject[CardIds.Length];
@@ -264,9 +266,7 @@ public static partial class Scenes
         Popups(canvas);
         var cpInfo = Ui("PanelCPInfo", canvas, false).AddComponent<PanelCPInfo>();
         cpInfo.txtCP = Label("TextCP", cpInfo.transform);
-        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
-        gold.txtGold = Label("TextGold", canvas);
-        gold.txtCrystal = Label("TextCrystal", canvas);
+        Wallet(canvas);
 
         var ui = Ui("UIUpgradeShip", canvas).AddComponent<UIUpgradeShip>();
         Transform t = ui.transform;

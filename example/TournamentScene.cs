@@ -25,9 +25,7 @@ public static partial class Scenes
         Transform canvas = Ui("Canvas", null).transform;
         Rewards(canvas);
         Popups(canvas);
-        var gold = new GameObject("GoldInapp").AddComponent<GoldInapp>();
-        gold.txtGold = Label("TextGold", canvas);
-        gold.txtCrystal = Label("TextCrystal", canvas);
+        Wallet(canvas);
 
         var screen = Ui("UITournament", canvas).AddComponent<UITournament>();
         Transform t = screen.transform;
