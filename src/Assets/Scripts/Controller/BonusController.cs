@@ -4,7 +4,7 @@ using UnityEngine;
 // A bonus dropped in a level (from "Bonus" in the "Pools" pool): a ship (type 0 to 9), a gun level (10) or the super
 // power (11). It jumps out, falls, and gives itself to the player's ship it meets: another ship is taken with the gun
 // level kept, the ship already flown (or any ship in a random-ship PvP match) a gun level.
-public class BonusController : MonoBehaviour
+public class BonusController : FallingBonus
 {
 	public const int MAX_SHIP = 10;
 	public const int TYPE_POWER = 10;
@@ -23,53 +23,6 @@ public class BonusController : MonoBehaviour
 	public List<Sprite> listSprBonus;
 	public int type;
 
-	private Transform mTrans;
-	private Rigidbody2D rBody;
-	private float speed = 5f;
-	private Vector3 posJump;
-	private bool isTaken;
-
-	void Awake()
-	{
-		mTrans = transform;
-		rBody = GetComponent<Rigidbody2D>();
-	}
-
-	void OnEnable()
-	{
-		isTaken = false;
-		if (mTrans.position.x >= 2.7f)
-		{
-			posJump.Set(Random.Range(-0.2f, 0), 0.7f, 1f);
-		}
-		else if (mTrans.position.x <= -2.7f)
-		{
-			posJump.Set(Random.Range(0, 0.2f), 0.7f, 1f);
-		}
-		else
-		{
-			posJump.Set(Random.Range(-0.2f, 0.2f), 0.7f, 1f);
-		}
-		rBody.velocity = Vector2.zero;
-		rBody.AddForce(posJump * speed, ForceMode2D.Impulse);
-	}
-
-	void Update()
-	{
-		if (mTrans.position.y <= -10f)
-		{
-			PoolUtils.Despawn(mTrans);
-		}
-	}
-
-	void OnTriggerEnter2D(Collider2D col)
-	{
-		if (!isTaken && col.CompareTag("Player"))
-		{
-			Take();
-		}
-	}
-
 	public void SetType(int type)
 	{
 		this.type = type;
@@ -81,13 +34,10 @@ public class BonusController : MonoBehaviour
 		SetType(TYPE_SUPER);
 	}
 
-	void Take()
+	protected override void Give()
 	{
-		isTaken = true;
 		Player player = Player.Instance;
 		PlayerController playerCtrl = PlayerController.Instance;
-		Singleton<SoundManager>.Instance.PlaySoundFx(GAMESTATE.SOUND_COIN);
-		player.SpawEffectTakeBonus();
 		if (type == TYPE_SUPER)
 		{
 			player.SuperPower();
@@ -106,7 +56,6 @@ public class BonusController : MonoBehaviour
 		{
 			SingletonGame<PowerController>.Instance.UpdateText();
 		}
-		PoolUtils.Despawn(mTrans);
 	}
 
 	// What an enemy of a player with that ship and gun level drops: a gun level while the gun can go up (most often),

@@ -3,61 +3,15 @@ using UnityEngine;
 
 // A drone bonus (from "BonusMini" in the "Pools" pool): it jumps out, falls, and puts its drone (type 0 to 7) beside
 // the player's ship it meets.
-public class BonusMiniController : MonoBehaviour
+public class BonusMiniController : FallingBonus
 {
 	public SpriteRenderer sprBonus;
 	public List<Sprite> listSprMini;
 	public int type;
 
-	private Transform mTrans;
-	private Rigidbody2D rBody;
-	private float speed = 5f;
-	private Vector3 posJump;
-	private bool isTaken;
-
-	void Awake()
+	protected override void Give()
 	{
-		mTrans = transform;
-		rBody = GetComponent<Rigidbody2D>();
-	}
-
-	void OnEnable()
-	{
-		isTaken = false;
-		if (mTrans.position.x >= 2.7f)
-		{
-			posJump.Set(Random.Range(-0.2f, 0), 0.7f, 1f);
-		}
-		else if (mTrans.position.x <= -2.7f)
-		{
-			posJump.Set(Random.Range(0, 0.2f), 0.7f, 1f);
-		}
-		else
-		{
-			posJump.Set(Random.Range(-0.2f, 0.2f), 0.7f, 1f);
-		}
-		rBody.velocity = Vector2.zero;
-		rBody.AddForce(posJump * speed, ForceMode2D.Impulse);
-	}
-
-	void Update()
-	{
-		if (mTrans.position.y <= -10f)
-		{
-			PoolUtils.Despawn(mTrans);
-		}
-	}
-
-	void OnTriggerEnter2D(Collider2D col)
-	{
-		if (!isTaken && col.CompareTag("Player"))
-		{
-			isTaken = true;
-			Singleton<SoundManager>.Instance.PlaySoundFx(GAMESTATE.SOUND_COIN);
-			Player.Instance.SpawEffectTakeBonus();
-			Player.Instance.ChangeMiniShip(type + 1);
-			PoolUtils.Despawn(mTrans);
-		}
+		Player.Instance.ChangeMiniShip(type + 1);
 	}
 
 	public void SetType(int type)
