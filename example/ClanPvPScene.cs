@@ -32,12 +32,7 @@ public static partial class Scenes
         chat.privateMessage.WaitingJoinRoom = Ui("WaitingJoinRoom", chat.privateMessage.transform, false);
         new GameObject("ClanRoomManager").AddComponent<ClanRoomManager>();
 
-        var confirm = Ui("DialogConfirm", canvas, false).AddComponent<DialogConfirm>();
-        confirm.textContent = Label("TextContent", confirm.transform);
-        confirm.txtTit = Label("TextTitle", confirm.transform);
-        confirm.YesButton = Button("Yes", confirm.transform, confirm.OnClickYes);
-        confirm.NoButton = Button("No", confirm.transform, confirm.OnClickNo);
-        confirm.OkButton = Button("Ok", confirm.transform, confirm.OnClickOk);
+        Confirm(canvas);
         Ui("UIWating", canvas, false).AddComponent<UIWating>();
     }
 }

@@ -382,7 +382,8 @@ public static partial class Scenes
         spin.rectTrans = (RectTransform)t;
     }
 
-    static void Popups(Transform canvas)
+    // The confirm dialog (yes/no, or ok) that tells the player how a request went.
+    static void Confirm(Transform canvas)
     {
         var confirm = Ui("DialogConfirm", canvas, false).AddComponent<DialogConfirm>();
         confirm.textContent = Label("TextContent", confirm.transform);
@@ -390,6 +391,11 @@ public static partial class Scenes
         confirm.YesButton = Button("Yes", confirm.transform, confirm.OnClickYes);
         confirm.NoButton = Button("No", confirm.transform, confirm.OnClickNo);
         confirm.OkButton = Button("Ok", confirm.transform, confirm.OnClickOk);
+    }
+
+    static void Popups(Transform canvas)
+    {
+        Confirm(canvas);
 
         var message = Ui("UIDialogMessage", canvas, false).AddComponent<UIDialogMessage>();
         message.txtContent = Label("TextContent", message.transform);
