@@ -6,16 +6,6 @@ using Xunit;
 
 public class BoosterTests : SceneTest, IDisposable
 {
-    // Loads the campaign level as the level choice does, and runs its first frames.
-    static void Play(int level = 1)
-    {
-        GameManager.levelScene = level;
-        GameManager.difficultLevelCampaign = 0;
-        UnityEngine.Random.InitState(7);
-        SceneManager.LoadScene("Loading");
-        EngineHost.Run(0.1f);
-    }
-
     // Starts a drone mission as its popup does: the mission and its mode, then the gameplay scene.
     static void PlayDroneMission(int mission, int mode)
     {

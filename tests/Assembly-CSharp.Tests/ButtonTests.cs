@@ -10,11 +10,7 @@ public class ButtonTests : SceneTest
     static void Play()
     {
         ItemManager.powerUp = ItemManager.superPower = ItemManager.life = ItemManager.activeBoom = ItemManager.activeInvi = false;
-        GameManager.levelScene = 1;
-        GameManager.difficultLevelCampaign = 0;
-        UnityEngine.Random.InitState(7);
-        SceneManager.LoadScene("Loading");
-        EngineHost.Run(0.1f);
+        SceneTest.Play();
     }
 
     static void Click(string name)

@@ -25,23 +25,7 @@ public class ClanPvPTests : SceneTest, IDisposable
         EngineHost.Run(0.3f);
     }
 
-    static void As(string userId, string name)
-    {
-        GAMESTATE.user_id = userId;
-        GAMESTATE.name = name;
-    }
-
     static T Req<T>() where T : MonoBehaviour => UnityEngine.Object.FindObjectOfType<T>();
-
-    static (bool ok, string error) Send(Action<Action<bool>, Action<string>> request)
-    {
-        bool? ok = null;
-        string error = null;
-        request(r => ok = r, e => error = e);
-        EngineHost.Run(0.1f);
-        Assert.True(ok.HasValue, "no answer");
-        return (ok.Value, error);
-    }
 
     static List<T> Fetch<T>(Action<Action<List<T>>, Action<string>> request)
     {

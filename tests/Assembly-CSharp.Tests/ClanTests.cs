@@ -21,23 +21,6 @@ public class ClanTests : SceneTest, IDisposable
         EngineHost.Run(0.3f);
     }
 
-    static void As(string userId, string name)
-    {
-        GAMESTATE.user_id = userId;
-        GAMESTATE.name = name;
-    }
-
-    // Sends a request with its ok and error callbacks, runs frames for the answer, and gives what came back.
-    static (bool ok, string error) Send(Action<Action<bool>, Action<string>> request)
-    {
-        bool? ok = null;
-        string error = null;
-        request(r => ok = r, e => error = e);
-        EngineHost.Run(0.1f);
-        Assert.True(ok.HasValue, "no answer");
-        return (ok.Value, error);
-    }
-
     static (bool ok, string error) Create(string name, int avatarVip = 0, int level = 0) =>
         Send((ok, err) => DungRequestBehaviour.mCreatClan.Request(new ClanInfo { name = name, avatar = 3, avatarVip = avatarVip, level = level }, ok, err));
 

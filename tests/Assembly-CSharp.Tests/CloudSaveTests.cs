@@ -14,11 +14,7 @@ public class CloudSaveTests : SceneTest
         GAMESTATE.user_id = string.Empty;
         DecodeData.Set(GAMESTATE.LEVEL, 1);
         ItemManager.powerUp = ItemManager.superPower = ItemManager.life = ItemManager.activeBoom = ItemManager.activeInvi = false;
-        GameManager.levelScene = 1;
-        GameManager.difficultLevelCampaign = 0;
-        UnityEngine.Random.InitState(7);
-        SceneManager.LoadScene("Loading");
-        EngineHost.Run(0.1f);
+        Play();
         // Play: the first level won, a ship and boosters owned, crystals got.
         for (int i = 0; i < 200 && GameManager.state != GameManager.State.WaitWin; i++)
         {

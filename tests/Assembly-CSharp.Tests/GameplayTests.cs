@@ -5,16 +5,6 @@ using Xunit;
 
 public class GameplayTests : SceneTest
 {
-    // Loads the campaign level as the level choice does, and runs its first frames.
-    static void Play(int level = 1)
-    {
-        GameManager.levelScene = level;
-        GameManager.difficultLevelCampaign = 0;
-        Random.InitState(7);
-        SceneManager.LoadScene("Loading");
-        EngineHost.Run(0.1f);
-    }
-
     static Enemy[] Enemies() => Object.FindObjectsOfType<Enemy>();
 
     // Clears each wave as it comes (as a player's shots would) until the last is cleared and the level is won.

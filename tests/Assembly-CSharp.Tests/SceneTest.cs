@@ -43,6 +43,34 @@ public abstract class SceneTest : IDisposable
         return server;
     }
 
+    /// <summary>Loads the campaign level as the level choice does, and runs its first frames.</summary>
+    protected static void Play(int level = 1)
+    {
+        GameManager.levelScene = level;
+        GameManager.difficultLevelCampaign = 0;
+        UnityEngine.Random.InitState(7);
+        SceneManager.LoadScene("Loading");
+        EngineHost.Run(0.1f);
+    }
+
+    /// <summary>Signs in as that player, as the game's sign-in leaves GAMESTATE.</summary>
+    protected static void As(string userId, string name)
+    {
+        GAMESTATE.user_id = userId;
+        GAMESTATE.name = name;
+    }
+
+    /// <summary>Sends a request with its ok and error callbacks, runs frames for the answer, and gives what came back.</summary>
+    protected static (bool ok, string error) Send(Action<Action<bool>, Action<string>> request)
+    {
+        bool? ok = null;
+        string error = null;
+        request(r => ok = r, e => error = e);
+        EngineHost.Run(0.1f);
+        Assert.True(ok.HasValue, "no answer");
+        return (ok.Value, error);
+    }
+
     /// <summary>Runs the action and returns what the game logged meanwhile.</summary>
     protected static string Log(Action action)
     {
