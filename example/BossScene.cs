@@ -41,14 +41,8 @@ public static partial class Scenes
     static void LoadingBoss() => Gameplay(gameManager =>
     {
         gameManager.bossCampaign = true;
-        UIGameplay ui = gameManager.uiGameplayController;
         Object.FindObjectOfType<NameBossView>(true).listName = BossNames;
-        foreach (GameObject end in new[] { ui.dialogWin, ui.dialogLose })
-        {
-            Object.DestroyImmediate(end.GetComponent<UIEndgameController>());
-            BossDialog(end, end == ui.dialogWin);
-        }
-    });
+    }, (dialog, isWin, time) => BossDialog(dialog, isWin));
 
     // The end dialogs of a boss fight: the time played, and on a win the boss's gold.
     static void BossDialog(GameObject dialog, bool isWin)

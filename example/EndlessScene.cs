@@ -91,20 +91,21 @@ public static partial class Scenes
             UIGameplay ui = gameManager.uiGameplayController;
             ui.isEvent = true;
             Object.FindObjectOfType<NameBossView>().listName = BossNames;
-            foreach (GameObject end in new[] { ui.dialogWin, ui.dialogLose })
-            {
-                Object.DestroyImmediate(end.GetComponent<UIEndgameController>());
-                var result = end.AddComponent<DialogEventGAme>();
-                result.isWin = end == ui.dialogWin;
-                result.timeC = gameManager.timeController;
-                result.time = Label("TextEventTime", end.transform);
-                result.eventCoin = Label("TextEventCoin", end.transform);
-                result.bonus = Label("TextEventBonus", end.transform);
-                result.total = Label("TextEventTotal", end.transform);
-                result.ui = Ui("EventUi", end.transform, false);
-            }
             EventScreen(ui.transform.parent);
-        });
+        }, EventDialog);
+    }
+
+    // The end dialogs of an event level: the time played and the event coins it earned, with the bonus.
+    static void EventDialog(GameObject end, bool isWin, TimeController time)
+    {
+        var result = end.AddComponent<DialogEventGAme>();
+        result.isWin = isWin;
+        result.timeC = time;
+        result.time = Label("TextEventTime", end.transform);
+        result.eventCoin = Label("TextEventCoin", end.transform);
+        result.bonus = Label("TextEventBonus", end.transform);
+        result.total = Label("TextEventTotal", end.transform);
+        result.ui = Ui("EventUi", end.transform, false);
     }
 
     // The event screen: the event coins (Manager) and the ten packs they buy (ExchangeAward), and the event's top.

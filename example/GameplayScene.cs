@@ -47,8 +47,9 @@ public static partial class Scenes
     // A campaign level: GameManager loads the prefab "Level" + GameManager.levelScene.
     static void Loading() => Gameplay(gameManager => gameManager.isCampaign = true);
 
-    // The gameplay scene; mode sets the GameManager's mode, and what that mode adds to the scene, before it starts.
-    static void Gameplay(System.Action<GameManager> mode)
+    // The gameplay scene; mode sets the GameManager's mode, and what that mode adds to the scene, before it starts;
+    // endDialog builds the win and lose dialogs of that mode (by default the campaign's).
+    static void Gameplay(System.Action<GameManager> mode, System.Action<GameObject, bool, TimeController> endDialog = null)
     {
         Managers();
         Camera.main.transform.position = new Vector3(0, 0, -10);
@@ -93,7 +94,7 @@ public static partial class Scenes
         talk.txtValue = Label("TextValue", talk.objTalk.transform);
         Boosters(player);
         InGameButtons();
-        UIGameplay ui = GameplayUi(canvas, cameraFollow, time);
+        UIGameplay ui = GameplayUi(canvas, cameraFollow, time, endDialog ?? EndDialog);
         GameplayPopups(canvas);
         DroneMissionResult(ui, time);
 
@@ -187,7 +188,8 @@ public static partial class Scenes
     }
 
     // The in-game UI: the pause button, the score, the end dialogs (win, lose, save me) and their buttons.
-    static UIGameplay GameplayUi(Transform canvas, CameraFollow cameraFollow, TimeController time)
+    static UIGameplay GameplayUi(Transform canvas, CameraFollow cameraFollow, TimeController time,
+        System.Action<GameObject, bool, TimeController> endDialog)
     {
         var ui = Ui("UIGameplay", canvas).AddComponent<UIGameplay>();
         Transform t = ui.transform;
@@ -207,7 +209,7 @@ public static partial class Scenes
         ui.uiQuest.txtProgress = Label("TextProgress", ui.uiQuest.transform);
 
         ui.dialogWin = Ui("DialogWin", t, false);
-        EndDialog(ui.dialogWin, true, time);
+        endDialog(ui.dialogWin, true, time);
         ui.btnHomeWin = Button("BtnHomeWin", ui.dialogWin.transform);
         ui.btnHome = Button("BtnHome", ui.dialogWin.transform);
         ui.btnReplayWin = Button("BtnReplayWin", ui.dialogWin.transform);
@@ -222,7 +224,7 @@ public static partial class Scenes
         doubleGold.txtBonusCrystal = Label("TextBonusCrystal", doubleGold.objCrystal.transform);
 
         ui.dialogLose = Ui("DialogLose", t, false);
-        EndDialog(ui.dialogLose, false, time);
+        endDialog(ui.dialogLose, false, time);
         ui.btnUpgrade = Button("BtnUpgrade", ui.dialogLose.transform);
         ui.btnHomeLose = Button("BtnHomeLose", ui.dialogLose.transform);
         ui.btnReplayLose = Button("BtnReplayLose", ui.dialogLose.transform);

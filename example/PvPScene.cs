@@ -72,23 +72,6 @@ public static partial class Scenes
         Object.FindObjectOfType<NameBossView>().listName = BossNames;
         LevelPrefab(4, 10).name = "EndlessLevel";
 
-        foreach (GameObject end in new[] { ui.dialogWin, ui.dialogLose })
-        {
-            Object.DestroyImmediate(end.GetComponent<UIEndgameController>());
-            var result = end.AddComponent<MultiDialogWinLose>();
-            result.isWin = end == ui.dialogWin;
-            result.isPvPTeam = team;
-            Transform t = end.transform;
-            result.totalPoint = Label("TextTotalPoint", t);
-            result.wave = Label("TextWave", t);
-            result.gold = Label("TextMatchTime", t);
-            result.award = Label("TextAward", t);
-            result.bonusPoint = Label("TextBonusPoint", t);
-            result.awardIcon = Images("AwardIcon", t, 2);
-            result.normalGroup = Ui("NormalGroup", t, false);
-            result.testBug = Ui("TestBug", t, false);
-        }
-
         Transform rows = Ui("PvPPlayers", ui.transform).transform;
         for (int i = 0; i < players; i++)
         {
@@ -102,6 +85,20 @@ public static partial class Scenes
             row.waveTime = Label("TextTime", row.transform);
             row.nickname = Label("TextName", row.transform);
         }
+    }, (end, isWin, time) =>
+    {
+        var result = end.AddComponent<MultiDialogWinLose>();
+        result.isWin = isWin;
+        result.isPvPTeam = team;
+        Transform t = end.transform;
+        result.totalPoint = Label("TextTotalPoint", t);
+        result.wave = Label("TextWave", t);
+        result.gold = Label("TextMatchTime", t);
+        result.award = Label("TextAward", t);
+        result.bonusPoint = Label("TextBonusPoint", t);
+        result.awardIcon = Images("AwardIcon", t, 2);
+        result.normalGroup = Ui("NormalGroup", t, false);
+        result.testBug = Ui("TestBug", t, false);
     });
 
     // The Arena's ranking: its top players from the server, and the reward of the player's run.
