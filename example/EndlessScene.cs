@@ -58,15 +58,23 @@ public static partial class Scenes
         }
     }
 
-    // An endless run: the level's ten waves (a boss on the tenth) come round without end; three lives; the end dialog
-    // shows the waves and the gold.
-    static void LoadingEndLess() => Gameplay(gameManager =>
+    // What each endless run (endless, tournament, PvP) sets up: the endless mode, the bosses' names, and the level (the
+    // named prefab) whose waves come round.
+    static UIGameplay EndlessRun(GameManager gameManager, string levelName)
     {
         gameManager.endless = true;
         UIGameplay ui = gameManager.uiGameplayController;
         ui.endless = true;
         Object.FindObjectOfType<NameBossView>().listName = BossNames;
-        LevelPrefab(4, 10).name = "EndlessLevel";
+        LevelPrefab(4, 10).name = levelName;
+        return ui;
+    }
+
+    // An endless run: the level's ten waves (a boss on the tenth) come round without end; three lives; the end dialog
+    // shows the waves and the gold.
+    static void LoadingEndLess() => Gameplay(gameManager =>
+    {
+        UIGameplay ui = EndlessRun(gameManager, "EndlessLevel");
 
         var dialog = ui.dialogEndless.AddComponent<DialogEndless>();
         Transform t = dialog.transform;

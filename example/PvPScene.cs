@@ -63,14 +63,10 @@ public static partial class Scenes
     // A PvP game: an endless run with the level data of the room, ending in the PvP end dialogs, with a row per player.
     static void PvPGame(int players, bool team) => Gameplay(gameManager =>
     {
-        gameManager.endless = true;
         gameManager.multiPlayer = players == 2;
         gameManager.fourPvP = players == 4;
         gameManager.pvpTeam = team;
-        UIGameplay ui = gameManager.uiGameplayController;
-        ui.endless = true;
-        Object.FindObjectOfType<NameBossView>().listName = BossNames;
-        LevelPrefab(4, 10).name = "EndlessLevel";
+        UIGameplay ui = EndlessRun(gameManager, "EndlessLevel");
 
         Transform rows = Ui("PvPPlayers", ui.transform).transform;
         for (int i = 0; i < players; i++)

@@ -73,12 +73,8 @@ public static partial class Scenes
     // the next campaign boss each time); the run ends when the lives are gone or the tournament stops being played.
     static void LoadingTournament() => Gameplay(gameManager =>
     {
-        gameManager.endless = true;
         gameManager.isTournament = true;
-        UIGameplay ui = gameManager.uiGameplayController;
-        ui.endless = true;
-        Object.FindObjectOfType<NameBossView>().listName = BossNames;
-        LevelPrefab(4, 10).name = "TournamentLevel";
+        UIGameplay ui = EndlessRun(gameManager, "TournamentLevel");
 
         var dialog = ui.dialogEndless.AddComponent<DialogEndTour>();
         Transform t = dialog.transform;
