@@ -36,14 +36,13 @@ public static partial class Scenes
 
         // The booster shop: a price tag and a count for each booster and support ship, tapped in the world.
         var shop = new GameObject("ItemController");
-        shop.transform.position = new Vector3(20, 0, 0);
         var controller = shop.AddComponent<ItemController>();
         string[] boosters = { "Power", "Super", "Heath", "Boom", "Shied", "Spaceship2", "Spaceship3", "Spaceship4", "Spaceship5", "Spaceship6", "Spaceship7" };
         string[] counts = { "power", "super", "heath", "boom", "shied", "spaceShip2", "spaceShip3", "spaceShip4", "spaceShip5", "spaceShip6", "spaceShip7" };
         for (int i = 0; i < boosters.Length; i++)
         {
             var button = Obj("BtnBuy" + boosters[i], shop.transform);
-            button.transform.localPosition = new Vector3(0, 1.2f * i, 0);
+            button.transform.localPosition = new Vector3(-1.2f + 1.2f * (i % 3), 1.8f - 1.2f * (i / 3), 0);
             button.AddComponent<SpriteRenderer>();
             button.AddComponent<BoxCollider2D>().size = new Vector2(1f, 1f);
             typeof(ItemController).GetField("btn" + boosters[i]).SetValue(controller, button.AddComponent<EventClickButton>());

@@ -55,7 +55,6 @@ public static partial class Scenes
     static void InGameButtons()
     {
         var root = Obj("InGameButtons", null);
-        root.transform.position = new Vector3(-20, 0, 0);
         var click = Obj("SoundClick", null).AddComponent<SoundFollow>();
         click.clip = Resources.Load<AudioClip>("Sounds/" + GAMESTATE.SOUND_CLICK);
 
@@ -68,7 +67,7 @@ public static partial class Scenes
         };
         for (int i = 0; i < boosters.Length; i++)
         {
-            ButtonController booster = WorldButton(boosters[i].name, root.transform, new Vector3(0, 1.2f * i, 0), boosters[i].method, click);
+            ButtonController booster = WorldButton(boosters[i].name, root.transform, new Vector3(-2.4f + 1.2f * i, -4.4f, 0), boosters[i].method, click);
             booster.gameObject.AddComponent<ImageChange>().listSprite = Sprites(2).ToArray();
             booster.gob2 = Obj("Count", booster.transform);
             booster.gob2.AddComponent<TextMesh>();
@@ -77,7 +76,7 @@ public static partial class Scenes
 
         // The pause button and its panel: resume, and the sound and music switches, each with its "off" mark.
         var panel = Obj("PausePanel", root.transform, false);
-        WorldButton("BtnPauseGame", root.transform, new Vector3(2, 0, 0), ButtonController.Method.Pause, click).gob = panel;
+        WorldButton("BtnPauseGame", root.transform, new Vector3(2.4f, 4.4f, 0), ButtonController.Method.Pause, click).gob = panel;
         WorldButton("BtnResumeGame", panel.transform, new Vector3(0, 0, 0), ButtonController.Method.Resume, click).gob = panel;
         ButtonController sound = WorldButton("BtnSound", panel.transform, new Vector3(0, 1.2f, 0), ButtonController.Method.Sound, click);
         sound.gob = Obj("SoundOff", sound.transform, false);

@@ -80,6 +80,8 @@ public static partial class Scenes
             row.wave = Label("TextWave", row.transform);
             row.waveTime = Label("TextTime", row.transform);
             row.nickname = Label("TextName", row.transform);
+            row.watingText = Label("TextWaiting", row.transform, false).gameObject;
+            row.watingText.GetComponent<Text>().text = "Waiting...";
         }
     }, (end, isWin, time) =>
     {

@@ -147,7 +147,7 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public class Selectable : Behaviour
+    public class Selectable : MonoBehaviour
     {
         public bool interactable { get; set; } = true;
         public bool IsInteractable() => interactable;

@@ -57,6 +57,7 @@ public class ButtonTests : SceneTest
             DecodeData.Set(GAMESTATE.GOLD, booster.price);
             // None carried: the buy dialog offers one at its price; yes buys it and turns it on.
             Click(booster.button);
+            EngineHost.Run(0.4f);
             Assert.True(DialogBuyItem.Instance.checkShow);
             Assert.Equal(booster.price.ToString(), DialogBuyItem.Instance.goldText.text);
             Assert.False(booster.on());
@@ -73,6 +74,7 @@ public class ButtonTests : SceneTest
         DecodeData.Set(GAMESTATE.GOLD, 900);
         Play();
         Click("BtnActivePower");
+        EngineHost.Run(0.4f);
         Click("BtnBuyYes");
         Assert.False(ItemManager.powerUp);
         Assert.Equal(900, Gold);

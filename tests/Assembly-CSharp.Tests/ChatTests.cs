@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
 using System.Text.Json.Nodes;
+using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -84,7 +85,11 @@ public class ChatTests : SceneTest, IDisposable
         Assert.False(ChatHandler.Instance.IsConnected);
 
         UIInputName.Instance.Hide();
-        GameObject.Find("InputFieldUsername").GetComponent<InputField>().text = "Ace";
+        Commands.Run("type InputFieldUsername");
+        OpenChat();
+        Assert.False(ChatHandler.Instance.IsConnected);
+        UIInputName.Instance.Hide();
+        Commands.Run("type InputFieldUsername Ace");
         OpenChat();
         Assert.Equal("Ace", PlayerPrefs.GetString("NameUser"));
         Assert.True(ChatHandler.Instance.IsConnected);
@@ -102,7 +107,7 @@ public class ChatTests : SceneTest, IDisposable
         OpenChat();
         GameCopy bee = SecondPlayer();
 
-        Type(Tab("WorldChannel"), new string('a', 150));
+        Commands.Run("type WorldChannel/InputFieldChat " + new string('a', 150));
         EngineHost.Run(0.2f);
         bee.Run("wait 0.2");
         dynamic received = bee.Component("WorldChannel", "UIChatChannel").mMessages[0];
@@ -157,18 +162,18 @@ public class ChatTests : SceneTest, IDisposable
         ChatUserData beeUser = MeetInWorld(bee);
         dynamic beeChat = bee.Static("ChatHandler", "Instance");
 
-        ChatHandler.Instance.AddFriend(beeUser);
-        ChatHandler.Instance.SendFriendRequest(ChannelData.Parse(beeUser), string.Empty);
+        string beeChannel = JsonConvert.SerializeObject(ChannelData.Parse(beeUser));
+        Commands.Run("ChatHandler.AddFriend " + JsonConvert.SerializeObject(beeUser));
+        Commands.Run("ChatHandler.SendFriendRequest " + beeChannel + " hi");
         bee.Run("wait 0.2");
         Assert.Equal("Ace", (string)beeChat.waitingRequestList[0].name);
         beeChat.DenyFriendRequest(beeChat.waitingRequestList[0]);
         Assert.Equal((0, 0), ((int)beeChat.waitingRequestList.Count, (int)beeChat.FriendList.Count));
 
-        ChatHandler.Instance.SendFriendRequest(ChannelData.Parse(beeUser), string.Empty);
+        Commands.Run("ChatHandler.SendFriendRequest " + beeChannel + " hi");
         bee.Run("wait 0.2");
-        dynamic request = beeChat.waitingRequestList[0];
-        beeChat.AddFriend(request);
-        beeChat.AcceptFriend(request);
+        string request = JsonConvert.SerializeObject(beeChat.waitingRequestList[0]);
+        bee.Run("ChatHandler.AddFriend " + request, "ChatHandler.AcceptFriend " + request);
         Assert.Equal((0, "Ace"), ((int)beeChat.waitingRequestList.Count, (string)beeChat.FriendList[0].name));
         Assert.Contains("\"Ace\"", bee.GetPref("FriendListB"));
         Assert.Equal("Bee", ChatHandler.Instance.FriendList.Single().name);

@@ -112,16 +112,17 @@ public class ClanPvPTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void OnlyTheLeaderAnswersAChallenge()
+    public void OnlyTheLeaderSendsOrAnswersAChallenge()
     {
         StartClanPvP();
-        Clan("u1", "Stars");
+        int stars = Clan("u1", "Stars");
         int moons = Clan("u2", "Moons");
-        Send((ok, err) => Req<SendClanPvP>().Request(moons, ok, err));
+        Assert.Contains("SendClanPvP.Request result: true", Line("SendClanPvP.Request " + moons));
         string join = Post("/clan/SendJoinClan", "{\"userId\":\"u3\",\"name\":\"Cid\",\"clanId\":" + moons + "}")["reqId"].ToString();
         Post("/clan/ApproveJoinClan", "{\"userId\":\"u2\",\"reqId\":\"" + join + "\",\"accept\":true}");
 
         As("u3", "Cid");
+        Assert.Contains("SendClanPvP.Request resultString: \"Only the clan leader can do this\"", Line("SendClanPvP.Request " + stars));
         Assert.Equal((false, "Only the clan leader can do this"), Send((ok, err) => Req<ApproveClanPvP>().Request(true, Received()[0].reqId, ok, err)));
         Assert.Single(Received());
     }
@@ -217,6 +218,16 @@ public class ClanPvPTests : SceneTest, IDisposable
         Assert.Equal(level, TSingleton<PvPLevelGenerator>.Instance.ToJsonString());
         Assert.Equal(("LoadingClanEndLessMulti", 8), (SceneManager.GetActiveScene().name, DecodeData.Get(GAMESTATE.CRYSTAl)));
         PhotonRoomServer.LeaveRoom("Code_5555", opponent);
+    }
+
+    [Fact]
+    public void JoiningByCodeWithNoConversationOpenThrowsNothing()
+    {
+        StartClanPvP();
+        int opponent = OpponentEnters("Code_6666", true).actorNr;
+        Assert.DoesNotContain("Exception", Log(() => { Commands.Run("ClanRoomManager.OnClickJoin 6666"); EngineHost.Run(0.3f); }));
+        Assert.Equal(("Code_6666", 2), (PhotonNetwork.room.Name, PhotonNetwork.room.PlayerCount));
+        PhotonRoomServer.LeaveRoom("Code_6666", opponent);
     }
 
     [Fact]

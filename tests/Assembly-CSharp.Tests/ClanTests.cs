@@ -63,6 +63,33 @@ public class ClanTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void FromTheClanScreenAClanIsMadeReadFoundByAnotherAndItsLeaderCannotLeaveIt()
+    {
+        server = StartServer();
+        PlayerPrefs.SetString("currentID", "u1");
+        PlayerPrefs.SetString("NameUser", "Ace");
+        DecodeData.Set(GAMESTATE.LEVEL, HomeController.timeCheckPack);
+        DecodeData.Set(GAMESTATE.GOLD, 150000);
+        DecodeData.Set(GAMESTATE.CRYSTAl, 20);
+        SceneManager.LoadScene("Home");
+        EngineHost.Run(0.3f);
+        Commands.Run("click BtnClan");
+        EngineHost.Run(1f);
+        Assert.Equal("Clan", EngineHost.ActiveScene);
+
+        Assert.Contains("CreatClan.Request result: true", Line("CreatClan.Request {\"name\": \"Star Fleet\", \"avatar\": 3}"));
+        Assert.Equal((50000, 10), (DecodeData.Get(GAMESTATE.GOLD), DecodeData.Get(GAMESTATE.CRYSTAl)));
+        Line("ReadClanInfor.Request");
+        Assert.Equal(("Star Fleet", "u1"), (GAMESTATE.clanInfo.name, GAMESTATE.idLeader));
+
+        As("u2", "Bee");
+        Assert.Contains("\"name\":\"Star Fleet\"", Line("FetchRandomClan.Request 0 0"));
+        As("u1", "Ace");
+        Assert.Contains("LeaveClan.Request result: false", Line("LeaveClan.Request"));
+        Assert.Equal(new[] { "u1" }, server.Clans.MembersOf(server.Clans.ClanIdOf("u1")));
+    }
+
+    [Fact]
     public void EachVipClanCostsTwentyCrystal()
     {
         StartHome();

@@ -120,8 +120,9 @@ public class PvPTests : SceneTest, IDisposable
         int other = OtherEnters(room, 2, "Bee");
         EngineHost.Run(0.3f);
         Assert.Equal(TSingleton<PvPLevelGenerator>.Instance.ToJsonString(), LevelDataSentTo(room, other));
-        EngineHost.Run(3.5f);
+        Assert.DoesNotContain("Exception", Log(() => EngineHost.Run(3.5f)));
         Assert.Equal(("LoadingEndLessMulti", 4000), (SceneManager.GetActiveScene().name, DecodeData.Get(GAMESTATE.GOLD)));
+        Assert.Equal("Waiting...", GameObject.Find("PvPPlayer1/TextName").GetComponent<Text>().text);
     }
 
     [Fact]

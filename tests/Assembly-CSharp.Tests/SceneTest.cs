@@ -71,6 +71,13 @@ public abstract class SceneTest : IDisposable
         return (ok.Value, error);
     }
 
+    /// <summary>Runs a line of the start and frames for its answer, and returns what the game logged meanwhile.</summary>
+    protected static string Line(string line) => Log(() =>
+    {
+        Commands.Run(line);
+        EngineHost.Run(0.1f);
+    });
+
     /// <summary>Runs the action and returns what the game logged meanwhile.</summary>
     protected static string Log(Action action)
     {

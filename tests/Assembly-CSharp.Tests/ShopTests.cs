@@ -28,6 +28,19 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
+    public void ALineReachesNoPrivateMethodSoNothingIsGrantedUnpaid()
+    {
+        OpenHome();
+        string log = Log(() =>
+        {
+            Commands.Run("InAppManager.AddItem 11");
+            Commands.Run("InAppManager.TestPurchaseSuccess " + Scenes.Skus[3]);
+        });
+        Assert.Contains("No InAppManager.AddItem taking 1 argument(s)", log);
+        Assert.Equal((0, 0, 0), (Gold, DecodeData.Get(GAMESTATE.CRYSTAl), DecodeData.Get(GAMESTATE.VIP_POINT)));
+    }
+
+    [Fact]
     public void APaidPurchaseIsValidatedAndGrantsThePackAndVipPointsOnce()
     {
         OpenHome();

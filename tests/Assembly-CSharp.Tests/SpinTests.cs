@@ -13,7 +13,7 @@ public class SpinTests : SceneTest
         SceneManager.LoadScene("Home");
         EngineHost.Run(0.3f);
         ItemManager.combatPower = combatPower;
-        Commands.Run("HomeController.ClickSpin");
+        Commands.Run("click BtnSpin");
         EngineHost.Run(0.1f);
     }
 

@@ -9,9 +9,11 @@ public class ClanPvPPrivateMessage : MonoBehaviour
 	public ChannelData channel;
 
 	// Tells the opponent that the player took up their challenge: the bet and the code of the room joined, as the chat's
-	// "joined" message that closes a challenge.
+	// "joined" message that closes a challenge. With no conversation open (or the chat not connected) there is no one to tell.
 	public void SenMessageAccept()
 	{
+		if (channel == null || !ChatHandler.Instance.IsConnected)
+			return;
 		PvPGameConfig config = TSingleton<PvPGameFlowHandler>.Instance.Config;
 		PWMData accepted = new PWMData();
 		accepted.bet = config.bet;
