@@ -6,13 +6,18 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    // The bosses of the boss mode, one every fourth campaign level (4, 8, ... 80); bundled ones follow them in the game.
+    // The bosses of the boss mode, one every fourth campaign level (4, 8, ... 148): the built-in ones, then the bundled ones.
     public static readonly string[] BossNames =
     {
         "Soklo Guardian", "Crab Mothership", "Iron Hive", "Void Reaper", "Scarab Queen", "Storm Bastion", "Nebula Warden",
         "Hydra Core", "Obsidian Ark", "Plasma Leviathan", "Titan Drill", "Solar Harbinger", "Frost Colossus", "Venom Spire",
-        "Quasar Tyrant", "Graviton Maw", "Eclipse Dreadnought", "Chrono Sentinel", "Abyss Monarch", "Omega Citadel"
+        "Quasar Tyrant", "Graviton Maw", "Eclipse Dreadnought", "Chrono Sentinel", "Abyss Monarch", "Omega Citadel",
+        "Pulsar Hydra", "Ion Behemoth", "Shadow Carrier", "Magma Sovereign", "Cryo Harvester", "Rift Stalker", "Photon Kraken",
+        "Dusk Juggernaut", "Nova Basilisk", "Ember Overlord", "Zenith Warship", "Vortex Mantis", "Astral Tyrant", "Nether Forge",
+        "Cosmic Wyrm", "Stellar Executor", "Singularity Throne"
     };
+    // The bosses built in; the later ones come in the bundles (MGLoadBundle).
+    const int BuiltInBosses = 20;
 
     // Health of a boss by its number (from 1) and difficulty (1 easy, 2 medium, 3 hard), before the boss's own 1.8.
     public static float BossHp(int boss, int difficulty) => (2000f + 1000f * boss) * (1f + 0.5f * (difficulty - 1));
@@ -29,7 +34,7 @@ public static partial class Scenes
         EngineHost.RegisterScene("LoadingBoss", LoadingBoss);
         EngineHost.RegisterScene("BossCampaign", BossCampaign);
         EngineHost.RegisterPrefab("BossDrone", BossDronePrefab);
-        for (int boss = 1; boss <= BossNames.Length; boss++)
+        for (int boss = 1; boss <= BuiltInBosses; boss++)
             for (int difficulty = 1; difficulty <= 3; difficulty++)
             {
                 int b = boss, d = difficulty;
@@ -86,7 +91,7 @@ public static partial class Scenes
         Transform list = new GameObject("BossList").transform;
         // The bosses past these come in the bundles (MGLoadBundle): their places stay empty until downloaded.
         menu.bossListView = new CheckBoss[SyncDataUtil.TOTAL_BOSS];
-        for (int i = 0; i < BossNames.Length; i++)
+        for (int i = 0; i < BuiltInBosses; i++)
         {
             var view = Obj("Boss" + (i + 1), list);
             view.AddComponent<SpriteRenderer>();

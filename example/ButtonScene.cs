@@ -22,7 +22,7 @@ public static partial class Scenes
             int level = n;
             EngineHost.RegisterPrefab(LevelBundle(level) + "/Level" + level, () => LevelPrefab(level, 10));
         }
-        for (int boss = BossNames.Length + 1; boss <= SyncDataUtil.TOTAL_BOSS; boss++)
+        for (int boss = BuiltInBosses + 1; boss <= SyncDataUtil.TOTAL_BOSS; boss++)
             for (int difficulty = 1; difficulty <= 3; difficulty++)
             {
                 int b = boss, d = difficulty;

@@ -75,7 +75,7 @@ public static partial class Scenes
         bossName.AddComponent<SpriteRenderer>();
         var nameView = bossName.AddComponent<NameBossView>();
         nameView.nameBoss = Obj("NameBoss", bossName.transform).AddComponent<TextMesh>();
-        nameView.listName = new[] { "Soklo Guardian", "Crab Mothership", "Iron Hive" };
+        nameView.listName = BossNames;
         var crystal = new GameObject("DropCrystalView").AddComponent<DropCrystalView>();
         crystal.view = Obj("View", crystal.transform, false);
 

@@ -68,6 +68,7 @@ namespace UnityEngine
         internal float resumeAt;
         internal int steppedFrame;
         internal bool done;
+        internal bool threw;
     }
 
     internal static class Coroutines
@@ -111,7 +112,11 @@ namespace UnityEngine
         internal static void Run(Phase phase)
         {
             foreach (Coroutine c in running.ToList())
+            {
+                // As in Unity, a coroutine waiting on one that threw is stopped with it.
+                if (c.waitFor is Coroutine inner && inner.threw) c.done = c.threw = true;
                 if (!c.done && Ready(c, phase)) Step(c);
+            }
             running.RemoveAll(c => c.done);
         }
 
@@ -143,6 +148,7 @@ namespace UnityEngine
             {
                 Debug.LogException(e);
                 more = false;
+                c.threw = true;
             }
             if (c.done) return;
             if (!more)

@@ -91,6 +91,28 @@ public class BossTests : SceneTest
     }
 
     [Fact]
+    public void ABundledBossIsFoughtUnderItsNameAndIsWonOnlyByBeatingIt()
+    {
+        // The 21st boss comes in a bundle from the server: its name shows, and the ship it hits is lost.
+        StartServer();
+        MGBossController boss = Fight(84, 1);
+        Assert.Equal("Pulsar Hydra - I", Object.FindObjectOfType<NameBossView>().nameBoss.text);
+        Player.Instance.canDie = true;
+        for (int i = 0; i < 40 && !UIGameplay.instance.dialogSaveMe.activeSelf; i++) EngineHost.Run(0.5f);
+        Commands.Run("click BtnSkip");
+        Assert.Equal((true, 0), (UIGameplay.instance.dialogLose.activeSelf, PlayerPrefs.GetInt("StarBoss84", 0)));
+
+        // Fought again, it is won once its phases are beaten.
+        boss = Fight(84, 1);
+        EngineHost.Run(10f);
+        Assert.Equal(GameManager.State.Playing, GameManager.state);
+        foreach (MGBaseModule[] phase in new[] { boss.phase0Objs, boss.phase1Objs, boss.phase2Objs })
+            foreach (MGBaseModule module in phase) module.TakeDame(1000000);
+        EngineHost.Run(5f);
+        Assert.Equal((GameManager.State.Win, 1), (GameManager.state, PlayerPrefs.GetInt("StarBoss84", 0)));
+    }
+
+    [Fact]
     public void TheBossPartsHealSpawnHoldAndShield()
     {
         MGBossController boss = Fight(8, 1);
