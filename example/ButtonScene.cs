@@ -51,11 +51,12 @@ public static partial class Scenes
         loader.progBar.txtPercentage = Label("TextPercentage", loader.progBar.transform);
     }
 
-    // What the gameplay scene (every mode of it) holds of the world's buttons; Gameplay() calls it once the boosters are made.
-    static void InGameButtons()
+    // What the gameplay scene (every mode of it) holds of the world's buttons, in view at its left, under the game UI that
+    // hides when a run ends (UIGameplay.BotContent); Gameplay() calls it once the boosters and that UI are made.
+    static void InGameButtons(Transform gameUi)
     {
-        var root = Obj("InGameButtons", null);
-        root.transform.position = new Vector3(-20, 0, 0);
+        var root = Obj("InGameButtons", gameUi);
+        root.transform.position = new Vector3(-2.4f, -3, 0);
         var click = Obj("SoundClick", null).AddComponent<SoundFollow>();
         click.clip = Resources.Load<AudioClip>("Sounds/" + GAMESTATE.SOUND_CLICK);
 

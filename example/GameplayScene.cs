@@ -93,8 +93,8 @@ public static partial class Scenes
         talk.listSprItem = Sprites(11);
         talk.txtValue = Label("TextValue", talk.objTalk.transform);
         Boosters(player);
-        InGameButtons();
         UIGameplay ui = GameplayUi(canvas, cameraFollow, time, endDialog ?? EndDialog);
+        InGameButtons(ui.BotContent.transform);
         GameplayPopups(canvas);
         DroneMissionResult(ui, time);
 

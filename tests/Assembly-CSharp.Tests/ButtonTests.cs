@@ -80,6 +80,23 @@ public class ButtonTests : SceneTest
     }
 
     [Fact]
+    public void OnceTheRunIsOverNoBoosterIsUsedOrBought()
+    {
+        PlayerPrefs.SetInt("NumPower", 1);
+        DecodeData.Set(GAMESTATE.GOLD, 5000);
+        Play();
+        for (int i = 0; i < 40 && Player.Instance.SafeLife; i++) EngineHost.Run(0.25f);
+        PoolUtils.Spawn<EBull>("BullEnemy", Player.Instance.transform.position + Vector3.up, Quaternion.identity).speed = 5f;
+        EngineHost.Run(0.5f);
+        Click("BtnSkip");
+        Assert.True(UIGameplay.instance.dialogLose.activeSelf);
+
+        Click("BtnActivePower");
+        Click("BtnActiveLife");
+        Assert.Equal((false, 1, false), (ItemManager.powerUp, PlayerPrefs.GetInt("NumPower"), DialogBuyItem.Instance.checkShow));
+    }
+
+    [Fact]
     public void PauseStopsTimeAndResumeRestartsIt()
     {
         Play();
