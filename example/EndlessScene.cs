@@ -39,6 +39,7 @@ public static partial class Scenes
 
         var custom = Ui("UICustomItem", canvas, false).AddComponent<UICustomItem>();
         custom.btnPlay = Button("BtnPlay", custom.transform);
+        custom.btnContinue = Button("BtnContinue", custom.transform, null, false);
         custom.btnClose = Button("BtnClose", custom.transform);
         Button("BtnEndless", canvas, () => UICustomItem.Instance.Show(true));
         PvPModes(canvas);

@@ -280,6 +280,7 @@ public static partial class Scenes
         pauseAds.btnResume = Button("BtnContinue", pauseAds.transform);
         var custom = Ui("UICustomItem", canvas, false).AddComponent<UICustomItem>();
         custom.btnPlay = Button("BtnPlay", custom.transform);
+        custom.btnContinue = Button("BtnContinue", custom.transform, null, false);
         custom.btnClose = Button("BtnClose", custom.transform);
         var rate = Ui("DialogRateGame", canvas, false).AddComponent<DialogRateGame>();
         rate.btnRate = Button("BtnRate", rate.transform);

@@ -1,11 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-// The popup before a level is played again: Play starts it (an endless run from its first wave), Close goes back to
-// the level choice.
+// The popup before a level is played again: Play starts it (an endless run from its first wave), Continue (endless, with a
+// paused run saved) goes on with the saved run, Close goes back to the level choice.
 public class UICustomItem : SingletonPopup<UICustomItem>
 {
     public Button btnPlay;
+    public Button btnContinue;
     public Button btnClose;
 
     public bool endless;
@@ -18,12 +19,14 @@ public class UICustomItem : SingletonPopup<UICustomItem>
     void Start()
     {
         btnPlay.onClick.AddListener(ClickPlay);
+        btnContinue.onClick.AddListener(ClickContinue);
         btnClose.onClick.AddListener(ClickClose);
     }
 
     public void Show(bool endless)
     {
         this.endless = endless;
+        btnContinue.gameObject.SetActive(endless && PlayerPrefs.GetInt("SaveGameNew") != 0);
         Show(null, true);
     }
 
@@ -48,6 +51,16 @@ public class UICustomItem : SingletonPopup<UICustomItem>
             {
                 WaitScene.Instance.LoadScene("Loading");
             }
+        });
+    }
+
+    void ClickContinue()
+    {
+        SoundManager.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+        Hide(() =>
+        {
+            GameManager.relifeInlevel = false;
+            WaitScene.Instance.LoadScene("LoadingEndLess");
         });
     }
 
