@@ -71,7 +71,7 @@ public static partial class Scenes
         Managers();
         new GameObject("WeekyQuestManager").AddComponent<WeekyQuestManager>();
         new GameObject("Notification").AddComponent<Notification>();
-        new GameObject("HomeManager").AddComponent<HomeManager>();
+        var tournament = new GameObject("HomeManager").AddComponent<HomeManager>();
         new GameObject("ButtonHomeController").AddComponent<ButtonHomeController>();
         new GameObject("EventBackButton").AddComponent<EventBackButton>();
         new GameObject("FBManager").AddComponent<FBManager>();
@@ -133,6 +133,7 @@ public static partial class Scenes
         new GameObject("CardStart").AddComponent<CardStart>().objCard = home.btnCard.gameObject;
         home.btnBestSale = Button("BtnBestSale", t, null, false);
         home.btnAvatar = Button("BtnAvatar", t);
+        Button("BtnTournament", t, tournament.OnTournamentClick);
         home.txtFirsttime = Label("TextFirsttime", home.btnFirsttime.transform);
         home.avatarFrame = Ui("AvatarFrame", t);
         home.imgAvatar = Ui("ImageAvatar", home.avatarFrame.transform).AddComponent<Image>();

@@ -125,6 +125,26 @@ public class TournamentTests : SceneTest
     }
 
     [Fact]
+    public void FromHomeAPlayerNeverSignedInIsAskedToSignInAndThenJoins()
+    {
+        Start(new TimeSpan(10, 20, 0), signedIn: false);
+        PlayerPrefs.SetString("currentID", string.Empty);
+        SceneManager.LoadScene("Home");
+        EngineHost.Run(0.5f);
+        Commands.Run("click BtnTournament");
+        EngineHost.Run(0.5f);
+        Commands.Run("click BtnPlay");
+        Assert.Equal(("Tournament", true), (EngineHost.ActiveScene, Screen().loginPopup.activeSelf));
+
+        Commands.Run("click BtnLogin");
+        Commands.Run("click BtnPlay");
+        EngineHost.Run(0.5f);
+        Commands.Run("click BtnPlay");
+        EngineHost.Run(0.1f);
+        Assert.Equal(("LoadingTournament", 4000), (EngineHost.ActiveScene, DecodeData.Get(GAMESTATE.GOLD)));
+    }
+
+    [Fact]
     public void ARunEndsInDialogEndTourAndItsScoreTakesItsRank()
     {
         Start(new TimeSpan(10, 20, 0));

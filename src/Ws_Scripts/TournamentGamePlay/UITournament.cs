@@ -78,7 +78,7 @@ public class UITournament : MonoBehaviour
         {
             txtCountDown.text = string.Empty;
         }
-        btnPlay.interactable = state == EventState.OnGoing && tourInfo != null;
+        btnPlay.interactable = state == EventState.OnGoing && tourInfo != null || NoId;
         btnClaim.gameObject.SetActive(state == EventState.OnRewarding && handler != null && handler.IsShowClaimButton());
         if (tourInfo == null)
         {
@@ -109,8 +109,22 @@ public class UITournament : MonoBehaviour
         }
     }
 
+    // Never signed in: the tournament has no id to start with.
+    private bool NoId => string.IsNullOrEmpty(PlayerPrefs.GetString("currentID", string.Empty));
+
     public void ClickPlay()
     {
+        if (NoId)
+        {
+            loginPopup.SetActive(true);
+            return;
+        }
+        if (handler.AsynUserInfo == null || handler.AsynUserInfo.id != PlayerPrefs.GetString("currentID", string.Empty))
+        {
+            // Signed in since the screen opened: the tournament starts again for the player signed in.
+            InitTournament();
+            return;
+        }
         if (state != EventState.OnGoing || tourInfo == null)
         {
             return;
@@ -123,12 +137,6 @@ public class UITournament : MonoBehaviour
         if (!SingletonGame<FBManager>.Instance.isLogin)
         {
             loginPopup.SetActive(true);
-            return;
-        }
-        if (handler.AsynUserInfo == null || handler.AsynUserInfo.id != PlayerPrefs.GetString("currentID", string.Empty))
-        {
-            // Signed in since the screen opened: the tournament starts again for the player signed in.
-            InitTournament();
             return;
         }
         if (tourInfo.bonusType == BonusType.Gold)
