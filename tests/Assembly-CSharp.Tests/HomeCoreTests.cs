@@ -60,6 +60,18 @@ public class HomeCoreTests : SceneTest
     }
 
     [Fact]
+    public void EachNewDayCountsADayPlayedAndRollsTheQuestsByIt()
+    {
+        PlayedYesterday(3);
+        PlayerPrefs.SetInt("DayTotalPlay", 0);
+        string log = StartHome();
+        PlayerPrefs.SetInt("DayNew", DateTime.Now.DayOfYear - 1);
+        log += StartHome();
+        Assert.Equal(2, PlayerPrefs.GetInt("DayTotalPlay"));
+        Assert.Equal((2, 0), (log.Split('\n').Count(l => l.Trim() == "Renew"), log.Split('\n').Count(l => l.Trim() == "Default")));
+    }
+
+    [Fact]
     public void TheSameDayKeepsTheQuestsAndShowsTheBadgeOfAClaimableOne()
     {
         PlayedYesterday(3);

@@ -9,12 +9,13 @@ public class QuestTests : SceneTest
 {
     static int Claim(int n) => PlayerPrefs.GetInt(GAMESTATE.PREF_CLAIM_ITEM_QUEST + n);
 
-    // Today's quests as Home leaves them: one default quest of each category.
+    // Today's quests as Home leaves them on the first day played: one default quest of each category.
     static void OpenQuests(int level = 5)
     {
         DecodeData.Set(GAMESTATE.LEVEL, level);
         PlayerPrefs.SetInt("ResetTimeFukUser2702", 1);
         PlayerPrefs.SetInt("DayNew", DateTime.Now.DayOfYear);
+        PlayerPrefs.SetInt("DayReturn", 1);
         PlayerPrefs.SetInt("YearNew", DateTime.Now.Year);
         SceneManager.LoadScene("Home");
         EngineHost.Run(0.2f);

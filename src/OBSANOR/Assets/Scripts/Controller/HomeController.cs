@@ -317,6 +317,7 @@ public class HomeController : Singleton<HomeController>
             PlayerPrefs.SetInt("DayNew", TimeFromToGoogle.Instance.Now().DayOfYear);
             PlayerPrefs.SetInt("DayReturn", dayReturn);
             PlayerPrefs.SetInt("ActiveDay", PlayerPrefs.GetInt("ActiveDay", 0) + 1);
+            ItemManager.Instance.SetDayTotalPlay();
             PlayerPrefs.SetInt("AllDayReturn", allDayReturnValue);
 
             SingletonGame<FBManager>.Instance.PutEventFB("AllDayReturn", allDayReturnValue);
