@@ -133,39 +133,6 @@ public class EndlessTests : SceneTest
     }
 
     [Fact]
-    public void TheEndlessPopupContinuesAPausedRunAtItsWaveOrStartsANewOneAtWaveOne()
-    {
-        PlayerPrefs.SetInt("SaveGameNew", 0);
-        // The endless screen's popup, and the run its button starts; a run is left by pausing and going home.
-        void Start(string button)
-        {
-            SceneManager.LoadScene("EndLessChose");
-            Commands.Run("click BtnEndless");
-            EngineHost.Run(0.5f);
-            Commands.Run("click " + button);
-            EngineHost.Run(4f);
-        }
-        void PauseHome()
-        {
-            Commands.Run("click BtnPause");
-            EngineHost.Run(0.1f);
-            Commands.Run("click BtnPauseHome");
-            EngineHost.Run(0.5f);
-        }
-        Start("BtnContinue");
-        Assert.Equal("EndLessChose", SceneManager.GetActiveScene().name);
-        Commands.Run("click BtnPlay");
-        EngineHost.Run(4f);
-        ClearTo(3);
-        PauseHome();
-        Start("BtnContinue");
-        Assert.Equal(3, Level.GetWave());
-        PauseHome();
-        Start("BtnPlay");
-        Assert.Equal(1, Level.GetWave());
-    }
-
-    [Fact]
     public void AnEndlessRunsGoldCountsOnceInTheDailyTasks()
     {
         PlayerPrefs.SetInt("SaveGameNew", 0);

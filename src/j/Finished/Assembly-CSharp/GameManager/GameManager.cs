@@ -1136,8 +1136,6 @@ public class GameManager : PvPGameMonoBehaviour
                 EndlessLevelGenerator.SaveHighestWave(SingletonGame<LevelManager>.Instance.GetWave() - 1);
                 AchivermentManager.timesPlayEndless += 1;
                 Singleton<AchivermentManager>.Instance.UpdateData();
-                DailyTaskManager.UpdateData(0, goldMake, 0, 0);
-                Singleton<AnalysticManager>.Instance.EndLess(SingletonGame<LevelManager>.Instance.GetWave());
 
                 this.uiGameplayController.dialogEndless.SetActive(true);
 
