@@ -57,6 +57,8 @@ public class ChatTests : SceneTest, IDisposable
     void IDisposable.Dispose()
     {
         foreach (GameCopy copy in copies) copy.Dispose();
+        // Play-with-me leaves the PvP random ship set, which would keep a later test's ship out of its level.
+        ItemManager.CheckResetPVPRandomShip();
         Dispose();
     }
 
