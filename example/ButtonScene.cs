@@ -22,7 +22,7 @@ public static partial class Scenes
             int level = n;
             EngineHost.RegisterPrefab(LevelBundle(level) + "/Level" + level, () => LevelPrefab(level, 10));
         }
-        for (int boss = BossNames.Length + 1; boss <= SyncDataUtil.TOTAL_BOSS; boss++)
+        for (int boss = BuiltInBosses + 1; boss <= SyncDataUtil.TOTAL_BOSS; boss++)
             for (int difficulty = 1; difficulty <= 3; difficulty++)
             {
                 int b = boss, d = difficulty;
@@ -51,10 +51,12 @@ public static partial class Scenes
         loader.progBar.txtPercentage = Label("TextPercentage", loader.progBar.transform);
     }
 
-    // What the gameplay scene (every mode of it) holds of the world's buttons; Gameplay() calls it once the boosters are made.
-    static void InGameButtons()
+    // What the gameplay scene (every mode of it) holds of the world's buttons, in view at its left, under the game UI that
+    // hides when a run ends (UIGameplay.BotContent); Gameplay() calls it once the boosters and that UI are made.
+    static void InGameButtons(Transform gameUi)
     {
-        var root = Obj("InGameButtons", null);
+        var root = Obj("InGameButtons", gameUi);
+        root.transform.position = new Vector3(-2.4f, -3, 0);
         var click = Obj("SoundClick", null).AddComponent<SoundFollow>();
         click.clip = Resources.Load<AudioClip>("Sounds/" + GAMESTATE.SOUND_CLICK);
 
@@ -67,7 +69,7 @@ public static partial class Scenes
         };
         for (int i = 0; i < boosters.Length; i++)
         {
-            ButtonController booster = WorldButton(boosters[i].name, root.transform, new Vector3(-2.4f + 1.2f * i, -4.4f, 0), boosters[i].method, click);
+            ButtonController booster = WorldButton(boosters[i].name, root.transform, new Vector3(0, 1.2f * i, 0), boosters[i].method, click);
             booster.gameObject.AddComponent<ImageChange>().listSprite = Sprites(2).ToArray();
             booster.gob2 = Obj("Count", booster.transform);
             booster.gob2.AddComponent<TextMesh>();
@@ -76,7 +78,7 @@ public static partial class Scenes
 
         // The pause button and its panel: resume, and the sound and music switches, each with its "off" mark.
         var panel = Obj("PausePanel", root.transform, false);
-        WorldButton("BtnPauseGame", root.transform, new Vector3(2.4f, 4.4f, 0), ButtonController.Method.Pause, click).gob = panel;
+        WorldButton("BtnPauseGame", root.transform, new Vector3(2, 0, 0), ButtonController.Method.Pause, click).gob = panel;
         WorldButton("BtnResumeGame", panel.transform, new Vector3(0, 0, 0), ButtonController.Method.Resume, click).gob = panel;
         ButtonController sound = WorldButton("BtnSound", panel.transform, new Vector3(0, 1.2f, 0), ButtonController.Method.Sound, click);
         sound.gob = Obj("SoundOff", sound.transform, false);

@@ -75,7 +75,7 @@ public static partial class Scenes
         bossName.AddComponent<SpriteRenderer>();
         var nameView = bossName.AddComponent<NameBossView>();
         nameView.nameBoss = Obj("NameBoss", bossName.transform).AddComponent<TextMesh>();
-        nameView.listName = new[] { "Soklo Guardian", "Crab Mothership", "Iron Hive" };
+        nameView.listName = BossNames;
         var crystal = new GameObject("DropCrystalView").AddComponent<DropCrystalView>();
         crystal.view = Obj("View", crystal.transform, false);
 
@@ -93,8 +93,8 @@ public static partial class Scenes
         talk.listSprItem = Sprites(11);
         talk.txtValue = Label("TextValue", talk.objTalk.transform);
         Boosters(player);
-        InGameButtons();
         UIGameplay ui = GameplayUi(canvas, cameraFollow, time, endDialog ?? EndDialog);
+        InGameButtons(ui.BotContent.transform);
         GameplayPopups(canvas);
         DroneMissionResult(ui, time);
 
@@ -280,6 +280,7 @@ public static partial class Scenes
         pauseAds.btnResume = Button("BtnContinue", pauseAds.transform);
         var custom = Ui("UICustomItem", canvas, false).AddComponent<UICustomItem>();
         custom.btnPlay = Button("BtnPlay", custom.transform);
+        custom.btnContinue = Button("BtnContinue", custom.transform, null, false);
         custom.btnClose = Button("BtnClose", custom.transform);
         var rate = Ui("DialogRateGame", canvas, false).AddComponent<DialogRateGame>();
         rate.btnRate = Button("BtnRate", rate.transform);
