@@ -139,6 +139,7 @@ public static partial class Scenes
         Transform t = go.transform;
         var body = Obj("Body", t);
         body.AddComponent<SpriteRenderer>();
+        BodyIdle(body);
         var move = go.AddComponent<BossMove>();
         move.areaMin = new Vector2(-0.8f, -0.3f);
         move.areaMax = new Vector2(0.8f, 0.3f);
@@ -154,10 +155,10 @@ public static partial class Scenes
         boss.hpBoss = hpBar;
         boss.white = Color.white;
         boss.red = Color.red;
-        boss.healthBar = Bar("HealthBar", t, false);
+        boss.healthBar = Bar("HealthBar", t);
         boss.bulletSpeedMult = 1f + 0.1f * (difficulty - 1);
         boss.animSpeedMult = 1f + 0.1f * (difficulty - 1);
-        boss.phaseShots = new[] { 3, 3, 3 };
+        boss.phaseShots = new[] { 3, 4, 5 };
         boss.phaseDuration = new[] { PhaseTime, PhaseTime, 0f };
         boss.phaseAngry = new[] { false, false, true };
         boss.jumpRate = new[] { 0f, 0.1f, 0.2f };
@@ -175,6 +176,14 @@ public static partial class Scenes
             var fire = Obj("Fire", wings[i].transform, false).AddComponent<MGAnimFire>();
             fire.shots = new UbhBaseShot[] { Linear("Gun", fire.transform, 3, 5f, 180f) };
             ModuleHold(wings[i], "P0_S1", "Fire", 1.5f);
+            // The wing's gun sweeps as it fires, one way or the other, at its animator's speed.
+            var sweep = fire.gameObject.AddComponent<MGTweenRotation>();
+            sweep.relativeAnimSpeed = wings[i].directAnim;
+            sweep.randomPairs = new List<MGRotationPair>
+            {
+                new MGRotationPair { from = new Vector3(0, 0, -20), to = new Vector3(0, 0, 20) },
+                new MGRotationPair { from = new Vector3(0, 0, 20), to = new Vector3(0, 0, -20) }
+            };
         }
         // The body's spread (P0_S2): three lines fanning down.
         var spread = Obj("Spread", t, false).AddComponent<MGAnimFire>();
@@ -188,6 +197,7 @@ public static partial class Scenes
         if (design == 0) parts = Turrets(t, out phase1Attack);
         else if (design == 1) parts = HangarAndShield(t, phase1Only, out phase1Attack);
         else parts = MiniBosses(t, out phase1Attack);
+        FlyBy(t);
 
         // Phase 2: the core; it comes whole, fires aimed bursts (P2_S1) and a shuffled volley (P2_S2); its death is the boss's.
         MGBaseModule core = Module("Core", t, new Vector3(0, -0.4f, 0), CoreShare, new Vector2(1.2f, 1f), false);
@@ -205,6 +215,8 @@ public static partial class Scenes
             shuffle.shotPoints[i].localPosition = new Vector3(-1.5f + i, -0.6f, 0);
         }
         ModuleEvent(core, "P2_S2", 0.2f, "StartShooting");
+        LaserMatrix(t);
+        LaserWheel(go);
 
         boss.phase0Objs = wings;
         boss.phase1Objs = parts;
@@ -218,9 +230,17 @@ public static partial class Scenes
             { "P0_S2", ("Spread", 2.5f) },
             { "P1_S1", ("Body", 2f) },
             { "P1_S2", (phase1Attack, 5f) },
+            { "P1_S3", ("FlyBy", 4.5f) },
             { "P2_S1", ("Core/Burst", 2f) },
             { "P2_S2", ("Body", 2.5f) },
+            { "P2_S3", ("LaserMatrix", 3f) },
+            { "P2_S4", ("LaserWheel", 4.5f) },
         });
+        AnimationClip wheel = System.Array.Find(boss.anim.runtimeAnimatorController.animationClips, c => c.name == "P2_S4");
+        Event(wheel, 0f, "ShowCharges");
+        Event(wheel, 0.8f, "ShowPointers");
+        Event(wheel, 1.5f, "ShowLasers");
+        Event(wheel, 4.2f, "HideAll");
         return boss;
     }
 
@@ -267,6 +287,12 @@ public static partial class Scenes
         spawner.maxShipCount = 2;
         spawner.spawnEffect = Obj("SpawnEffect", spawnerObj.transform).AddComponent<ParticleSystem>();
         spawner.disableOnSpawn = Obj("Hatch", spawnerObj.transform);
+        // Its door slides open and shut as each drone leaves.
+        var door = Obj("Door", spawnerObj.transform).AddComponent<MGTweenPosition>();
+        door.to = new Vector3(0, -0.3f, 0);
+        door.isPingPong = true;
+        door.duration = 0.25f;
+        spawner.spawnTweens = new MGTweener[] { door };
         var shield = Obj("Shield", hangar.transform);
         shield.transform.localPosition = new Vector3(0, -0.8f, 0);
         var box = shield.AddComponent<BoxCollider2D>();
@@ -337,6 +363,109 @@ public static partial class Scenes
         return minis;
     }
 
+    // The body idles, at each rest playing two of its three idle variants at random, then its idle again.
+    static void BodyIdle(GameObject body)
+    {
+        var idle = body.AddComponent<MGRandomAnim>();
+        idle.loops = 2;
+        idle.variants = 3;
+        idle.prefix = "Idle";
+        idle.finishState = "Rest";
+        var controller = new RuntimeAnimatorController { name = "Body" };
+        var rest = Clip("Rest", WrapMode.Loop);
+        Event(rest, Rest, "StartPlaying");
+        controller.AddState(rest);
+        for (int i = 0; i < 3; i++)
+        {
+            var variant = Clip("Idle" + i);
+            Event(variant, 0.6f, "PlayNext");
+            controller.AddState(variant);
+        }
+        idle.anim = body.AddComponent<Animator>();
+        idle.anim.runtimeAnimatorController = controller;
+    }
+
+    // Phase 1's third attack (P1_S3): a fighter flies across the screen again and again, its wake stretching out behind
+    // it and its trail hitting the ship it crosses.
+    static void FlyBy(Transform boss)
+    {
+        var root = Obj("FlyBy", boss, false);
+        root.transform.localPosition = new Vector3(0, -3f, 0);
+        var fly = root.AddComponent<MGRandomFlyBy>();
+        fly.runOnEnabled = true;
+        fly.pairs = new[]
+        {
+            new MGVectorPair { from = new Vector3(-5, -1, 0), to = new Vector3(5, -2, 0) },
+            new MGVectorPair { from = new Vector3(5, -2.5f, 0), to = new Vector3(-5, -1.5f, 0) },
+            new MGVectorPair { from = new Vector3(-5, -3, 0), to = new Vector3(5, 0, 0) }
+        };
+        var ship = Obj("Fighter", root.transform);
+        ship.AddComponent<SpriteRenderer>();
+        fly.twn = ship.AddComponent<MGTweenPosition>();
+        var wake = Obj("Wake", ship.transform);
+        wake.tag = "Ebull";
+        var box = wake.AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.size = new Vector2(0.3f, 0.5f);
+        fly.cols = new[] { wake.transform };
+        ship.AddComponent<TrailRenderer>().time = 0.5f;
+        var trail = ship.AddComponent<MGTrailCollider>();
+        trail.width = 0.3f;
+        trail.layer = 1 << 0;
+        trail.psHit = Obj("Hit", ship.transform).AddComponent<ParticleSystem>();
+    }
+
+    // Phase 2's third attack (P2_S3): a row of four beams, the outer two charging and firing first, then the inner two.
+    static void LaserMatrix(Transform boss)
+    {
+        var matrix = Obj("LaserMatrix", boss, false).AddComponent<MGLaserMatrix>();
+        matrix.transform.localPosition = new Vector3(0, -1f, 0);
+        var beams = new MGLaserMatrixBeam[4];
+        for (int i = 0; i < 4; i++)
+        {
+            beams[i] = Obj("Beam" + i, matrix.transform).AddComponent<MGLaserMatrixBeam>();
+            beams[i].transform.localPosition = new Vector3(-1.5f + i, 0, 0);
+            beams[i].muzzle = Obj("Muzzle", beams[i].transform, false);
+            beams[i].laser = Obj("Laser", beams[i].transform, false);
+            beams[i].ray = Obj("Ray", beams[i].transform, false);
+            beams[i].ray.tag = "Ebull";
+            var box = beams[i].ray.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(0.3f, 10f);
+            box.offset = new Vector2(0, -5f);
+        }
+        matrix.sequences = new List<MGLaserMatrixSeq>
+        {
+            new MGLaserMatrixSeq { beams = new[] { beams[0], beams[3] }, delayAfter = 0.8f },
+            new MGLaserMatrixSeq { beams = new[] { beams[1], beams[2] } }
+        };
+    }
+
+    // Phase 2's fourth attack (P2_S4): a turning wheel of four arms that charge, point and fire their lasers (the boss's
+    // animator calls the wheel on the boss); the charge at its hub stays upright.
+    static void LaserWheel(GameObject boss)
+    {
+        var wheel = Obj("LaserWheel", boss.transform, false);
+        wheel.transform.localPosition = new Vector3(0, -2.5f, 0);
+        wheel.AddComponent<MGSpin>().speed = 45f;
+        var control = boss.AddComponent<MGLaserWheel>();
+        control.root = wheel.transform;
+        control.charge = Obj("Charge", wheel.transform);
+        control.charge.AddComponent<MGKeepRotation>();
+        for (int i = 0; i < 4; i++)
+        {
+            var arm = Obj("Arm" + i, wheel.transform);
+            arm.transform.localRotation = Quaternion.Euler(0, 0, 90 * i);
+            var laser = Obj("Laser", arm.transform);
+            laser.tag = "Ebull";
+            var box = laser.AddComponent<BoxCollider2D>();
+            box.isTrigger = true;
+            box.size = new Vector2(0.3f, 4f);
+            box.offset = new Vector2(0, -2.2f);
+            Obj("LaserPainter", arm.transform);
+        }
+    }
+
     // A part of the boss: a hit box, a health bar, and its own animator.
     static MGBaseModule Module(string name, Transform parent, Vector3 position, float share, Vector2 size, bool active = true)
     {
@@ -375,8 +504,8 @@ public static partial class Scenes
 
     static readonly string[] BossStateNames =
     {
-        "P0_S0", "P0_S1", "P0_S2", "P1_S0", "P1_S1", "P1_S2", "P2_S0", "P2_S1", "P2_S2",
-        "P0_S1_Out", "P0_S2_Out", "P1_S1_Out", "P1_S2_Out", "P2_S1_Out", "P2_S2_Out"
+        "P0_S0", "P0_S1", "P0_S2", "P1_S0", "P1_S1", "P1_S2", "P1_S3", "P2_S0", "P2_S1", "P2_S2", "P2_S3", "P2_S4",
+        "P0_S1_Out", "P0_S2_Out", "P1_S1_Out", "P1_S2_Out", "P1_S3_Out", "P2_S1_Out", "P2_S2_Out", "P2_S3_Out", "P2_S4_Out"
     };
 
     // The boss's animator: each phase rests in P{p}_S0 and picks its next attack at the end of the rest; an attack state
@@ -464,7 +593,7 @@ public static partial class Scenes
         healer.timeDelayAnim = -1;
         healer.white = Color.white;
         healer.healingRate = 0.05f;
-        healer.healthBar = Bar("HealthBar", go.transform, false);
+        healer.healthBar = Bar("HealthBar", go.transform);
         healer.healingToolContainer = Obj("Beam", go.transform).transform;
         healer.healingTool = healer.healingToolContainer.gameObject.AddComponent<ParticleSystem>();
         return go;

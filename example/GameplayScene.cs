@@ -54,6 +54,8 @@ public static partial class Scenes
         Managers();
         Camera.main.transform.position = new Vector3(0, 0, -10);
         var cameraFollow = Camera.main.gameObject.AddComponent<CameraFollow>();
+        Camera.main.gameObject.AddComponent<MGFrameRateLimit>();
+        Background();
         new GameObject("FBManager").AddComponent<FBManager>();
         new GameObject("WaitScene").AddComponent<WaitScene>().objLoading = Obj("ObjLoading", null, false);
         var time = new GameObject("TimeController").AddComponent<TimeController>();
@@ -89,6 +91,15 @@ public static partial class Scenes
         power.mesh = Label("TextPower", power.transform);
         var talk = Ui("UIShipTalk", canvas).AddComponent<UIShipTalk>();
         talk.objTalk = Ui("Talk", talk.transform, false);
+        // The bubble follows the ship on the screen, at the right of its top.
+        var stick = talk.gameObject.AddComponent<MGStickGUItoWorld>();
+        stick.targetWorldObject = player.transform;
+        stick.offset = new Vector3(0, 0.6f, 0);
+        ((RectTransform)talk.transform).sizeDelta = new Vector2(100, 100);
+        var align = talk.objTalk.AddComponent<PositionAlign>();
+        align.fromLeft = true;
+        align.parent = (RectTransform)talk.transform;
+        align.myTransform = (RectTransform)talk.objTalk.transform;
         talk.imgItem = Ui("ImageItem", talk.objTalk.transform).AddComponent<Image>();
         talk.listSprItem = Sprites(11);
         talk.txtValue = Label("TextValue", talk.objTalk.transform);
@@ -183,6 +194,9 @@ public static partial class Scenes
         player.lazeMainRight10 = Obj("LazeMainRight", ship10).AddComponent<LineRenderer>();
         player.lazeVienLeft10 = Obj("LazeVienLeft", ship10).AddComponent<LineRenderer>();
         player.lazeVienRight10 = Obj("LazeVienRight", ship10).AddComponent<LineRenderer>();
+        // Ship 1's sides, which its animation tilts together.
+        var sides = player.playerType[0].AddComponent<MGSpaceshipAnimEvent>();
+        sides.sides = new[] { Obj("SideLeft", player.playerType[0].transform).AddComponent<Animator>(), Obj("SideRight", player.playerType[0].transform).AddComponent<Animator>() };
         go.SetActive(true);
         return go;
     }
@@ -296,6 +310,24 @@ public static partial class Scenes
         special.btnClose = Button("BtnCloseSpecial", special.transform);
     }
 
+    // The background behind the level: its picture and its stars, each on the sorting layer set for it, the stars
+    // thinned while the frame rate is low.
+    static void Background()
+    {
+        var bg = Obj("Background", null);
+        var picture = bg.AddComponent<SpriteRenderer>();
+        var layer = bg.AddComponent<MGSetRendererLayer>();
+        picture.sortingLayerName = layer.layerId = "Background";
+        picture.sortingOrder = layer.layerIndex = -10;
+        var stars = Obj("Stars", bg.transform).AddComponent<ParticleSystem>();
+        var starsLook = stars.gameObject.AddComponent<ParticleSystemRenderer>();
+        var props = stars.gameObject.AddComponent<MGSetParticleProps>();
+        starsLook.sortingLayerName = props.sortingLayer = "Background";
+        starsLook.sortingOrder = props.sortingOrder = -5;
+        stars.gameObject.AddComponent<MGOptimize_Particle>();
+        stars.Play();
+    }
+
     // ---- prefabs ----
 
     // An enemy ship of a wave: its body (whose image ImageChange sets by the ship's type), its shield, its fire and
@@ -325,7 +357,7 @@ public static partial class Scenes
         enemy.sprFrozen = Sprites(3).ToArray();
         enemy.posReturn = Obj("PosReturn", root.transform).transform;
         enemy.posReFastAttack = new Vector3(0, 8, 0);
-        enemy.healthBar = Obj("HealthBar", root.transform, false).AddComponent<MGProgressBar>();
+        enemy.healthBar = Bar("HealthBar", root.transform);
 
         GameObject bullet = Resources.Load<GameObject>("BullEnemy");
         enemy.flyWeapon = Obj("FlyWeapon", root.transform, false).AddComponent<UbhShotCtrl>();
@@ -465,7 +497,7 @@ public static partial class Scenes
         enemy.timeDelayAnim = -1;
         enemy.parentDes = holder;
         enemy.objShield = Obj("Shield", boss.transform, false);
-        enemy.healthBar = Obj("HealthBar", boss.transform, false).AddComponent<MGProgressBar>();
+        enemy.healthBar = Bar("HealthBar", boss.transform);
         enemy.white = Color.white;
         enemy.red = Color.red;
         var bar = Obj("HpBossBar", holder.transform);

@@ -57,6 +57,8 @@ public class ChatTests : SceneTest, IDisposable
     void IDisposable.Dispose()
     {
         foreach (GameCopy copy in copies) copy.Dispose();
+        // The PvP match a play-with-me room starts is never played here: put back what it set, as its end does.
+        PvPGameManager.CheckResetPVPMode();
         Dispose();
     }
 
