@@ -835,6 +835,7 @@ public class Enemy : MonoBehaviour
 
     public void SetInfo(int hp, int percentDrop, int point, float delayFireStart, float speedBullet, bool isFire, bool isLoop, float timeLoop, bool isShield, float timeDelayShield, bool isFrozenAttack, int typeEnemy = 0, float randomTimeShot = 0)
     {
+        if (healthBar != null) healthBar.gameObject.SetActive(true);
         this.health = hp;
         this.dropBonus = true;
         this.percentBonus = percentDrop;
