@@ -19,6 +19,13 @@ public static partial class Scenes
     static void GameplayPrefabs()
     {
         EngineHost.RegisterPrefab("EnemyNew", EnemyPrefab);
+        EngineHost.RegisterPrefab("EnemyLucky", () =>
+        {
+            GameObject lucky = EnemyPrefab();
+            lucky.name = "EnemyLucky";
+            lucky.GetComponent<Enemy>().isLucky = true;
+            return lucky;
+        });
         foreach (string name in PlayerBullets)
         {
             string bullet = name;
@@ -278,9 +285,7 @@ public static partial class Scenes
         pause.btnHome = Button("BtnPauseHome", pause.transform);
         var pauseAds = Ui("DialogPauseAds", canvas, false).AddComponent<DialogPauseAds>();
         pauseAds.btnResume = Button("BtnContinue", pauseAds.transform);
-        var custom = Ui("UICustomItem", canvas, false).AddComponent<UICustomItem>();
-        custom.btnPlay = Button("BtnPlay", custom.transform);
-        custom.btnClose = Button("BtnClose", custom.transform);
+        PlayPopup(canvas);
         var rate = Ui("DialogRateGame", canvas, false).AddComponent<DialogRateGame>();
         rate.btnRate = Button("BtnRate", rate.transform);
         rate.btnLater = Button("BtnLater", rate.transform);
@@ -443,8 +448,21 @@ public static partial class Scenes
                 spawn.isShield = level >= 5 && w % 5 == 0 && g == 1;
             }
             if (bossWave) Boss(wave.transform, level);
+            if (w == 1) LuckyShip(wave.transform);
         }
         return root;
+    }
+
+    // The lucky ship of a level's first wave: one flies in to the top, leaves after a while; killed, it drops BonusLucky.
+    static void LuckyShip(Transform wave)
+    {
+        var spawn = Obj("LuckyGroup", wave).AddComponent<SpawnEnemy>();
+        spawn.enemyName = "EnemyLucky";
+        spawn.path = Path("Path", spawn.transform, new Vector3(0, 7, 0), new Vector3(0, 4.5f, 0));
+        spawn.listPos = new List<Transform> { Obj("Pos", spawn.transform).transform };
+        spawn.listPos[0].position = new Vector3(0, 3.8f, 0);
+        spawn.hp = 300;
+        spawn.isFire = false;
     }
 
     static void Boss(Transform wave, int level)

@@ -24,8 +24,9 @@ public static partial class Scenes
         RegisterTournament();
         RegisterButtons();
         RegisterChat();
+        RegisterChoseLevel();
         // Scenes the joined scripts load, not built yet.
-        foreach (string name in new[] { "ChoseLevel", "Gift", "Vip", "NewLeaderBoard", "BossWorldLoopy" })
+        foreach (string name in new[] { "Gift", "Vip", "NewLeaderBoard", "BossWorldLoopy" })
             EngineHost.RegisterScene(name, () => { });
         RegisterEndless();
     }

@@ -115,14 +115,20 @@ public class BoosterTests : SceneTest, IDisposable
     }
 
     [Fact]
-    public void ALuckyBonusFliesToTheShipAndGivesItsRewardWithTheShipsTalk()
+    public void ALuckyShipKilledDropsABonusThatFliesToTheShipAndGivesItsRewardWithTheShipsTalk()
     {
         Play();
-        EngineHost.Run(1f);
+        EngineHost.Run(2.5f);
         int gold = Gold;
-        ItemLuckyController lucky = PoolUtils.Spawn<ItemLuckyController>("BonusLucky", Player.Instance.transform.position, Quaternion.identity);
+        UnityEngine.Object.FindObjectsOfType<Enemy>().Single(e => e.isLucky).TakeDame(100000);
+        ItemLuckyController lucky = UnityEngine.Object.FindObjectOfType<ItemLuckyController>();
         lucky.typeLucky = 0;
-        EngineHost.Run(1f);
+        // The ship goes under it as it falls.
+        for (int i = 0; i < 50 && lucky.gameObject.activeSelf; i++)
+        {
+            Player.Instance.transform.position = new Vector3(lucky.transform.position.x, -4, 0);
+            EngineHost.Run(0.1f);
+        }
         Assert.False(lucky.gameObject.activeSelf);
         int won = Gold - gold;
         Assert.InRange(won, 500, 2000);

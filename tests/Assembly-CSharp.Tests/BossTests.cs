@@ -88,6 +88,11 @@ public class BossTests : SceneTest
         Assert.Equal(gold + 4500, DecodeData.Get(GAMESTATE.GOLD, 0));
         Assert.Equal(1, PlayerPrefs.GetInt("StarBoss4", 0));
         Assert.Equal(1, DailyQuestManager.boss_Value);
+
+        // Next goes back to the boss menu, by the level choice.
+        Commands.Run("click BtnNext");
+        EngineHost.Run(0.2f);
+        Assert.Equal(("BossCampaign", false), (SceneManager.GetActiveScene().name, ItemManager.isBackBoss));
     }
 
     [Fact]

@@ -229,6 +229,7 @@ public class ChatTests : SceneTest, IDisposable
         bee.Run("wait 0.2");
         dynamic invite = bee.Component("WorldChannel", "UIChatChannel").mMessages[0];
         Assert.Equal(("Ace", "1,000", ItemManager.pwmData.roomCode), ((string)invite.txtName.text, (string)invite.txtBet.text, (int)invite.data.roomCode));
+        ItemManager.CheckResetPVPRandomShip();
     }
 
     [Fact]

@@ -7,13 +7,13 @@ public class GameplayTests : SceneTest
 {
     static Enemy[] Enemies() => Object.FindObjectsOfType<Enemy>();
 
-    // Clears each wave as it comes (as a player's shots would) until the last is cleared and the level is won.
+    // Clears each wave as it comes (as a player's shots would; the lucky ship is let go) until the level is won.
     static void WinLevel()
     {
         for (int i = 0; i < 200 && GameManager.state != GameManager.State.WaitWin; i++)
         {
             EngineHost.Run(0.5f);
-            foreach (Enemy enemy in Enemies()) enemy.TakeDame(100000);
+            foreach (Enemy enemy in Enemies().Where(e => !e.isLucky)) enemy.TakeDame(100000);
         }
         EngineHost.Run(4.5f);
         Assert.Equal(GameManager.State.Win, GameManager.state);
@@ -153,6 +153,34 @@ public class GameplayTests : SceneTest
         Commands.Run("click BtnHome");
         EngineHost.Run(0.1f);
         Assert.Equal("Home", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void FromHomeTheLevelsArePlayedInTurnEachFirstWinPaidAndPassed()
+    {
+        SceneManager.LoadScene("Home");
+        EngineHost.Run(0.5f);
+        Commands.Run("click BtnSingleplayer");
+        EngineHost.Run(0.5f);
+        Commands.Run("click BtnLevel2");
+        Assert.Equal(("Pass 1 campaign levels first", 1), (DialogConfirm.Instance.textContent.text, GameManager.levelScene));
+        Commands.Run("click BtnStartGame");
+        EngineHost.Run(0.1f);
+        WinLevel();
+        Commands.Run("click BtnNext");
+        EngineHost.Run(0.5f);
+        Assert.Equal(("ChoseLevel", 2, 2), (SceneManager.GetActiveScene().name, GameManager.levelScene, DecodeData.Get(GAMESTATE.LEVEL)));
+
+        Commands.Run("click BtnStartGame");
+        EngineHost.Run(0.1f);
+        WinLevel();
+        int firstWin = new EndGameGoldManager().TotalCampainGoldReward(2, 0, 1, 0);
+        Assert.Equal((firstWin, 1), (GameManager.goldMake, DecodeData.Get(GAMESTATE.PASS_CAMPAIGN + 2, 0)));
+        Commands.Run("click BtnHome");
+        EngineHost.Run(0.5f);
+        Commands.Run("click BtnSingleplayer");
+        EngineHost.Run(0.5f);
+        Assert.Equal((3, 3), (GameManager.levelScene, DecodeData.Get(GAMESTATE.LEVEL)));
     }
 
     [Fact]

@@ -74,10 +74,11 @@ public class QuestTests : SceneTest
         Commands.Run("click BtnClaim1");
         Assert.Equal(500, DecodeData.Get(GAMESTATE.GOLD));
 
+        // Its link goes to the level choice, which goes on to the boss menu.
         Commands.Run("click BtnClaim2");
-        Assert.Equal(("ChoseLevel", true), (SceneManager.GetActiveScene().name, DailyQuestManager.isGoBoss));
+        EngineHost.Run(0.1f);
+        Assert.Equal(("BossCampaign", false), (SceneManager.GetActiveScene().name, DailyQuestManager.isGoBoss));
         GAMESTATE.user_id = string.Empty;
-        DailyQuestManager.isGoBoss = false;
     }
 
     [Fact]

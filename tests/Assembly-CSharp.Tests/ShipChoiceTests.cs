@@ -1,116 +1,68 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 public class ShipChoiceTests : SceneTest
 {
-    static GameObject Ui(string name, Transform parent, bool active = true)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent, false);
-        go.SetActive(active);
-        return go;
-    }
-
-    static Button Button(string name, Transform parent)
-    {
-        GameObject go = Ui(name, parent);
-        go.AddComponent<Image>();
-        return go.AddComponent<Button>();
-    }
-
-    // The level's play popup with its support-ship chooser, as the level choice holds them.
-    static UIChooseSpaceship OpenChooser()
+    // The level choice, opened from Home as the player does.
+    static void OpenLevelChoice()
     {
         SceneManager.LoadScene("Home");
+        EngineHost.Run(0.5f);
+        Commands.Run("click BtnSingleplayer");
         EngineHost.Run(0.2f);
-        Transform canvas = GameObject.Find("Canvas").transform;
-        var play = Ui("UICustomItem", canvas, false).AddComponent<UICustomItem>();
-        play.btnPlay = Button("BtnPlay", play.transform);
-        play.btnClose = Button("BtnClose", play.transform);
-        play.imgSpaceship = Ui("Ship", play.transform).AddComponent<Image>();
-        play.sprSpaceship = Enumerable.Range(0, 11).Select(_ => new Sprite()).ToArray();
-        play.objChosen = Ui("Chosen", play.transform, false);
-        var chooser = Ui("UIChooseSpaceship", canvas, false).AddComponent<UIChooseSpaceship>();
-        chooser.btnSpaceship = Enumerable.Range(2, 9).Select(i => Button("BtnShip" + i, chooser.transform)).ToArray();
-        chooser.txtCountSpaceship = chooser.btnSpaceship.Select(b => Ui("Count", b.transform).AddComponent<Text>()).ToArray();
-        chooser.btnOk = Button("BtnOk", chooser.transform);
-        chooser.Show();
-        EngineHost.Run(0.05f);
-        return chooser;
     }
 
     [Fact]
-    public void ASupportShipIsTakenFromItsCountOrBoughtWithGoldAndVipGivesItFree()
+    public void ASupportShipIsTakenFromItsCountOrBoughtWithGoldOrFreeWithVipAndFliesInTheLevel()
     {
         PlayerPrefs.SetInt("NumSpaceship2", 1);
         DecodeData.Set(GAMESTATE.GOLD, 400);
-        UIChooseSpaceship chooser = OpenChooser();
+        OpenLevelChoice();
+        Commands.Run("click BtnSupportShip");
+        EngineHost.Run(0.05f);
         Commands.Run("click BtnShip2");
         Assert.Equal((1, 0), (ItemManager.startShip, PlayerPrefs.GetInt("NumSpaceship2")));
         Assert.Same(UICustomItem.Instance.sprSpaceship[1], UICustomItem.Instance.imgSpaceship.sprite);
 
-        chooser.Show();
+        Commands.Run("click BtnSupportShip");
         Commands.Run("click BtnShip3");
         Assert.Equal("500", DialogBuyItem.Instance.goldText.text);
-        DialogBuyItem.Instance.OnClickYes();
+        EngineHost.Run(0.4f);
+        Commands.Run("click BtnBuyYes");
         Assert.Equal(("Not enough gold", 1, 400), (DialogConfirm.Instance.textContent.text, ItemManager.startShip, DecodeData.Get(GAMESTATE.GOLD)));
 
         GoldInapp.Instance.UpdateGold(200, CollectGold.Spin);
         Commands.Run("click BtnShip3");
-        DialogBuyItem.Instance.OnClickYes();
+        EngineHost.Run(0.4f);
+        Commands.Run("click BtnBuyYes");
         Assert.Equal((2, 100), (ItemManager.startShip, DecodeData.Get(GAMESTATE.GOLD)));
 
         ItemManager.vip = 3;
-        chooser.Show();
+        Commands.Run("click BtnSupportShip");
         Commands.Run("click BtnShip2");
         Assert.Equal((1, 100), (ItemManager.startShip, DecodeData.Get(GAMESTATE.GOLD)));
         ItemManager.vip = 0;
-        ItemManager.startShip = 0;
-    }
 
-    static UIPopupSpecialDrone OpenDroneMission()
-    {
-        SceneManager.LoadScene("Home");
-        EngineHost.Run(0.2f);
-        Transform canvas = GameObject.Find("Canvas").transform;
-        var popup = Ui("UIPopupSpecialDrone", canvas, false).AddComponent<UIPopupSpecialDrone>();
-        Transform t = popup.transform;
-        popup.txtNameMission = Ui("Name", t).AddComponent<Text>();
-        popup.btnClose = Button("BtnCloseDrone", t);
-        popup.btnStart = Button("BtnStartDrone", t);
-        popup.btnMedium = Button("BtnMedium", t);
-        popup.btnHard = Button("BtnHard", t);
-        popup.btnCrazy = Button("BtnCrazy", t);
-        popup.imgShip = Enumerable.Range(0, 3).Select(i => Ui("Ship" + i, t).AddComponent<Image>()).ToArray();
-        popup.imgDrone = Ui("Drone", t).AddComponent<Image>();
-        popup.sprShip = Enumerable.Range(0, 27).Select(_ => new Sprite()).ToArray();
-        popup.sprDrone = Enumerable.Range(0, 9).Select(_ => new Sprite()).ToArray();
-        popup.selectState = Enumerable.Range(0, 3).Select(i => Ui("Select" + i, t, false)).ToArray();
-        popup.disableDrone = Ui("Disable", t, false);
-        popup.imgProgress = Ui("Progress", t).AddComponent<Image>();
-        popup.awardTicket = Ui("Ticket", t, false);
-        popup.imgCoin = Ui("Coin", t).AddComponent<Image>();
-        popup.txtCoin = Ui("TextCoin", t).AddComponent<Text>();
-        popup.txtTicket = Ui("TextTicket", t).AddComponent<Text>();
-        return popup;
+        Commands.Run("click BtnStartGame");
+        EngineHost.Run(0.1f);
+        Assert.Equal((true, 0), (Player.Instance.playerType[1].activeSelf, ItemManager.startShip));
     }
 
     [Fact]
     public void ADroneMissionStartsForAnOwnedDroneAndSendsToUpgradeOtherwise()
     {
         DecodeData.Set(GAMESTATE.MINI_SHIP + 2, 1);
-        UIPopupSpecialDrone popup = OpenDroneMission();
-        popup.Show(1);
+        OpenLevelChoice();
+        Commands.Run("click BtnMission2");
         EngineHost.Run(0.05f);
         Commands.Run("click BtnStartDrone");
         Assert.Equal(("Loading", true, 2), (SceneManager.GetActiveScene().name, ItemManager.isSpecialDrone, ItemManager.levelDroneSpecial));
         ItemManager.isSpecialDrone = ItemManager.isSpecialMode = false;
 
-        popup = OpenDroneMission();
-        popup.Show(4);
+        OpenLevelChoice();
+        Commands.Run("click BtnMission5");
         EngineHost.Run(0.05f);
         Commands.Run("click BtnStartDrone");
         Assert.Equal("You must own this ship", DialogConfirm.Instance.textContent.text);

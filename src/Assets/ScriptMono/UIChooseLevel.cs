@@ -1,8 +1,12 @@
 using System;
+using Localization;
 using UnityEngine;
 using UnityEngine.UI;
 
-// The level-choice screen's weekly quest: its banner shows once weekly quests are open (level 4), with the time left
+// The level-choice screen. On opening, a first win of the reached level (its PASS_CAMPAIGN) raises the reached level to
+// the next one; the flags set before loading it go on to the boss menu or endless. A level up to the reached one is
+// picked (GameManager.levelScene) for StartGame to play.
+// The weekly quest: its banner shows once weekly quests are open (level 4), with the time left
 // before the week's quest items drop; the time is empty once they drop (OnlyBossTypeManager then plays with the quest on).
 public class UIChooseLevel : MonoBehaviour
 {
@@ -12,9 +16,68 @@ public class UIChooseLevel : MonoBehaviour
 
 	public Text txtTimeQuest;
 
+	public Button[] btnLevel;
+
+	public GameObject[] lockLevel;
+
+	public Text txtLevel;
+
 	private void Awake()
 	{
 		instance = this;
+	}
+
+	private void Start()
+	{
+		if (DailyQuestManager.isGoBoss || ItemManager.isBackBoss)
+		{
+			DailyQuestManager.isGoBoss = false;
+			ItemManager.isBackBoss = false;
+			WaitScene.Instance.LoadScene("BossCampaign");
+			return;
+		}
+		if (DailyQuestManager.isGoEndless)
+		{
+			DailyQuestManager.isGoEndless = false;
+			WaitScene.Instance.LoadScene("EndLessChose");
+			return;
+		}
+		int reached = DecodeData.Get(GAMESTATE.LEVEL, 1);
+		if ((ItemManager.isPassCampaign || DecodeData.Get(GAMESTATE.PASS_CAMPAIGN + reached, 0) > 0) && reached < SyncDataUtil.MAX_LEVEL)
+		{
+			reached++;
+			DecodeData.Set(GAMESTATE.LEVEL, reached);
+			GameManager.levelScene = reached;
+		}
+		ItemManager.isPassCampaign = false;
+		if (GameManager.levelScene < 1 || GameManager.levelScene > reached)
+		{
+			GameManager.levelScene = reached;
+		}
+		for (int i = 0; i < btnLevel.Length; i++)
+		{
+			int level = i + 1;
+			btnLevel[i].onClick.AddListener(() => ChooseLevel(level));
+			lockLevel[i].SetActive(level > reached);
+		}
+		ShowLevel();
+	}
+
+	public void ChooseLevel(int level)
+	{
+		SoundManager.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
+		if (level > DecodeData.Get(GAMESTATE.LEVEL, 1))
+		{
+			DialogConfirm.Instance.Show(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_pass_x_lv_campaign_first, level - 1));
+			return;
+		}
+		GameManager.levelScene = level;
+		ShowLevel();
+	}
+
+	private void ShowLevel()
+	{
+		txtLevel.text = "Lv " + GameManager.levelScene;
 	}
 
 	private void Update()

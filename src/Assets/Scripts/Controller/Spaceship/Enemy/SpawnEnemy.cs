@@ -4,8 +4,8 @@ using UnityEngine;
 
 // One group of a wave: it spawns its enemies from the pool, one every delaySpawn seconds, at the start of its path;
 // each flies the path to its own place (one enemy a place), arriving after timeFly, and there starts its attack, if it
-// rolled one. count is the number of the running wave's enemies alive: a spawn adds one, an enemy's death (Enemy.Des)
-// takes it off, and a boss moving about (BossMove) counts itself.
+// rolled one. count is the number of the running wave's enemies alive: a spawn adds one (a lucky ship none), an enemy's
+// death (Enemy.Des) takes it off, and a boss moving about (BossMove) counts itself.
 public class SpawnEnemy : MonoBehaviour
 {
     public static int count;
@@ -61,7 +61,7 @@ public class SpawnEnemy : MonoBehaviour
         flyPath[points.Count - 1] = place.position;
 
         Enemy enemy = PoolUtils.Spawn<Enemy>(enemyName, points[0].position, Quaternion.identity);
-        count++;
+        if (!enemy.isLucky) count++;
         enemy.SetInfo(hp, percentDrop, point, delayFireStart, speedBullet, isFire, isLoop, timeLoop, isShield, timeDelayShield, isFrozenAttack, typeEnemy, randomTimeShot);
         enemy.StartNew(timeFly);
         enemy.GetComponent<EnemyFly>().Fly(flyPath, timeFly, () =>
