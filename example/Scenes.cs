@@ -70,6 +70,7 @@ public static partial class Scenes
     {
         Managers();
         new GameObject("WeekyQuestManager").AddComponent<WeekyQuestManager>();
+        new GameObject("SubscriptionManager").AddComponent<SubscriptionManager>();
         new GameObject("Notification").AddComponent<Notification>();
         var tournament = new GameObject("HomeManager").AddComponent<HomeManager>();
         new GameObject("ButtonHomeController").AddComponent<ButtonHomeController>();
@@ -400,7 +401,6 @@ public static partial class Scenes
 
         var message = Ui("UIDialogMessage", canvas, false).AddComponent<UIDialogMessage>();
         message.txtContent = Label("TextContent", message.transform);
-        Ui("UiSubscription", canvas, false).AddComponent<UiSubscription>();
         var update = Ui("PopupUpdate", canvas, false).AddComponent<PopupUpdate>();
         update.txtMessage = Label("TextMessage", update.transform);
         var friend = Ui("UIFriendLeaderboard", canvas, false).AddComponent<UIFriendLeaderboard>();
@@ -408,16 +408,9 @@ public static partial class Scenes
         friend.txtRankGlobal = Label("TextRankGlobal", friend.transform);
         friend.txtRankCountry = Label("TextRankCountry", friend.transform);
         Ui("UIWating", canvas, false).AddComponent<UIWating>();
-        Ui("UIInputName", canvas, false).AddComponent<UIInputName>();
-        Ui("DialogInapp", canvas, false).AddComponent<DialogInapp>();
         Ui("MoreAdsControllerPopup", canvas, false).AddComponent<MoreAdsControllerPopup>();
-        Ui("UIRecommendPlay", canvas, false).AddComponent<UIRecommendPlay>();
-        Ui("UIDailyGiftNew", canvas, false).AddComponent<UIDailyGiftNew>();
-        Ui("UIBestSale", canvas, false).AddComponent<UIBestSale>();
-        Ui("DialogSaleItem", canvas, false).AddComponent<DialogSaleItem>();
         Ui("UIService", canvas, false).AddComponent<UIService>();
-        Ui("StartPackController", canvas, false).AddComponent<StartPackController>();
-        Ui("UIRecommendStartpack", canvas, false).AddComponent<UIRecommendStartpack>();
+        Offers(canvas);
         var vip = Ui("DialogGetVipPoint", canvas, false).AddComponent<DialogGetVipPoint>();
         vip.txtVipPoint = Label("TextVipPoint", vip.transform);
     }

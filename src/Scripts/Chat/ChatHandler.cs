@@ -82,7 +82,7 @@ public class ChatHandler : MonoBehaviour, IChatClientListener
         {
             if (string.IsNullOrEmpty(myNameUser) || myNameUser.Equals("NoName"))
             {
-                SingletonPopup<UIInputName>.Instance.Show();
+                SingletonPopup<UIInputName>.Instance.Show(false);
                 if (callback != null)
                 {
                     callback(false);

@@ -5,6 +5,14 @@ public class SubscriptionManager : Singleton<SubscriptionManager>
 {
 	public static SubType showSubscription;
 
+	// Offers the first subscription the player does not hold.
+	void Awake()
+	{
+		showSubscription = PlayerPrefs.GetInt("Golden_Subscription", 0) == 0 ? SubType.GOLD
+			: PlayerPrefs.GetInt("Crystal_Subcription", 0) == 0 ? SubType.CRYSTAL
+			: PlayerPrefs.GetInt("Legendary_Subscription", 0) == 0 ? SubType.LEGENDARY : SubType.NONE;
+	}
+
 	// A bought subscription: it runs from now, its days counted from 0 (the pref keys the cloud save keeps).
 	public void GetSubscription(SubscriptionState state)
 	{

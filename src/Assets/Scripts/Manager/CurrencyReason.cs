@@ -1,7 +1,7 @@
 // Why gold, crystals, chests or tickets come or go.
 public enum CollectGold
 {
-	IAP, Spin, WatchVideoBonus, WatchVideoX2, DailyQuest, Campaign, BossReward, DroneMission, Endless, Event, LuckyBonus, PvP, PvPClan, SpecialMode, Tournament
+	IAP, Spin, WatchVideoBonus, WatchVideoX2, DailyQuest, Campaign, BossReward, DroneMission, Endless, Event, LuckyBonus, PvP, PvPClan, SpecialMode, Tournament, DailyGift
 }
 
 public enum SpendGold
@@ -21,7 +21,7 @@ public enum CollectTicket
 
 public enum CollectCrystal
 {
-	IAP, Spin, VideoReward, DailyQuest, DroneMission, Event, BossDrop, BossReward, LuckyBonus, PvP, PvPClan, Tournament
+	IAP, Spin, VideoReward, DailyQuest, DroneMission, Event, BossDrop, BossReward, LuckyBonus, PvP, PvPClan, Tournament, DailyGift
 }
 
 public enum SpendCrystal

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace ABIPlugins
 {
@@ -8,6 +9,27 @@ namespace ABIPlugins
 		public int pack;
 
 		public bool isSale = true;
+
+		public List<InappPack> packs;
+
+		private void Awake()
+		{
+			foreach (InappPack p in packs)
+			{
+				p.btnBuy.onClick.AddListener(() => p.Buy(IapStatus.Pack, isSale));
+			}
+		}
+
+		private void OnEnable()
+		{
+			ItemManager.isSaleInappShow = true;
+			InappPack.ShowOnly(packs, pack);
+		}
+
+		private void OnDisable()
+		{
+			ItemManager.isSaleInappShow = false;
+		}
 
 		public void Show(int pack)
 		{
