@@ -75,6 +75,23 @@ public class ChatTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void ANameEnteredInThePopupIsTheOneTheChatConnectsWith()
+    {
+        Facebook.Unity.FB.LogOut();
+        StartHome(name: null);
+        OpenChat();
+        Commands.Run("type InputName  ");
+        Commands.Run("click BtnOkName");
+        Assert.True(UIInputName.Instance.gameObject.activeSelf);
+        Assert.Equal("", PlayerPrefs.GetString("NameUser"));
+        Commands.Run("type InputName Ace");
+        Commands.Run("click BtnOkName");
+        EngineHost.Run(0.5f);
+        Assert.Equal(("Ace", false), (PlayerPrefs.GetString("NameUser"), UIInputName.Instance.gameObject.activeSelf));
+        Assert.True(ChatHandler.Instance.IsConnected);
+    }
+
+    [Fact]
     public void ConnectingSavesTheNameJoinsTheWorldAndClanChannelsAndLoadsTheClanHistory()
     {
         // A player not signed in with Facebook chats under the name they give.

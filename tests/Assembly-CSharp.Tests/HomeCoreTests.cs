@@ -84,6 +84,47 @@ public class HomeCoreTests : SceneTest
     }
 
     [Fact]
+    public void TheGiftOfTheDayIsClaimedOnce()
+    {
+        PlayedYesterday(6);
+        StartHome();
+        Assert.Equal("Crystal x10", UIDailyGiftNew.Instance.txtGift.text);
+        Commands.Run("click BtnClaimGift");
+        Assert.Equal(10, DecodeData.Get(GAMESTATE.CRYSTAl));
+        Commands.Run("UIDailyGiftNew.Show 7");
+        Commands.Run("click BtnClaimGift");
+        Assert.Equal(10, DecodeData.Get(GAMESTATE.CRYSTAl));
+        Assert.False(UIDailyGiftNew.Instance.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ARecommendationLeadsToItsMode()
+    {
+        PlayedYesterday(3);
+        DecodeData.Set(GAMESTATE.LEVEL, 20);
+        PlayerPrefs.SetInt(GAMESTATE.FIRST_PLAY_PVP, 1);
+        PlayerPrefs.SetString("currentID", "100000000000007");
+        StartHome();
+        StartHome();
+        Assert.Equal(TypeRecommendPlay.Clan, UIRecommendPlay.Instance.typeRecommend);
+        Commands.Run("click BtnGoRecommend");
+        EngineHost.Run(0.5f);
+        Assert.Equal("Clan", Scene);
+    }
+
+    [Fact]
+    public void ANameForTheClanGoesOnToTheSignIn()
+    {
+        DecodeData.Set(GAMESTATE.LEVEL, 20);
+        StartHome();
+        Commands.Run("click BtnClan");
+        Commands.Run("type InputName Ace");
+        Commands.Run("click BtnOkName");
+        Assert.Equal(("Ace", "Ace"), (PlayerPrefs.GetString("NameUser"), GAMESTATE.name));
+        Assert.True(PopupLoginFB.Instance.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void HomeButtonsOpenTheirScenes()
     {
         DecodeData.Set(GAMESTATE.LEVEL, 8);

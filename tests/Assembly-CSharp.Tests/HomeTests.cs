@@ -114,7 +114,7 @@ public class HomeTests : SceneTest
     [Fact]
     public void GiftStripOffersTheSubscriptionOrNothingAtLevelThree()
     {
-        SubscriptionManager.showSubscription = SubType.CRYSTAL;
+        PlayerPrefs.SetInt("Golden_Subscription", 1);
         DecodeData.Set(GAMESTATE.LEVEL, 3);
         SceneManager.LoadScene("Home");
         EngineHost.Run(2.1f);

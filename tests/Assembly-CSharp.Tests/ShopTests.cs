@@ -108,4 +108,75 @@ public class ShopTests : SceneTest
         OpenHome(level: 8);
         Assert.True(HomeController.Instance.btnCard.gameObject.activeSelf);
     }
+
+    static bool Shown(string popup) => GameObject.Find(popup) != null;
+
+    [Fact]
+    public void TheShopFromAShortGoldRefusalShowsItsPricesAndAnUnpaidBuyGrantsNothing()
+    {
+        OpenHome();
+        Line("click BtnSpin");
+        Line("click BtnGoldSpin");
+        Line("click Yes");
+        Assert.True(GameObject.Find("TabGold").activeSelf);
+        Assert.False(DialogInapp.Instance.tabs[3].activeSelf);
+        Assert.Equal(("$1.99", "$99.99"), (GameObject.Find("BtnGold4000").GetComponentInChildren<Text>().text, GameObject.Find("BtnGold400000").GetComponentInChildren<Text>().text));
+        Commands.Run("click BtnGold4000");
+        Assert.Equal("Payment failed", DialogConfirm.Instance.textContent.text);
+        Assert.Equal((0, 0), (Gold, DecodeData.Get(GAMESTATE.VIP_POINT)));
+    }
+
+    [Fact]
+    public void APaidGoldPackGrantsItsGoldTwiceTheFirstTime()
+    {
+        OpenHome();
+        DialogInapp.Instance.Show(0);
+        StoreCatalog.PayNextPurchase();
+        Commands.Run("click BtnGold13000");
+        Assert.Equal(26000, Gold);
+        StoreCatalog.PayNextPurchase();
+        Commands.Run("click BtnGold13000");
+        Assert.Equal(39000, Gold);
+    }
+
+    [Fact]
+    public void EachOfferBuysUnderItsOwnStatusAndAPaidOneGrantsItAndCloses()
+    {
+        // The best sale (pack 5: 200000 gold), as the start's line shows it: nothing in the game sets GAMESTATE.isBestSale.
+        OpenHome();
+        Commands.Run("UIBestSale.Show 5");
+        Commands.Run("click BtnBuyBestSale5");
+        Assert.Equal((0, true), (Gold, Shown("UIBestSale")));
+        StoreCatalog.PayNextPurchase();
+        Commands.Run("click BtnBuyBestSale5");
+        Assert.Equal((200000, false), (Gold, Shown("UIBestSale")));
+
+        // The sale of the day (pack 11, the gold mini pack, under IapStatus.Pack) once the start packs are past.
+        PlayerPrefs.SetInt("Pass3Days", 1);
+        PlayerPrefs.SetInt("ItemSale", 11);
+        OpenHome();
+        Commands.Run("click BtnFirsttime");
+        StoreCatalog.PayNextPurchase();
+        Commands.Run("click BtnBuySale11");
+        Assert.Equal((300000, 50, false), (Gold, DecodeData.Get(GAMESTATE.CRYSTAl), Shown("DialogSaleItem")));
+
+        // The first start pack, recommended from Home's start-pack button.
+        PlayerPrefs.SetInt("Pass3Days", 0);
+        OpenHome();
+        Commands.Run("click BtnFirsttime");
+        StoreCatalog.PayNextPurchase();
+        Commands.Run("click BtnBuyStartPack1");
+        Assert.Equal((310000, 60, 1, false), (Gold, DecodeData.Get(GAMESTATE.CRYSTAl), PlayerPrefs.GetInt("StartPackNew1"), Shown("UIRecommendStartpack")));
+
+        // The subscription the gift strip offers: the golden one, not held yet.
+        OpenHome();
+        EngineHost.Run(2f);
+        Commands.Run("click BtnSubscription");
+        StoreCatalog.PayNextPurchase();
+        Commands.Run("click BtnBuySubscription0");
+        Assert.Equal((1, SubType.NONE, false), (PlayerPrefs.GetInt("Golden_Subscription"), SubscriptionManager.showSubscription, Shown("UiSubscription")));
+        OpenHome();
+        Assert.Equal(SubType.CRYSTAL, SubscriptionManager.showSubscription);
+        SubscriptionManager.showSubscription = SubType.NONE;
+    }
 }
