@@ -158,6 +158,7 @@ public static partial class Scenes
         Transform canvas = Ui("Canvas", null).transform;
         Rewards(canvas);
         Popups(canvas);
+        SignIn(canvas);
         Wallet(canvas);
 
         var quest = Ui("UIQuest", canvas).AddComponent<UIQuest>();
@@ -266,6 +267,7 @@ public static partial class Scenes
         Transform canvas = Ui("Canvas", null).transform;
         Rewards(canvas);
         Popups(canvas);
+        SignIn(canvas);
         var cpInfo = Ui("PanelCPInfo", canvas, false).AddComponent<PanelCPInfo>();
         cpInfo.txtCP = Label("TextCP", cpInfo.transform);
         Wallet(canvas);

@@ -59,6 +59,13 @@ public static partial class Scenes
         Close(play);
     }
 
+    // The sign-in the name popup goes on to, on the screens whose clan button asks for it (Home holds it with its event button).
+    static void SignIn(Transform canvas)
+    {
+        var login = Ui("PopupLoginFB", canvas, false).AddComponent<PopupLoginFB>();
+        Button("BtnLogin", login.transform, login.ClickLogin);
+    }
+
     static void Close(PopupBase popup) => Button("BtnClose" + popup.name, popup.transform, popup.Hide);
 
     // A buy button with its price for each pack, named prefix + pack.
