@@ -71,6 +71,7 @@ public static partial class Scenes
     {
         Managers();
         new GameObject("WeekyQuestManager").AddComponent<WeekyQuestManager>();
+        new GameObject("SubscriptionManager").AddComponent<SubscriptionManager>();
         new GameObject("Notification").AddComponent<Notification>();
         var tournament = new GameObject("HomeManager").AddComponent<HomeManager>();
         new GameObject("ButtonHomeController").AddComponent<ButtonHomeController>();
@@ -158,6 +159,7 @@ public static partial class Scenes
         Transform canvas = Ui("Canvas", null).transform;
         Rewards(canvas);
         Popups(canvas);
+        SignIn(canvas);
         Wallet(canvas);
 
         var quest = Ui("UIQuest", canvas).AddComponent<UIQuest>();
@@ -266,6 +268,7 @@ public static partial class Scenes
         Transform canvas = Ui("Canvas", null).transform;
         Rewards(canvas);
         Popups(canvas);
+        SignIn(canvas);
         var cpInfo = Ui("PanelCPInfo", canvas, false).AddComponent<PanelCPInfo>();
         cpInfo.txtCP = Label("TextCP", cpInfo.transform);
         Wallet(canvas);
@@ -401,7 +404,6 @@ public static partial class Scenes
 
         var message = Ui("UIDialogMessage", canvas, false).AddComponent<UIDialogMessage>();
         message.txtContent = Label("TextContent", message.transform);
-        Ui("UiSubscription", canvas, false).AddComponent<UiSubscription>();
         var update = Ui("PopupUpdate", canvas, false).AddComponent<PopupUpdate>();
         update.txtMessage = Label("TextMessage", update.transform);
         var friend = Ui("UIFriendLeaderboard", canvas, false).AddComponent<UIFriendLeaderboard>();
@@ -409,16 +411,9 @@ public static partial class Scenes
         friend.txtRankGlobal = Label("TextRankGlobal", friend.transform);
         friend.txtRankCountry = Label("TextRankCountry", friend.transform);
         Ui("UIWating", canvas, false).AddComponent<UIWating>();
-        Ui("UIInputName", canvas, false).AddComponent<UIInputName>();
-        Ui("DialogInapp", canvas, false).AddComponent<DialogInapp>();
         Ui("MoreAdsControllerPopup", canvas, false).AddComponent<MoreAdsControllerPopup>();
-        Ui("UIRecommendPlay", canvas, false).AddComponent<UIRecommendPlay>();
-        Ui("UIDailyGiftNew", canvas, false).AddComponent<UIDailyGiftNew>();
-        Ui("UIBestSale", canvas, false).AddComponent<UIBestSale>();
-        Ui("DialogSaleItem", canvas, false).AddComponent<DialogSaleItem>();
         Ui("UIService", canvas, false).AddComponent<UIService>();
-        Ui("StartPackController", canvas, false).AddComponent<StartPackController>();
-        Ui("UIRecommendStartpack", canvas, false).AddComponent<UIRecommendStartpack>();
+        Offers(canvas);
         var vip = Ui("DialogGetVipPoint", canvas, false).AddComponent<DialogGetVipPoint>();
         vip.txtVipPoint = Label("TextVipPoint", vip.transform);
     }
