@@ -57,6 +57,7 @@ public static partial class Scenes
         Camera.main.gameObject.AddComponent<MGFrameRateLimit>();
         Background();
         new GameObject("FBManager").AddComponent<FBManager>();
+        new GameObject("EventBackButton").AddComponent<EventBackButton>().type = 1;
         new GameObject("WaitScene").AddComponent<WaitScene>().objLoading = Obj("ObjLoading", null, false);
         var time = new GameObject("TimeController").AddComponent<TimeController>();
 
