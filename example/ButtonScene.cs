@@ -1,5 +1,5 @@
 // The gameplay scene's buttons tapped in the world (ButtonController): the boosters to use or buy with the buy dialog,
-// the pause button and the pause panel with resume, sound and music. The kept loaders: the cloud save
+// the pause button and the pause panel with resume, sound, music and the control settings. The kept loaders: the cloud save
 // (SavedGameManager) and the asset bundle loader (MGLoadBundle) with its panels. The bundles' prefabs: the boss
 // previews of the bosses past the built-in ones and their boss levels, and the levels past the built-in ones.
 using UnityEngine;
@@ -84,6 +84,16 @@ public static partial class Scenes
         sound.gob = Obj("SoundOff", sound.transform, false);
         ButtonController music = WorldButton("BtnMusic", panel.transform, new Vector3(0, 2.4f, 0), ButtonController.Method.Music, click);
         music.gob = Obj("MusicOff", music.transform, false);
+        // The control settings, each with its label: drag or touch, and the ship at the finger or above it (bottom).
+        for (int i = 0; i < 2; i++)
+        {
+            ButtonController setting = WorldButton(i == 0 ? "BtnControl" : "BtnPositionDrag", panel.transform, new Vector3(0, 3.6f + 1.2f * i, 0),
+                i == 0 ? ButtonController.Method.Control : ButtonController.Method.PositionDrag, click);
+            setting.gob = Obj("TextValue", setting.transform);
+            var label = setting.gob.AddComponent<UpdateTextValue>();
+            label.isPosition = i == 1;
+            label.txtValue = setting.gob.AddComponent<TextMesh>();
+        }
     }
 
     // The booster's buy dialog, out of view until it shows: the booster's image, its price, and yes and no.

@@ -3,6 +3,8 @@
 //                            object argument is given as JSON, and each callback it must give prints what it is handed
 //   click Name               clicks the Button on the object named Name, or taps it if it has a collider in view
 //   type Name text           types the text into the InputField on the object named Name, and presses enter
+//   touch X Y                puts the finger down at (or moves it to) the world point X Y, held from then on
+//   release                  lifts the finger
 //   wait Seconds             runs frames for that long
 //   scene Name               loads a scene
 using System;
@@ -37,6 +39,12 @@ public static class Commands
                 return;
             case "type":
                 Type(words.Length > 1 ? words[1] : "", string.Join(" ", words.Skip(2)));
+                return;
+            case "touch":
+                Touch(words.Skip(1).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray());
+                return;
+            case "release":
+                Input.Release();
                 return;
         }
         int dot = words[0].IndexOf('.');
@@ -74,6 +82,13 @@ public static class Commands
         if (camera == null) return false;
         Vector3 screen = camera.WorldToScreenPoint(position);
         return screen.x >= 0 && screen.x <= Screen.width && screen.y >= 0 && screen.y <= Screen.height;
+    }
+
+    // The finger at the world point, where the main camera shows it on the screen.
+    static void Touch(float[] point)
+    {
+        if (point.Length != 2 || Camera.main == null) Console.WriteLine("touch takes X Y, in a scene with a camera");
+        else Input.TouchAt(Camera.main.WorldToScreenPoint(new Vector3(point[0], point[1], 0)));
     }
 
     // The player types into the field and presses enter: its text, then onEndEdit.

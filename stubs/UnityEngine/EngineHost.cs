@@ -51,7 +51,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); tickers.Clear(); prefabs.Clear(); destroys.Clear(); leftNone.Clear();
             Coroutines.Clear(); Invokes.Clear(); Physics2D.Clear();
             AssetBundle.UnloadAllAssetBundles(true); Caching.ClearCache();
-            Time.Reset();
+            Time.Reset(); Input.Reset();
             InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             pendingScene = null; ActiveScene = "";
             PlayerPrefs.Reload();

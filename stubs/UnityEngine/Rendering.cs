@@ -125,5 +125,11 @@ namespace UnityEngine
             Vector3 d = Quaternion.Inverse(transform.rotation) * (p - transform.position);
             return new Vector3((d.x / (orthographicSize * aspect) + 1) * Screen.width / 2, (d.y / orthographicSize + 1) * Screen.height / 2, d.z);
         }
+
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            Vector3 d = new Vector3((p.x * 2 / Screen.width - 1) * orthographicSize * aspect, (p.y * 2 / Screen.height - 1) * orthographicSize, p.z);
+            return transform.position + transform.rotation * d;
+        }
     }
 }

@@ -108,6 +108,36 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => downFrames.TryGetValue(key, out int frame) && frame == Time.frameCount;
         public static bool GetKeyUp(KeyCode key) => upFrames.TryGetValue(key, out int frame) && frame == Time.frameCount;
+
+        // The player's finger, as Unity reports a touch by mouse button 0: put down at (or moved to) a screen point and
+        // held from then on, or lifted; the next frame sees it go down or up.
+        public static Vector3 mousePosition { get; private set; }
+        static bool fingerHeld;
+        static int fingerDownFrame = -1, fingerUpFrame = -1;
+
+        public static void TouchAt(Vector3 screenPoint)
+        {
+            if (!fingerHeld) fingerDownFrame = Time.frameCount + 1;
+            fingerHeld = true;
+            mousePosition = screenPoint;
+        }
+
+        public static void Release()
+        {
+            if (fingerHeld) fingerUpFrame = Time.frameCount + 1;
+            fingerHeld = false;
+        }
+
+        public static bool GetMouseButtonDown(int button) => button == 0 && fingerDownFrame == Time.frameCount;
+        public static bool GetMouseButton(int button) => button == 0 && fingerHeld;
+        public static bool GetMouseButtonUp(int button) => button == 0 && fingerUpFrame == Time.frameCount;
+
+        internal static void Reset()
+        {
+            fingerHeld = false;
+            fingerDownFrame = fingerUpFrame = -1;
+            mousePosition = Vector3.zero;
+        }
     }
 
     public enum KeyCode { None = 0, Escape = 27 }

@@ -31,22 +31,22 @@ public class BoosterTests : SceneTest, IDisposable
     static int Gold => DecodeData.Get(GAMESTATE.GOLD, 0);
 
     [Fact]
-    public void TheBombUsesTheBombCarriedDamagesEveryShipAndRockAndShakesTheCamera()
+    public void LiftingTheFingerSlowsTheGameAndShowsTheBoostersTheBombDamagesEveryShipAndRock()
     {
-        ItemManager.activeBoom = true;
+        ItemManager.activeBoom = ItemManager.activeInvi = true;
         Play();
         EngineHost.Run(4.5f);
-        // The ship off to the side, where its bullets meet no ship: only the bomb kills.
-        Player.Instance.transform.position = new Vector3(5f, -4, 0);
+        // The finger takes the ship to the side, where its bullets meet no ship: only the bomb kills.
+        Line("touch 3 -4");
         Enemy[] ships = UnityEngine.Object.FindObjectsOfType<Enemy>();
         Assert.NotEmpty(ships);
         int kills = AchivermentManager.coutChickenKill;
         Stone rock = PoolUtils.Spawn<Stone>("Rock", new Vector3(-2, 3, 0), Quaternion.identity);
 
-        // The finger leaves the ship (the touch control, not in the project): the game slows, the boosters show.
-        Time.timeScale = ItemManager.rate_Slow_Motion;
-        ItemInGamePlay.Instance.ShowItem();
-        Assert.True(ItemInGamePlay.Instance.objBoom.activeSelf);
+        // The finger leaves the ship: the game slows, the bomb and the shield carried show.
+        Line("release");
+        Assert.Equal(ItemManager.rate_Slow_Motion, Time.timeScale);
+        Assert.True(ItemInGamePlay.Instance.objBoom.activeSelf && ItemInGamePlay.Instance.objInvisiable.activeSelf);
         Vector3 camera = Camera.main.transform.position;
         Commands.Run("click BtnItemBoom");
         Assert.False(ItemManager.activeBoom);
@@ -69,6 +69,12 @@ public class BoosterTests : SceneTest, IDisposable
         Commands.Run("click BtnItemBoom");
         Assert.Equal(used, AchivermentManager.coutBoosterUse);
         Assert.False(ItemInGamePlay.Instance.objBoom.activeSelf);
+        Assert.True(ItemInGamePlay.Instance.objInvisiable.activeSelf);
+
+        // The finger back on the ship: full speed, and the shield's button away.
+        Line("touch 3 -4");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(ItemInGamePlay.Instance.objInvisiable.activeSelf);
     }
 
     [Fact]

@@ -135,5 +135,6 @@ public class ButtonTests : SceneTest
         Click("BtnMusic");
         Assert.Equal((1, 1), (PlayerPrefs.GetInt("Sound"), PlayerPrefs.GetInt("Music")));
         Assert.True(GameObject.Find("SoundOff") == null && GameObject.Find("MusicOff") == null);
+        Click("BtnResumeGame");
     }
 }

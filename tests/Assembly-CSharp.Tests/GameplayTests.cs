@@ -71,6 +71,74 @@ public class GameplayTests : SceneTest
         Assert.True(ItemManager.isPassCampaign);
     }
 
+    // The enemy shots falling in the lower half of the screen.
+    static Vector3[] Shots() => Object.FindObjectsOfType<EBull>().Where(b => b.speed > 0 && b.transform.position.y < 0).Select(b => b.transform.position).ToArray();
+
+    [Fact]
+    public void ALevelIsWonByFlyingTheShipUnderTheWavesWithTheFinger()
+    {
+        Play();
+        int kills = AchivermentManager.coutChickenKill;
+        // The finger takes the ship under a ship of the wave (or aside) where no shot falls, again and again.
+        for (int i = 0; i < 1000 && GameManager.state == GameManager.State.Playing; i++)
+        {
+            float[] places = Enemies().Select(e => e.transform.position.x).Where(x => Mathf.Abs(x) < 2.5f).Concat(new[] { -2.5f, 0, 2.5f }).ToArray();
+            Line($"touch {places.First(x => Shots().All(p => Mathf.Abs(p.x - x) > 0.7f))} -4");
+        }
+        Assert.Equal(GameManager.State.WaitWin, GameManager.state);
+        EngineHost.Run(4.5f);
+        Assert.True(UIGameplay.instance.dialogWin.activeSelf);
+        // The ten waves' 48 ships, all taken by the ship's shots.
+        Assert.Equal(48, AchivermentManager.coutChickenKill - kills);
+    }
+
+    [Fact]
+    public void AShotFlownIntoEndsTheRunWithTheReviveOffer()
+    {
+        Play();
+        Line("touch 2.5 -4");
+        for (int i = 0; i < 100 && Shots().Length == 0; i++) EngineHost.Run(0.1f);
+        Line($"touch {Shots()[0].x} -4");
+        EngineHost.Run(2f);
+        Assert.False(Player.Instance.gameObject.activeSelf);
+        Assert.True(UIGameplay.instance.dialogSaveMe.activeSelf);
+    }
+
+    static void ShipAt(float x, float y) => Assert.True(Vector3.Distance(new Vector3(x, y, 0), Player.Instance.transform.position) < 0.01f, Player.Instance.transform.position.ToString());
+
+    [Fact]
+    public void TheControlSettingSwitchesTouchAndDragAndAFrozenShipDoesNotFollow()
+    {
+        Play();
+        EngineHost.Run(3f);
+        // Touch, the default: the ship flies to the finger, and no further than the screen's edge.
+        Line("touch 1 -3");
+        ShipAt(1, -3);
+        Line("touch 9 -3");
+        ShipAt(2.5125f, -3);
+
+        // The Control setting in the pause panel: drag, the ship moves as far as the finger moves, wherever it is.
+        Line("release");
+        Line("click BtnPauseGame");
+        Line("click BtnControl");
+        Assert.Equal("Drag", GameObject.Find("BtnControl").GetComponentInChildren<TextMesh>().text);
+        Line("click BtnResumeGame");
+        Line("touch -2 0");
+        ShipAt(2.5125f, -3);
+        Line("touch -2.3 0.5");
+        ShipAt(2.2125f, -2.5f);
+
+        // Frozen by a frozen-attack ship's death, the ship stays put until the ice breaks.
+        Enemy frozen = Enemies().First();
+        frozen.isFrozenAttack = true;
+        frozen.TakeDame(100000);
+        Line("touch 0 0.5");
+        ShipAt(2.2125f, -2.5f);
+        EngineHost.Run(3f);
+        Line("touch -0.3 0.5");
+        ShipAt(1.9125f, -2.5f);
+    }
+
     [Fact]
     public void TheShipIsLostThenRevivedForGoldOrCrystalOrTheRunEndsWithPartialGold()
     {

@@ -6,6 +6,8 @@ using DG.Tweening;
 // pool, more streams of them as the gun level (levelBull) rises, or burns what is above it with its laser (ships 5
 // and 10); super power fires as the top level for a while. Also the frozen guns, the shields of ships 8 and 9, and the
 // ship's part in the start (it takes control) and the end (it flies away) of a level, read from GameManager.countMove.
+// And the player's finger: while it is down the ship follows it at full speed; lifted, the game slows and the bomb and
+// shield show.
 public class PlayerController : MonoBehaviour
 {
     public const int LEVEL_SUPER = 13;
@@ -73,6 +75,13 @@ public class PlayerController : MonoBehaviour
     [Header("PvP")]
     public bool isRandomShipEnable;
 
+    [Header("Control")]
+    public float speedTouch = 20f;
+    public float offsetBottom = 1f;
+    public float borderScreen = 0.3f;
+    private bool isTouch;
+    private Vector3 lastFinger;
+
     [Header("End")]
     public float flyAwayHeight = 15f;
     public float timeFlyAway = 1f;
@@ -108,6 +117,7 @@ public class PlayerController : MonoBehaviour
         {
             return;
         }
+        UpdateControl();
         UpdateSheild();
         if (isFrozen)
         {
@@ -394,6 +404,61 @@ public class PlayerController : MonoBehaviour
         {
             enemy.TakeDamageByLazer(dmg);
         }
+    }
+
+    // Drag (ItemManager.isDrag): the ship moves as the finger moves; touch: it flies to the finger, or above it with
+    // isBottom. A finger lifted while the game is not played (a dialog open) slows nothing.
+    void UpdateControl()
+    {
+        if (ItemManager.isPause)
+        {
+            return;
+        }
+        if (!Input.GetMouseButton(0))
+        {
+            if (isTouch && Input.GetMouseButtonUp(0))
+            {
+                Time.timeScale = ItemManager.rate_Slow_Motion;
+                Singleton<ItemInGamePlay>.Instance.ShowItem();
+            }
+            isTouch = false;
+            return;
+        }
+        Vector3 finger = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+        if (!isTouch)
+        {
+            isTouch = true;
+            lastFinger = finger;
+            Time.timeScale = 1f;
+            Singleton<ItemInGamePlay>.Instance.HiddenItem();
+        }
+        if (!isFrozen)
+        {
+            Vector3 target;
+            if (ItemManager.isDrag)
+            {
+                target = mTransform.position + finger - lastFinger;
+            }
+            else
+            {
+                target = finger + (ItemManager.isBottom ? Vector3.up * offsetBottom : Vector3.zero);
+                target.z = mTransform.position.z;
+                target = Vector3.MoveTowards(mTransform.position, target, speedTouch * Time.deltaTime);
+            }
+            mTransform.position = OnScreen(target);
+        }
+        lastFinger = finger;
+    }
+
+    Vector3 OnScreen(Vector3 position)
+    {
+        Camera camera = Camera.main;
+        Vector3 center = camera.transform.position;
+        float height = camera.orthographicSize - borderScreen;
+        float width = camera.orthographicSize * camera.aspect - borderScreen;
+        position.x = Mathf.Clamp(position.x, center.x - width, center.x + width);
+        position.y = Mathf.Clamp(position.y, center.y - height, center.y + height);
+        return position;
     }
 
     // The level is won: the ship leaves the screen upward.
