@@ -109,8 +109,8 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => downFrames.TryGetValue(key, out int frame) && frame == Time.frameCount;
         public static bool GetKeyUp(KeyCode key) => upFrames.TryGetValue(key, out int frame) && frame == Time.frameCount;
 
-        // The player's finger, as Unity reports a touch by mouse button 0: put down at (or moved to) a screen point and
-        // held from then on, or lifted; the next frame sees it go down or up.
+        /// <summary>The player's finger, as Unity reports a touch by mouse button 0: put down at (or moved to) a screen
+        /// point and held from then on, or lifted; the next frame sees it go down or up.</summary>
         public static Vector3 mousePosition { get; private set; }
         static bool fingerHeld;
         static int fingerDownFrame = -1, fingerUpFrame = -1;
