@@ -65,17 +65,7 @@ public static partial class Scenes
     // chest, and the three difficulties to fight it at.
     static void BossCampaign()
     {
-        Managers();
-        new GameObject("EventBackButton").AddComponent<EventBackButton>();
-        new GameObject("WaitScene").AddComponent<WaitScene>().objLoading = Ui("Loading", null, false);
-        Transform canvas = Ui("Canvas", null).transform;
-        Wallet(canvas);
-        Rewards(canvas);
-        Popups(canvas);
-
-        var choose = Ui("UIChooseLevel", canvas).AddComponent<UIChooseLevel>();
-        choose.questObject = Ui("Quest", choose.transform, false);
-        choose.txtTimeQuest = Label("TextTimeQuest", choose.questObject.transform);
+        Transform canvas = LevelMenu().transform.parent;
         var stars = Ui("NumStarView", canvas).AddComponent<NumStarView>();
         stars.txtStar = Label("TextStar", stars.transform);
 

@@ -57,8 +57,7 @@ public static partial class Scenes
     {
         var root = Obj("InGameButtons", gameUi);
         root.transform.position = new Vector3(-2.4f, -3, 0);
-        var click = Obj("SoundClick", null).AddComponent<SoundFollow>();
-        click.clip = Resources.Load<AudioClip>("Sounds/" + GAMESTATE.SOUND_CLICK);
+        SoundFollow click = ClickSound();
 
         // The boosters: each shows whether it is on and how many are left; with none left, it offers to buy one.
         (string name, ButtonController.Method method)[] boosters =
@@ -68,12 +67,7 @@ public static partial class Scenes
             ("BtnActiveShield", ButtonController.Method.ActiveShied)
         };
         for (int i = 0; i < boosters.Length; i++)
-        {
-            ButtonController booster = WorldButton(boosters[i].name, root.transform, new Vector3(0, 1.2f * i, 0), boosters[i].method, click);
-            booster.gameObject.AddComponent<ImageChange>().listSprite = Sprites(2).ToArray();
-            booster.gob2 = Obj("Count", booster.transform);
-            booster.gob2.AddComponent<TextMesh>();
-        }
+            BoosterButton(boosters[i].name, root.transform, new Vector3(0, 1.2f * i, 0), boosters[i].method, click);
         BuyDialog(click);
 
         // The pause button and its panel: resume, and the sound and music switches, each with its "off" mark.
@@ -94,6 +88,23 @@ public static partial class Scenes
             label.isPosition = i == 1;
             label.txtValue = setting.gob.AddComponent<TextMesh>();
         }
+    }
+
+    // The click sound the world buttons play.
+    static SoundFollow ClickSound()
+    {
+        var click = Obj("SoundClick", null).AddComponent<SoundFollow>();
+        click.clip = Resources.Load<AudioClip>("Sounds/" + GAMESTATE.SOUND_CLICK);
+        return click;
+    }
+
+    // A booster's button, with its on/off image and the count carried.
+    static void BoosterButton(string name, Transform parent, Vector3 position, ButtonController.Method method, SoundFollow click)
+    {
+        ButtonController booster = WorldButton(name, parent, position, method, click);
+        booster.gameObject.AddComponent<ImageChange>().listSprite = Sprites(2).ToArray();
+        booster.gob2 = Obj("Count", booster.transform);
+        booster.gob2.AddComponent<TextMesh>();
     }
 
     // The booster's buy dialog, out of view until it shows: the booster's image, its price, and yes and no.

@@ -8,7 +8,9 @@ public static partial class Scenes
 {
     internal static void RegisterChoseLevel() => EngineHost.RegisterScene("ChoseLevel", ChoseLevel);
 
-    static void ChoseLevel()
+    // What the level choice and the boss menu share: the managers, the canvas with the wallet, rewards and popups, and
+    // UIChooseLevel with its quest banner.
+    static UIChooseLevel LevelMenu()
     {
         Managers();
         new GameObject("EventBackButton").AddComponent<EventBackButton>();
@@ -21,6 +23,13 @@ public static partial class Scenes
         var choose = Ui("UIChooseLevel", canvas).AddComponent<UIChooseLevel>();
         choose.questObject = Ui("Quest", choose.transform, false);
         choose.txtTimeQuest = Label("TextTimeQuest", choose.questObject.transform);
+        return choose;
+    }
+
+    static void ChoseLevel()
+    {
+        UIChooseLevel choose = LevelMenu();
+        Transform canvas = choose.transform.parent;
         choose.txtLevel = Label("TextLevel", choose.transform);
         Transform levels = Ui("Levels", choose.transform).transform;
         choose.btnLevel = new UnityEngine.UI.Button[SyncDataUtil.MAX_LEVEL];
@@ -31,8 +40,7 @@ public static partial class Scenes
             choose.lockLevel[i] = Ui("Lock", choose.btnLevel[i].transform, false);
         }
 
-        var click = Obj("SoundClick", null).AddComponent<SoundFollow>();
-        click.clip = Resources.Load<AudioClip>("Sounds/" + GAMESTATE.SOUND_CLICK);
+        SoundFollow click = ClickSound();
         var root = Obj("ChoseLevelButtons", null).transform;
         WorldButton("BtnStartGame", root, new Vector3(0, -4, 0), ButtonController.Method.StartGame, click);
         WorldButton("BtnShopUpgrade", root, new Vector3(2, 4, 0), ButtonController.Method.ShopUpgrade, click);
@@ -43,12 +51,7 @@ public static partial class Scenes
             ("BtnActiveSuper", ButtonController.Method.ActiveSuper)
         };
         for (int i = 0; i < boosters.Length; i++)
-        {
-            ButtonController booster = WorldButton(boosters[i].name, root, new Vector3(1.5f * (i - 1), -2.5f, 0), boosters[i].method, click);
-            booster.gameObject.AddComponent<ImageChange>().listSprite = Sprites(2).ToArray();
-            booster.gob2 = Obj("Count", booster.transform);
-            booster.gob2.AddComponent<TextMesh>();
-        }
+            BoosterButton(boosters[i].name, root, new Vector3(1.5f * (i - 1), -2.5f, 0), boosters[i].method, click);
         BuyDialog(click);
 
         PlayPopup(canvas);
