@@ -403,8 +403,9 @@ public static partial class Scenes
         box.isTrigger = true;
         box.size = new Vector2(0.3f, 0.5f);
         fly.cols = new[] { wake.transform };
-        ship.AddComponent<TrailRenderer>().time = 0.5f;
         var trail = ship.AddComponent<MGTrailCollider>();
+        trail.tr = ship.AddComponent<TrailRenderer>();
+        trail.tr.time = 0.5f;
         trail.width = 0.3f;
         trail.layer = 1 << 0;
         trail.psHit = Obj("Hit", ship.transform).AddComponent<ParticleSystem>();

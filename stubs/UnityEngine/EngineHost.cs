@@ -392,7 +392,7 @@ namespace UnityEngine
         static Type ListElement(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
 
         // Fills what Unity's loader would: arrays and lists empty, strings "", nested serializable classes created,
-        // a component field pointing at the scene's component of that type, other object fields a blank placeholder.
+        // a field of a game script's type pointing at the scene's component of that type, other object fields a blank placeholder.
         static void Fill(object target, Type type, List<GameObject> scope, int depth)
         {
             if (depth > 7) return;
@@ -419,11 +419,13 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(t)) return null;
             if (typeof(Component).IsAssignableFrom(t))
             {
-                foreach (GameObject go in scope)
-                {
-                    Component c = go.components.FirstOrDefault(x => !x.destroyed && t.IsInstanceOfType(x));
-                    if (c != null) return c;
-                }
+                // Unity never points a field at another object's component: an engine type gets a placeholder of its own.
+                if (!IsEngineType(t))
+                    foreach (GameObject go in scope)
+                    {
+                        Component c = go.components.FirstOrDefault(x => !x.destroyed && t.IsInstanceOfType(x));
+                        if (c != null) return c;
+                    }
                 return t.IsAbstract ? null : new GameObject(name).AddComponent(t);
             }
             if (t == typeof(GameObject)) return new GameObject(name);

@@ -95,8 +95,8 @@ public class LaserTests : SceneTest
             blade.transform.position = new Vector3(-5, 0, 0);
             var move = blade.AddComponent<MGTweenPosition>();
             move.playOnAwake = true; move.to = new Vector3(5, 0, 0); move.duration = 1;
-            blade.AddComponent<TrailRenderer>();
             trail = blade.AddComponent<MGTrailCollider>();
+            trail.tr = blade.AddComponent<TrailRenderer>();
             trail.width = 0.2f;
             trail.layer = 1 << 8;
             rock = new GameObject("Rock") { layer = 8 };
