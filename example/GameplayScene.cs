@@ -330,7 +330,7 @@ public static partial class Scenes
         var props = stars.gameObject.AddComponent<MGSetParticleProps>();
         starsLook.sortingLayerName = props.sortingLayer = "Background";
         starsLook.sortingOrder = props.sortingOrder = -5;
-        stars.gameObject.AddComponent<MGOptimize_Particle>();
+        stars.gameObject.AddComponent<MGOptimize_Particle>().ps = stars;
         stars.Play();
     }
 

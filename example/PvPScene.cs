@@ -54,8 +54,11 @@ public static partial class Scenes
         room.countDownStartGameText = Label("TextCountDownStart", roomObject.transform, false);
         room.betAmount = Label("TextBet", roomObject.transform);
         room.betIcon = Images("BetIcon", roomObject.transform, 2);
-        room.leaveButton = Button("BtnLeave", roomObject.transform).gameObject;
+        Button leave = Button("BtnLeave", roomObject.transform);
+        leave.onClick.AddListener(leave.gameObject.AddComponent<ButtonController>().LeaveRoom4PvP);
+        room.leaveButton = leave.gameObject;
         room.roomCodeUIGroup = Ui("RoomCodeGroup", roomObject.transform, false);
+        room.Invite = Button("BtnInvite", room.roomCodeUIGroup.transform);
         room.noRoomCodeUIGroup = Ui("NoRoomCodeGroup", roomObject.transform, false);
         roomObject.SetActive(true);
     }
@@ -67,6 +70,10 @@ public static partial class Scenes
         gameManager.fourPvP = players == 4;
         gameManager.pvpTeam = team;
         UIGameplay ui = EndlessRun(gameManager, "EndlessLevel");
+        ui.btnReplayPVPWin = ui.dialogWin.GetComponent<MultiDialogWinLose>().replayBtn = Button("BtnReplayPVPWin", ui.dialogWin.transform);
+        ui.btnRefindWin = Button("BtnRefindWin", ui.dialogWin.transform);
+        ui.btnReplayPVPLose = ui.dialogLose.GetComponent<MultiDialogWinLose>().replayBtn = Button("BtnReplayPVPLose", ui.dialogLose.transform);
+        ui.btnRefindLose = Button("BtnRefindLose", ui.dialogLose.transform);
 
         Transform rows = Ui("PvPPlayers", ui.transform).transform;
         for (int i = 0; i < players; i++)
@@ -155,15 +162,26 @@ public static partial class Scenes
         quick1.group1Buttons = new[] { quick1.btnGold1000.transform, quick1.btnGold3000.transform, quick1.btnGold5000.transform, quick1.btnCrystal4.transform };
         quick1.group2Buttons = new[] { quick1.btnGold3000.transform, quick1.btnGold5000.transform, quick1.btnGold20k.transform, quick1.btnCrystal4.transform, quick1.btnCrystal7.transform };
         quick1.txtTittle = Label("TextTitle", quick1.transform);
+        quick1.btnClose = Button("BtnClose", quick1.transform);
+        quick1.btnHelp = Button("BtnHelp", quick1.transform);
+        quick1.btnHelpOK = Button("BtnHelpOK", quick1.transform);
 
         var quick3 = Ui("UIQuickPlay1vs3", canvas, false).AddComponent<UIQuickPlay1vs3>();
         quick3.btnGold20000 = Button("BtnGold20000", quick3.transform);
         quick3.btnCrystal2 = Button("BtnCrystal2", quick3.transform);
         quick3.btnCrystal7 = Button("BtnCrystal7", quick3.transform);
+        quick3.txtTitle = Label("TextTitle", quick3.transform);
+        quick3.btnClose = Button("BtnClose", quick3.transform);
+        quick3.btnHelp = Button("BtnHelp", quick3.transform);
+        quick3.btnHelpOK = Button("BtnHelpOK", quick3.transform);
         var quick2 = Ui("UIQickPlay2vs2", canvas, false).AddComponent<UIQickPlay2vs2>();
         quick2.btnGold20000 = Button("BtnGold20000", quick2.transform);
         quick2.btnCrystal2 = Button("BtnCrystal2", quick2.transform);
         quick2.btnCrystal7 = Button("BtnCrystal7", quick2.transform);
+        quick2.txtTitle = Label("TextTitle", quick2.transform);
+        quick2.btnClose = Button("BtnClose", quick2.transform);
+        quick2.btnHelp = Button("BtnHelp", quick2.transform);
+        quick2.btnHelpOK = Button("BtnHelpOK", quick2.transform);
 
         ModeButton("Btn1vs1", canvas, () => UIQuickPlay1vs1.Instance.Show(false), false, 0, 4);
         ModeButton("BtnCreateRoom", canvas, () => UIQuickPlay1vs1.Instance.Show(true), false, 0, 4);

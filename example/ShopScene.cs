@@ -23,7 +23,11 @@ public static partial class Scenes
         shop.tabs = ShopTabs.Select(t => Ui("Tab" + t.name, shop.transform)).ToArray();
         shop.packs = new List<InappPack>();
         for (int i = 0; i < ShopTabs.Length; i++)
+        {
+            int tab = i;
             shop.packs.AddRange(Packs(shop.tabs[i].transform, "Btn" + ShopTabs[i].name, ShopTabs[i].packs, ShopTabs[i].skus));
+            Button("BtnTab" + ShopTabs[i].name, shop.transform, () => shop.ShowTab(tab));
+        }
         Close(shop);
 
         // Best sales 1..10, the sale packs 0..17, start packs 1..4 (the first is the Home tile's), subscriptions by SubscriptionState.

@@ -79,6 +79,10 @@ public class ButtonTests : SceneTest
         Assert.False(ItemManager.powerUp);
         Assert.Equal(900, Gold);
         Assert.True(DialogConfirm.Instance.gameObject.activeSelf);
+        // Its Yes opens the shop on the gold tab, and nothing else loads.
+        Click("Yes");
+        EngineHost.Run(1f);
+        Assert.Equal(("Loading", true, 0), (SceneManager.GetActiveScene().name, DialogInapp.Instance.gameObject.activeSelf, DialogInapp.Instance.tab));
     }
 
     [Fact]

@@ -142,6 +142,20 @@ public class PvPTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void APlayerLeavesTheWaitingRoomByItsLeaveButtonBetNotTaken()
+    {
+        EndlessScreen(5, 5000);
+        UIQuickPlay1vs1.Instance.Show(false);
+        EngineHost.Run(0.5f);
+        Click("BtnGold3000");
+        EngineHost.Run(0.5f);
+        Assert.Equal(PvPGameFlowHandler.ROOM_SCENE, SceneManager.GetActiveScene().name);
+        Commands.Run("click BtnLeave");
+        EngineHost.Run(0.5f);
+        Assert.Equal(("EndLessChose", 5000, false), (SceneManager.GetActiveScene().name, DecodeData.Get(GAMESTATE.GOLD), PhotonNetwork.inRoom));
+    }
+
+    [Fact]
     public void ARoomMadeWithACodeIsJoinedByThatCodeAndAnUnknownCodeFails()
     {
         EndlessScreen(5, 5000);
@@ -231,6 +245,11 @@ public class PvPTests : SceneTest, IDisposable
         row.SetData(bee, true);
         Assert.Equal(("W: 07", "T: 35", row.imgChange.listSprite[5], false), (row.wave.text, row.waveTime.text, row.shipIcon.sprite, row.lifes[1].activeSelf));
         Assert.Equal(win ? "Defeated" : "Bee", row.nickname.text);
+
+        // The win's replay goes back to the same room, the lose dialog's refind to another one.
+        Click(win ? "BtnReplayPVPWin" : "BtnRefindLose");
+        EngineHost.Run(1f);
+        Assert.Equal((PvPGameFlowHandler.ROOM_SCENE, true, win), (SceneManager.GetActiveScene().name, PhotonNetwork.inRoom, PhotonNetwork.room.Name == room));
     }
 
     [Fact]

@@ -121,7 +121,11 @@ public class ShopTests : SceneTest
         Assert.True(GameObject.Find("TabGold").activeSelf);
         Assert.False(DialogInapp.Instance.tabs[3].activeSelf);
         Assert.Equal(("$1.99", "$99.99"), (GameObject.Find("BtnGold4000").GetComponentInChildren<Text>().text, GameObject.Find("BtnGold400000").GetComponentInChildren<Text>().text));
-        Commands.Run("click BtnGold4000");
+        // The item tab, by its button, shows the item packs; a buy there is declined.
+        Line("click BtnTabItem");
+        Assert.Equal((false, true), (DialogInapp.Instance.tabs[0].activeSelf, GameObject.Find("TabItem").activeSelf));
+        Assert.NotEqual("", GameObject.Find("BtnItem101").GetComponentInChildren<Text>().text);
+        Commands.Run("click BtnItem101");
         Assert.Equal("Payment failed", DialogConfirm.Instance.textContent.text);
         Assert.Equal((0, 0), (Gold, DecodeData.Get(GAMESTATE.VIP_POINT)));
     }
