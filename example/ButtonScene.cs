@@ -132,6 +132,9 @@ public static partial class Scenes
         return button;
     }
 
+    // The way back home of a screen entered from Home, where the level choice holds its BtnHome.
+    static void HomeButton() => WorldButton("BtnHome", null, new Vector3(-2, 4, 0), ButtonController.Method.Home, ClickSound());
+
     static string LevelBundle(int level) => level <= 80 ? "levelboss1plus" : "levelboss84plus";
 
     // A bundle's boss previews for the boss-type menu: one for each boss from the bundle's first to the next bundle's

@@ -66,9 +66,9 @@ public static partial class Scenes
         drone.txtNameMission = Label("TextName", t);
         drone.btnClose = Button("BtnCloseDrone", t);
         drone.btnStart = Button("BtnStartDrone", t);
-        drone.btnMedium = Button("BtnMedium", t, () => drone.ClickSelectMode(1));
-        drone.btnHard = Button("BtnHard", t, () => drone.ClickSelectMode(2));
-        drone.btnCrazy = Button("BtnCrazy", t);
+        drone.btnMedium = Button("BtnMedium", t, () => drone.ClickSelectMode(0));
+        drone.btnHard = Button("BtnHard", t, () => drone.ClickSelectMode(1));
+        drone.btnCrazy = Button("BtnCrazy", t, () => drone.ClickSelectMode(2));
         drone.imgShip = Enumerable.Range(0, 3).Select(i => Ui("Ship" + i, t).AddComponent<UnityEngine.UI.Image>()).ToArray();
         drone.imgDrone = Ui("Drone", t).AddComponent<UnityEngine.UI.Image>();
         drone.sprShip = Sprites(3 * (DroneMissions + 1)).ToArray();

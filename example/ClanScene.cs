@@ -14,6 +14,7 @@ public static partial class Scenes
     static void ClanScreen()
     {
         Managers();
+        HomeButton();
         Transform canvas = Ui("Canvas", null).transform;
         Wallet(canvas);
 

@@ -1,6 +1,7 @@
 // The lines the start reads:
 //   Component.Method [args]  calls that public method on the scene's component (as a button's listener does); an
-//                            object argument is given as JSON, and each callback it must give prints what it is handed
+//                            object argument is given as JSON, and each callback it must give prints what it is handed;
+//                            what only a paid purchase grants (InAppManager) is not called
 //   click Name               clicks the Button on the object named Name, or taps it if it has a collider in view
 //   type Name text           types the text into the InputField on the object named Name, and presses enter
 //   touch X Y                puts the finger down at (or moves it to) the world point X Y, held from then on
@@ -117,12 +118,23 @@ public static class Commands
             object[] values;
             try { values = Values(m, args, type + "." + method); }
             catch (Exception e) when (e is FormatException || e is JsonException || e is InvalidCastException || e is OverflowException || e is ArgumentException) { continue; }
+            if (PurchaseGrant(type + "." + method, values))
+            {
+                Console.WriteLine($"No {type}.{method} for a line: only a paid purchase grants it");
+                return;
+            }
             try { m.Invoke(target, values); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
             return;
         }
         Console.WriteLine($"No {type}.{method} taking {args.Length} argument(s) in the scene");
     }
+
+    // What InAppManager grants on a paid purchase and nothing else calls, and any change made with a purchase's reason.
+    static readonly string[] purchaseGrants = { "SubscriptionManager.GetSubscription", "ItemManager.SetVip", "Manager.UpdateEventCoin" };
+
+    static bool PurchaseGrant(string name, object[] values) => purchaseGrants.Contains(name)
+        || values.Any(v => v is CollectGold.IAP || v is CollectCrystal.IAP || v is CollectChest.IAP);
 
     // The parameters a line gives: all but the callbacks.
     static IEnumerable<ParameterInfo> Given(MethodInfo m) => m.GetParameters().Where(p => !typeof(Delegate).IsAssignableFrom(p.ParameterType));

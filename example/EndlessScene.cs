@@ -30,6 +30,7 @@ public static partial class Scenes
     static void EndLessChose()
     {
         Managers();
+        HomeButton();
         new GameObject("EventBackButton").AddComponent<EventBackButton>().type = 1;
         new GameObject("WaitScene").AddComponent<WaitScene>().objLoading = Ui("Loading", null, false);
         Transform canvas = Ui("Canvas", null).transform;
@@ -135,6 +136,7 @@ public static partial class Scenes
             manager.packs[i] = pack;
         }
         Ui("BtnLeader", screen.transform).AddComponent<ButtonLeader>();
+        HomeButton();
     }
 
     // The home screen's event buttons (the UI button and the world one) with their countdown, the event's window they

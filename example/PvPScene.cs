@@ -103,6 +103,7 @@ public static partial class Scenes
     static void PvPRanking()
     {
         Managers();
+        HomeButton();
         new GameObject("WaitScene").AddComponent<WaitScene>().objLoading = Ui("Loading", null, false);
         Transform canvas = Ui("Canvas", null).transform;
         Popups(canvas);

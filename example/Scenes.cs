@@ -156,6 +156,7 @@ public static partial class Scenes
     {
         Managers();
         new GameObject("EventBackButton").AddComponent<EventBackButton>().type = 1;
+        HomeButton();
         Transform canvas = Ui("Canvas", null).transform;
         Rewards(canvas);
         Popups(canvas);
@@ -225,6 +226,7 @@ public static partial class Scenes
     static void Card()
     {
         Managers();
+        HomeButton();
         Transform canvas = Ui("Canvas", null).transform;
         Rewards(canvas);
         Popups(canvas);
@@ -265,6 +267,7 @@ public static partial class Scenes
     static void Upgrade()
     {
         Managers();
+        HomeButton();
         Transform canvas = Ui("Canvas", null).transform;
         Rewards(canvas);
         Popups(canvas);

@@ -16,7 +16,7 @@ public class BoosterTests : SceneTest, IDisposable
     }
 
     // Clears each wave as it comes (as a player's shots would), away from the falling traps, until the level is won.
-    static void WinLevel()
+    internal static void WinLevel()
     {
         Player.Instance.transform.position = new Vector3(3.6f, -4, 0);
         for (int i = 0; i < 200 && GameManager.state != GameManager.State.WaitWin; i++)

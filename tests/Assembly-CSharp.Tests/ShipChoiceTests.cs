@@ -71,6 +71,26 @@ public class ShipChoiceTests : SceneTest
     }
 
     [Fact]
+    public void AfterADroneMissionItsNextLeadsToTheLevelChoiceThatPlaysTheCampaignLevelPicked()
+    {
+        DecodeData.Set(GAMESTATE.MINI_SHIP + 1, 1);
+        OpenLevelChoice();
+        Commands.Run("click BtnMission1");
+        EngineHost.Run(0.05f);
+        Commands.Run("click BtnStartDrone");
+        EngineHost.Run(0.1f);
+        BoosterTests.WinLevel();
+        Commands.Run("click BtnDroneNext");
+        EngineHost.Run(0.2f);
+        Commands.Run("click BtnLevel1");
+        string log = Line("click BtnStartGame");
+        bool special = ItemManager.isSpecialMode;
+        ItemManager.isSpecialDrone = ItemManager.isSpecialMode = false;
+        Assert.Contains("PlayMode mode=Camgpaign", log);
+        Assert.Equal(("Loading", 1, false), (SceneManager.GetActiveScene().name, GameManager.levelScene, special));
+    }
+
+    [Fact]
     public void ChangeSkinShowsThatSkinOnlyAndItsIntroPlaysOncePlayStarts()
     {
         MGShipSkinController skins = null;

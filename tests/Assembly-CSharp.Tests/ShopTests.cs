@@ -41,6 +41,16 @@ public class ShopTests : SceneTest
     }
 
     [Fact]
+    public void ALineReachesNoPurchaseGrantSoNothingIsGrantedUnpaid()
+    {
+        OpenHome();
+        string log = Line("SubscriptionManager.GetSubscription GoldenSubscription") + Line("GoldInapp.UpdateGold 4000 IAP");
+        Assert.Contains("No SubscriptionManager.GetSubscription for a line: only a paid purchase grants it", log);
+        Assert.Contains("No GoldInapp.UpdateGold for a line", log);
+        Assert.Equal((0, 0), (PlayerPrefs.GetInt("Golden_Subscription"), Gold));
+    }
+
+    [Fact]
     public void APaidPurchaseIsValidatedAndGrantsThePackAndVipPointsOnce()
     {
         OpenHome();

@@ -28,6 +28,19 @@ public class UpgradeTests : SceneTest
     }
 
     [Fact]
+    public void TheUpgradeScreenLeadsBackHome()
+    {
+        SceneManager.LoadScene("Home");
+        EngineHost.Run(0.2f);
+        Commands.Run("click BtnUpgrade");
+        EngineHost.Run(0.2f);
+        Assert.Equal("Upgrade", SceneManager.GetActiveScene().name);
+        Commands.Run("click BtnHome");
+        EngineHost.Run(0.1f);
+        Assert.Equal("Home", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void BadgesShowWhereAShipUnlockIsAffordable()
     {
         DecodeData.Set(GAMESTATE.LEVEL, 5);

@@ -528,6 +528,8 @@ public class ButtonController : MonoBehaviour
 
     public void StartGame()
     {
+        ItemManager.levelSpecial = 0;
+        ItemManager.isSpecialMode = false;
         if (endless)
         {
             DialogItemManager.check = true;
