@@ -84,8 +84,7 @@ public class ShipChoiceTests : SceneTest
         EngineHost.Run(0.2f);
         Commands.Run("click BtnLevel1");
         string log = Line("click BtnStartGame");
-        bool special = ItemManager.isSpecialMode;
-        ItemManager.isSpecialDrone = ItemManager.isSpecialMode = false;
+        bool special = ItemManager.isSpecialMode || ItemManager.isSpecialDrone;
         Assert.Contains("PlayMode mode=Camgpaign", log);
         Assert.Equal(("Loading", 1, false), (SceneManager.GetActiveScene().name, GameManager.levelScene, special));
     }

@@ -530,6 +530,7 @@ public class ButtonController : MonoBehaviour
     {
         ItemManager.levelSpecial = 0;
         ItemManager.isSpecialMode = false;
+        ItemManager.isSpecialDrone = false;
         if (endless)
         {
             DialogItemManager.check = true;
