@@ -154,6 +154,7 @@ public static partial class Scenes
         item.imgBetType.gameObject.AddComponent<Image>();
         item.imgBetType.listSprite = Sprites(2).ToArray();
         item.objClosed = Ui("Closed", item.transform, false);
+        item.btnPlay = Button("BtnPlay", item.transform);
         return item.gameObject;
     }
 

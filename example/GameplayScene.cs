@@ -89,6 +89,8 @@ public static partial class Scenes
         var crystal = new GameObject("DropCrystalView").AddComponent<DropCrystalView>();
         crystal.view = Obj("View", crystal.transform, false);
 
+        // The game starts before the ship, which in a random-ship match hides itself until its ship is drawn.
+        var gameManager = Obj("GameManager", null, false).AddComponent<GameManager>();
         GameObject player = PlayerObject();
 
         Transform canvas = Ui("Canvas", null).transform;
@@ -117,7 +119,6 @@ public static partial class Scenes
         GameplayPopups(canvas);
         DroneMissionResult(ui, time);
 
-        var gameManager = Obj("GameManager", null, false).AddComponent<GameManager>();
         gameManager.uiGameplayController = ui;
         gameManager.player = player;
         gameManager.timeController = time;
@@ -145,7 +146,7 @@ public static partial class Scenes
         var controller = go.AddComponent<PlayerController>();
         Transform t = go.transform;
         player.playerType = new GameObject[10];
-        for (int i = 0; i < 10; i++) player.playerType[i] = Obj("Ship" + (i + 1), t, i == 0);
+        for (int i = 0; i < 10; i++) ShipSkin(player.playerType[i] = Obj("Ship" + (i + 1), t, i == 0));
         player.miniShip = new GameObject[8];
         for (int i = 0; i < 8; i++)
         {
@@ -202,11 +203,40 @@ public static partial class Scenes
         player.lazeMainRight10 = Obj("LazeMainRight", ship10).AddComponent<LineRenderer>();
         player.lazeVienLeft10 = Obj("LazeVienLeft", ship10).AddComponent<LineRenderer>();
         player.lazeVienRight10 = Obj("LazeVienRight", ship10).AddComponent<LineRenderer>();
-        // Ship 1's sides, which its animation tilts together.
+        // Ship 1's sides, which its animation tilts together: its clip's event tells them to.
         var sides = player.playerType[0].AddComponent<MGSpaceshipAnimEvent>();
         sides.sides = new[] { Obj("SideLeft", player.playerType[0].transform).AddComponent<Animator>(), Obj("SideRight", player.playerType[0].transform).AddComponent<Animator>() };
+        var fly = new AnimationClip { name = "Fly", wrapMode = WrapMode.Loop };
+        fly.AddEvent(new AnimationEvent { time = 1f, functionName = nameof(MGSpaceshipAnimEvent.PlaySideAnim), stringParameter = "Tilt" });
+        var shipAnimation = new RuntimeAnimatorController { name = "Ship1" };
+        shipAnimation.AddState(fly);
+        player.playerType[0].GetComponent<Animator>().runtimeAnimatorController = shipAnimation;
+        var skin10 = (MGShipSkin10)player.playerType[9].GetComponent<MGShipSkinController>().skins[0];
+        skin10.skillShip10 = Obj("SkillShip10", skin10.transform, false);
+        skin10.animShip10 = skin10.skillShip10.AddComponent<Animator>();
+        skin10.lazeMainLeft10 = player.lazeMainLeft10;
+        skin10.lazeMainRight10 = player.lazeMainRight10;
+        skin10.lazeVienLeft10 = player.lazeVienLeft10;
+        skin10.lazeVienRight10 = player.lazeVienRight10;
         go.SetActive(true);
         return go;
+    }
+
+    // A ship's look (MGShipSkin; ship 10's its own) and the ship's animator, which the look holds back until the ship
+    // takes control; dying, the look breaks into pieces.
+    static void ShipSkin(GameObject ship)
+    {
+        var controller = ship.AddComponent<MGShipSkinController>();
+        var look = Obj("Skin", ship.transform);
+        MGShipSkin skin = ship.name == "Ship10" ? look.AddComponent<MGShipSkin10>() : look.AddComponent<MGShipSkin>();
+        controller.skins = new[] { skin };
+        skin.anim = ship.AddComponent<Animator>();
+        skin.deadExpPieces = new GameObject[3];
+        for (int i = 0; i < skin.deadExpPieces.Length; i++)
+        {
+            skin.deadExpPieces[i] = Obj("Piece" + i, look.transform, false);
+            skin.deadExpPieces[i].AddComponent<SpriteRenderer>();
+        }
     }
 
     // The in-game UI: the pause button, the score, the end dialogs (win, lose, save me) and their buttons.

@@ -68,6 +68,14 @@ public static partial class Scenes
         gameManager.pvpTeam = team;
         UIGameplay ui = EndlessRun(gameManager, "EndlessLevel");
 
+        // A random-ship match starts with the player's ships on show in turn where the ship will fly, until the one
+        // the match gave.
+        var random = Obj("RandomShip", null, false).AddComponent<RandomShip>();
+        random.transform.position = gameManager.player.transform.position;
+        random.ships = new GameObject[10];
+        for (int i = 0; i < random.ships.Length; i++) random.ships[i] = Obj("Ship" + (i + 1), random.transform, false);
+        gameManager.player.GetComponent<Player>().randomShip = random;
+
         Transform rows = Ui("PvPPlayers", ui.transform).transform;
         for (int i = 0; i < players; i++)
         {

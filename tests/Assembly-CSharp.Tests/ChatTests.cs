@@ -25,7 +25,8 @@ public class ChatTests : SceneTest, IDisposable
     // Home, with the player named (or not) and in clan 7 when asked.
     void StartHome(string name = "Ace", bool inClan = false)
     {
-        server ??= StartServer();
+        // Out of the random-ship hour, so that a play-with-me match is played with the players' own ships.
+        if (server == null) (server = StartServer()).PvPRandom.Enabled = false;
         PlayerPrefs.SetString("countryCode", "US");
         if (name != null) PlayerPrefs.SetString("NameUser", name);
         if (inClan)
@@ -253,6 +254,35 @@ public class ChatTests : SceneTest, IDisposable
         bee.Run("wait 0.2");
         dynamic invite = bee.Component("WorldChannel", "UIChatChannel").mMessages[0];
         Assert.Equal(("Ace", "1,000", ItemManager.pwmData.roomCode), ((string)invite.txtName.text, (string)invite.txtBet.text, (int)invite.data.roomCode));
+    }
+
+    [Fact]
+    public void APlayWithMeInviteTakenByAnotherPlayerStartsTheirMatchAndClosesForEveryone()
+    {
+        StartHome();
+        OpenChat();
+        DecodeData.Set(GAMESTATE.LEVEL, 5);
+        DecodeData.Set(GAMESTATE.GOLD, 5000);
+        GameCopy bee = SecondPlayer(), cid = SecondPlayer("Cid");
+        foreach (GameCopy copy in new[] { bee, cid }) copy.SetPref(GAMESTATE.GOLD, PlayerPrefs.GetString(GAMESTATE.GOLD));
+        Tab("WorldChannel").pwmButton.OnPointerClick(null);
+        Click("BtnBetGold1000");
+        EngineHost.Run(0.5f);
+
+        bee.Run("wait 0.2", "click WorldChannel/Content/0/BtnPlay");
+        for (int i = 0; i < 50; i++)
+        {
+            EngineHost.Run(0.1f);
+            bee.Run("wait 0.1");
+        }
+        Assert.Equal(("LoadingEndLessMulti", 4000), (EngineHost.ActiveScene, DecodeData.Get(GAMESTATE.GOLD)));
+        Assert.Equal("LoadingEndLessMulti", (string)bee.Static("UnityEngine.EngineHost", "ActiveScene"));
+
+        cid.Run("wait 0.2");
+        dynamic invite = cid.Component("0", "UIPlayWithMeItem");
+        Assert.Equal((true, false), ((bool)invite.objClosed.activeSelf, (bool)invite.btnPlay.gameObject.activeSelf));
+        cid.Run("click WorldChannel/Content/0/BtnPlay", "wait 0.5");
+        Assert.Equal("Home", (string)cid.Static("UnityEngine.EngineHost", "ActiveScene"));
     }
 
     [Fact]

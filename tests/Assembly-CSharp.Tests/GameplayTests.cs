@@ -111,6 +111,19 @@ public class GameplayTests : SceneTest
     static void ShipAt(float x, float y) => Assert.True(Vector3.Distance(new Vector3(x, y, 0), Player.Instance.transform.position) < 0.01f, Player.Instance.transform.position.ToString());
 
     [Fact]
+    public void TheShipsAnimationTiltsItsSidesAndItsDeathBreaksItsSkinIntoPieces()
+    {
+        Play();
+        EngineHost.Run(2f);
+        Assert.Equal("Tilt", GameObject.Find("Ship1/SideLeft").GetComponent<Animator>().GetCurrentAnimatorClipInfo(0).Single().clip.name);
+        HitPlayer();
+        Assert.False(Player.Instance.gameObject.activeSelf);
+        Assert.Equal(3, Object.FindObjectsOfType<Rigidbody2D>().Count(b => b.name.StartsWith("Piece")));
+        EngineHost.Run(1.5f);
+        Assert.Empty(Object.FindObjectsOfType<Rigidbody2D>().Where(b => b.name.StartsWith("Piece")));
+    }
+
+    [Fact]
     public void TheControlSettingSwitchesTouchAndDragAndAFrozenShipDoesNotFollow()
     {
         Play();

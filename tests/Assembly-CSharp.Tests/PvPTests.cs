@@ -234,6 +234,37 @@ public class PvPTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void InTheRandomShipHourTwoCopiesMeetEachFliesTheShipTheMatchGaveAndTheWinnerIsPaid()
+    {
+        StartServer().PvPRandom.Start = DateTime.UtcNow;
+        DecodeData.Set(GAMESTATE.LEVEL, 5);
+        DecodeData.Set(GAMESTATE.GOLD, 5000);
+        PlayerPrefs.SetString("NameUser", "Ace");
+        var bee = new GameCopy(System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"test-{Guid.NewGuid():N}.copy.prefs.json"));
+        foreach (string key in new[] { GAMESTATE.LEVEL, GAMESTATE.GOLD }) bee.SetPref(key, PlayerPrefs.GetString(key));
+        bee.SetPref("NameUser", "Bee");
+        string[] lines = { "scene Home", "wait 0.5", "click BtnMultiplayer", "wait 0.5", "click Btn1vs1", "wait 0.5", "click BtnGold1000", "wait 0.5" };
+        foreach (string line in lines) Commands.Run(line);
+        bee.Run(lines);
+        for (int i = 0; i < 60; i++)
+        {
+            EngineHost.Run(0.1f);
+            bee.Run("wait 0.1");
+        }
+        Assert.Equal((PVPType.PVP1vs1Random, "LoadingEndLessMulti"), (PvPGameFlowHandler.Instance.Config.pvpType, EngineHost.ActiveScene));
+        Assert.Equal("LoadingEndLessMulti", (string)bee.Static("UnityEngine.EngineHost", "ActiveScene"));
+        int ship = ItemManager.pvpRandomShip;
+        Assert.Equal((true, ship, ship, false), (Player.Instance.gameObject.activeSelf, Player.Instance.currentPlayerType, PlayerController.Instance.typeBull, GameObject.Find("RandomShip") != null));
+        Assert.Equal(ship, (int)bee.Static("Player", "Instance").currentPlayerType);
+
+        bee.Run("PvPGameFlowHandler.FireGameEvent Death");
+        EngineHost.Run(3f);
+        Assert.True(UIGameplay.instance.dialogWin.activeSelf);
+        Assert.Equal(6000, DecodeData.Get(GAMESTATE.GOLD));
+        bee.Dispose();
+    }
+
+    [Fact]
     public void TheArenaRankingListsTheTopPlayersAndTheRewardOfTheRun()
     {
         GameServer.Server server = StartServer();
@@ -263,6 +294,7 @@ public class PvPTests : SceneTest, IDisposable
         if (handler != null) UnityEngine.Object.DestroyImmediate(handler.gameObject);
         ItemManager.combatPower = 0;
         ItemManager.isReplayPvP = false;
+        ItemManager.CheckResetPVPRandomShip();
         RoomManager.winPointEnd = RoomManager.losePointEnd = 0;
     }
 }

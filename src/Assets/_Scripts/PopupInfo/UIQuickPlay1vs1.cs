@@ -246,8 +246,8 @@ public class UIQuickPlay1vs1 : SingletonPopup<UIQuickPlay1vs1>
 					returnShip = us.getRandomShip();
 					roomFilter = returnShip;
 				}
-				callbackResult(new int[1] { roomFilter });
 				ItemManager.pvpRandomShip = returnShip - 1;
+				callbackResult(new int[1] { roomFilter });
 			});
 			return;
 		}
