@@ -42,9 +42,9 @@ public static partial class Scenes
             string effect = name;
             EngineHost.RegisterPrefab(effect, () => Obj(effect, null).AddComponent<ParticleSystem>().gameObject);
         }
-        // A level prefab for each level of the level design data, with as many waves as the data gives it.
+        // A level prefab for each built-in level of the level design data, with as many waves as the data gives it.
         LitJson.JsonData levels = LoadLevelDesign.loadData("01 QuarelixJson/LevelDesign");
-        for (int i = 0; i < levels.Count; i++)
+        for (int i = 0; i < BuiltInLevels; i++)
         {
             int level = int.Parse(levels[i]["level"].ToString()), waves = levels[i]["listWave"].Count;
             EngineHost.RegisterPrefab("Level" + level, () => LevelPrefab(level, waves));
@@ -507,7 +507,7 @@ public static partial class Scenes
                 spawn.hp = 10 + 2 * level + w;
                 spawn.point = 10 * level;
                 spawn.speedBullet = 3f + 0.1f * level;
-                spawn.timeLoop = 4f - 0.15f * level;
+                spawn.timeLoop = Mathf.Max(4f - 0.15f * level, 1f);
                 spawn.isShield = level >= 5 && w % 5 == 0 && g == 1;
             }
             if (bossWave) Boss(wave.transform, level);

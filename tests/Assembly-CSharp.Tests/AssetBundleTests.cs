@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The bosses past the built-in ones, whose previews come in asset bundles from the game server stand-in.
+// The bosses and levels past the built-in ones, which come in asset bundles from the game server stand-in.
 public class AssetBundleTests : SceneTest
 {
     // Opens the boss-type menu on the last built-in boss (the 20th), and pages on to the next.
@@ -35,6 +35,16 @@ public class AssetBundleTests : SceneTest
         Assert.False(loader.popUpProg.activeSelf);
         Assert.False(loader.objNoConnection.activeSelf);
         Assert.Single(loader.cachedVersions["pack0"]);
+    }
+
+    [Fact]
+    public void ALevelPastTheBuiltInOnesLoadsFromItsBundleAndItsWavesFlyByItsDesign()
+    {
+        StartServer();
+        string log = Log(() => { Play(11); EngineHost.Run(3f); });
+        Assert.DoesNotContain("Exception", log);
+        Assert.Equal((11, 1), (GameManager.levelScene, LevelManager.Instance.GetWave()));
+        Assert.NotEmpty(Object.FindObjectsOfType<Enemy>());
     }
 
     [Fact]
