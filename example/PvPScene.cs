@@ -170,27 +170,18 @@ public static partial class Scenes
         quick1.btnCrystal7 = Button("BtnCrystal7", quick1.transform);
         quick1.group1Buttons = new[] { quick1.btnGold1000.transform, quick1.btnGold3000.transform, quick1.btnGold5000.transform, quick1.btnCrystal4.transform };
         quick1.group2Buttons = new[] { quick1.btnGold3000.transform, quick1.btnGold5000.transform, quick1.btnGold20k.transform, quick1.btnCrystal4.transform, quick1.btnCrystal7.transform };
-        quick1.txtTittle = Label("TextTitle", quick1.transform);
-        quick1.btnClose = Button("BtnClose", quick1.transform);
-        quick1.btnHelp = Button("BtnHelp", quick1.transform);
-        quick1.btnHelpOK = Button("BtnHelpOK", quick1.transform);
+        (quick1.txtTittle, quick1.btnClose, quick1.btnHelp, quick1.btnHelpOK) = QuickPlayFrame(quick1.transform);
 
         var quick3 = Ui("UIQuickPlay1vs3", canvas, false).AddComponent<UIQuickPlay1vs3>();
         quick3.btnGold20000 = Button("BtnGold20000", quick3.transform);
         quick3.btnCrystal2 = Button("BtnCrystal2", quick3.transform);
         quick3.btnCrystal7 = Button("BtnCrystal7", quick3.transform);
-        quick3.txtTitle = Label("TextTitle", quick3.transform);
-        quick3.btnClose = Button("BtnClose", quick3.transform);
-        quick3.btnHelp = Button("BtnHelp", quick3.transform);
-        quick3.btnHelpOK = Button("BtnHelpOK", quick3.transform);
+        (quick3.txtTitle, quick3.btnClose, quick3.btnHelp, quick3.btnHelpOK) = QuickPlayFrame(quick3.transform);
         var quick2 = Ui("UIQickPlay2vs2", canvas, false).AddComponent<UIQickPlay2vs2>();
         quick2.btnGold20000 = Button("BtnGold20000", quick2.transform);
         quick2.btnCrystal2 = Button("BtnCrystal2", quick2.transform);
         quick2.btnCrystal7 = Button("BtnCrystal7", quick2.transform);
-        quick2.txtTitle = Label("TextTitle", quick2.transform);
-        quick2.btnClose = Button("BtnClose", quick2.transform);
-        quick2.btnHelp = Button("BtnHelp", quick2.transform);
-        quick2.btnHelpOK = Button("BtnHelpOK", quick2.transform);
+        (quick2.txtTitle, quick2.btnClose, quick2.btnHelp, quick2.btnHelpOK) = QuickPlayFrame(quick2.transform);
 
         ModeButton("Btn1vs1", canvas, () => UIQuickPlay1vs1.Instance.Show(false), false, 0, 4);
         ModeButton("BtnCreateRoom", canvas, () => UIQuickPlay1vs1.Instance.Show(true), false, 0, 4);
@@ -207,6 +198,10 @@ public static partial class Scenes
         change.listSprite = Sprites(n).ToArray();
         return change;
     }
+
+    // A quick-play popup's title, close button, and help button with the help's OK.
+    static (Text, Button, Button, Button) QuickPlayFrame(Transform popup) =>
+        (Label("TextTitle", popup), Button("BtnClose", popup), Button("BtnHelp", popup), Button("BtnHelpOK", popup));
 
     static void ModeButton(string name, Transform canvas, UnityEngine.Events.UnityAction onClick, bool after1vs1, int cp, int level)
     {

@@ -48,7 +48,7 @@ public class ChatTests : SceneTest, IDisposable
     // The second player: a copy of the game on Home, named, with its chat open.
     GameCopy SecondPlayer(string name = "Bee")
     {
-        var copy = new GameCopy(Path.Combine(Path.GetTempPath(), $"test-{Guid.NewGuid():N}.copy.prefs.json"));
+        var copy = new GameCopy();
         copies.Add(copy);
         copy.SetPref("countryCode", "US");
         copy.SetPref("NameUser", name);
@@ -353,9 +353,9 @@ sealed class GameCopy
     readonly Context context = new Context();
     readonly string prefs;
 
-    public GameCopy(string prefs)
+    public GameCopy()
     {
-        this.prefs = prefs;
+        prefs = Path.Combine(Path.GetTempPath(), $"test-{Guid.NewGuid():N}.copy.prefs.json");
         Type("UnityEngine.EngineHost").GetField("DeviceId").SetValue(null, Guid.NewGuid().ToString("N"));
         Type("UnityEngine.PlayerPrefs").GetProperty("Path").SetValue(null, prefs);
         Type("UnityEngine.EngineHost").GetMethod("Reset").Invoke(null, null);

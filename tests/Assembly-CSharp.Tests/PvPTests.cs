@@ -125,8 +125,10 @@ public class PvPTests : SceneTest, IDisposable
         Assert.Equal("Waiting...", GameObject.Find("PvPPlayer1/TextName").GetComponent<Text>().text);
     }
 
-    [Fact]
-    public void AQuickPlayRoomNobodyComesToTimesOutAndGoesBack()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AQuickPlayRoomIsLeftByItsLeaveButtonOrWhenNobodyComesInTimeBetNotTaken(bool leave)
     {
         EndlessScreen(5, 5000);
         UIQuickPlay1vs1.Instance.Show(false);
@@ -134,23 +136,13 @@ public class PvPTests : SceneTest, IDisposable
         Click("BtnGold3000");
         EngineHost.Run(0.5f);
         Assert.Equal(PvPGameFlowHandler.ROOM_SCENE, SceneManager.GetActiveScene().name);
-        EngineHost.Run(PvPGameFlowHandler.WAIT_OPPONENT_SECONDS);
-        Assert.Equal(("No other player came in time", false), (Shown(), PhotonNetwork.inRoom));
-        DialogConfirm.Instance.OnClickOk();
-        EngineHost.Run(0.5f);
-        Assert.Equal(("EndLessChose", 5000), (SceneManager.GetActiveScene().name, DecodeData.Get(GAMESTATE.GOLD)));
-    }
-
-    [Fact]
-    public void APlayerLeavesTheWaitingRoomByItsLeaveButtonBetNotTaken()
-    {
-        EndlessScreen(5, 5000);
-        UIQuickPlay1vs1.Instance.Show(false);
-        EngineHost.Run(0.5f);
-        Click("BtnGold3000");
-        EngineHost.Run(0.5f);
-        Assert.Equal(PvPGameFlowHandler.ROOM_SCENE, SceneManager.GetActiveScene().name);
-        Commands.Run("click BtnLeave");
+        if (leave) Commands.Run("click BtnLeave");
+        else
+        {
+            EngineHost.Run(PvPGameFlowHandler.WAIT_OPPONENT_SECONDS);
+            Assert.Equal(("No other player came in time", false), (Shown(), PhotonNetwork.inRoom));
+            DialogConfirm.Instance.OnClickOk();
+        }
         EngineHost.Run(0.5f);
         Assert.Equal(("EndLessChose", 5000, false), (SceneManager.GetActiveScene().name, DecodeData.Get(GAMESTATE.GOLD), PhotonNetwork.inRoom));
     }
@@ -259,7 +251,7 @@ public class PvPTests : SceneTest, IDisposable
         DecodeData.Set(GAMESTATE.LEVEL, 5);
         DecodeData.Set(GAMESTATE.GOLD, 5000);
         PlayerPrefs.SetString("NameUser", "Ace");
-        var bee = new GameCopy(System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"test-{Guid.NewGuid():N}.copy.prefs.json"));
+        var bee = new GameCopy();
         foreach (string key in new[] { GAMESTATE.LEVEL, GAMESTATE.GOLD }) bee.SetPref(key, PlayerPrefs.GetString(key));
         bee.SetPref("NameUser", "Bee");
         string[] lines = { "scene Home", "wait 0.5", "click BtnMultiplayer", "wait 0.5", "click Btn1vs1", "wait 0.5", "click BtnGold1000", "wait 0.5" };
