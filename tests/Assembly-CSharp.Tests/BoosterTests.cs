@@ -99,6 +99,12 @@ public class BoosterTests : SceneTest, IDisposable
         EngineHost.Run(0.6f);
         Assert.False(ItemManager.isInvi);
         Assert.False(ItemInGamePlay.Instance.objShied.activeSelf);
+
+        // A bomb set off under a new shield leaves the ship untouchable while the shield lasts.
+        Commands.Run("ItemInGamePlay.InviClick");
+        Commands.Run("ItemInGamePlay.BoomClick");
+        EngineHost.Run(2.5f / ItemManager.rate_Slow_Motion);
+        Assert.True(ItemManager.isInvi);
     }
 
     [Fact]

@@ -96,6 +96,19 @@ public class BossTests : SceneTest
     }
 
     [Fact]
+    public void AnAngryBossStaysAsFastIntoTheNextAngryPhase()
+    {
+        MGBossController boss = Fight(4, 1);
+        boss.phaseAngry = new[] { false, true, true };
+        EngineHost.Run(boss.curPhaseDur + 5f);
+        float speed = boss.anim.speed;
+        foreach (MGBaseModule turret in boss.phase1Objs) turret.TakeDame(100000);
+        EngineHost.Run(1.1f);
+        Assert.Equal(2, boss.currentPhase);
+        Assert.True(boss.anim.speed > speed);
+    }
+
+    [Fact]
     public void ABundledBossIsFoughtUnderItsNameAndIsWonOnlyByBeatingIt()
     {
         // The 21st boss comes in a bundle from the server: its name shows, and the ship it hits is lost.

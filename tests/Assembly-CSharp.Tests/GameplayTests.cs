@@ -71,6 +71,26 @@ public class GameplayTests : SceneTest
         Assert.True(ItemManager.isPassCampaign);
     }
 
+    [Fact]
+    public void AShipsLongestShotIntervalIsRaisedToTwoSeconds()
+    {
+        Play();
+        Enemy enemy = PoolUtils.Spawn<Enemy>("EnemyNew", Vector3.zero, Quaternion.identity);
+        enemy.SetInfo(10, 0, 10, 0, 3, true, true, 0.5f, false, 0, false, 0, 1);
+        Assert.Equal(1f, enemy.timeLoop);
+    }
+
+    [Fact]
+    public void AShipThatCannotDieOutlivesALaser()
+    {
+        Play();
+        EngineHost.Run(5f);
+        Enemy ship = Enemies().First(e => !e.isLucky);
+        ship.canDie = false;
+        ship.TakeDamageByLazer(100000);
+        Assert.Equal((true, ship.maxHp), (ship.gameObject.activeSelf, ship.health));
+    }
+
     // The enemy shots falling in the lower half of the screen.
     static Vector3[] Shots() => Object.FindObjectsOfType<EBull>().Where(b => b.speed > 0 && b.transform.position.y < 0).Select(b => b.transform.position).ToArray();
 

@@ -79,6 +79,13 @@ public class MotionTests : SceneTest
         EngineHost.Run(1f);
         Assert.Equal(x, twn.transform.localPosition.x);
         Assert.InRange(x, 4f, 6f);
+
+        // Stopped while it waits out its delay, it does not set off.
+        twn.delay = 0.5f;
+        twn.PlayForward(false);
+        twn.Stop();
+        EngineHost.Run(1f);
+        Assert.Equal(x, twn.transform.localPosition.x);
     }
 
     [Fact]
@@ -125,5 +132,39 @@ public class MotionTests : SceneTest
         Assert.InRange(col.localScale.y, 2.9f, 3f);
         EngineHost.Run(0.9f);
         Assert.InRange(ship.localPosition.x, -10f, -5f);
+    }
+
+    [Fact]
+    public void RandomFlyByWithNoColumnsFliesAgainToo()
+    {
+        Transform ship = null;
+        Load(() =>
+        {
+            var root = new GameObject("FlyBy");
+            ship = Child(root, "Ship").transform;
+            var fly = root.AddComponent<MGRandomFlyBy>();
+            fly.twn = ship.gameObject.AddComponent<MGTweenPosition>();
+            fly.pairs = new[] { new MGVectorPair { from = new Vector3(-10, 0, 0), to = new Vector3(10, 0, 0) } };
+            fly.runOnEnabled = true;
+        });
+        EngineHost.Run(2.6f);
+        Assert.InRange(ship.localPosition.x, -10f, -5f);
+    }
+
+    [Fact]
+    public void PlayerAIMovesOffTheWayOfAFallingShot()
+    {
+        MGPlayerAI ai = null;
+        Load(() =>
+        {
+            var pool = new GameObject("Pool").AddComponent<UbhObjectPool>();
+            Child(pool.gameObject, "Shot").AddComponent<EBull>().speed = 5;
+            ai = new GameObject("AI").AddComponent<MGPlayerAI>();
+            ai.sensorLayer = 1 << 8;
+            ai.transform.position = new Vector3(0, -2, 0);
+        });
+        GameManager.state = GameManager.State.Playing;
+        EngineHost.Run(1f);
+        Assert.NotEqual(0f, ai.transform.position.x);
     }
 }

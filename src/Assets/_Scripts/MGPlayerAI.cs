@@ -60,7 +60,7 @@ public class MGPlayerAI : MonoBehaviour
 		sensor.size = new Vector2(sensorWidth, sensorHeight);
 
 		// set layer cho đối tượng transform
-		sensor.gameObject.layer = sensorLayer.value;
+		sensor.gameObject.layer = (int)Mathf.Log(sensorLayer.value, 2);
 		return sensor;
 	}
 
@@ -138,7 +138,7 @@ public class MGPlayerAI : MonoBehaviour
 			if (sensorCollider.enabled)
 				safeZones.Add(sensorCollider);
 
-		float tmpDis = screenWidth;
+		float tmpDis = screenWidth * screenWidth;
 		Collider2D lastSafeZone = null;
 		float resultDis;
 

@@ -26,7 +26,7 @@ public class MGRandomFlyBy : MonoBehaviour
 	private Quaternion oriRot;
 	private Quaternion rotTarg;
 
-	private Tween[] twnScale;
+	private Tween[] twnScale = new Tween[0];
 	private List<MGVectorPair> curPairs;
 	private MGVectorPair curPair;
 

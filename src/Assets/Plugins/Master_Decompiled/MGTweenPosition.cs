@@ -37,12 +37,14 @@ public class MGTweenPosition : MGTweener
 		{
 			base.transform.localPosition = from;
 		}
+		StopAllCoroutines();
 		StartCoroutine(Delay());
 	}
 
 	public override void Stop()
 	{
 		base.Stop();
+		StopAllCoroutines();
 		if (twn != null)
 		{
 			twn.Kill();

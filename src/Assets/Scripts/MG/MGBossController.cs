@@ -972,7 +972,11 @@ public class MGBossController : MGBaseModule {
 
     RefreshPhaseDuration();
 
-    SetAngry(!(curAngryRateAnim > 0f || curAngryRateBullet > 0f) && phaseAngry.Length > currentPhase && phaseAngry[currentPhase]);
+    bool isAngry = phaseAngry.Length > currentPhase && phaseAngry[currentPhase];
+    if (!isAngry || !(curAngryRateAnim > 0f || curAngryRateBullet > 0f))
+    {
+      SetAngry(isAngry);
+    }
   }
 
   public void DisableJumping()
@@ -1423,7 +1427,7 @@ public class MGBossController : MGBaseModule {
       {
         if (phaseObjects.Count > i && phaseAngry[i])
         {
-          float percent = currentHP / totalHP;
+          float percent = currentHP / maxHp;
           foreach (MGBaseModule module in phaseObjects[i])
           {
             module.hp = module.maxHp * Mathf.Clamp(percent * Random.Range(0.9f, 1.1f), 0f, 1f);

@@ -546,7 +546,7 @@ public class Enemy : MonoBehaviour
         {
             Invoke("StartAnim", UnityEngine.Random.Range(0.7f, 2));
         }
-        else
+        else if (timeDelayAnim != -1)
         {
             Invoke("StartAnim", UnityEngine.Random.Range(0.7f, timeDelayAnim));
         }
@@ -851,6 +851,7 @@ public class Enemy : MonoBehaviour
         this.typeEnemy = typeEnemy;
         checkTake = false;
 
+        this.randomTimeShot = 0;
         if (randomTimeShot != 0)
         {
             float randomTimeShoot = UnityEngine.Random.Range(-randomTimeShot, randomTimeShot);
@@ -858,7 +859,7 @@ public class Enemy : MonoBehaviour
         }
         if (timeLoop + randomTimeShot < 2 && randomTimeShot != 0)
         {
-            timeLoop = 2 - randomTimeShot;
+            this.timeLoop = 2 - randomTimeShot;
         }
     }
 
@@ -960,7 +961,11 @@ public class Enemy : MonoBehaviour
             StartCoroutine(AllowMiniShipByBoss());
             isAllowSpawn = false;
         }
-        if (health <= 0)
+        if (health <= 0 && !canDie)
+        {
+            hp = maxHp;
+        }
+        else if (health <= 0)
         {
             if (isLucky)
             {

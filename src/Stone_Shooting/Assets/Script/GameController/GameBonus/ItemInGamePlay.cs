@@ -73,7 +73,7 @@ public class ItemInGamePlay : Singleton<ItemInGamePlay>
         {
             Time.timeScale = ItemManager.rate_Slow_Motion;
         }
-        ItemManager.isInvi = false;
+        ItemManager.isInvi = objShied.activeSelf;
 
         ShowItem();
     }
