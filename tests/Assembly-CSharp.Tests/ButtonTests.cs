@@ -141,4 +141,52 @@ public class ButtonTests : SceneTest
         Assert.True(GameObject.Find("SoundOff") == null && GameObject.Find("MusicOff") == null);
         Click("BtnResumeGame");
     }
+
+    // A result screen's button, two deep in its dialog, with the play popup its replay opens.
+    static ButtonController ResultButton(ButtonController.Method method)
+    {
+        var dialog = new GameObject("DialogResult");
+        GameObject button = Child(Child(dialog, "Buttons"), "Btn" + method, false);
+        var controller = button.AddComponent<ButtonController>();
+        controller.methodName = method;
+        controller.gob = new GameObject("PlayPopup");
+        controller.gob.SetActive(false);
+        button.SetActive(true);
+        EngineHost.Frame();
+        return controller;
+    }
+
+    [Fact]
+    public void TheResultScreenButtonsGoHomeToTheNextLevelOrReplay()
+    {
+        DecodeData.Set(GAMESTATE.LEVEL, 3);
+        foreach (var (method, scene, level) in new[] { (ButtonController.Method.HomeVictory, "Home", 2), (ButtonController.Method.HomeLose, "Home", 2),
+            (ButtonController.Method.NextVictory, "ChoseLevel", 3), (ButtonController.Method.NextLevel, "ChoseLevel", 3) })
+        {
+            Play(2);
+            ResultButton(method).OnMouseUpAsButton();
+            EngineHost.Run(0.1f);
+            Assert.Equal((scene, level), (SceneManager.GetActiveScene().name, GameManager.levelScene));
+        }
+        foreach (var method in new[] { ButtonController.Method.ReplayVictory, ButtonController.Method.Replay })
+        {
+            Play(2);
+            ButtonController replay = ResultButton(method);
+            replay.OnMouseUpAsButton();
+            Assert.Equal((false, true), (replay.transform.parent.parent.gameObject.activeSelf, replay.gob.activeSelf));
+        }
+    }
+
+    [Fact]
+    public void TheReviveButtonHiddenAsItOpensShowsAtItsSizeOnceAReviveIsLeft()
+    {
+        Play();
+        GameManager.relifeInlevel = true;
+        ButtonController relife = ResultButton(ButtonController.Method.Relife);
+        Assert.False(relife.gameObject.activeSelf);
+        GameManager.relifeInlevel = false;
+        relife.gameObject.SetActive(true);
+        EngineHost.Frame();
+        Assert.Equal(Vector3.one, relife.transform.localScale);
+    }
 }

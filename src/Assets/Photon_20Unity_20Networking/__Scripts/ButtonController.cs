@@ -50,7 +50,8 @@ public class ButtonController : MonoBehaviour
 
     void OnDisable()
     {
-        transform.localScale = saveScale;
+        if (saveScale != Vector3.zero)
+            transform.localScale = saveScale;
     }
 
     void Update()
@@ -272,7 +273,7 @@ public class ButtonController : MonoBehaviour
         ItemManager.life = false;
         ItemManager.powerUp = false;
         ItemManager.superPower = false;
-        
+        Singleton<WaitScene>.Instance.LoadScene("Home");
     }
 
     public void HomeNotAds()
@@ -313,6 +314,7 @@ public class ButtonController : MonoBehaviour
     {
         ItemManager.activeBoom = false;
         ItemManager.activeInvi = false;
+        EndReplay();
     }
 
     public void NextLevel()
@@ -321,6 +323,7 @@ public class ButtonController : MonoBehaviour
         if (GameManager.levelScene < SyncDataUtil.MAX_LEVEL)
         {
             GameManager.levelScene++;
+            Singleton<WaitScene>.Instance.LoadScene("ChoseLevel");
         }
         else
         {
@@ -609,6 +612,7 @@ public class ButtonController : MonoBehaviour
 
             }
         }
+        Singleton<WaitScene>.Instance.LoadScene("Home");
     }
 
     void NextVictory()
@@ -648,6 +652,7 @@ public class ButtonController : MonoBehaviour
                 }
             }
             GameManager.levelScene++;
+            Singleton<WaitScene>.Instance.LoadScene("ChoseLevel");
         }
         else HomeNotAds();
     }
@@ -684,6 +689,7 @@ public class ButtonController : MonoBehaviour
                 }
             }
         }
+        EndReplay();
     }
 
     public void DoubleGold()
