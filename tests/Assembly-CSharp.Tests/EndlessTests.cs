@@ -238,6 +238,12 @@ public class EndlessTests : SceneTest
         for (int i = 0; i < 100 && GetTopEvent.listTop.Count == 0; i++) EngineHost.Run(0.05f);
         UserEvent me = Assert.Single(GetTopEvent.listTop);
         Assert.Equal(("p1", "Ann", 250, 4, 1), (me.id, me.name, me.coin, me.level, GetTopEvent.rank));
+
+        // Home loads the event's next level once, with no offer break after it.
+        AdmobManager.Instance.handler = new AdShowHandler("i", 0, 0);
+        ItemManager.typeInappShow = 0;
+        Commands.Run("click BtnHomeWin");
+        Assert.Equal(("Event", 4, 0), (SceneManager.GetActiveScene().name, GameManager.levelScene, ItemManager.typeInappShow));
     }
 
     [Fact]

@@ -238,6 +238,17 @@ public class GameplayTests : SceneTest
         Commands.Run("click BtnHome");
         EngineHost.Run(0.1f);
         Assert.Equal("Home", SceneManager.GetActiveScene().name);
+
+        // An offer break due whose random sale was shown three times shows none, and Next still leads on.
+        foreach (int pack in System.Enum.GetValues(typeof(SalePackType))) PlayerPrefs.SetInt("CountNotSaleShow" + pack, 3);
+        Play(2);
+        WinLevel();
+        AdmobManager.Instance.handler = new AdShowHandler("i", 0, 0);
+        ItemManager.typeInappShow = 3;
+        Commands.Run("click BtnNext");
+        EngineHost.Run(0.1f);
+        Assert.Equal("ChoseLevel", SceneManager.GetActiveScene().name);
+        ItemManager.typeInappShow = 0;
     }
 
     [Fact]

@@ -28,7 +28,7 @@ public class AdmobManager : TSingleton<AdmobManager>
         DontDestroyOnLoad(gameObject);
         AdmobManager[] objs = FindObjectsOfType<AdmobManager>();
         if (objs.Length > 1)
-            Destroy(objs[1].gameObject);
+            Destroy(gameObject);
     }
 
     void Start()

@@ -99,6 +99,10 @@ public class DialogEventGAme : MonoBehaviour
                     PlayerPrefs.SetInt("PassAll" + GAMESTATE.nameEvent + "FirstTimeBonus", 1);
                 }
             }
+            else
+            {
+                bonus.text = "0";
+            }
         }
         else
         {

@@ -127,13 +127,13 @@ public class UIEndDroneSpecial : MonoBehaviour
 	                        break;
                         case 7:
                             UIRewardAll.instance.ShowItem(new[] { ITEM_TYPE.EPIC_BOX, ITEM_TYPE.Ticket }, new[] { valueCoinReward, valueTicketReward }, false);
-                            imgCoin.sprite = sprNormal;
+                            imgCoin.sprite = sprEpic;
                             ItemManager.Instance.AddEpicChest(valueCoinReward);
                             ItemManager.Instance.SetTicketMiniship(valueTicketReward);
 	                        break;
                         case 8:
                             UIRewardAll.instance.ShowItem(new[] { ITEM_TYPE.EPIC_BOX, ITEM_TYPE.Ticket }, new[] { valueCoinReward, valueTicketReward }, false);
-                            imgCoin.sprite = sprNormal;
+                            imgCoin.sprite = sprEpic;
                             ItemManager.Instance.AddEpicChest(valueCoinReward);
                             ItemManager.Instance.SetTicketMiniship(valueTicketReward);
 	                        break;

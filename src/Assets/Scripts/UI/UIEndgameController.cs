@@ -159,7 +159,7 @@ public class UIEndgameController : Singleton<UIEndgameController>
 	        DailyQuestManager.UpdateData(GameManager.goldMake, TypeDailyQuest.CAMPAIN, AchivermentType.RICHER);
 	    }
 	    
-        if (GameManager.goldMake > GameManager.goldBossMake)
+        if (GameManager.goldMake >= GameManager.goldBossMake)
         {
             txtGold.text = (GameManager.goldMake - GameManager.goldBossMake).ToString("n0");
         }

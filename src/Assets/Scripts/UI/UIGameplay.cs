@@ -367,7 +367,7 @@ public class UIGameplay : MonoBehaviour
             {
                 WaitScene.Instance.LoadScene("Event");
             }
-            if (ItemManager.statusFirstGame && (GameManager.levelScene == COMMON.INT_4 || GameManager.levelScene == COMMON.INT_8) && PlayerPrefs.GetInt("RateGame", COMMON.INT_0) == COMMON.INT_0 && !GameManager.Instance.isEvent)
+            else if (ItemManager.statusFirstGame && (GameManager.levelScene == COMMON.INT_4 || GameManager.levelScene == COMMON.INT_8) && PlayerPrefs.GetInt("RateGame", COMMON.INT_0) == COMMON.INT_0 && !GameManager.Instance.isEvent)
             {
                 DialogRateGame.Instance.Show(() =>
                 {
@@ -534,6 +534,7 @@ public class UIGameplay : MonoBehaviour
                 }
                 else
                 {
+                    dialogWin.SetActive(false);
                     UICustomItem.Instance.Show(false);
                 }
             }
@@ -808,9 +809,9 @@ public class UIGameplay : MonoBehaviour
         }
         if (countRelife >= COMMON.INT_1 && (ItemManager.vip > 4 || GameManager.Instance.dieByBossCampaign != COMMON.INT_0))
         {
-            countRelife++;
             if (Singleton<GoldInapp>.Instance.CheckCrystal(crystalCost))
             {
+                countRelife++;
                 Singleton<GoldInapp>.Instance.UpdateCrystal(-crystalCost, SpendCrystal.Relife);
                 EventBackButton.Instance.endGameSuccess = false;
                 if (endless && !GameManager.Instance.isTournament)
@@ -1064,6 +1065,10 @@ public class UIGameplay : MonoBehaviour
                         CheckClickClose(uiClick);
                     });
                     Singleton<ItemManager>.Instance.SetCountNotSaleShow((int)ItemManager.showedPack, false);
+                }
+                else
+                {
+                    CheckClickClose(uiClick);
                 }
                 break;
         }
