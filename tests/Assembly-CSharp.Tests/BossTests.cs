@@ -113,8 +113,11 @@ public class BossTests : SceneTest
         Assert.Equal(GameManager.State.Playing, GameManager.state);
         foreach (MGBaseModule[] phase in new[] { boss.phase0Objs, boss.phase1Objs, boss.phase2Objs })
             foreach (MGBaseModule module in phase) module.TakeDame(1000000);
-        EngineHost.Run(5f);
+        string log = Log(() => EngineHost.Run(5f));
         Assert.Equal((GameManager.State.Win, 1), (GameManager.state, PlayerPrefs.GetInt("StarBoss84", 0)));
+        // The win is logged as a win only.
+        Assert.Contains("Analytics: Boss_W", log);
+        Assert.DoesNotContain("Analytics: Boss_L", log);
     }
 
     [Fact]

@@ -61,6 +61,17 @@ public class ShipChoiceTests : SceneTest
         Assert.Equal(("Loading", true, 2), (SceneManager.GetActiveScene().name, ItemManager.isSpecialDrone, ItemManager.levelDroneSpecial));
         ItemManager.isSpecialDrone = ItemManager.isSpecialMode = false;
 
+        // With all its modes passed, the mode picked (its skin owned) is the one played.
+        DecodeData.Set("PassDroneSpecial2", 3);
+        DecodeData.Set(GAMESTATE.SKIN + "51", 1);
+        OpenLevelChoice();
+        Commands.Run("click BtnMission2");
+        EngineHost.Run(0.05f);
+        Commands.Run("click BtnHard");
+        Commands.Run("click BtnStartDrone");
+        Assert.Equal(("Loading", 1), (SceneManager.GetActiveScene().name, ItemManager.droneSpecialMode));
+        ItemManager.isSpecialDrone = ItemManager.isSpecialMode = false;
+
         OpenLevelChoice();
         Commands.Run("click BtnMission5");
         EngineHost.Run(0.05f);

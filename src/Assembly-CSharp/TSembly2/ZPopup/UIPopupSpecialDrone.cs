@@ -157,6 +157,7 @@ public class UIPopupSpecialDrone : SingletonPopup<UIPopupSpecialDrone>
             selectState[i].SetActive(false);
         }
         selectState[index].SetActive(true);
+        currentMode = index;
         txtCoin.text = defaultCoin.ToString("n0");
         imgCoin.sprite = sprGold;
         awardTicket.SetActive(false);

@@ -106,7 +106,10 @@ public class DialogBossCampaign : MonoBehaviour
             
             Firebase.Analytics.FirebaseAnalytics.LogEvent("Boss_W", "Android" + GameManager.levelScene + "-" + GameManager.difficultLevelBoss, null);
         }
-        Firebase.Analytics.FirebaseAnalytics.LogEvent("Boss_L", "Android" + GameManager.levelScene + "-" + GameManager.difficultLevelBoss, null);
+        else
+        {
+            Firebase.Analytics.FirebaseAnalytics.LogEvent("Boss_L", "Android" + GameManager.levelScene + "-" + GameManager.difficultLevelBoss, null);
+        }
     }
 
     IEnumerator ShowUi()
