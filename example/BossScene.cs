@@ -476,6 +476,7 @@ public static partial class Scenes
         module.timeDelayAnim = -1;
         module.parentHealthShare = share;
         module.hitBox = box;
+        module.objShield = Obj("Shield", go.transform, false);
         module.white = Color.white;
         module.red = Color.red;
         module.healthBar = Bar("HealthBar", go.transform);

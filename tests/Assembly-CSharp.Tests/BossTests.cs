@@ -55,8 +55,14 @@ public class BossTests : SceneTest
         float wingHp = wing.hp, bossHp = boss.hp;
         ShootAt(wing, 1f);
         Assert.True(wing.hp < wingHp);
+        Commands.Run("touch 0 -4");
         Assert.Equal(bossHp - (wingHp - wing.hp), boss.hp, 1);
         Player.Instance.transform.position = new Vector3(0, -4, 0);
+        // The bomb takes its share of the wing's health too.
+        wingHp = wing.hp;
+        Commands.Run("ItemInGamePlay.BoomClick");
+        EngineHost.Run(1.1f);
+        Assert.True(wing.hp < wingHp);
 
         // Phase 0 ends on its clock (15 s, counted down on the boss's timer): the turrets come.
         Assert.Equal(0, boss.currentPhase);
