@@ -176,11 +176,13 @@ namespace UnityEngine.Networking
 
         internal override byte[] Cached() => hash.isValid ? Caching.Find(cacheName, hash) : null;
 
-        /// <summary>The bundle the request got (a download asked with a hash is kept in the cache); null if it failed.</summary>
+        /// <summary>The bundle the request got (a download asked with a hash is kept in the cache); null if the server
+        /// refused it. As Unity, a request that could not reach the server throws its error.</summary>
         public static AssetBundle GetContent(UnityWebRequest www)
         {
+            if (www.isNetworkError) throw new InvalidOperationException(www.error);
             var handler = www.downloadHandler as DownloadHandlerAssetBundle;
-            if (handler == null || !www.isDone || www.isNetworkError || www.isHttpError) return null;
+            if (handler == null || !www.isDone || www.isHttpError) return null;
             if (!handler.opened)
             {
                 handler.opened = true;

@@ -22,7 +22,7 @@ public class AssetBundleTests : SceneTest
     [Fact]
     public void ABossPastTheBuiltInOnesLoadsAfterItsBundleDownloads()
     {
-        StartServer();
+        GameServer.Server server = StartServer();
         OnlyBossTypeManager menu = PageToTheFirstBundledBoss();
         Assert.Equal("21", menu.txtLevelBoss.text);
         CheckBoss boss = menu.bossListView[20];
@@ -35,6 +35,13 @@ public class AssetBundleTests : SceneTest
         Assert.False(loader.popUpProg.activeSelf);
         Assert.False(loader.objNoConnection.activeSelf);
         Assert.Single(loader.cachedVersions["pack0"]);
+
+        // The manifest read, the server goes: the next bundle's download fails and says so.
+        server.Stop();
+        MGLoadBundle.DownloadStatus status = MGLoadBundle.DownloadStatus.Busy;
+        loader.OnClickDownloadBundle("pack1", s => status = s);
+        EngineHost.Run(0.1f);
+        Assert.Equal((MGLoadBundle.DownloadStatus.Failed, false, true), (status, loader.popUpProg.activeSelf, loader.objNoConnection.activeSelf));
     }
 
     [Fact]

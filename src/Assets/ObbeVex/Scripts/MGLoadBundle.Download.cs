@@ -45,7 +45,7 @@ public partial class MGLoadBundle
 						yield return null;
 					}
 					ShowProgress(bundleId, request.downloadProgress);
-					bundle = DownloadHandlerAssetBundle.GetContent(request);
+					bundle = request.isNetworkError ? null : DownloadHandlerAssetBundle.GetContent(request);
 				}
 				popUpProg.SetActive(false);
 			}
@@ -82,7 +82,7 @@ public partial class MGLoadBundle
 		manifest = null;
 		using (UnityWebRequest request = UnityWebRequestAssetBundle.GetAssetBundle(BundleUrl(isAndroid ? "Android" : "IOS"))) {
 			yield return request.SendWebRequest();
-			AssetBundle manifestBundle = DownloadHandlerAssetBundle.GetContent(request);
+			AssetBundle manifestBundle = request.isNetworkError ? null : DownloadHandlerAssetBundle.GetContent(request);
 			if (manifestBundle != null) {
 				manifest = manifestBundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
 				manifestBundle.Unload(false);
