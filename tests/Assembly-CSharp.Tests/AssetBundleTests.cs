@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -63,5 +64,19 @@ public class AssetBundleTests : SceneTest
         Assert.Equal("20", menu.txtLevelBoss.text);
         Assert.True(menu.bossListView[20] == null);
         Assert.Empty(MGLoadBundle.instance.cachedVersions["pack0"]);
+    }
+
+    [Fact]
+    public void WithTheServerDownPagingOnFromTheFirstBossComesBackToIt()
+    {
+        StartServer().Stop();
+        DecodeData.Set(GAMESTATE.LEVEL_BOSS, 4);
+        SceneManager.LoadScene("BossCampaign");
+        EngineHost.Run(0.1f);
+        OnlyBossTypeManager menu = OnlyBossTypeManager.instance;
+        string log = Log(() => { for (int i = 0; i < 20; i++) { Commands.Run("click BtnNext"); EngineHost.Run(0.6f); } });
+        Assert.DoesNotContain("Exception", log);
+        Assert.Equal("1", menu.txtLevelBoss.text);
+        Assert.Equal(new[] { "Boss1" }, menu.bossListView.Where(b => b != null && b.gameObject.activeSelf).Select(b => b.name));
     }
 }

@@ -316,7 +316,7 @@ public class OnlyBossTypeManager : MonoBehaviour
 						checkBoss.gameObject.SetActive(false);
 					}
 				}
-				this.ChangeBossView(delta, true, false);
+				this.ChangeBossView(delta, delta >= 0, delta == 0);
 			}
 			else
 			{
@@ -334,9 +334,10 @@ public class OnlyBossTypeManager : MonoBehaviour
 			{
 				break;
 			}
+			this.bossListView[i].gameObject.SetActive(false);
 			num = i;
 		}
 		this.indexBossView = Mathf.Clamp(ItemManager.lvBossSee / 4 - 1, 0, num);
-		this.ChangeBossView(0, true, false);
+		this.ChangeBossView(0, this.indexBossView > 0, false);
 	}
 }
