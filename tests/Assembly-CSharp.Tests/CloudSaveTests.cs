@@ -25,6 +25,7 @@ public class CloudSaveTests : SceneTest
         Assert.Equal(GameManager.State.Win, GameManager.state);
         DecodeData.Set(UpgradeWP.GetSpaceShipPrefsNew(5), 1);
         DecodeData.Set(GAMESTATE.CRYSTAl, 42);
+        Singleton<ItemManager>.Instance.SetSuperWing(2, 1);
         ItemManager.numPower = 3;
         Singleton<ItemManager>.Instance.UpdateNumPower(false);
         int gold = DecodeData.Get(GAMESTATE.GOLD, 0);
@@ -50,6 +51,7 @@ public class CloudSaveTests : SceneTest
             Assert.Equal((gold, 42, 1), (DecodeData.Get(GAMESTATE.GOLD, 0), DecodeData.Get(GAMESTATE.CRYSTAl, 0), DecodeData.Get(GAMESTATE.LEVEL, 0)));
             Assert.Equal(1, DecodeData.Get(GAMESTATE.PASS_CAMPAIGN + 1, 0));
             Assert.Equal(1, DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(5), 0));
+            Assert.Equal(1, Singleton<ItemManager>.Instance.GetSuperWing(2));
             Assert.Equal((3, 3), (PlayerPrefs.GetInt("NumPower"), ItemManager.numPower));
             Assert.Equal(gold.ToString(), GoldInapp.Instance.txtGold.text);
             Assert.Equal(1, DecodeData.Get("FirsTimeSyncData", 0));

@@ -155,7 +155,7 @@ public class SyncData
 	public string epicChest;
 	public string normalChest;
 	public string piece;
-	public string wingSuper;
+	public string[] wingSuper = new string[SyncDataUtil.MAX_WING];
 	public string wingSuperUsing;
 	public string ticketMiniship;
 	public int bestTimeEndless;

@@ -290,7 +290,7 @@ public class SyncDataUtil
         data.piece = PlayerPrefs.GetString(GAMESTATE.PIECE);
         for (int i = 1; i <= MAX_WING; i++)
         {
-            data.wingSuper = PlayerPrefs.GetString("SuperWing" + i);
+            data.wingSuper[i - 1] = PlayerPrefs.GetString("SuperWing" + i);
         }
         data.wingSuperUsing = PlayerPrefs.GetString("SuperWingUsing");
         data.ticketMiniship = PlayerPrefs.GetString("TicketMiniship");
@@ -655,7 +655,7 @@ public class SyncDataUtil
         PlayerPrefs.SetString(GAMESTATE.PIECE, data.piece);
         for (int i = 1; i <= MAX_WING; i++)
         {
-            PlayerPrefs.SetString("SuperWing" + i, data.wingSuper);
+            PlayerPrefs.SetString("SuperWing" + i, data.wingSuper[i - 1]);
         }
         PlayerPrefs.SetString("SuperWingUsing", data.wingSuperUsing);
         PlayerPrefs.SetString("TicketMiniship", data.ticketMiniship);
