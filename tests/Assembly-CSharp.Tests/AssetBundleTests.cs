@@ -43,6 +43,10 @@ public class AssetBundleTests : SceneTest
         loader.OnClickDownloadBundle("pack1", s => status = s);
         EngineHost.Run(0.1f);
         Assert.Equal((MGLoadBundle.DownloadStatus.Failed, false, true), (status, loader.popUpProg.activeSelf, loader.objNoConnection.activeSelf));
+        GameObject got = loader.gameObject;
+        loader.GetPrefab("pack1", "BundledBossPreview1", go => got = go, false);
+        EngineHost.Run(0.1f);
+        Assert.Null(got);
     }
 
     [Fact]
@@ -52,6 +56,15 @@ public class AssetBundleTests : SceneTest
         string log = Log(() => { Play(11); EngineHost.Run(3f); });
         Assert.DoesNotContain("Exception", log);
         Assert.Equal((11, 1), (GameManager.levelScene, LevelManager.Instance.GetWave()));
+        Assert.NotEmpty(Object.FindObjectsOfType<Enemy>());
+    }
+
+    [Fact]
+    public void ALevelUpTo80LoadsFromItsBundleInTheStreamingAssetsWithTheServerDown()
+    {
+        StartServer().Stop();
+        Play(12);
+        EngineHost.Run(3f);
         Assert.NotEmpty(Object.FindObjectsOfType<Enemy>());
     }
 

@@ -89,7 +89,7 @@ public partial class MGLoadBundle : MonoBehaviour {
     }
 	
 	public void GetPrefab(string bundleId, string prefabId, System.Action<GameObject> callback, bool isLocal) {
-        StartCoroutine(_GetPrefab(bundleId, prefabId, callback, false));
+        StartCoroutine(_GetPrefab(bundleId, prefabId, callback, isLocal));
     }
 	
 	private IEnumerator _GetPrefab(string bundleId, string prefabId, System.Action<GameObject> callback, bool isLocal) {
@@ -102,10 +102,13 @@ public partial class MGLoadBundle : MonoBehaviour {
 			loadedAsset = cacheBundles[bundleId].LoadAsset<GameObject>(prefabId);
 		} else {
 			AssetBundle cacheBundle = null;
+			loadedAsset = null;
 			if (isLocal) { 
 				cacheBundle = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, bundleId));
 				if (cacheBundle == null) {
 					Debug.LogError("Failed to load Local AssetBundle! " + bundleId);
+				} else {
+					cacheBundles[bundleId] = cacheBundle;
 				}
 			} else {
 				var coroutine = new CoroutineWithData(this, LoadBundle(bundleId));
