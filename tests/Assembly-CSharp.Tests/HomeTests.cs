@@ -29,6 +29,9 @@ public class HomeTests : SceneTest
         dialog.Show("Sure?", () => yes++, () => no++);
         Commands.Run("click No");
         Assert.Equal((1, 1, false), (yes, no, dialog.gameObject.activeSelf));
+        dialog.ShowInapp("Bought", () => yes++);
+        Commands.Run("click Ok");
+        Assert.Equal((2, 1), (yes, no));
     }
 
     [Fact]

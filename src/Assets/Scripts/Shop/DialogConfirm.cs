@@ -38,6 +38,7 @@ public class DialogConfirm : SingletonPopup<DialogConfirm> {
 		NoButton.gameObject.SetActive(false);
 		OkButton.gameObject.SetActive(true);
 		YesAction = OnYesAction;
+		NoAction = null;
 		Show(null, true);
 	}
 	
