@@ -54,5 +54,20 @@ public class UpgradeTests : SceneTest
         EngineHost.Run(0.2f);
         Assert.True(Object.FindObjectOfType<CheckNotiUpgrade>().notiUnlock.activeSelf);
         Assert.Equal(4, ItemManager.shipNotiRequire);
+
+        // Ship 2 owned: its power upgrade (past level 1) and its limit upgrade (past level 2) cost 2000 gold each.
+        PlayerPrefs.SetInt(UpgradeWP.GetSpaceShipPrefs(2), 1);
+        ItemManager.clickUpgradeHome = 0;
+        bool Upgradable(int power, int limit, int gold)
+        {
+            ItemManager.shipNotiRequire = 0;
+            DecodeData.Set(GAMESTATE.POWER_UP_SHIP + 2, power);
+            DecodeData.Set(GAMESTATE.LIMIT_POWER + 2, limit);
+            DecodeData.Set(GAMESTATE.GOLD, gold);
+            SceneManager.LoadScene("Home");
+            EngineHost.Run(0.2f);
+            return Object.FindObjectOfType<CheckNotiUpgrade>().notiUpgrade.activeSelf && ItemManager.shipNotiRequire == 2;
+        }
+        Assert.Equal((false, true, false), (Upgradable(0, 3, 1999), Upgradable(0, 3, 2000), Upgradable(10, 0, 1999)));
     }
 }

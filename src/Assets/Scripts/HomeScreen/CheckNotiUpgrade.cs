@@ -66,27 +66,27 @@ public class CheckNotiUpgrade : MonoBehaviour
 		for (int i = 1; i <= 10; i++) {
 			if (PlayerPrefs.GetInt (UpgradeWP.GetSpaceShipPrefs (i)) != 0) {
 				powerlv = DecodeData.Get (GAMESTATE.POWER_UP_SHIP + i, 0);
-				if (DecodeData.Get (GAMESTATE.LEVEL, 0) > conditionPower [((i-1)*3)+powerlv] && powerlv < 10) {
+				if (powerlv < 10 && DecodeData.Get (GAMESTATE.LEVEL, 0) > conditionPower [((i-1)*10)+powerlv]) {
 					if (i == 10) {
-							if (Singleton<ItemManager>.Instance.GetPiece () >= costPower [powerlv] ) {
+							if (Singleton<ItemManager>.Instance.GetPiece () >= costPower [((i-1)*10)+powerlv] ) {
 								ItemManager.shipNotiRequire = i;
 								return true;
 							}
 					} else {
 						if (i == 1 || i == 9) {
 							if (powerlv >= 7) {
-								if (Singleton<GoldInapp>.Instance.CheckCrystal (costPower [powerlv])) {
+								if (Singleton<GoldInapp>.Instance.CheckCrystal (costPower [((i-1)*10)+powerlv])) {
 									ItemManager.shipNotiRequire = i;
 									return true;
 								}
 							} else {
-								if (Singleton<GoldInapp>.Instance.CheckGold (costPower [powerlv])) {
+								if (Singleton<GoldInapp>.Instance.CheckGold (costPower [((i-1)*10)+powerlv])) {
 									ItemManager.shipNotiRequire = i;
 									return true;
 								}
 							}
 						} else {
-							if (Singleton<GoldInapp>.Instance.CheckGold (costPower [powerlv])) {
+							if (Singleton<GoldInapp>.Instance.CheckGold (costPower [((i-1)*10)+powerlv])) {
 								ItemManager.shipNotiRequire = i;
 								return true;
 							}
@@ -97,12 +97,12 @@ public class CheckNotiUpgrade : MonoBehaviour
 				limitlv = DecodeData.Get (GAMESTATE.LIMIT_POWER + i, 0);
 				if (limitlv < 3 && DecodeData.Get (GAMESTATE.LEVEL, 0) > conditionLimit [((i-1)*3) +limitlv]) {
 					if (i == 10) {
-							if (Singleton<ItemManager>.Instance.GetPiece () >= costLimit [limitlv]) {
+							if (Singleton<ItemManager>.Instance.GetPiece () >= costLimit [((i-1)*3)+limitlv]) {
 								ItemManager.shipNotiRequire = i;
 								return true;
 						}
 					} else {
-						if (Singleton<GoldInapp>.Instance.CheckGold (costLimit [limitlv])) {
+						if (Singleton<GoldInapp>.Instance.CheckGold (costLimit [((i-1)*3)+limitlv])) {
 							ItemManager.shipNotiRequire = i;
 							return true;
 						}
