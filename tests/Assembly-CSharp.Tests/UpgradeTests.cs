@@ -25,6 +25,12 @@ public class UpgradeTests : SceneTest
         Commands.Run("click TabMiniShip");
         Assert.True(ui.groupMini.activeSelf && !ui.groupMain.activeSelf);
         Assert.Equal(("Drone 1", true), (ui.txtNameMini.text, ui.listMiniShip[0].activeSelf));
+
+        // With six drones the tab strip shows its far end, however often the tab is clicked.
+        for (int i = 2; i <= 6; i++) DecodeData.Set(GAMESTATE.MINI_SHIP + i, 1);
+        Commands.Run("click TabMiniShip");
+        Commands.Run("click TabMiniShip");
+        Assert.Equal(-440f, ui.rectTabMini.localPosition.x);
     }
 
     [Fact]

@@ -216,7 +216,7 @@ public class UIUpgradeShip : MonoBehaviour {
 			ClickSelectMini (indexMini - 1);
 		}
 		if (indexMini >= 6) {
-			rectTabMini.localPosition = new Vector3(rectTabMini.localPosition.x - 440, rectTabMini.localPosition.y, rectTabMini.localPosition.z);
+			rectTabMini.localPosition = new Vector3(-440, rectTabMini.localPosition.y, rectTabMini.localPosition.z);
 		}
 	}
 
