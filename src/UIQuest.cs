@@ -56,6 +56,7 @@ public class UIQuest : MonoBehaviour {
         object[] max_achive = Singleton<AchivermentManager>.Instance.GetNumMax().ToArray();
         int[] dataPerform = Singleton<AchivermentManager>.Instance.DataPerform();
         object[] idAchive = Singleton<AchivermentManager>.Instance.GetIds().ToArray();
+        notiAchievement.SetActive(false);
         for (int i = 0; i < SyncDataUtil.MAX_ACHIVEMENT; i++)
         {
             int star = PlayerPrefs.GetInt(idAchive[i * 6].ToString(), 0);

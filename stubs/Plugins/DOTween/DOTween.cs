@@ -156,6 +156,13 @@ namespace DG.Tweening
 
     public static class ShortcutExtensions
     {
+        /// <summary>Kills the tweens running on the target; how many there were.</summary>
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            List<Tween> running = DOTweenComponent.Instance.tweens.FindAll(t => t.active && t.target == (object)target);
+            foreach (Tween t in running) t.Kill(complete);
+            return running.Count;
+        }
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
             Rotate(target, () => target.localEulerAngles, q => target.localRotation = q, endValue, duration, mode);
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>

@@ -21,6 +21,7 @@ public class DialogBuyItem : Singleton<DialogBuyItem> {
 	}
 
 	public void Hide() { 
+		mTransform.DOKill();
 		mTransform.position = savePosition;
         checkShow = false;
     }

@@ -215,7 +215,7 @@ public class DailyQuestManager : MonoBehaviour
 		num = UnityEngine.Random.Range(8, 15);
 		if (!GAMESTATE.isBossWorld)
 		{
-			while (num == 12)
+			while (num == 12 || (num == 13 && PlayerPrefs.GetString("ClanName") == string.Empty))
 			{
 				num = UnityEngine.Random.Range(8, 15);
 				if (num == 13 && PlayerPrefs.GetString("ClanName") == string.Empty)
