@@ -75,5 +75,8 @@ public class UpgradeTests : SceneTest
             return Object.FindObjectOfType<CheckNotiUpgrade>().notiUpgrade.activeSelf && ItemManager.shipNotiRequire == 2;
         }
         Assert.Equal((false, true, false), (Upgradable(0, 3, 1999), Upgradable(0, 3, 2000), Upgradable(10, 0, 1999)));
+        // With every drone owned there is no next one to unlock.
+        for (int i = 1; i <= SyncDataUtil.MAX_DRONE; i++) DecodeData.Set(GAMESTATE.MINI_SHIP + i, 1);
+        Assert.True(Upgradable(0, 3, 2000));
     }
 }

@@ -120,7 +120,7 @@ public class CheckNotiUpgrade : MonoBehaviour
 				level = i;
 			}
 		}
-		if (Singleton<ItemManager>.Instance.GetMiniShip (level + 1) == 0) {
+		if (level < SyncDataUtil.MAX_DRONE && Singleton<ItemManager>.Instance.GetMiniShip (level + 1) == 0) {
 			if ((Singleton<ItemManager>.Instance.GetTicketMiniship () >= ticketUnlockMini[level] && Singleton<GoldInapp>.Instance.CheckGold(goldUnlockMini[level])) || Singleton<ItemManager>.Instance.GetPiece() >= pieceUnlockMini[level]) {
 				if (Singleton<ItemManager>.Instance.GetSeenNewMini (level+1) == 0) {
 					ItemManager.droneNotiRequire = (level + 1);
