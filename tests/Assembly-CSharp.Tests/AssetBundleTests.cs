@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -22,7 +23,7 @@ public class AssetBundleTests : SceneTest
     [Fact]
     public void ABossPastTheBuiltInOnesLoadsAfterItsBundleDownloads()
     {
-        StartServer();
+        GameServer.Server server = StartServer();
         OnlyBossTypeManager menu = PageToTheFirstBundledBoss();
         Assert.Equal("21", menu.txtLevelBoss.text);
         CheckBoss boss = menu.bossListView[20];
@@ -35,6 +36,17 @@ public class AssetBundleTests : SceneTest
         Assert.False(loader.popUpProg.activeSelf);
         Assert.False(loader.objNoConnection.activeSelf);
         Assert.Single(loader.cachedVersions["pack0"]);
+
+        // The manifest read, the server goes: the next bundle's download fails and says so.
+        server.Stop();
+        MGLoadBundle.DownloadStatus status = MGLoadBundle.DownloadStatus.Busy;
+        loader.OnClickDownloadBundle("pack1", s => status = s);
+        EngineHost.Run(0.1f);
+        Assert.Equal((MGLoadBundle.DownloadStatus.Failed, false, true), (status, loader.popUpProg.activeSelf, loader.objNoConnection.activeSelf));
+        GameObject got = loader.gameObject;
+        loader.GetPrefab("pack1", "BundledBossPreview1", go => got = go, false);
+        EngineHost.Run(0.1f);
+        Assert.Null(got);
     }
 
     [Fact]
@@ -48,6 +60,15 @@ public class AssetBundleTests : SceneTest
     }
 
     [Fact]
+    public void ALevelUpTo80LoadsFromItsBundleInTheStreamingAssetsWithTheServerDown()
+    {
+        StartServer().Stop();
+        Play(12);
+        EngineHost.Run(3f);
+        Assert.NotEmpty(Object.FindObjectsOfType<Enemy>());
+    }
+
+    [Fact]
     public void WithTheServerDownTheNoConnectionPanelShows()
     {
         StartServer().Stop();
@@ -56,5 +77,19 @@ public class AssetBundleTests : SceneTest
         Assert.Equal("20", menu.txtLevelBoss.text);
         Assert.True(menu.bossListView[20] == null);
         Assert.Empty(MGLoadBundle.instance.cachedVersions["pack0"]);
+    }
+
+    [Fact]
+    public void WithTheServerDownPagingOnFromTheFirstBossComesBackToIt()
+    {
+        StartServer().Stop();
+        DecodeData.Set(GAMESTATE.LEVEL_BOSS, 4);
+        SceneManager.LoadScene("BossCampaign");
+        EngineHost.Run(0.1f);
+        OnlyBossTypeManager menu = OnlyBossTypeManager.instance;
+        string log = Log(() => { for (int i = 0; i < 20; i++) { Commands.Run("click BtnNext"); EngineHost.Run(0.6f); } });
+        Assert.DoesNotContain("Exception", log);
+        Assert.Equal("1", menu.txtLevelBoss.text);
+        Assert.Equal(new[] { "Boss1" }, menu.bossListView.Where(b => b != null && b.gameObject.activeSelf).Select(b => b.name));
     }
 }

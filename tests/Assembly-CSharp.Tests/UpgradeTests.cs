@@ -25,6 +25,12 @@ public class UpgradeTests : SceneTest
         Commands.Run("click TabMiniShip");
         Assert.True(ui.groupMini.activeSelf && !ui.groupMain.activeSelf);
         Assert.Equal(("Drone 1", true), (ui.txtNameMini.text, ui.listMiniShip[0].activeSelf));
+
+        // With six drones the tab strip shows its far end, however often the tab is clicked.
+        for (int i = 2; i <= 6; i++) DecodeData.Set(GAMESTATE.MINI_SHIP + i, 1);
+        Commands.Run("click TabMiniShip");
+        Commands.Run("click TabMiniShip");
+        Assert.Equal(-440f, ui.rectTabMini.localPosition.x);
     }
 
     [Fact]
@@ -54,5 +60,23 @@ public class UpgradeTests : SceneTest
         EngineHost.Run(0.2f);
         Assert.True(Object.FindObjectOfType<CheckNotiUpgrade>().notiUnlock.activeSelf);
         Assert.Equal(4, ItemManager.shipNotiRequire);
+
+        // Ship 2 owned: its power upgrade (past level 1) and its limit upgrade (past level 2) cost 2000 gold each.
+        PlayerPrefs.SetInt(UpgradeWP.GetSpaceShipPrefs(2), 1);
+        ItemManager.clickUpgradeHome = 0;
+        bool Upgradable(int power, int limit, int gold)
+        {
+            ItemManager.shipNotiRequire = 0;
+            DecodeData.Set(GAMESTATE.POWER_UP_SHIP + 2, power);
+            DecodeData.Set(GAMESTATE.LIMIT_POWER + 2, limit);
+            DecodeData.Set(GAMESTATE.GOLD, gold);
+            SceneManager.LoadScene("Home");
+            EngineHost.Run(0.2f);
+            return Object.FindObjectOfType<CheckNotiUpgrade>().notiUpgrade.activeSelf && ItemManager.shipNotiRequire == 2;
+        }
+        Assert.Equal((false, true, false), (Upgradable(0, 3, 1999), Upgradable(0, 3, 2000), Upgradable(10, 0, 1999)));
+        // With every drone owned there is no next one to unlock.
+        for (int i = 1; i <= SyncDataUtil.MAX_DRONE; i++) DecodeData.Set(GAMESTATE.MINI_SHIP + i, 1);
+        Assert.True(Upgradable(0, 3, 2000));
     }
 }
