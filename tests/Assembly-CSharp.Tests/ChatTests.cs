@@ -243,6 +243,14 @@ public class ChatTests : SceneTest, IDisposable
         Assert.False(PhotonNetwork.inRoom);
 
         DecodeData.Set(GAMESTATE.LEVEL, 5);
+        // No invite is posted while the match server cannot be reached.
+        EngineHost.InternetReachability = NetworkReachability.NotReachable;
+        Tab("WorldChannel").pwmButton.OnPointerClick(null);
+        Click("BtnBetGold1000");
+        EngineHost.Run(0.5f);
+        bee.Run("wait 0.2");
+        Assert.Equal((false, 0), (PhotonNetwork.inRoom, (int)bee.Component("WorldChannel", "UIChatChannel").mMessages.Count));
+        EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Tab("WorldChannel").pwmButton.OnPointerClick(null);
         Click("BtnBetGold1000");
         EngineHost.Run(0.5f);
@@ -283,6 +291,25 @@ public class ChatTests : SceneTest, IDisposable
         Assert.Equal((true, false), ((bool)invite.objClosed.activeSelf, (bool)invite.btnPlay.gameObject.activeSelf));
         cid.Run("click WorldChannel/Content/0/BtnPlay", "wait 0.5");
         Assert.Equal("Home", (string)cid.Static("UnityEngine.EngineHost", "ActiveScene"));
+    }
+
+    [Fact]
+    public void AnInviteTakenWhileTheMatchServerCannotBeReachedStaysOpen()
+    {
+        StartHome();
+        OpenChat();
+        DecodeData.Set(GAMESTATE.LEVEL, 5);
+        DecodeData.Set(GAMESTATE.GOLD, 5000);
+        GameCopy bee = SecondPlayer();
+        foreach (string key in new[] { GAMESTATE.LEVEL, GAMESTATE.GOLD }) bee.SetPref(key, PlayerPrefs.GetString(key));
+        bee.Run("click WorldChannel/BtnPlayWithMe", "click BtnBetGold1000", "wait 0.5");
+        EngineHost.Run(0.3f);
+
+        EngineHost.InternetReachability = NetworkReachability.NotReachable;
+        Commands.Run("click WorldChannel/Content/0/BtnPlay");
+        EngineHost.Run(0.5f);
+        UIPlayWithMeItem invite = (UIPlayWithMeItem)Tab("WorldChannel").mMessages.Single();
+        Assert.Equal((false, "Home", false, true), (PhotonNetwork.inRoom, EngineHost.ActiveScene, invite.objClosed.activeSelf, invite.btnPlay.gameObject.activeSelf));
     }
 
     [Fact]

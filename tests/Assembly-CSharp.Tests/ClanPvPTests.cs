@@ -183,7 +183,7 @@ public class ClanPvPTests : SceneTest, IDisposable
         PhotonRoomServer.JoinResult joined = OpponentEnters("Code_4321", false);
         int opponent = joined.actorNr;
         PvPPlayerData me = JsonConvert.DeserializeObject<PvPPlayerData>((string)joined.players[1][PlayerDataKey]);
-        Assert.Equal(("Ace", 1, PlayerPrefs.GetString("PvPUserId")), (me.name, me.life, me.id));
+        Assert.Equal(("Ace", 3, PlayerPrefs.GetString("PvPUserId")), (me.name, me.life, me.id));
         EngineHost.Run(0.3f);
         Assert.Equal(TSingleton<PvPLevelGenerator>.Instance.ToJsonString(), LevelDataSentTo("Code_4321", opponent));
 
@@ -200,6 +200,14 @@ public class ClanPvPTests : SceneTest, IDisposable
         GAMESTATE.turnPlayClanPvP = 2;
         ChatClient opponentChat = ConnectChats();
         int opponent = OpponentEnters("Code_5555", true).actorNr;
+
+        // Without the match server, the opponent is not told the room was joined.
+        EngineHost.InternetReachability = NetworkReachability.NotReachable;
+        Req<ClanRoomManager>().OnClickJoin("5555");
+        EngineHost.Run(0.3f);
+        opponentChat.Service();
+        Assert.Equal((false, 0), (PhotonNetwork.inRoom, opponentListener.messages.Count));
+        EngineHost.InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         Req<ClanRoomManager>().OnClickJoin("5555");
         EngineHost.Run(0.3f);

@@ -171,9 +171,14 @@ public class ClanRoomManager : PvPRoomMonoBehaviour {
 		PvPGameConfig config = PvPGameConfig.CreateGameConfig(2, maxPlayer, betType, keyRoom, PVPType.PvP1vs1Clan, 3);
 
 		config.roomFilters = new int[] { 1111111 };
+		this.maxPlayer = config.maxPlayer;
 
 		TSingleton<PvPGameFlowHandler>.Instance.SetPhotoEventCallback(PVPMode.PVPSingle);
 		TSingleton<PvPGameFlowHandler>.Instance.Connect((success) => {
+			if (!success) {
+				SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_check_internet));
+				return;
+			}
 			// Create room here..
 			TSingleton<PvPGameFlowHandler>.Instance.CreateRoomWithCode (config);
 			TSingleton<PvPGameFlowHandler>.Instance.FireGameEvent (PvPSyncDataCode.LoadRoomCompleted, null);
@@ -210,9 +215,14 @@ public class ClanRoomManager : PvPRoomMonoBehaviour {
 		PvPGameConfig config = PvPGameConfig.CreateGameConfig(2, maxPlayer, betType, keyRoom, PVPType.PvP1vs1Clan, 3);
 
 		config.roomFilters = new int[] { 1111111 };
+		this.maxPlayer = config.maxPlayer;
 
 		TSingleton<PvPGameFlowHandler>.Instance.SetPhotoEventCallback(PVPMode.PVPSingle);
 		TSingleton<PvPGameFlowHandler>.Instance.Connect((success) => {
+			if (!success) {
+				SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_check_internet));
+				return;
+			}
 			TSingleton<PvPGameFlowHandler>.Instance.JoinRoomWithCode (config);
 			TSingleton<PvPGameFlowHandler>.Instance.FireGameEvent (PvPSyncDataCode.LoadRoomCompleted, null);
 			Singleton<ClanPvPChat>.Instance.privateMessage.SenMessageAccept();

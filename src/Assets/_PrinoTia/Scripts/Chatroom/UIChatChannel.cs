@@ -355,6 +355,12 @@ public class UIChatChannel : MonoBehaviour
                         TSingleton<PvPGameFlowHandler>.Instance.SetPhotoEventCallback(PVPMode.PVPSingle);
                         ConnectPhoton((success) =>
                         {
+                            if (!success)
+                            {
+                                WaitScene.Instance.HideLoading();
+                                DialogConfirm.Instance.Show(TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_check_internet));
+                                return;
+                            }
                             var level = DecodeData.Get(GAMESTATE.LEVEL, 1);
                             var combatPower = PlayerPrefs.GetInt("CombatPower", 30000);
                             mLastPWMData = new PWMData(bet, betType, level, combatPower);

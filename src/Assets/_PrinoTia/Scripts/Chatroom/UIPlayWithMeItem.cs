@@ -56,6 +56,11 @@ public class UIPlayWithMeItem : UIMessageBase
         TSingleton<PvPGameFlowHandler>.Instance.SetPhotoEventCallback(PVPMode.PVPSingle);
         TSingleton<PvPGameFlowHandler>.Instance.Connect((success) =>
         {
+            if (!success)
+            {
+                DialogConfirm.Instance.Show(TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.msg_check_internet));
+                return;
+            }
             UIQuickPlay1vs1.GetQuickRoomFilter(config, ItemManager.combatPower, (roomFilter) =>
             {
                 ItemManager.ParsePvPRandomConfig(ref config);
