@@ -245,6 +245,33 @@ public class PvPTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void InA2vs2MatchThePlayerWhoLeftKeepsTheSidesAsTheyJoined()
+    {
+        EndlessScreen(8, 50000);
+        PlayerPrefs.SetInt("PvP1Played", 1);
+        UIQickPlay2vs2.Instance.Show();
+        EngineHost.Run(0.5f);
+        Click("BtnGold20000");
+        EngineHost.Run(0.5f);
+        string room = PhotonNetwork.room.Name;
+        int[] others = { OtherEnters(room, 4, "Bee"), OtherEnters(room, 4, "Cid"), OtherEnters(room, 4, "Dee") };
+        EngineHost.Run(5.5f);
+        Assert.Equal("Loading4PlayerTeamGame", SceneManager.GetActiveScene().name);
+
+        // Bee, the player's partner, leaves; Dee is defeated while Cid still plays, then Cid is.
+        PhotonRoomServer.LeaveRoom(room, others[0]);
+        foreach ((int actor, string name) in new[] { (others[2], "Dee"), (others[1], "Cid") })
+        {
+            Assert.NotEqual(GameManager.State.Win4Pvp, GameManager.state);
+            var properties = new Hashtable();
+            properties[PlayerDataKey] = JsonConvert.SerializeObject(new PvPPlayerData { id = name, name = name, countryCode = "us", isDefeat = true });
+            PhotonRoomServer.SetPlayerProperties(room, actor, properties);
+            EngineHost.Run(0.5f);
+        }
+        Assert.Equal(GameManager.State.Win4Pvp, GameManager.state);
+    }
+
+    [Fact]
     public void InTheRandomShipHourTwoCopiesMeetEachFliesTheShipTheMatchGaveAndTheWinnerIsPaid()
     {
         StartServer().PvPRandom.Start = DateTime.UtcNow;

@@ -46,10 +46,12 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 	private bool enteringMayCreate;
 	private string lastRoomName;
 
-	// The match being played in the game scene: when it started and ended (Time.time), and whether its result is in.
+	// The match being played in the game scene: when it started and ended (Time.time), whether its result is in, and
+	// its players' actor numbers in the order they joined (which a team match's sides are made of).
 	private bool isMatchPlaying;
 	private float matchStartTime;
 	private float matchEndTime;
+	private int[] matchPlayerIds;
 
 	public PvPGameConfig Config { get; private set; } = new PvPGameConfig();
 
@@ -375,6 +377,7 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		}
 		isMatchPlaying = true;
 		matchStartTime = Time.time;
+		matchPlayerIds = PhotonNetwork.playerList.Select(p => p.ID).OrderBy(id => id).ToArray();
 		room.OnGameFlowEvent(PvPGameFlowEvent.StartLoadingGameScene);
 	}
 
@@ -391,12 +394,11 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		bool lost, won;
 		if (game.pvpTeam)
 		{
-			PhotonPlayer[] byJoin = PhotonNetwork.playerList.OrderBy(p => p.ID).ToArray();
-			int localTeam = Array.FindIndex(byJoin, p => p.IsLocal) / 2;
+			int localTeam = Array.IndexOf(matchPlayerIds, PhotonNetwork.player.ID) / 2;
 			bool[] teamDefeated = new bool[2];
 			for (int team = 0; team < 2; team++)
 			{
-				teamDefeated[team] = byJoin.Where((p, i) => i / 2 == team).Select(ReadPlayerData).All(d => d == null || d.isDefeat);
+				teamDefeated[team] = PhotonNetwork.playerList.Where(p => Array.IndexOf(matchPlayerIds, p.ID) / 2 == team).Select(ReadPlayerData).All(d => d == null || d.isDefeat);
 			}
 			lost = teamDefeated[localTeam];
 			won = !lost && teamDefeated[1 - localTeam];
