@@ -192,8 +192,10 @@ public class PvPTests : SceneTest, IDisposable
             EngineHost.Run(0.5f);
             string room = PhotonNetwork.room.Name;
             Assert.Equal((4, PvPGameFlowHandler.ROOM_SCENE), (PhotonNetwork.room.MaxPlayers, SceneManager.GetActiveScene().name));
-            int[] others = { OtherEnters(room, 4, "Bee"), OtherEnters(room, 4, "Cid"), OtherEnters(room, 4, "Dee") };
-            EngineHost.Run(delay + 0.5f);
+            int[] others = { OtherEnters(room, 4, "Bee"), OtherEnters(room, 4, "Cid"), OtherEnters(room, 4, "Dee", 900) };
+            EngineHost.Run(0.3f);
+            if (button == "Btn1vs3") Assert.Equal(new PVPPointCalculator().GetPVP4WinPoint(RoomManager.CalcCPRange(), new[] { 100, 100, 900 }), RoomManager.winPointEnd);
+            EngineHost.Run(delay + 0.2f);
             Assert.Equal(scene, SceneManager.GetActiveScene().name);
             PvPGameFlowHandler.Instance.LeaveRoom();
             EngineHost.Run(0.1f);

@@ -273,8 +273,8 @@ public class RoomManager : PvPRoomMonoBehaviour
 					optPoint = new int[listPlayerDatas.Length - 1];
 					optIds = new string[listPlayerDatas.Length - 1];
 					for (int i = 0; i < optPoint.Length; i++) {
-						optPoint [i] = listPlayerDatas [i].pvpPoint;
-						optIds [i] = listPlayerDatas [i].id;
+						optPoint [i] = listPlayerDatas [i + 1].pvpPoint;
+						optIds [i] = listPlayerDatas [i + 1].id;
 					}
 				}
 				UpdateWinLosePoint (ourPoints,optIds, optPoint, isPvPTeam);
