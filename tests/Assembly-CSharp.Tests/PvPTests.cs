@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -112,8 +113,7 @@ public class PvPTests : SceneTest, IDisposable
         DecodeData.Set(GAMESTATE.GOLD, 5000);
         UIQuickPlay1vs1.Instance.Show(false);
         EngineHost.Run(0.5f);
-        Click("BtnGold1000");
-        EngineHost.Run(0.5f);
+        Assert.Single(Regex.Matches(Log(() => { Click("BtnGold1000"); EngineHost.Run(0.5f); }), "PlayMode"));
         string room = "Quick_PvP1vs1_Gold_1000_2_0";
         Assert.Equal((room, PvPGameFlowHandler.ROOM_SCENE, 1), (PhotonNetwork.room.Name, SceneManager.GetActiveScene().name, PlayerPrefs.GetInt("PvP1Played")));
 
@@ -201,6 +201,22 @@ public class PvPTests : SceneTest, IDisposable
             EngineHost.Run(0.1f);
         }
         Assert.Equal(10000, DecodeData.Get(GAMESTATE.GOLD));
+    }
+
+    [Fact]
+    public void A4PlayerPopupShownTwiceStartsOneMatchPerClick()
+    {
+        EndlessScreen(8, 0, 10);
+        PlayerPrefs.SetInt("PvP1Played", 1);
+        foreach (Action show in new Action[] { () => UIQuickPlay1vs3.Instance.Show(), () => UIQickPlay2vs2.Instance.Show() })
+        {
+            SceneManager.LoadScene("EndLessChose");
+            EngineHost.Run(0.3f);
+            show();
+            show();
+            Assert.Single(Regex.Matches(Log(() => { Click("BtnCrystal2"); EngineHost.Run(0.5f); }), "PlayMode"));
+            PvPGameFlowHandler.Instance.LeaveRoom();
+        }
     }
 
     [Theory]

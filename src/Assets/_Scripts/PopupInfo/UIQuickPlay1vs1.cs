@@ -65,6 +65,12 @@ public class UIQuickPlay1vs1 : SingletonPopup<UIQuickPlay1vs1>
 		{
 			ShowGroup1Button();
 		}
+		btnGold1000.onClick.RemoveAllListeners();
+		btnGold3000.onClick.RemoveAllListeners();
+		btnGold5000.onClick.RemoveAllListeners();
+		btnGold20k.onClick.RemoveAllListeners();
+		btnCrystal4.onClick.RemoveAllListeners();
+		btnCrystal7.onClick.RemoveAllListeners();
 		if (!isCreate)
 		{
 			btnGold1000.onClick.AddListener(delegate

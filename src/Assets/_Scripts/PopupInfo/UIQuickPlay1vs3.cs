@@ -26,6 +26,11 @@ public class UIQuickPlay1vs3 : SingletonPopup<UIQuickPlay1vs3>
 
 	public void Show()
 	{
+		btnGold20000.onClick.RemoveAllListeners();
+		btnCrystal2.onClick.RemoveAllListeners();
+		btnCrystal7.onClick.RemoveAllListeners();
+		btnHelp.onClick.RemoveAllListeners();
+		btnHelpOK.onClick.RemoveAllListeners();
 		btnGold20000.onClick.AddListener(delegate
 		{
 			ClickGoldQuickPlay(20000, 10);

@@ -26,6 +26,11 @@ public class UIQickPlay2vs2 : SingletonPopup<UIQickPlay2vs2>
 
 	public void Show()
 	{
+		btnGold20000.onClick.RemoveAllListeners();
+		btnCrystal2.onClick.RemoveAllListeners();
+		btnCrystal7.onClick.RemoveAllListeners();
+		btnHelp.onClick.RemoveAllListeners();
+		btnHelpOK.onClick.RemoveAllListeners();
 		btnGold20000.onClick.AddListener(delegate
 		{
 			ClickGoldQuickPlay(20000, 10);
