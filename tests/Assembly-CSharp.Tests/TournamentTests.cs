@@ -205,6 +205,12 @@ public class TournamentTests : SceneTest
         EngineHost.Run(0.5f);
         Assert.Equal(new[] { "1 t1", "2 Ace", "3 t2" }, Ranking(Screen().topItems));
         Assert.Equal("2", Screen().txtTopRank.text);
+        server.Tournaments.UpdateTopAll(new JsonObject { ["user"] = new JsonObject { ["id"] = "t0", ["nickname"] = "t0", ["score"] = 500 } });
+        Commands.Run("click BtnTop");
+        EngineHost.Run(0.5f);
+        string rank = null;
+        TournamentHandler.Instance.ReadTopAllTournamentUser((top, r) => rank = r, false);
+        Assert.Equal("3", rank);
 
         // Opened again, the screen has nothing more to claim.
         SceneManager.LoadScene("Tournament");

@@ -111,6 +111,7 @@ public class TournamentHandler : TSingleton<TournamentHandler>
         mFirebaseTour.ReadTopAllTournamentInfo(this.mAsynPlayerInfo, (topPlayer, rank) =>
         {
             this.mTopPlayerInfo = topPlayer;
+            myRank = rank;
             if (callback != null)
             {
                 callback(mTopPlayerInfo, rank);
@@ -180,7 +181,7 @@ public class TournamentHandler : TSingleton<TournamentHandler>
                     {
                         this.mLocalPlayerRewardInfo = new RewardInfo();
                         this.mLocalPlayerRewardInfo.topIndex = i + 1;
-                        this.mLocalPlayerRewardInfo.rewardGoldOrCrystal = (int)(rewardPercentage[i] / 100 * totalRewards);
+                        this.mLocalPlayerRewardInfo.rewardGoldOrCrystal = Mathf.CeilToInt(rewardPercentage[i] / 100 * totalRewards);
                         this.mLocalPlayerRewardInfo.rewardScore = (int)rewardScore[i];
                         this.mLocalPlayerRewardInfo.rewardType = ParseEnumBonusType(mTourConfig.bonusType);
                         this.mLocalPlayerRewardInfo.chessType = rewardChessType[i];
@@ -531,6 +532,7 @@ public class TournamentHandler : TSingleton<TournamentHandler>
         if (newWave > curWave)
         {
             mAsynPlayerInfo.wave = newWave;
+            mAsynPlayerInfo.maTime = matchTime;
             PlayerPrefs.SetInt("wave", newWave);
 
         }
@@ -636,7 +638,7 @@ public class TournamentHandler : TSingleton<TournamentHandler>
     public void ResetMyWave()
     {
         PlayerPrefs.SetInt("wave", 0);
-        var matchTime = PlayerPrefs.GetString("matchTime", "00:00");
+        PlayerPrefs.SetString("matchTime", "00:00");
         mAsynPlayerInfo.wave = 0;
         mAsynPlayerInfo.maTime = "00:00";
     }
