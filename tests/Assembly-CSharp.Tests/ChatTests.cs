@@ -228,6 +228,23 @@ public class ChatTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void AChatLeftOnPurposeAndOpenedAgainOffersToReconnectWhenItDrops()
+    {
+        StartHome();
+        OpenChat();
+        ChatHandler.Instance.Disconnected();
+        EngineHost.Run(0.2f);
+        Assert.False(DialogConfirm.Instance.gameObject.activeSelf);
+        OpenChat();
+        Assert.True(ChatHandler.Instance.IsConnected);
+
+        // The same player joins the chat on another device, which drops this connection.
+        server.PhotonChat.Connect(new JsonObject { ["userId"] = ChatHandler.Instance.chatClient.UserId });
+        EngineHost.Run(0.2f);
+        Assert.Equal((false, true), (ChatHandler.Instance.IsConnected, DialogConfirm.Instance.gameObject.activeSelf));
+    }
+
+    [Fact]
     public void PlayWithMePostsTheBetAndOpensA1v1ChatRoomFromLevel5()
     {
         StartHome();

@@ -194,7 +194,6 @@ public class ChatHandler : MonoBehaviour, IChatClientListener
         {
             if (ItemManager.isChatScene || ItemManager.isHome)
             {
-                forceDisconnect = false;
                 SingletonPopup<DialogConfirm>.Instance.Show(TSingleton<LocalizationManager>.Instance.
                     GetLocalizedValue(LocalizationKey.text_disconnect_chat_msg), () =>
                     {
@@ -205,6 +204,7 @@ public class ChatHandler : MonoBehaviour, IChatClientListener
                     });
             }
         }
+        forceDisconnect = false;
     }
     private string[] GetDefaultChannelToJoin()
     {
