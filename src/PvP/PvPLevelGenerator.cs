@@ -121,7 +121,7 @@ public class PvPLevelGenerator : TSingleton<PvPLevelGenerator> {
         }
         if (endIndex >= CURRENT_MAX_MULTI_BOSS)
         {
-            endIndex = CURRENT_MAX_MULTI_BOSS;
+            endIndex = CURRENT_MAX_MULTI_BOSS + 1;
             startIndex = endIndex - 7;
         }
         bossIndex = Random.Range(startIndex, endIndex);

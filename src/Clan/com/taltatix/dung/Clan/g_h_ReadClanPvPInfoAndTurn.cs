@@ -28,8 +28,8 @@ public class ReadClanPvPInfor : ClanRequestBehaviour<Clan.ReadClanPvPInfoRequest
         {
             if (data.status == 0)
             {
-                result.Invoke(true);
                 GAMESTATE.turnPlayClanPvP = data.remain;
+                result.Invoke(true);
             }
             else
             {
