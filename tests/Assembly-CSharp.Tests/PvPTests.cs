@@ -263,6 +263,24 @@ public class PvPTests : SceneTest, IDisposable
     }
 
     [Fact]
+    public void InA2vs2RoomJoinedThirdThePointsAreForThePairAsTheyJoined()
+    {
+        EndlessScreen(8, 50000);
+        PlayerPrefs.SetInt("PvP1Played", 1);
+        string room = "Quick_PvP2vs2_Gold_20000_" + ((int)PVPType.PvP2vs2 * 100 + 2) + "_0";
+        OtherEnters(room, 4, "Bee");
+        OtherEnters(room, 4, "Cid");
+        UIQickPlay2vs2.Instance.Show();
+        EngineHost.Run(0.5f);
+        Click("BtnGold20000");
+        EngineHost.Run(0.5f);
+        Assert.Equal((room, 3), (PhotonNetwork.room.Name, PhotonNetwork.room.PlayerCount));
+        OtherEnters(room, 4, "Dee", 900);
+        EngineHost.Run(0.3f);
+        Assert.Equal(new PVPPointCalculator().GetPVP2Vs2WinPoint(RoomManager.CalcCPRange(), new[] { 0, 900 }, new[] { "Cid", "Bee" }, new[] { 100, 100 }), RoomManager.winPointEnd);
+    }
+
+    [Fact]
     public void InA2vs2MatchThePlayerWhoLeftKeepsTheSidesAsTheyJoined()
     {
         EndlessScreen(8, 50000);

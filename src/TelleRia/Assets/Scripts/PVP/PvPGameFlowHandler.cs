@@ -291,15 +291,18 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		return string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<PvPPlayerData>(json);
 	}
 
-	// Shows the room's players (null for one whose data has not come yet); when the room turns full, the master
-	// client sends the level data, and when it no longer is, the countdown stops.
+	// Shows the room's players (null for one whose data has not come yet), the local player first, then the other of
+	// its pair by join (its side in a team match); when the room turns full, the master client sends the level data,
+	// and when it no longer is, the countdown stops.
 	private void RefreshPlayers()
 	{
 		if (!PhotonNetwork.inRoom)
 		{
 			return;
 		}
-		PvPPlayerData[] players = PhotonNetwork.playerList.OrderBy(p => p.IsLocal ? 0 : 1).Select(ReadPlayerData).ToArray();
+		PhotonPlayer[] byJoin = PhotonNetwork.playerList.OrderBy(p => p.ID).ToArray();
+		int localPair = Array.FindIndex(byJoin, p => p.IsLocal) / 2;
+		PvPPlayerData[] players = byJoin.OrderBy(p => p.IsLocal ? 0 : Array.IndexOf(byJoin, p) / 2 == localPair ? 1 : 2).Select(ReadPlayerData).ToArray();
 		PVPController.SetPlayers(players);
 
 		PvPRoomMonoBehaviour room = CurrentRoom;
