@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -112,8 +113,7 @@ public class PvPTests : SceneTest, IDisposable
         DecodeData.Set(GAMESTATE.GOLD, 5000);
         UIQuickPlay1vs1.Instance.Show(false);
         EngineHost.Run(0.5f);
-        Click("BtnGold1000");
-        EngineHost.Run(0.5f);
+        Assert.Single(Regex.Matches(Log(() => { Click("BtnGold1000"); EngineHost.Run(0.5f); }), "PlayMode"));
         string room = "Quick_PvP1vs1_Gold_1000_2_0";
         Assert.Equal((room, PvPGameFlowHandler.ROOM_SCENE, 1), (PhotonNetwork.room.Name, SceneManager.GetActiveScene().name, PlayerPrefs.GetInt("PvP1Played")));
 
@@ -192,13 +192,31 @@ public class PvPTests : SceneTest, IDisposable
             EngineHost.Run(0.5f);
             string room = PhotonNetwork.room.Name;
             Assert.Equal((4, PvPGameFlowHandler.ROOM_SCENE), (PhotonNetwork.room.MaxPlayers, SceneManager.GetActiveScene().name));
-            int[] others = { OtherEnters(room, 4, "Bee"), OtherEnters(room, 4, "Cid"), OtherEnters(room, 4, "Dee") };
-            EngineHost.Run(delay + 0.5f);
+            int[] others = { OtherEnters(room, 4, "Bee"), OtherEnters(room, 4, "Cid"), OtherEnters(room, 4, "Dee", 900) };
+            EngineHost.Run(0.3f);
+            if (button == "Btn1vs3") Assert.Equal(new PVPPointCalculator().GetPVP4WinPoint(RoomManager.CalcCPRange(), new[] { 100, 100, 900 }), RoomManager.winPointEnd);
+            EngineHost.Run(delay + 0.2f);
             Assert.Equal(scene, SceneManager.GetActiveScene().name);
             PvPGameFlowHandler.Instance.LeaveRoom();
             EngineHost.Run(0.1f);
         }
         Assert.Equal(10000, DecodeData.Get(GAMESTATE.GOLD));
+    }
+
+    [Fact]
+    public void A4PlayerPopupShownTwiceStartsOneMatchPerClick()
+    {
+        EndlessScreen(8, 0, 10);
+        PlayerPrefs.SetInt("PvP1Played", 1);
+        foreach (Action show in new Action[] { () => UIQuickPlay1vs3.Instance.Show(), () => UIQickPlay2vs2.Instance.Show() })
+        {
+            SceneManager.LoadScene("EndLessChose");
+            EngineHost.Run(0.3f);
+            show();
+            show();
+            Assert.Single(Regex.Matches(Log(() => { Click("BtnCrystal2"); EngineHost.Run(0.5f); }), "PlayMode"));
+            PvPGameFlowHandler.Instance.LeaveRoom();
+        }
     }
 
     [Theory]
@@ -242,6 +260,51 @@ public class PvPTests : SceneTest, IDisposable
         Click(win ? "BtnReplayPVPWin" : "BtnRefindLose");
         EngineHost.Run(1f);
         Assert.Equal((PvPGameFlowHandler.ROOM_SCENE, true, win), (SceneManager.GetActiveScene().name, PhotonNetwork.inRoom, PhotonNetwork.room.Name == room));
+    }
+
+    [Fact]
+    public void InA2vs2RoomJoinedThirdThePointsAreForThePairAsTheyJoined()
+    {
+        EndlessScreen(8, 50000);
+        PlayerPrefs.SetInt("PvP1Played", 1);
+        string room = "Quick_PvP2vs2_Gold_20000_" + ((int)PVPType.PvP2vs2 * 100 + 2) + "_0";
+        OtherEnters(room, 4, "Bee");
+        OtherEnters(room, 4, "Cid");
+        UIQickPlay2vs2.Instance.Show();
+        EngineHost.Run(0.5f);
+        Click("BtnGold20000");
+        EngineHost.Run(0.5f);
+        Assert.Equal((room, 3), (PhotonNetwork.room.Name, PhotonNetwork.room.PlayerCount));
+        OtherEnters(room, 4, "Dee", 900);
+        EngineHost.Run(0.3f);
+        Assert.Equal(new PVPPointCalculator().GetPVP2Vs2WinPoint(RoomManager.CalcCPRange(), new[] { 0, 900 }, new[] { "Cid", "Bee" }, new[] { 100, 100 }), RoomManager.winPointEnd);
+    }
+
+    [Fact]
+    public void InA2vs2MatchThePlayerWhoLeftKeepsTheSidesAsTheyJoined()
+    {
+        EndlessScreen(8, 50000);
+        PlayerPrefs.SetInt("PvP1Played", 1);
+        UIQickPlay2vs2.Instance.Show();
+        EngineHost.Run(0.5f);
+        Click("BtnGold20000");
+        EngineHost.Run(0.5f);
+        string room = PhotonNetwork.room.Name;
+        int[] others = { OtherEnters(room, 4, "Bee"), OtherEnters(room, 4, "Cid"), OtherEnters(room, 4, "Dee") };
+        EngineHost.Run(5.5f);
+        Assert.Equal("Loading4PlayerTeamGame", SceneManager.GetActiveScene().name);
+
+        // Bee, the player's partner, leaves; Dee is defeated while Cid still plays, then Cid is.
+        PhotonRoomServer.LeaveRoom(room, others[0]);
+        foreach ((int actor, string name) in new[] { (others[2], "Dee"), (others[1], "Cid") })
+        {
+            Assert.NotEqual(GameManager.State.Win4Pvp, GameManager.state);
+            var properties = new Hashtable();
+            properties[PlayerDataKey] = JsonConvert.SerializeObject(new PvPPlayerData { id = name, name = name, countryCode = "us", isDefeat = true });
+            PhotonRoomServer.SetPlayerProperties(room, actor, properties);
+            EngineHost.Run(0.5f);
+        }
+        Assert.Equal(GameManager.State.Win4Pvp, GameManager.state);
     }
 
     [Fact]

@@ -46,10 +46,12 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 	private bool enteringMayCreate;
 	private string lastRoomName;
 
-	// The match being played in the game scene: when it started and ended (Time.time), and whether its result is in.
+	// The match being played in the game scene: when it started and ended (Time.time), whether its result is in, and
+	// its players' actor numbers in the order they joined (which a team match's sides are made of).
 	private bool isMatchPlaying;
 	private float matchStartTime;
 	private float matchEndTime;
+	private int[] matchPlayerIds;
 
 	public PvPGameConfig Config { get; private set; } = new PvPGameConfig();
 
@@ -289,15 +291,18 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		return string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<PvPPlayerData>(json);
 	}
 
-	// Shows the room's players (null for one whose data has not come yet); when the room turns full, the master
-	// client sends the level data, and when it no longer is, the countdown stops.
+	// Shows the room's players (null for one whose data has not come yet), the local player first, then the other of
+	// its pair by join (its side in a team match); when the room turns full, the master client sends the level data,
+	// and when it no longer is, the countdown stops.
 	private void RefreshPlayers()
 	{
 		if (!PhotonNetwork.inRoom)
 		{
 			return;
 		}
-		PvPPlayerData[] players = PhotonNetwork.playerList.OrderBy(p => p.IsLocal ? 0 : 1).Select(ReadPlayerData).ToArray();
+		PhotonPlayer[] byJoin = PhotonNetwork.playerList.OrderBy(p => p.ID).ToArray();
+		int localPair = Array.FindIndex(byJoin, p => p.IsLocal) / 2;
+		PvPPlayerData[] players = byJoin.OrderBy(p => p.IsLocal ? 0 : Array.IndexOf(byJoin, p) / 2 == localPair ? 1 : 2).Select(ReadPlayerData).ToArray();
 		PVPController.SetPlayers(players);
 
 		PvPRoomMonoBehaviour room = CurrentRoom;
@@ -375,6 +380,7 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		}
 		isMatchPlaying = true;
 		matchStartTime = Time.time;
+		matchPlayerIds = PhotonNetwork.playerList.Select(p => p.ID).OrderBy(id => id).ToArray();
 		room.OnGameFlowEvent(PvPGameFlowEvent.StartLoadingGameScene);
 	}
 
@@ -391,12 +397,11 @@ public class PvPGameFlowHandler : TSingleton<PvPGameFlowHandler>
 		bool lost, won;
 		if (game.pvpTeam)
 		{
-			PhotonPlayer[] byJoin = PhotonNetwork.playerList.OrderBy(p => p.ID).ToArray();
-			int localTeam = Array.FindIndex(byJoin, p => p.IsLocal) / 2;
+			int localTeam = Array.IndexOf(matchPlayerIds, PhotonNetwork.player.ID) / 2;
 			bool[] teamDefeated = new bool[2];
 			for (int team = 0; team < 2; team++)
 			{
-				teamDefeated[team] = byJoin.Where((p, i) => i / 2 == team).Select(ReadPlayerData).All(d => d == null || d.isDefeat);
+				teamDefeated[team] = PhotonNetwork.playerList.Where(p => Array.IndexOf(matchPlayerIds, p.ID) / 2 == team).Select(ReadPlayerData).All(d => d == null || d.isDefeat);
 			}
 			lost = teamDefeated[localTeam];
 			won = !lost && teamDefeated[1 - localTeam];
