@@ -76,7 +76,7 @@ public class MGTrailCollider : MonoBehaviour
 
     private void OnCollide(RaycastHit2D[] rcHits)
     {
-        if (psHit != null && rcHits.Length > 1)
+        if (psHit != null && rcHits.Length > 0)
         {
             RaycastHit2D[] array2 = rcHits;
             foreach (RaycastHit2D raycastHit2D in array2)
