@@ -105,6 +105,9 @@ public class BoosterTests : SceneTest, IDisposable
         Commands.Run("ItemInGamePlay.BoomClick");
         EngineHost.Run(2.5f / ItemManager.rate_Slow_Motion);
         Assert.True(ItemManager.isInvi);
+        // Leaving the level under the shield leaves the next level's ship open to shots.
+        Commands.Run("scene Home");
+        Assert.False(ItemManager.isInvi);
     }
 
     [Fact]

@@ -11,6 +11,10 @@ public class ItemInGamePlay : Singleton<ItemInGamePlay>
     {
         ShowItem();
     }
+    void OnDestroy()
+    {
+        ItemManager.isInvi = false;
+    }
 
     public void BoomClick()
     {
