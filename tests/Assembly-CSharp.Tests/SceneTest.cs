@@ -6,7 +6,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each test gets its own PlayerPrefs file and a fresh world, with the start's builders registered.</summary>
+/// <summary>Each test gets its own PlayerPrefs file and a fresh world, with the start's builders registered and the same random draws.</summary>
 public abstract class SceneTest : IDisposable
 {
     readonly string prefs = Path.Combine(Path.GetTempPath(), $"test-{Guid.NewGuid():N}.prefs.json");
@@ -15,6 +15,7 @@ public abstract class SceneTest : IDisposable
     {
         PlayerPrefs.Path = prefs;
         EngineHost.Reset();
+        UnityEngine.Random.InitState(7);
         Scenes.Register();
     }
 
