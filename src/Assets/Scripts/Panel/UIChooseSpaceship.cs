@@ -1,5 +1,4 @@
 using ABIPlugins;
-using UIDialogBuyItem = DialogBuyItem;
 using Localization;
 using UnityEngine;
 using UnityEngine.UI;
@@ -138,7 +137,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
       this.SetStartSpaceShip(0);
     }
     else
-      UIDialogBuyItem.Instance.Show(5, this.costShip[0], (System.Action) (() =>
+      DialogBuyItem.Instance.Show(5, this.costShip[0], (System.Action) (() =>
       {
         if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[0]))
         {
@@ -166,7 +165,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
       this.SetStartSpaceShip(1);
     }
     else
-      UIDialogBuyItem.Instance.Show(6, this.costShip[1], (System.Action) (() =>
+      DialogBuyItem.Instance.Show(6, this.costShip[1], (System.Action) (() =>
       {
         if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[1]))
         {
@@ -196,7 +195,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(4), 0) == 1)
-        UIDialogBuyItem.Instance.Show(7, this.costShipUnlock[2], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(7, this.costShipUnlock[2], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[2]))
           {
@@ -208,7 +207,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
         }));
       else
-        UIDialogBuyItem.Instance.Show(7, this.costShip[2], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(7, this.costShip[2], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[2]))
           {
@@ -240,7 +239,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(5), 0) == 1)
-        UIDialogBuyItem.Instance.Show(8, this.costShipUnlock[3], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(8, this.costShipUnlock[3], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[3]))
           {
@@ -252,7 +251,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
         }));
       else
-        UIDialogBuyItem.Instance.Show(8, this.costShip[3], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(8, this.costShip[3], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[3]))
           {
@@ -284,7 +283,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(6), 0) == 1)
-        UIDialogBuyItem.Instance.Show(9, this.costShipUnlock[4], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(9, this.costShipUnlock[4], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[4]))
           {
@@ -296,7 +295,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
         }));
       else
-        UIDialogBuyItem.Instance.Show(9, this.costShip[4], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(9, this.costShip[4], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[4]))
           {
@@ -328,7 +327,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(7), 0) == 1)
-        UIDialogBuyItem.Instance.Show(10, this.costShipUnlock[5], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(10, this.costShipUnlock[5], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[5]))
           {
@@ -340,7 +339,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
         }));
       else
-        UIDialogBuyItem.Instance.Show(10, this.costShip[5], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(10, this.costShip[5], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[5]))
           {
@@ -372,7 +371,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(8), 0) == 1)
-        UIDialogBuyItem.Instance.Show(11, this.costShipUnlock[6], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(11, this.costShipUnlock[6], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[6]))
           {
@@ -384,7 +383,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
         }));
       else
-        UIDialogBuyItem.Instance.Show(11, this.costShip[6], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(11, this.costShip[6], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[6]))
           {
@@ -416,7 +415,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(9), 0) == 1)
-        UIDialogBuyItem.Instance.Show(12, this.costShipUnlock[7], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(12, this.costShipUnlock[7], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[7]))
           {
@@ -428,7 +427,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
         }));
       else
-        UIDialogBuyItem.Instance.Show(12, this.costShip[7], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(12, this.costShip[7], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[7]))
           {
@@ -460,7 +459,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(10), 0) == 1)
-        UIDialogBuyItem.Instance.Show(13, this.costShipUnlock[8], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(13, this.costShipUnlock[8], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[8]))
           {
@@ -472,7 +471,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
         }));
       else
-        UIDialogBuyItem.Instance.Show(13, this.costShip[8], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(13, this.costShip[8], (System.Action) (() =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[8]))
           {
