@@ -35,38 +35,38 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
 
   private void Start()
   {
-    this.btnSpaceship[0].onClick.AddListener((UnityEngine.Events.UnityAction) (() => this.HandlerClickSpaceship2()));
-    this.btnSpaceship[1].onClick.AddListener((UnityEngine.Events.UnityAction) (() => this.HandlerClickSpaceship3()));
-    this.btnSpaceship[2].onClick.AddListener((UnityEngine.Events.UnityAction) (() => this.HandlerClickSpaceship4()));
-    this.btnSpaceship[3].onClick.AddListener((UnityEngine.Events.UnityAction) (() => this.HandlerClickSpaceship5()));
-    this.btnSpaceship[4].onClick.AddListener((UnityEngine.Events.UnityAction) (() => this.HandlerClickSpaceship6()));
-    this.btnSpaceship[5].onClick.AddListener((UnityEngine.Events.UnityAction) (() => this.HandlerClickSpaceship7()));
-    this.btnSpaceship[6].onClick.AddListener((UnityEngine.Events.UnityAction) (() => this.HandlerClickSpaceship8()));
-    this.btnSpaceship[7].onClick.AddListener((UnityEngine.Events.UnityAction) (() => this.HandlerClickSpaceship9()));
-    this.btnSpaceship[8].onClick.AddListener((UnityEngine.Events.UnityAction) (() => this.HandlerClickSpaceship10()));
-    this.btnOk.onClick.AddListener((UnityEngine.Events.UnityAction) (() => this.ClickClose()));
-    PlayerPrefs.SetInt("NumSpaceship" + (object) (ItemManager.startShip + 1), PlayerPrefs.GetInt("NumSpaceship" + (object) (ItemManager.startShip + 1)) + 1);
+    this.btnSpaceship[0].onClick.AddListener(() => this.HandlerClickSpaceship2());
+    this.btnSpaceship[1].onClick.AddListener(() => this.HandlerClickSpaceship3());
+    this.btnSpaceship[2].onClick.AddListener(() => this.HandlerClickSpaceship4());
+    this.btnSpaceship[3].onClick.AddListener(() => this.HandlerClickSpaceship5());
+    this.btnSpaceship[4].onClick.AddListener(() => this.HandlerClickSpaceship6());
+    this.btnSpaceship[5].onClick.AddListener(() => this.HandlerClickSpaceship7());
+    this.btnSpaceship[6].onClick.AddListener(() => this.HandlerClickSpaceship8());
+    this.btnSpaceship[7].onClick.AddListener(() => this.HandlerClickSpaceship9());
+    this.btnSpaceship[8].onClick.AddListener(() => this.HandlerClickSpaceship10());
+    this.btnOk.onClick.AddListener(() => this.ClickClose());
+    PlayerPrefs.SetInt("NumSpaceship" + (ItemManager.startShip + 1), PlayerPrefs.GetInt("NumSpaceship" + (ItemManager.startShip + 1)) + 1);
     ItemManager.startShip = 0;
     UICustomItem.Instance.ChangeImageSpaceship(0, false);
     this.UpdateItem();
-    float num = 1f;
+    float costScale = 1f;
     if (GameManager.difficultLevelCampaign == 1)
-      num = 1.3f;
+      costScale = 1.3f;
     else if (GameManager.difficultLevelCampaign == 2)
-      num = 1.6f;
-    if ((double) num != 1.0)
+      costScale = 1.6f;
+    if (costScale != 1.0)
     {
       for (int index = 0; index < this.costShip.Length; ++index)
       {
-        this.costShip[index] = (int) ((double) this.costShip[index] * (double) num / 500.0) * 500;
-        this.costShipUnlock[index] = (int) ((double) this.costShipUnlock[index] * (double) num / 500.0) * 500;
-        Debug.Log((object) ("Lock:" + (object) this.costShip[index]));
-        Debug.Log((object) ("Unlock:" + (object) this.costShipUnlock[index]));
+        this.costShip[index] = (int) (this.costShip[index] * (double) costScale / 500.0) * 500;
+        this.costShipUnlock[index] = (int) (this.costShipUnlock[index] * (double) costScale / 500.0) * 500;
+        Debug.Log("Lock:" + this.costShip[index]);
+        Debug.Log("Unlock:" + this.costShipUnlock[index]);
       }
     }
   }
 
-  public void Show() => this.Show((System.Action) null, true, (System.Action) null);
+  public void Show() => this.Show(null, true, null);
 
   private void UpdateItem()
   {
@@ -85,7 +85,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
         this.txtCountSpaceship[index].resizeTextMaxSize = 60;
       }
       else
-        this.txtCountSpaceship[index].text = string.Format("x{0}", (object) PlayerPrefs.GetInt("NumSpaceship" + (object) (index + 2), 0));
+        this.txtCountSpaceship[index].text = string.Format("x{0}", PlayerPrefs.GetInt("NumSpaceship" + (index + 2), 0));
       if (ItemManager.vip >= 10)
       {
         this.txtCountSpaceship[this.btnSpaceship.Length - 3].text = "∞";
@@ -137,7 +137,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
       this.SetStartSpaceShip(0);
     }
     else
-      DialogBuyItem.Instance.Show(5, this.costShip[0], (System.Action) (() =>
+      DialogBuyItem.Instance.Show(5, this.costShip[0], () =>
       {
         if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[0]))
         {
@@ -145,8 +145,8 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
           this.SetStartSpaceShip(0);
         }
         else
-          this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-      }));
+          this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+      });
   }
 
   private void HandlerClickSpaceship3()
@@ -165,7 +165,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
       this.SetStartSpaceShip(1);
     }
     else
-      DialogBuyItem.Instance.Show(6, this.costShip[1], (System.Action) (() =>
+      DialogBuyItem.Instance.Show(6, this.costShip[1], () =>
       {
         if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[1]))
         {
@@ -173,8 +173,8 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
           this.SetStartSpaceShip(1);
         }
         else
-          this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-      }));
+          this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+      });
   }
 
   private void HandlerClickSpaceship4()
@@ -195,7 +195,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(4), 0) == 1)
-        DialogBuyItem.Instance.Show(7, this.costShipUnlock[2], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(7, this.costShipUnlock[2], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[2]))
           {
@@ -204,10 +204,10 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(2);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
       else
-        DialogBuyItem.Instance.Show(7, this.costShip[2], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(7, this.costShip[2], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[2]))
           {
@@ -216,8 +216,8 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(2);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
     }
   }
 
@@ -239,7 +239,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(5), 0) == 1)
-        DialogBuyItem.Instance.Show(8, this.costShipUnlock[3], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(8, this.costShipUnlock[3], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[3]))
           {
@@ -248,10 +248,10 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(3);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
       else
-        DialogBuyItem.Instance.Show(8, this.costShip[3], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(8, this.costShip[3], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[3]))
           {
@@ -260,8 +260,8 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(3);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
     }
   }
 
@@ -283,7 +283,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(6), 0) == 1)
-        DialogBuyItem.Instance.Show(9, this.costShipUnlock[4], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(9, this.costShipUnlock[4], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[4]))
           {
@@ -292,10 +292,10 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(4);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
       else
-        DialogBuyItem.Instance.Show(9, this.costShip[4], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(9, this.costShip[4], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[4]))
           {
@@ -304,8 +304,8 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(4);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
     }
   }
 
@@ -327,7 +327,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(7), 0) == 1)
-        DialogBuyItem.Instance.Show(10, this.costShipUnlock[5], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(10, this.costShipUnlock[5], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[5]))
           {
@@ -336,10 +336,10 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(5);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
       else
-        DialogBuyItem.Instance.Show(10, this.costShip[5], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(10, this.costShip[5], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[5]))
           {
@@ -348,8 +348,8 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(5);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
     }
   }
 
@@ -371,7 +371,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(8), 0) == 1)
-        DialogBuyItem.Instance.Show(11, this.costShipUnlock[6], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(11, this.costShipUnlock[6], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[6]))
           {
@@ -380,10 +380,10 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(6);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
       else
-        DialogBuyItem.Instance.Show(11, this.costShip[6], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(11, this.costShip[6], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[6]))
           {
@@ -392,8 +392,8 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(6);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
     }
   }
 
@@ -415,7 +415,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(9), 0) == 1)
-        DialogBuyItem.Instance.Show(12, this.costShipUnlock[7], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(12, this.costShipUnlock[7], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[7]))
           {
@@ -424,10 +424,10 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(7);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
       else
-        DialogBuyItem.Instance.Show(12, this.costShip[7], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(12, this.costShip[7], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[7]))
           {
@@ -436,8 +436,8 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(7);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
     }
   }
 
@@ -459,7 +459,7 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
     else
     {
       if (DecodeData.Get(UpgradeWP.GetSpaceShipPrefsNew(10), 0) == 1)
-        DialogBuyItem.Instance.Show(13, this.costShipUnlock[8], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(13, this.costShipUnlock[8], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShipUnlock[8]))
           {
@@ -468,10 +468,10 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(8);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
       else
-        DialogBuyItem.Instance.Show(13, this.costShip[8], (System.Action) (() =>
+        DialogBuyItem.Instance.Show(13, this.costShip[8], () =>
         {
           if (Singleton<GoldInapp>.Instance.CheckGold(this.costShip[8]))
           {
@@ -480,8 +480,8 @@ public class UIChooseSpaceship : SingletonPopup<UIChooseSpaceship>
             this.SetStartSpaceShip(8);
           }
           else
-            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), (System.Action) (() => DialogInapp.Instance.Show(0, true)), (System.Action) null);
-        }));
+            this.ShowDialog(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.msg_not_enough_gold), () => DialogInapp.Instance.Show(0, true), null);
+        });
     }
   }
 
