@@ -125,18 +125,18 @@ public class OnlyBossTypeManager : MonoBehaviour
 		}
 		else if (isNext)
 		{
-			Vector3 localPosition2 = this.bossListView[this.indexBossView].transform.localPosition;
-			localPosition2.x = 4f;
-			this.bossListView[this.indexBossView].transform.localPosition = localPosition2;
+			Vector3 localPosition = this.bossListView[this.indexBossView].transform.localPosition;
+			localPosition.x = 4f;
+			this.bossListView[this.indexBossView].transform.localPosition = localPosition;
 			this.bossListView[this.indexBossView].gameObject.SetActive(true);
 			this.bossListView[this.indexBossView].transform.DOLocalMoveX(0f, 0.5f, false);
 			this.bossListView[this.indexBossView - 1].transform.DOLocalMoveX(0f, 0f, false).OnComplete(new TweenCallback(this.EndMoveBoss));
 		}
 		else
 		{
-			Vector3 localPosition3 = this.bossListView[this.indexBossView].transform.localPosition;
-			localPosition3.x = -4f;
-			this.bossListView[this.indexBossView].transform.localPosition = localPosition3;
+			Vector3 localPosition = this.bossListView[this.indexBossView].transform.localPosition;
+			localPosition.x = -4f;
+			this.bossListView[this.indexBossView].transform.localPosition = localPosition;
 			this.bossListView[this.indexBossView].gameObject.SetActive(true);
 			this.bossListView[this.indexBossView].transform.DOLocalMoveX(0f, 0.5f, false);
 			this.bossListView[this.indexBossView + 1].transform.DOLocalMoveX(0f, 0f, false).OnComplete(new TweenCallback(this.EndMoveBoss2));
@@ -160,28 +160,28 @@ public class OnlyBossTypeManager : MonoBehaviour
 		for (int i = 0; i < 3; i++)
 		{
 			this.stars[i].SetActive(false);
-			int num = 4 * (this.indexBossView + 1);
-			string key = "StarBoss" + num;
-			int num2 = PlayerPrefs.GetInt(key, 0);
-			if (num2 > i)
+			int bossLevel = 4 * (this.indexBossView + 1);
+			string key = "StarBoss" + bossLevel;
+			int starCount = PlayerPrefs.GetInt(key, 0);
+			if (starCount > i)
 			{
 				this.stars[i].SetActive(true);
 			}
-			int num3 = this.indexBossView;
-			if (num > 72 && num <= 120)
+			int chestIndex = this.indexBossView;
+			if (bossLevel > 72 && bossLevel <= 120)
 			{
-				num3--;
+				chestIndex--;
 			}
-			else if (num == 72)
+			else if (bossLevel == 72)
 			{
-				num3 = 1000;
+				chestIndex = 1000;
 			}
-			Debug.Log("typeLOL" + num3);
-			if (PlayerPrefs.GetInt(GAMESTATE.CLAIM_CHEST_BOSS + num3, 0) == 0)
+			Debug.Log("typeLOL" + chestIndex);
+			if (PlayerPrefs.GetInt(GAMESTATE.CLAIM_CHEST_BOSS + chestIndex, 0) == 0)
 			{
 				this.uiRewardBoss.objReward.SetActive(true);
-				Debug.Log("indexBossView" + num3);
-				this.uiRewardBoss.CheckRewardBoss(num3, num2);
+				Debug.Log("indexBossView" + chestIndex);
+				this.uiRewardBoss.CheckRewardBoss(chestIndex, starCount);
 			}
 			else
 			{
@@ -290,24 +290,24 @@ public class OnlyBossTypeManager : MonoBehaviour
 		{
 			if (go != null)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(go);
-				gameObject.transform.SetParent(this.bossListView[0].transform.parent);
-				gameObject.transform.ZeroToParent(true, true, true);
-				int num = (bundleIndex >= MGLoadBundle.bundleStartBoss.Length - 1) ? this.bossListView.Length : MGLoadBundle.bundleStartBoss[bundleIndex + 1];
-				if (num > this.bossListView.Length)
+				GameObject preview = UnityEngine.Object.Instantiate<GameObject>(go);
+				preview.transform.SetParent(this.bossListView[0].transform.parent);
+				preview.transform.ZeroToParent(true, true, true);
+				int endIndex = (bundleIndex >= MGLoadBundle.bundleStartBoss.Length - 1) ? this.bossListView.Length : MGLoadBundle.bundleStartBoss[bundleIndex + 1];
+				if (endIndex > this.bossListView.Length)
 				{
-					num = this.bossListView.Length;
+					endIndex = this.bossListView.Length;
 				}
 				Debug.Log(string.Concat(new object[]
 				{
 					"MAX LENGTH: ",
-					num,
+					endIndex,
 					"; bundleIndex: ",
 					bundleIndex
 				}));
-				for (int i = MGLoadBundle.bundleStartBoss[bundleIndex]; i < num; i++)
+				for (int i = MGLoadBundle.bundleStartBoss[bundleIndex]; i < endIndex; i++)
 				{
-					this.bossListView[i] = gameObject.transform.Find("Boss" + (i + 1)).GetComponent<CheckBoss>();
+					this.bossListView[i] = preview.transform.Find("Boss" + (i + 1)).GetComponent<CheckBoss>();
 				}
 				foreach (CheckBoss checkBoss in this.bossListView)
 				{
@@ -327,7 +327,7 @@ public class OnlyBossTypeManager : MonoBehaviour
 
 	private void FallbackToSafeIndex()
 	{
-		int num = 0;
+		int lastIndex = 0;
 		for (int i = 0; i < this.bossListView.Length; i++)
 		{
 			if (this.bossListView[i] == null)
@@ -335,9 +335,9 @@ public class OnlyBossTypeManager : MonoBehaviour
 				break;
 			}
 			this.bossListView[i].gameObject.SetActive(false);
-			num = i;
+			lastIndex = i;
 		}
-		this.indexBossView = Mathf.Clamp(ItemManager.lvBossSee / 4 - 1, 0, num);
+		this.indexBossView = Mathf.Clamp(ItemManager.lvBossSee / 4 - 1, 0, lastIndex);
 		this.ChangeBossView(0, this.indexBossView > 0, false);
 	}
 }
