@@ -317,13 +317,13 @@ public class UIDailyQuest : MonoBehaviour
                 {
                     Singleton<GoldInapp>.Instance.UpdateGold(1500, CollectGold.DailyQuest);
                     Singleton<GoldInapp>.Instance.UpdateCrystal(1, CollectCrystal.DailyQuest);
-                    int[] items = { 1, 2 };
+                    int[] items = { ITEM_TYPE.Gold, ITEM_TYPE.Crystal };
                     int[] quantitys = { 3000, 2 };
                     UIRewardAll.instance.ShowItem(items, quantitys);
                 }
                 else
                 {
-                    int[] items = { 1, 2 };
+                    int[] items = { ITEM_TYPE.Gold, ITEM_TYPE.Crystal };
                     int[] quantitys = { 1500, 1 };
                     UIRewardAll.instance.ShowItem(items, quantitys);
                 }
@@ -339,13 +339,13 @@ public class UIDailyQuest : MonoBehaviour
                 {
                     Singleton<ItemManager>.Instance.AddNormalChest(1, CollectChest.DailyQuest);
                     Singleton<GoldInapp>.Instance.UpdateCrystal(1, CollectCrystal.DailyQuest);
-                    int[] items = { 24, 2 };
+                    int[] items = { ITEM_TYPE.NORMAL_BOX, ITEM_TYPE.Crystal };
                     int[] quantitys = { 2, 2 };
                     UIRewardAll.instance.ShowItem(items, quantitys);
                 }
                 else
                 {
-                    int[] items = { 24, 2 };
+                    int[] items = { ITEM_TYPE.NORMAL_BOX, ITEM_TYPE.Crystal };
                     int[] quantitys = { 1, 1 };
                     UIRewardAll.instance.ShowItem(items, quantitys);
                 }

@@ -251,25 +251,25 @@ public class UIRewardBoss : MonoBehaviour
         {
             case TypeRewardBoss.GOLD:
                 GoldInapp.Instance.UpdateGold(reward[count], CollectGold.BossReward);
-                int[] indexGold={1};
+                int[] indexGold={ITEM_TYPE.Gold};
                 int[] quantityGold={reward[count]};
                 UIRewardAll.instance.ShowItem(indexGold,quantityGold);
                 break;
             case TypeRewardBoss.CRYSTAL:
                 GoldInapp.Instance.UpdateCrystal(reward[count],CollectCrystal.BossReward);            
-                int[] indexCrystal={2};
+                int[] indexCrystal={ITEM_TYPE.Crystal};
                 int[] quantityCrystal={reward[count]};
                 UIRewardAll.instance.ShowItem(indexCrystal,quantityCrystal);
                 break;
             case TypeRewardBoss.NORMAL:
                 ItemManager.Instance.AddNormalChest(reward[count],CollectChest.Boss);
-                int[] indexNormal={24};
+                int[] indexNormal={ITEM_TYPE.NORMAL_BOX};
                 int[] quantityNormal={reward[count]};                
                 UIRewardAll.instance.ShowItem(indexNormal,quantityNormal);
                 break;
             case TypeRewardBoss.EPIC:
                 ItemManager.Instance.AddEpicChest(reward[count],CollectChest.Boss);
-                int[] indexEpic={25};
+                int[] indexEpic={ITEM_TYPE.EPIC_BOX};
                 int[] quantityEpic={reward[count]};
                 UIRewardAll.instance.ShowItem(indexEpic,quantityEpic);
                 break;

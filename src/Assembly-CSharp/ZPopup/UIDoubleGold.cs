@@ -176,7 +176,7 @@ public class UIDoubleGold : MonoBehaviour {
         btnBonus.gameObject.SetActive(false);
         if(isHaveCrystal && ItemManager.Instance.GetTimeReceiveCrystal()< rateCrystal)
         {
-            int[] id = { 1, 2 };
+            int[] id = { ITEM_TYPE.Gold, ITEM_TYPE.Crystal };
             int[] quantity = { goldRandom, 1 };
             UIRewardAll.instance.ShowItem(id, quantity, false);
             

@@ -117,7 +117,7 @@ public class ExchangeAward : MonoBehaviour
                     ItemManager.numPower++;
                     Singleton<ItemManager>.Instance.UpdateNumPower(false);
                     exchange();
-                    UIRewardAll.instance.ShowItem(new[] {1, 3}, new[] {1000, 1});
+                    UIRewardAll.instance.ShowItem(new[] {ITEM_TYPE.Gold, 3}, new[] {1000, 1});
                     break;
                 }
                 case 2:
@@ -127,7 +127,7 @@ public class ExchangeAward : MonoBehaviour
                     ItemManager.numBoom += 2;
                     Singleton<ItemManager>.Instance.UpdateNumBoom(false);
                     exchange();
-                    UIRewardAll.instance.ShowItem(new[] {2, 33}, new[] {2, 2});
+                    UIRewardAll.instance.ShowItem(new[] {ITEM_TYPE.Crystal, 33}, new[] {2, 2});
                     break;
                 }
                 case 3:
@@ -136,7 +136,7 @@ public class ExchangeAward : MonoBehaviour
                     ItemManager.numShield += 3;
                     Singleton<ItemManager>.Instance.UpdateNumShield(false);
                     exchange();
-                    UIRewardAll.instance.ShowItem(new[] {1, 5}, new[] {4000, 3});
+                    UIRewardAll.instance.ShowItem(new[] {ITEM_TYPE.Gold, 5}, new[] {4000, 3});
                     break;
                 }
                 case 4:
@@ -145,7 +145,7 @@ public class ExchangeAward : MonoBehaviour
                     ItemManager.numLife += 5;
                     Singleton<ItemManager>.Instance.UpdateNumLife(false);
                     exchange();
-                    UIRewardAll.instance.ShowItem(new[] {2, 6}, new[] {5, 5});
+                    UIRewardAll.instance.ShowItem(new[] {ITEM_TYPE.Crystal, 6}, new[] {5, 5});
                     break;
                 }
                 case 5:
@@ -153,7 +153,7 @@ public class ExchangeAward : MonoBehaviour
                     Singleton<GoldInapp>.Instance.UpdateGold(10000, CollectGold.Event);
                     Singleton<GoldInapp>.Instance.UpdateCrystal(10, CollectCrystal.Event);
                     exchange();
-                    UIRewardAll.instance.ShowItem(new[] {2, 1}, new[] {10, 10000});
+                    UIRewardAll.instance.ShowItem(new[] {ITEM_TYPE.Crystal, ITEM_TYPE.Gold}, new[] {10, 10000});
                     break;
                 }
                 case 6:
@@ -168,7 +168,7 @@ public class ExchangeAward : MonoBehaviour
                     Singleton<GoldInapp>.Instance.UpdateCrystal(30, CollectCrystal.Event);
                     Singleton<ItemManager>.Instance.AddEpicChest(2);
                     exchange();
-                    UIRewardAll.instance.ShowItem(new[] {2, 25}, new[] {30, 2});
+                    UIRewardAll.instance.ShowItem(new[] {ITEM_TYPE.Crystal, ITEM_TYPE.EPIC_BOX}, new[] {30, 2});
                     break;
                 }
                 case 8:
