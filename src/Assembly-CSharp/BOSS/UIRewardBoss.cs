@@ -238,47 +238,47 @@ public class UIRewardBoss : MonoBehaviour
     public void ClickClaimReward()
     {
         SoundManager.Instance.PlaySoundUI(GAMESTATE.SOUND_DAILYTASK_SUCCESS);
-        int count = OnlyBossTypeManager.instance.indexBossView;
-        if (count > 17 && count < 30)
+        int chestIndex = OnlyBossTypeManager.instance.indexBossView;
+        if (chestIndex > 17 && chestIndex < 30)
         {
-            count--;
+            chestIndex--;
         }
-        else if (count == 17)
+        else if (chestIndex == 17)
         {
-            count = 29;
+            chestIndex = 29;
         }
         switch (typeRewardBoss)
         {
             case TypeRewardBoss.GOLD:
-                GoldInapp.Instance.UpdateGold(reward[count], CollectGold.BossReward);
+                GoldInapp.Instance.UpdateGold(reward[chestIndex], CollectGold.BossReward);
                 int[] indexGold={ITEM_TYPE.Gold};
-                int[] quantityGold={reward[count]};
+                int[] quantityGold={reward[chestIndex]};
                 UIRewardAll.instance.ShowItem(indexGold,quantityGold);
                 break;
             case TypeRewardBoss.CRYSTAL:
-                GoldInapp.Instance.UpdateCrystal(reward[count],CollectCrystal.BossReward);            
+                GoldInapp.Instance.UpdateCrystal(reward[chestIndex],CollectCrystal.BossReward);            
                 int[] indexCrystal={ITEM_TYPE.Crystal};
-                int[] quantityCrystal={reward[count]};
+                int[] quantityCrystal={reward[chestIndex]};
                 UIRewardAll.instance.ShowItem(indexCrystal,quantityCrystal);
                 break;
             case TypeRewardBoss.NORMAL:
-                ItemManager.Instance.AddNormalChest(reward[count],CollectChest.Boss);
+                ItemManager.Instance.AddNormalChest(reward[chestIndex],CollectChest.Boss);
                 int[] indexNormal={ITEM_TYPE.NORMAL_BOX};
-                int[] quantityNormal={reward[count]};                
+                int[] quantityNormal={reward[chestIndex]};                
                 UIRewardAll.instance.ShowItem(indexNormal,quantityNormal);
                 break;
             case TypeRewardBoss.EPIC:
-                ItemManager.Instance.AddEpicChest(reward[count],CollectChest.Boss);
+                ItemManager.Instance.AddEpicChest(reward[chestIndex],CollectChest.Boss);
                 int[] indexEpic={ITEM_TYPE.EPIC_BOX};
-                int[] quantityEpic={reward[count]};
+                int[] quantityEpic={reward[chestIndex]};
                 UIRewardAll.instance.ShowItem(indexEpic,quantityEpic);
                 break;
         }
-        if (count == 29)
+        if (chestIndex == 29)
         {
-            count = 1000;
+            chestIndex = 1000;
         }
-        PlayerPrefs.SetInt(GAMESTATE.CLAIM_CHEST_BOSS + count, 1);        
+        PlayerPrefs.SetInt(GAMESTATE.CLAIM_CHEST_BOSS + chestIndex, 1);        
         objReward.SetActive(false);
     }
 }
