@@ -210,44 +210,44 @@ public class DailyQuestManager : MonoBehaviour
 			PlayerPrefs.SetInt(GAMESTATE.PREF_ITEM_QUEST_PROGRESS + i.ToString(), 0);
 			PlayerPrefs.SetInt(GAMESTATE.PREF_CLAIM_ITEM_QUEST + i.ToString(), 0);
 		}
-		int num = UnityEngine.Random.Range(1, 8);
-		campain_Quest = num;
-		num = UnityEngine.Random.Range(8, 15);
+		int questId = UnityEngine.Random.Range(1, 8);
+		campain_Quest = questId;
+		questId = UnityEngine.Random.Range(8, 15);
 		if (!GAMESTATE.isBossWorld)
 		{
-			while (num == 12 || (num == 13 && PlayerPrefs.GetString("ClanName") == string.Empty))
+			while (questId == 12 || (questId == 13 && PlayerPrefs.GetString("ClanName") == string.Empty))
 			{
-				num = UnityEngine.Random.Range(8, 15);
-				if (num == 13 && PlayerPrefs.GetString("ClanName") == string.Empty)
+				questId = UnityEngine.Random.Range(8, 15);
+				if (questId == 13 && PlayerPrefs.GetString("ClanName") == string.Empty)
 				{
-					num = 10;
+					questId = 10;
 				}
 			}
 		}
 		else if (GAMESTATE.bossWorld.currHp > 0)
 		{
-			num = 12;
+			questId = 12;
 		}
-		boss_Quest = num;
+		boss_Quest = questId;
 		if (EndlessLevelGenerator.Instance.IsReachAllMileStone())
 		{
-			num = UnityEngine.Random.Range(16, 21);
+			questId = UnityEngine.Random.Range(16, 21);
 		}
 		else
 		{
-			num = UnityEngine.Random.Range(15, 21);
+			questId = UnityEngine.Random.Range(15, 21);
 		}
-		endless_Quest = num;
-		num = UnityEngine.Random.Range(21, 28);
-		pvp_Quest = num;
-		num = UnityEngine.Random.Range(28, 34);
-		other_Quest = num;
-		num = UnityEngine.Random.Range(34, 45);
-		while (!CheckQuest(num))
+		endless_Quest = questId;
+		questId = UnityEngine.Random.Range(21, 28);
+		pvp_Quest = questId;
+		questId = UnityEngine.Random.Range(28, 34);
+		other_Quest = questId;
+		questId = UnityEngine.Random.Range(34, 45);
+		while (!CheckQuest(questId))
 		{
-			num = UnityEngine.Random.Range(34, 45);
+			questId = UnityEngine.Random.Range(34, 45);
 		}
-		social_Quest = num;
+		social_Quest = questId;
 		SetAnalyticQuest();
 		PlayerPrefs.SetInt("IsNewDailyQuest1", 1);
 	}
@@ -399,18 +399,18 @@ public class DailyQuestManager : MonoBehaviour
 			{
 				break;
 			}
-			int num = 0;
+			int progress = 0;
 			if (idQuest == 32)
 			{
 				other_Value = valueComplete;
-				num = other_Value / 60;
+				progress = other_Value / 60;
 			}
 			else
 			{
 				other_Value += valueComplete;
-				num = other_Value;
+				progress = other_Value;
 			}
-			if (num >= LoadDataJson.instance.listDailyQuest[other_Quest - 1].require)
+			if (progress >= LoadDataJson.instance.listDailyQuest[other_Quest - 1].require)
 			{
 				PlayerPrefs.SetInt(GAMESTATE.PREF_CLAIM_ITEM_QUEST + 5.ToString(), 1);
 				if (EventBackButton.Instance.type == 0)
@@ -459,29 +459,29 @@ public class DailyQuestManager : MonoBehaviour
 				return true;
 			}
 		}
-		int num = 0;
+		int claimedCount = 0;
 		for (int j = 1; j <= 6; j++)
 		{
 			if (PlayerPrefs.GetInt(GAMESTATE.PREF_CLAIM_ITEM_QUEST + j.ToString()) > 1)
 			{
-				num++;
+				claimedCount++;
 			}
 		}
-		if (num >= 1)
+		if (claimedCount >= 1)
 		{
 			if (PlayerPrefs.GetInt(GAMESTATE.PREF_CLAIM_DAILY_QUEST + 1.ToString()) == 0)
 			{
 				return true;
 			}
 		}
-		if (num >= 3)
+		if (claimedCount >= 3)
 		{
 			if (PlayerPrefs.GetInt(GAMESTATE.PREF_CLAIM_DAILY_QUEST + 3.ToString()) == 0)
 			{
 				return true;
 			}
 		}
-		if (num >= 5)
+		if (claimedCount >= 5)
 		{
 			if (PlayerPrefs.GetInt(GAMESTATE.PREF_CLAIM_DAILY_QUEST + 5.ToString()) == 0)
 			{
