@@ -86,8 +86,8 @@ public class MultiDialogWinLose : MonoBehaviour
 		}
 		if (this.award != null)
 		{
-			int num = (!this.isPvPTeam) ? (config.bet * config.maxPlayer) : (config.bet * 2);
-			this.award.text = num.ToString("n0");
+			int prize = (!this.isPvPTeam) ? (config.bet * config.maxPlayer) : (config.bet * 2);
+			this.award.text = prize.ToString("n0");
 		}
 		if (this.awardIcon != null)
 		{

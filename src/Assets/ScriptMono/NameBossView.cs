@@ -31,18 +31,18 @@ public class NameBossView : Singleton<NameBossView>
 		this.typeBossNow = type;
 		this.levelBossNow = index;
 		this.mSpriteRenderer.enabled = true;
-		string text = string.Empty;
+		string tier = string.Empty;
 		if (type == 1)
 		{
-			text = "I";
+			tier = "I";
 		}
 		else if (type == 2)
 		{
-			text = "II";
+			tier = "II";
 		}
 		else
 		{
-			text = "III";
+			tier = "III";
 		}
 		if (index - 1 < 0)
 		{
@@ -54,7 +54,7 @@ public class NameBossView : Singleton<NameBossView>
 		}
 		else
 		{
-			this.nameBoss.text = this.listName[index - 1] + " - " + text;
+			this.nameBoss.text = this.listName[index - 1] + " - " + tier;
 		}
 		this.nameBoss.transform.DOLocalMoveX(0f, 2f, false);
 		base.Invoke("EndShow", 4f);

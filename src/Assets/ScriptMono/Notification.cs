@@ -8,24 +8,24 @@ public class Notification : Singleton<Notification>
 {
 	public bool isInit;
 
-	private DependencyStatus Depen = DependencyStatus.UnavailableOther;
+	private DependencyStatus dependencyStatus = DependencyStatus.UnavailableOther;
 
 	private void Start()
 	{
-		this.Depen = FirebaseApp.CheckDependencies();
-		if (this.Depen != DependencyStatus.Available)
+		this.dependencyStatus = FirebaseApp.CheckDependencies();
+		if (this.dependencyStatus != DependencyStatus.Available)
 		{
 			FirebaseApp.FixDependenciesAsync().ContinueWith(delegate(Task task)
 			{
-				this.Depen = FirebaseApp.CheckDependencies();
-				if (this.Depen == DependencyStatus.Available)
+				this.dependencyStatus = FirebaseApp.CheckDependencies();
+				if (this.dependencyStatus == DependencyStatus.Available)
 				{
 					this.isInit = true;
 					this.ReciveMessage();
 				}
 				else
 				{
-					Debug.LogError("Could not resolve all Firebase dependencies: " + this.Depen);
+					Debug.LogError("Could not resolve all Firebase dependencies: " + this.dependencyStatus);
 				}
 			});
 		}

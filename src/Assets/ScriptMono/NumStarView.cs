@@ -8,16 +8,16 @@ public class NumStarView : MonoBehaviour
 
 	private void Start()
 	{
-		int num = 0;
+		int starCount = 0;
 		for (int i = 1; i <= DecodeData.Get(GAMESTATE.LEVEL, 1); i++)
 		{
-			num += DecodeData.Get(GAMESTATE.PASS_CAMPAIGN + i, 1);
+			starCount += DecodeData.Get(GAMESTATE.PASS_CAMPAIGN + i, 1);
 		}
 		for (int i = 1; i <= 10; i++)
 		{
-			num += Singleton<ItemManager>.Instance.GetPassLevelSpecial(i);
-			num += Singleton<ItemManager>.Instance.GetPassSkinSpecial(i);
+			starCount += Singleton<ItemManager>.Instance.GetPassLevelSpecial(i);
+			starCount += Singleton<ItemManager>.Instance.GetPassSkinSpecial(i);
 		}
-		this.txtStar.text = string.Empty + num;
+		this.txtStar.text = string.Empty + starCount;
 	}
 }

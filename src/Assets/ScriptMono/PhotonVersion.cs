@@ -7,7 +7,6 @@ public class PhotonVersion : MonoBehaviour
 
 	public void OnValueChange()
 	{
-		string text = this.inputCode.text;
-		PlayerPrefs.SetString("photonVersion", text);
+		PlayerPrefs.SetString("photonVersion", this.inputCode.text);
 	}
 }
