@@ -497,7 +497,7 @@ public class SpinController : SingletonPopup<SpinController>
             bgSpin.DORotate(
                     new Vector3(0,
                         0,
-                        (indexQuay - 1) * 25.714f - (float)360 * UnityEngine.Random.Range(4, 6)),
+                        (indexQuay - 1) * 25.714f - 360f * UnityEngine.Random.Range(4, 6)),
                     5, RotateMode.FastBeyond360).SetEase(Ease.OutSine)
                 .OnComplete(EndRotate);
         }
@@ -564,7 +564,7 @@ public class SpinController : SingletonPopup<SpinController>
             bgSpinVip.transform.DORotate(
                     new Vector3(0,
                         0,
-                        (indexQuay - 1) * 25.714f - (float)360 * UnityEngine.Random.Range(4, 6)),
+                        (indexQuay - 1) * 25.714f - 360f * UnityEngine.Random.Range(4, 6)),
                     5, RotateMode.FastBeyond360).SetEase(Ease.OutSine)
                 .OnComplete(EndRotate);
         }

@@ -101,16 +101,16 @@ public class UIDailyQuest : MonoBehaviour
         switch (indexTypeQuest)
         {
             case 1:
-                process = (float)DailyQuestManager.campain_Value / (float)dailyQuest[DailyQuestManager.campain_Quest - 1].require;
+                process = (float)DailyQuestManager.campain_Value / dailyQuest[DailyQuestManager.campain_Quest - 1].require;
                 break;
             case 2:
-                process = (float)DailyQuestManager.boss_Value / (float)dailyQuest[DailyQuestManager.boss_Quest - 1].require;
+                process = (float)DailyQuestManager.boss_Value / dailyQuest[DailyQuestManager.boss_Quest - 1].require;
                 break;
             case 3:
-                process = (float)DailyQuestManager.endless_Value / (float)dailyQuest[DailyQuestManager.endless_Quest - 1].require;
+                process = (float)DailyQuestManager.endless_Value / dailyQuest[DailyQuestManager.endless_Quest - 1].require;
                 break;
             case 4:
-                process = (float)DailyQuestManager.pvp_Value / (float)dailyQuest[DailyQuestManager.pvp_Quest - 1].require;
+                process = (float)DailyQuestManager.pvp_Value / dailyQuest[DailyQuestManager.pvp_Quest - 1].require;
                 break;
             case 5:
                 if (DailyQuestManager.other_Quest == 32)
@@ -119,10 +119,10 @@ public class UIDailyQuest : MonoBehaviour
 					process = value / dailyQuest[DailyQuestManager.other_Quest - 1].require;
                 }
                 else
-                    process = (float)DailyQuestManager.other_Value / (float)dailyQuest[DailyQuestManager.other_Quest - 1].require;
+                    process = (float)DailyQuestManager.other_Value / dailyQuest[DailyQuestManager.other_Quest - 1].require;
                 break;
             case 6:
-                process = (float)DailyQuestManager.social_Value / (float)dailyQuest[DailyQuestManager.social_Quest - 1].require;
+                process = (float)DailyQuestManager.social_Value / dailyQuest[DailyQuestManager.social_Quest - 1].require;
                 break;
         }
         return process;

@@ -174,7 +174,7 @@ public class ItemManager : Singleton<ItemManager>
 	public static DateTime ConvertTimestampToUTCtime(long timestamp)
 	{
 		DateTime dtDateTime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-		DateTime dtNew = dtDateTime.AddMilliseconds((double)timestamp);
+		DateTime dtNew = dtDateTime.AddMilliseconds(timestamp);
 		return dtNew;
 	}
 

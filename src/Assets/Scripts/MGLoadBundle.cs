@@ -224,7 +224,7 @@ public partial class MGLoadBundle : MonoBehaviour {
 					foreach (KeyValuePair<string, float> bundleProgess in _allDownloadProgress) {
 						sumProgess += bundleProgess.Value;
 					}
-					progBar.progress = sumProgess / (float) _allDownloadProgress.Count;
+					progBar.progress = sumProgess / _allDownloadProgress.Count;
 				}
 				yield return new WaitForEndOfFrame();
 			}
