@@ -244,13 +244,13 @@ public class SyncDataUtil
 
 
         data.crystalDrops = new int[3 * MAX_LEVEL];
-        int dd = 0;
+        int dropIndex = 0;
         for (int i = 1; i <= 3; i++)
         {
             for (int j = 1; j <= MAX_LEVEL; j++)
             {
-                data.crystalDrops[dd] = PlayerPrefs.GetInt("CrystalDrop" + i + j, 0);
-                dd++;
+                data.crystalDrops[dropIndex] = PlayerPrefs.GetInt("CrystalDrop" + i + j, 0);
+                dropIndex++;
             }
         }
 
@@ -374,14 +374,14 @@ public class SyncDataUtil
         {
             data.powerUpDC[i - 1] = PlayerPrefs.GetString(GAMESTATE.POWER_UP_SHIP + i);
         }
-        data.skinDC = new string[50];
-        int n = 0;
+        data.skinDC = new string[MAX_SKIN];
+        int skinIndex = 0;
         for (int i = 1; i <= 10; i++)
         {
             for (int j = 1; j <= 3; j++)
             {
-                data.skinDC[n] = PlayerPrefs.GetString(GAMESTATE.SKIN + i + j);
-                n++;
+                data.skinDC[skinIndex] = PlayerPrefs.GetString(GAMESTATE.SKIN + i + j);
+                skinIndex++;
             }
         }
         data.cardSuperTimeDC = PlayerPrefs.GetString(GAMESTATE.CARD_SUPER_TIME);
@@ -597,20 +597,20 @@ public class SyncDataUtil
             PlayerPrefs.SetInt("StarBoss" + i, data.starBoss[i - 1]);
         }
 
-        int dd = 0;
+        int dropIndex = 0;
         for (int i = 1; i <= 3; i++)
         {
             for (int j = 1; j <= MAX_LEVEL; j++)
             {
-                if (data.crystalDrops.Length > dd)
+                if (data.crystalDrops.Length > dropIndex)
                 {
-                    PlayerPrefs.SetInt("CrystalDrop" + i + j, data.crystalDrops[dd]);
+                    PlayerPrefs.SetInt("CrystalDrop" + i + j, data.crystalDrops[dropIndex]);
                 }
                 else
                 {
                     PlayerPrefs.SetInt("CrystalDrop" + i + j, 0);
                 }
-                dd++;
+                dropIndex++;
             }
         }
         for (int i = 1; i <= data.claimItemDailyQuest.Length; i++)
@@ -740,13 +740,13 @@ public class SyncDataUtil
         {
             PlayerPrefs.SetString(GAMESTATE.POWER_UP_SHIP + i, data.powerUpDC[i - 1]);
         }
-        int n = 0;
+        int skinIndex = 0;
         for (int i = 1; i <= 10; i++)
         {
             for (int j = 1; j <= 3; j++)
             {
-                PlayerPrefs.SetString(GAMESTATE.SKIN + i + j, data.skinDC[n]);
-                n++;
+                PlayerPrefs.SetString(GAMESTATE.SKIN + i + j, data.skinDC[skinIndex]);
+                skinIndex++;
             }
         }
         PlayerPrefs.SetString(GAMESTATE.CARD_SUPER_TIME, data.cardSuperTimeDC);
