@@ -55,8 +55,8 @@ public class SpinController : SingletonPopup<SpinController>
     public GameObject noticeSpin;
     public GameObject noticeChest;
 
-    private DateTime _S_time_remaing_NormalChest;
-    private DateTime _S_time_remaing_EpicChest;
+    private DateTime normalChestCountDownEnd;
+    private DateTime epicChestCountDownEnd;
     private TimeSpan countDownNormal;
     private TimeSpan countDownEpic;
     private int costSpin;
@@ -214,14 +214,14 @@ public class SpinController : SingletonPopup<SpinController>
 
     private void Update()
     {
-        _S_time_remaing_NormalChest = ReadTimestamp("CountDownNormalChest",
+        normalChestCountDownEnd = ReadTimestamp("CountDownNormalChest",
             Singleton<TimeFromToGoogle>.Instance.Now().AddSeconds(0));
-        countDownNormal = _S_time_remaing_NormalChest -
+        countDownNormal = normalChestCountDownEnd -
                         Singleton<TimeFromToGoogle>.Instance.Now();
 
-        _S_time_remaing_EpicChest = ReadTimestamp("CountDownEpicChest",
+        epicChestCountDownEnd = ReadTimestamp("CountDownEpicChest",
             Singleton<TimeFromToGoogle>.Instance.Now().AddSeconds(0));
-        countDownEpic = _S_time_remaing_EpicChest -
+        countDownEpic = epicChestCountDownEnd -
                         Singleton<TimeFromToGoogle>.Instance.Now();
 
         if ((countDownNormal.TotalSeconds <= 0 && Singleton<ItemManager>.Instance.GetNormalChest() > 0) ||
