@@ -9,8 +9,8 @@ public class MGHealer : MGEnemy {
     public MGBaseModule targetModule;
     public bool isHealing;
     public float healingRate = 0.01f;
-    private float acTarcDelay = 2f;
-    private float curAcTarcdelay = -1f;
+    private float acquireTargetDelay = 2f;
+    private float curAcquireTargetDelay = -1f;
 
     protected override void Start() {
         base.Start();
@@ -34,10 +34,10 @@ public class MGHealer : MGEnemy {
 
     protected override void Update() {
         base.Update();
-        if (curAcTarcdelay > 0) {
-            curAcTarcdelay -= Time.deltaTime;
+        if (curAcquireTargetDelay > 0) {
+            curAcquireTargetDelay -= Time.deltaTime;
         } else {
-            curAcTarcdelay = acTarcDelay;
+            curAcquireTargetDelay = acquireTargetDelay;
             targetModule = AcquireTarget();
         }
         if (targetModule != null) {
