@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Randomize = UnityEngine.Random;
 
 public class WeekyQuest
 {

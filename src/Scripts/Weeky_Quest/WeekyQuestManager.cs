@@ -35,16 +35,16 @@ public class WeekyQuestManager : MonoBehaviour
         listWeekyQuest = new List<WeekyQuest>();
         try
         {
-            var ListOfDrop = loadData("01 QuarelixJson/WeekyQuest");
-            for (int i = 0; i < ListOfDrop.Count; i++)
+            var questTable = loadData("01 QuarelixJson/WeekyQuest");
+            for (int i = 0; i < questTable.Count; i++)
             {
 
                 WeekyQuest weekyQuest = new WeekyQuest();
-                weekyQuest.questID = int.Parse(ListOfDrop[i]["questID"].ToString());
-                weekyQuest.questName = ListOfDrop[i]["questName"].ToString();
-                weekyQuest.target = int.Parse(ListOfDrop[i]["target"].ToString());
-                weekyQuest.reward1 = int.Parse(ListOfDrop[i]["reward1"].ToString());
-                weekyQuest.reward2 = int.Parse(ListOfDrop[i]["reward2"].ToString());
+                weekyQuest.questID = int.Parse(questTable[i]["questID"].ToString());
+                weekyQuest.questName = questTable[i]["questName"].ToString();
+                weekyQuest.target = int.Parse(questTable[i]["target"].ToString());
+                weekyQuest.reward1 = int.Parse(questTable[i]["reward1"].ToString());
+                weekyQuest.reward2 = int.Parse(questTable[i]["reward2"].ToString());
 
                 listWeekyQuest.Add(weekyQuest);
 
