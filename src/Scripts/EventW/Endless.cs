@@ -21,10 +21,10 @@ public class Endless : MonoBehaviour
 
     public string ReturnTime(int second)
     {
-        DateTime d2 = Singleton<TimeFromToGoogle>.Instance.Now();
-        DateTime d1 = d2.AddSeconds(second);
+        DateTime now = Singleton<TimeFromToGoogle>.Instance.Now();
+        DateTime end = now.AddSeconds(second);
 
-        TimeSpan difference = d1 - d2;
+        TimeSpan difference = end - now;
         String diff = string.Format("{0}:{1:D2}:{2:D2}",
          difference.Hours, difference.Minutes, difference.Seconds);
         return diff;

@@ -23,11 +23,11 @@ public class TestQueryLeaderboard : RequestBehaviour<ReadLeaderBoardRequest, Rea
     {
         this.result = result;
         this.resultString = resultString;
-        ReadLeaderBoardRequest _request = new ReadLeaderBoardRequest();
-        _request.userId = GAMESTATE.Us.k;
-        _request.countryCode = countryCode;
-        _request.size = TOP_SIZE;
-        PostRequest(_request);
+        ReadLeaderBoardRequest request = new ReadLeaderBoardRequest();
+        request.userId = GAMESTATE.Us.k;
+        request.countryCode = countryCode;
+        request.size = TOP_SIZE;
+        PostRequest(request);
     }
 
     public override void OnError(string error)

@@ -162,9 +162,9 @@ public class EventController : MonoBehaviour
                         ItemManager.isHome = false;
                         DungRequestBehaviour.mGetInforEvent.RequestEventInfoRequest((bool callback) =>
                         {
-                            DungRequestBehaviour.mGetAwardEvent.RequestAwardEvent((int callback1) =>
+                            DungRequestBehaviour.mGetAwardEvent.RequestAwardEvent((int award) =>
                             {
-                                GAMESTATE.CheckClamGive = callback1;
+                                GAMESTATE.CheckClamGive = award;
                                 Singleton<WaitScene>.Instance.LoadScene("Event");
                             });
                         });
@@ -176,9 +176,9 @@ public class EventController : MonoBehaviour
                         ItemManager.isHome = false;
                         DungRequestBehaviour.mGetInforEvent.RequestEventInfoRequest((bool callback) =>
                         {
-                            DungRequestBehaviour.mGetAwardEvent.RequestAwardEvent((int callback1) =>
+                            DungRequestBehaviour.mGetAwardEvent.RequestAwardEvent((int award) =>
                             {
-                                GAMESTATE.CheckClamGive = callback1;
+                                GAMESTATE.CheckClamGive = award;
                                 Singleton<WaitScene>.Instance.LoadScene("Event");
                             });
                         });
@@ -191,9 +191,9 @@ public class EventController : MonoBehaviour
                     ItemManager.isHome = false;
                     DungRequestBehaviour.mGetInforEvent.RequestEventInfoRequest((bool callback) =>
                     {
-                        DungRequestBehaviour.mGetAwardEvent.RequestAwardEvent((int callback1) =>
+                        DungRequestBehaviour.mGetAwardEvent.RequestAwardEvent((int award) =>
                         {
-                            GAMESTATE.CheckClamGive = callback1;
+                            GAMESTATE.CheckClamGive = award;
                             Singleton<WaitScene>.Instance.LoadScene("Event");
                         });
                     });
