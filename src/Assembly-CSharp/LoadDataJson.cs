@@ -25,8 +25,7 @@ public class LoadDataJson : MonoBehaviour
 		TextAsset textAsset = (TextAsset)Resources.Load(fileName);
 		if (textAsset != null)
 		{
-			string text = textAsset.text;
-			return JsonMapper.ToObject(text);
+			return JsonMapper.ToObject(textAsset.text);
 		}
 		return null;
 	}

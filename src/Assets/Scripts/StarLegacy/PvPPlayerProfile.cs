@@ -222,8 +222,7 @@ public class PvPPlayerProfile : MonoBehaviour
 
     private void ChangeAvatar(int shipIndex)
     {
-        int rankLayoutIndex = 0;
         avata.ChangeImageUI(shipIndex, false);
-        rankLayout.ChangeImageUI(rankLayoutIndex, false);
+        rankLayout.ChangeImageUI(0, false);
     }
 }
