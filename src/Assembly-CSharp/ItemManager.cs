@@ -174,16 +174,14 @@ public class ItemManager : Singleton<ItemManager>
 	public static DateTime ConvertTimestampToUTCtime(long timestamp)
 	{
 		DateTime dtDateTime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
-		DateTime dtNew = dtDateTime.AddMilliseconds(timestamp);
-		return dtNew;
+		return dtDateTime.AddMilliseconds(timestamp);
 	}
 
 	public static long ConvertUTCtimeToTimestamp(DateTime UTCtime)
 	{
 		DateTime dtDateTime = new DateTime(1970, 1, 1, 0, 0, 0, 0);
 		TimeSpan span = UTCtime - dtDateTime;
-		long timestamp = (long)span.TotalMilliseconds;
-		return timestamp;
+		return (long)span.TotalMilliseconds;
 	}
 
 	private void OnApplicationQuit()
@@ -1063,8 +1061,7 @@ public class ItemManager : Singleton<ItemManager>
 
 	public int GetButtonHaveNotice(int typeShip)
 	{
-		int value = PlayerPrefs.GetInt("ButtonHaveNotice" + typeShip, 1);
-		return value;
+		return PlayerPrefs.GetInt("ButtonHaveNotice" + typeShip, 1);
 	}
 
 	public void CheckButtonHaveNotice(int typeShip, bool isAction)
@@ -1086,8 +1083,7 @@ public class ItemManager : Singleton<ItemManager>
 
 	public int GetSeenNewShip(int typeShip)
 	{
-		int value = PlayerPrefs.GetInt("SeenNewShip" + typeShip, 0);
-		return value;
+		return PlayerPrefs.GetInt("SeenNewShip" + typeShip, 0);
 	}
 
 	public void SetSeenNewMini(int typeMini)
@@ -1097,8 +1093,7 @@ public class ItemManager : Singleton<ItemManager>
 
 	public int GetSeenNewMini(int typeMini)
 	{
-		int value = PlayerPrefs.GetInt("SeenNewMini" + typeMini, 0);
-		return value;
+		return PlayerPrefs.GetInt("SeenNewMini" + typeMini, 0);
 	}
 
 	public void SetCountSaleShow(int packSale, bool isReset = false)
