@@ -2,7 +2,6 @@ using System;
 using DG.Tweening;
 using Localization;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public class OnlyBossTypeManager : MonoBehaviour
@@ -34,8 +33,8 @@ public class OnlyBossTypeManager : MonoBehaviour
 
 	private void Start()
 	{
-		this.next.onClick.AddListener(new UnityAction(this.HandleEventManagerOnClickNext));
-		this.back.onClick.AddListener(new UnityAction(this.HandleEventManagerOnClickBack));
+		this.next.onClick.AddListener(this.HandleEventManagerOnClickNext);
+		this.back.onClick.AddListener(this.HandleEventManagerOnClickBack);
 		this.ChangeBossView(0, true, true);
 	}
 
@@ -130,7 +129,7 @@ public class OnlyBossTypeManager : MonoBehaviour
 			this.bossListView[this.indexBossView].transform.localPosition = localPosition;
 			this.bossListView[this.indexBossView].gameObject.SetActive(true);
 			this.bossListView[this.indexBossView].transform.DOLocalMoveX(0f, 0.5f, false);
-			this.bossListView[this.indexBossView - 1].transform.DOLocalMoveX(0f, 0f, false).OnComplete(new TweenCallback(this.EndMoveBoss));
+			this.bossListView[this.indexBossView - 1].transform.DOLocalMoveX(0f, 0f, false).OnComplete(this.EndMoveBoss);
 		}
 		else
 		{
@@ -139,7 +138,7 @@ public class OnlyBossTypeManager : MonoBehaviour
 			this.bossListView[this.indexBossView].transform.localPosition = localPosition;
 			this.bossListView[this.indexBossView].gameObject.SetActive(true);
 			this.bossListView[this.indexBossView].transform.DOLocalMoveX(0f, 0.5f, false);
-			this.bossListView[this.indexBossView + 1].transform.DOLocalMoveX(0f, 0f, false).OnComplete(new TweenCallback(this.EndMoveBoss2));
+			this.bossListView[this.indexBossView + 1].transform.DOLocalMoveX(0f, 0f, false).OnComplete(this.EndMoveBoss2);
 		}
 	}
 
