@@ -43,8 +43,7 @@ public class MultiDialogWinLose : MonoBehaviour
 			DailyQuestManager.countPVPWin++;
 			if (config.maxPlayer == 2)
 			{
-				PVPPointCalculator pvppointCalculator = new PVPPointCalculator();
-				if (pvppointCalculator.GetPlayCountThisOpponent(RoomManager.opponentId) <= 1)
+				if (new PVPPointCalculator().GetPlayCountThisOpponent(RoomManager.opponentId) <= 1)
 				{
 					AchivermentManager.timeWinPVPConsecutive++;
 				}
