@@ -95,8 +95,7 @@ public class HomeController : Singleton<HomeController>
         TSingleton<PvPPhotonEventHandler>.Instance.Disconnect();
         ChatHandler.Instance.Disconnected();
         DailyQuestManager.instance.CheckTimePlay();
-        string url = PlayerPrefs.GetString("countryIpUrl", string.Empty);
-        FlagManager.Instance.LoadData(url);
+        FlagManager.Instance.LoadData(PlayerPrefs.GetString("countryIpUrl", string.Empty));
 
         if (GAMESTATE.isPushNotification)
         {
@@ -132,8 +131,7 @@ public class HomeController : Singleton<HomeController>
         ItemManager.isHome = true;
         ItemManager.isPassCampaign = false;
         ABIPlugins.CrossAdsManager.Instance.HideFloatAds();
-        int random = Random.Range(0, 2);
-        if (random == 0) SoundManager.Instance.PlayMusic(GAMESTATE.MUSIC_MENU1, true);
+        if (Random.Range(0, 2) == 0) SoundManager.Instance.PlayMusic(GAMESTATE.MUSIC_MENU1, true);
         else SoundManager.Instance.PlayMusic(GAMESTATE.MUSIC_MENU2, true);
       
         btnSingleplayer.onClick.AddListener(() => { ClickSingleplayer(); });
