@@ -25,8 +25,7 @@ public class Endless : MonoBehaviour
         DateTime end = now.AddSeconds(second);
 
         TimeSpan difference = end - now;
-        String diff = string.Format("{0}:{1:D2}:{2:D2}",
+        return string.Format("{0}:{1:D2}:{2:D2}",
          difference.Hours, difference.Minutes, difference.Seconds);
-        return diff;
     }
 }
