@@ -55,8 +55,8 @@ public class SpinController : SingletonPopup<SpinController>
     public GameObject noticeSpin;
     public GameObject noticeChest;
 
-    private DateTime _S_time_remaing_NormalChest;
-    private DateTime _S_time_remaing_EpicChest;
+    private DateTime normalChestCountDownEnd;
+    private DateTime epicChestCountDownEnd;
     private TimeSpan countDownNormal;
     private TimeSpan countDownEpic;
     private int costSpin;
@@ -214,14 +214,14 @@ public class SpinController : SingletonPopup<SpinController>
 
     private void Update()
     {
-        _S_time_remaing_NormalChest = ReadTimestamp("CountDownNormalChest",
+        normalChestCountDownEnd = ReadTimestamp("CountDownNormalChest",
             Singleton<TimeFromToGoogle>.Instance.Now().AddSeconds(0));
-        countDownNormal = _S_time_remaing_NormalChest -
+        countDownNormal = normalChestCountDownEnd -
                         Singleton<TimeFromToGoogle>.Instance.Now();
 
-        _S_time_remaing_EpicChest = ReadTimestamp("CountDownEpicChest",
+        epicChestCountDownEnd = ReadTimestamp("CountDownEpicChest",
             Singleton<TimeFromToGoogle>.Instance.Now().AddSeconds(0));
-        countDownEpic = _S_time_remaing_EpicChest -
+        countDownEpic = epicChestCountDownEnd -
                         Singleton<TimeFromToGoogle>.Instance.Now();
 
         if ((countDownNormal.TotalSeconds <= 0 && Singleton<ItemManager>.Instance.GetNormalChest() > 0) ||
@@ -497,7 +497,7 @@ public class SpinController : SingletonPopup<SpinController>
             bgSpin.DORotate(
                     new Vector3(0,
                         0,
-                        (indexQuay - 1) * 25.714f - (float)360 * UnityEngine.Random.Range(4, 6)),
+                        (indexQuay - 1) * 25.714f - 360f * UnityEngine.Random.Range(4, 6)),
                     5, RotateMode.FastBeyond360).SetEase(Ease.OutSine)
                 .OnComplete(EndRotate);
         }
@@ -564,7 +564,7 @@ public class SpinController : SingletonPopup<SpinController>
             bgSpinVip.transform.DORotate(
                     new Vector3(0,
                         0,
-                        (indexQuay - 1) * 25.714f - (float)360 * UnityEngine.Random.Range(4, 6)),
+                        (indexQuay - 1) * 25.714f - 360f * UnityEngine.Random.Range(4, 6)),
                     5, RotateMode.FastBeyond360).SetEase(Ease.OutSine)
                 .OnComplete(EndRotate);
         }

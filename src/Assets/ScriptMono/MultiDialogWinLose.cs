@@ -43,8 +43,7 @@ public class MultiDialogWinLose : MonoBehaviour
 			DailyQuestManager.countPVPWin++;
 			if (config.maxPlayer == 2)
 			{
-				PVPPointCalculator pvppointCalculator = new PVPPointCalculator();
-				if (pvppointCalculator.GetPlayCountThisOpponent(RoomManager.opponentId) <= 1)
+				if (new PVPPointCalculator().GetPlayCountThisOpponent(RoomManager.opponentId) <= 1)
 				{
 					AchivermentManager.timeWinPVPConsecutive++;
 				}
@@ -86,8 +85,8 @@ public class MultiDialogWinLose : MonoBehaviour
 		}
 		if (this.award != null)
 		{
-			int num = (!this.isPvPTeam) ? (config.bet * config.maxPlayer) : (config.bet * 2);
-			this.award.text = num.ToString("n0");
+			int prize = (!this.isPvPTeam) ? (config.bet * config.maxPlayer) : (config.bet * 2);
+			this.award.text = prize.ToString("n0");
 		}
 		if (this.awardIcon != null)
 		{
