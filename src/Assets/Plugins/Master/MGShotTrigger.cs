@@ -20,8 +20,7 @@ public class MGShotTrigger : MonoBehaviour
 	public void Fire()
 	{
 		shot.Shot();
-		GameObject[] array = disableOnFire;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in disableOnFire)
 		{
 			gameObject.SetActive(value: false);
 		}
@@ -44,8 +43,7 @@ public class MGShotTrigger : MonoBehaviour
 		{
 			desCol.enabled = true;
 		}
-		GameObject[] array = disableOnFire;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in disableOnFire)
 		{
 			gameObject.SetActive(value: true);
 		}

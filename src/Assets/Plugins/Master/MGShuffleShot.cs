@@ -26,8 +26,7 @@ public class MGShuffleShot : MonoBehaviour
 		if (hasLinger)
 		{
 			psLingers = new Dictionary<Transform, ParticleSystem>();
-			Transform[] array = shotPoints;
-			foreach (Transform transform in array)
+			foreach (Transform transform in shotPoints)
 			{
 				psLingers.Add(transform, transform.GetComponent<ParticleSystem>());
 			}
@@ -37,7 +36,7 @@ public class MGShuffleShot : MonoBehaviour
 	public void StartShooting()
 	{
 		StopAllCoroutines();
-		gap = totalShotDur / (float)shotPoints.Length;
+		gap = totalShotDur / shotPoints.Length;
 		StartCoroutine(_StartShooting());
 	}
 

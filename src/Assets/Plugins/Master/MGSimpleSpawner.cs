@@ -8,12 +8,12 @@ public class MGSimpleSpawner : MonoBehaviour
 
 	public MGEnemy Spawn()
 	{
-		MGEnemy componentInChildren = PoolUtils.Spawn(prefabShip.transform, base.transform.position, Quaternion.identity).GetComponentInChildren<MGEnemy>();
-		componentInChildren.transform.position = base.transform.position;
+		MGEnemy ship = PoolUtils.Spawn(prefabShip.transform, base.transform.position, Quaternion.identity).GetComponentInChildren<MGEnemy>();
+		ship.transform.position = base.transform.position;
 		if (disableOnSpawn != null)
 		{
 			disableOnSpawn.SetActive(value: false);
 		}
-		return componentInChildren;
+		return ship;
 	}
 }

@@ -6,8 +6,7 @@ public class MGSpaceshipAnimEvent : MonoBehaviour
 
     public void PlaySideAnim(string state)
     {
-        Animator[] array = sides;
-        foreach (Animator animator in array)
+        foreach (Animator animator in sides)
         {
             animator.Play(state, 0, 0f);
         }

@@ -67,8 +67,7 @@ public class MGSpawner : MGSimpleSpawner
             }
             isFirstSpawn = false;
 
-            MGTweener[] array = spawnTweens;
-            foreach (MGTweener t in array)
+            foreach (MGTweener t in spawnTweens)
             {
                 t.PlayForward();
             }

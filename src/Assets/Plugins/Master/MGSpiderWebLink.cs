@@ -9,8 +9,7 @@ public class MGSpiderWebLink : MonoBehaviour
 		if (PlayerController.Instance != null)
 		{
 			Vector3 position = PlayerController.Instance.transform.position;
-			LineRenderer[] array = lrs;
-			foreach (LineRenderer lineRenderer in array)
+			foreach (LineRenderer lineRenderer in lrs)
 			{
 				lineRenderer.SetPosition(0, lineRenderer.transform.position);
 				lineRenderer.SetPosition(1, position);

@@ -14,10 +14,10 @@ public class MGStickGUItoWorld : MonoBehaviour
 	{
 		if (targetWorldObject != null)
 		{
-			Vector3 vector = Camera.main.WorldToScreenPoint(targetWorldObject.position + offset);
-			if (base.transform.position.x != vector.x || base.transform.position.y != vector.y)
+			Vector3 screenPoint = Camera.main.WorldToScreenPoint(targetWorldObject.position + offset);
+			if (base.transform.position.x != screenPoint.x || base.transform.position.y != screenPoint.y)
 			{
-				Vector3 position = new Vector3(vector.x, vector.y, base.transform.position.z);
+				Vector3 position = new Vector3(screenPoint.x, screenPoint.y, base.transform.position.z);
 				base.transform.position = position;
 			}
 		}

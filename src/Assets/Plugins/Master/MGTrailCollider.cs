@@ -57,8 +57,7 @@ public class MGTrailCollider : MonoBehaviour
                 RaycastHit2D[] array = Physics2D.BoxCastAll(points[i], size, 0f, v, v.magnitude, layer);
                 if (array.Length != 0)
                 {
-                    RaycastHit2D[] array2 = array;
-                    foreach (RaycastHit2D item in array2)
+                    foreach (RaycastHit2D item in array)
                     {
                         hits.Add(item);
                     }
@@ -78,8 +77,7 @@ public class MGTrailCollider : MonoBehaviour
     {
         if (psHit != null && rcHits.Length > 0)
         {
-            RaycastHit2D[] array2 = rcHits;
-            foreach (RaycastHit2D raycastHit2D in array2)
+            foreach (RaycastHit2D raycastHit2D in rcHits)
             {
                 psHit.transform.position = raycastHit2D.point;
                 psHit.Play();
