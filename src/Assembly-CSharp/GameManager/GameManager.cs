@@ -182,13 +182,13 @@ public class GameManager : PvPGameMonoBehaviour
     {
         if (!uiGameplayController.dialogWin.activeInHierarchy)
         {
-            int num = EndlessLevelGenerator.GetSaveMileStone;
-            if (AchivermentManager.maxStagePassEndless < num)
+            int milestone = EndlessLevelGenerator.GetSaveMileStone;
+            if (AchivermentManager.maxStagePassEndless < milestone)
             {
-                AchivermentManager.maxStagePassEndless = num;
+                AchivermentManager.maxStagePassEndless = milestone;
                 Singleton<AchivermentManager>.Instance.UpdateData();
             }
-            Singleton<AnalysticManager>.Instance.StateVictoryEndless(num);
+            Singleton<AnalysticManager>.Instance.StateVictoryEndless(milestone);
             state = State.Win;
             RewardGoldEndless();
             uiGameplayController.dialogWin.SetActive(true);
@@ -997,12 +997,12 @@ public class GameManager : PvPGameMonoBehaviour
                         {
                             if (DecodeData.Get(GAMESTATE.PASS_CAMPAIGN + levelScene, 1) == difficultLevelCampaign)
                             {
-                                int num = difficultLevelCampaign + 1;
-                                if (num > 3)
+                                int nextDifficulty = difficultLevelCampaign + 1;
+                                if (nextDifficulty > 3)
                                 {
-                                    num = 3;
+                                    nextDifficulty = 3;
                                 }
-                                DecodeData.Set(GAMESTATE.PASS_CAMPAIGN + levelScene, num);
+                                DecodeData.Set(GAMESTATE.PASS_CAMPAIGN + levelScene, nextDifficulty);
                                 RewardGold();
                             }
                             else
@@ -1244,23 +1244,23 @@ public class GameManager : PvPGameMonoBehaviour
                             return;
                         }
                         EndGameGoldManager endGameGoldManager = new EndGameGoldManager();
-                        int num = endGameGoldManager.LevelToGoldReward(levelScene, difficultLevelCampaign, 100);
-                        int num2 = (SingletonGame<LevelManager>.Instance.GetWave() - 1) * num;
+                        int goldPerWave = endGameGoldManager.LevelToGoldReward(levelScene, difficultLevelCampaign, 100);
+                        int goldEarned = (SingletonGame<LevelManager>.Instance.GetWave() - 1) * goldPerWave;
                         if (PlayerPrefs.GetInt("x2Gold") == 1)
                         {
-                            num2 = 2 * num2;
+                            goldEarned = 2 * goldEarned;
                         }
 
                         if (!GameManager.relifeInlevel)
                         {
-                            base.StartCoroutine(this.ShowGold(num2, CollectGold.Campaign));
+                            base.StartCoroutine(this.ShowGold(goldEarned, CollectGold.Campaign));
                         }
                         else
                         {
-                            base.StartCoroutine(this.ShowGold(num2 - GameManager.goldMake, CollectGold.Campaign));
+                            base.StartCoroutine(this.ShowGold(goldEarned - GameManager.goldMake, CollectGold.Campaign));
                         }
 
-                        GameManager.goldMake = num2;
+                        GameManager.goldMake = goldEarned;
                         if (PlayerPrefs.GetInt("Golden_Subscription") == 1)
                         {
                             GameManager.goldMake = (int)((GameManager.goldMake) * 1.2f);
@@ -1268,8 +1268,8 @@ public class GameManager : PvPGameMonoBehaviour
                         DailyTaskManager.UpdateData(GameManager.goldMake, 0, 0, 0);
                         int wave = SingletonGame<LevelManager>.Instance.GetWave();
                         Singleton<AnalysticManager>.Instance.LoseCamPaign((LevelCaimpaign)difficultLevelCampaign, GameManager.levelScene, wave);
-                        int num3 = PlayerPrefs.GetInt("LevelStuck", 1);
-                        if (num3 == GameManager.levelScene)
+                        int levelStuck = PlayerPrefs.GetInt("LevelStuck", 1);
+                        if (levelStuck == GameManager.levelScene)
                         {
                             PlayerPrefs.SetInt("TotalTurn", PlayerPrefs.GetInt("TotalTurn", 0) + 1);
                         }
@@ -1288,19 +1288,19 @@ public class GameManager : PvPGameMonoBehaviour
         {
             Time.timeScale = 1f;
             UbhTimer.Instance.Pause();
-            int num = 0;
+            int maxSaves = 0;
             countSave++;
             if (ItemManager.vip >= 12)
-                num = 4;
+                maxSaves = 4;
             else if (ItemManager.vip >= 5)
-                num = 3;
+                maxSaves = 3;
             else
-                num = 2;
+                maxSaves = 2;
             if (isCampaign && Singleton<NameBossView>.Instance.levelBossNow != 0)
-                num++;
-            if (countSave <= num && levelScene != 0 && !isBossWorld && !isClanBoss)
+                maxSaves++;
+            if (countSave <= maxSaves && levelScene != 0 && !isBossWorld && !isClanBoss)
             {
-                if (!uiGameplayController.isShowReviveBoss && isCampaign && Singleton<NameBossView>.Instance.levelBossNow != 0 && countSave == num)
+                if (!uiGameplayController.isShowReviveBoss && isCampaign && Singleton<NameBossView>.Instance.levelBossNow != 0 && countSave == maxSaves)
                 {
                     dieByBossCampaign = Singleton<NameBossView>.Instance.levelBossNow;
                     Debug.Log("dieByBossCampaign:" + dieByBossCampaign);
@@ -1435,18 +1435,18 @@ public class GameManager : PvPGameMonoBehaviour
                     {
                         return false;
                     }
-                    int num = LevelManager.idBossEndless / 4 - 1;
-                    if (num > 17 && num < 30)
+                    int bossIndex = LevelManager.idBossEndless / 4 - 1;
+                    if (bossIndex > 17 && bossIndex < 30)
                     {
-                        num--;
+                        bossIndex--;
                     }
-                    else if (num == 17)
+                    else if (bossIndex == 17)
                     {
-                        num = 29;
+                        bossIndex = 29;
                     }
-                    if (SyncDataUtil.maxValueCr.Length > num && num >= 0)
+                    if (SyncDataUtil.maxValueCr.Length > bossIndex && bossIndex >= 0)
                     {
-                        if (PlayerPrefs.GetInt("CrystalDrop1" + LevelManager.idBossEndless, 0) >= SyncDataUtil.maxValueCr[num])
+                        if (PlayerPrefs.GetInt("CrystalDrop1" + LevelManager.idBossEndless, 0) >= SyncDataUtil.maxValueCr[bossIndex])
                         {
                             return false;
                         }
@@ -1665,8 +1665,8 @@ public class GameManager : PvPGameMonoBehaviour
         var config = TSingleton<PvPGameFlowHandler>.Instance.Config;
         if (config.betType == BetType.Crystal)
         {
-            int num1 = pvpTeam ? config.bet * 2 : config.bet * config.maxPlayer;
-            Singleton<GoldInapp>.Instance.UpdateCrystal(num1, CollectCrystal.PvP);
+            int crystal = pvpTeam ? config.bet * 2 : config.bet * config.maxPlayer;
+            Singleton<GoldInapp>.Instance.UpdateCrystal(crystal, CollectCrystal.PvP);
         }
         else
         {

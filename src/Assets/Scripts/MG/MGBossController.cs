@@ -1280,12 +1280,12 @@ public class MGBossController : MGBaseModule {
         {
           if (!ItemManager.IsPVPRandomShip() || (!BonusController.IsShip((int)typeShip - 1)))
           {
-            int temp = (int)typeShip - 1;
-            if (BonusController.IsDropBonusTimePass(temp, false))
+            int bonusType = (int)typeShip - 1;
+            if (BonusController.IsDropBonusTimePass(bonusType, false))
             {
               BonusController bonus = PoolUtils.Spawn<BonusController>("Bonus", mTransform.position, Quaternion.identity);
 
-              bonus.SetType(temp);
+              bonus.SetType(bonusType);
             }
           }
         }

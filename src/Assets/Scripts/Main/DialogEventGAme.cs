@@ -112,24 +112,24 @@ public class DialogEventGAme : MonoBehaviour
 
     void ShowGoldTotal()
     {
-        int tt = GameManager.goldMake;
+        int totalCoin = GameManager.goldMake;
         if (isWin)
         {
             if (PlayerPrefs.GetInt("PassAll" + GAMESTATE.nameEvent, 0) == 0)
             {
-                tt += eventCoinAward[(GameManager.levelScene - 1)];
+                totalCoin += eventCoinAward[(GameManager.levelScene - 1)];
             }
             else if (PlayerPrefs.GetInt("PassAll" + GAMESTATE.nameEvent + "FirstTime", 0) == 0)
             {
-                tt += eventCoinAward[(GameManager.levelScene - 1)];
+                totalCoin += eventCoinAward[(GameManager.levelScene - 1)];
                 PlayerPrefs.SetInt("PassAll" + GAMESTATE.nameEvent + "FirstTime", 1);
             }
         }
 
-        total.text = tt.ToString("n0");
+        total.text = totalCoin.ToString("n0");
         //luu data len server
         DecodeData.Set("coin" + GAMESTATE.nameEvent, DecodeData.Get("coin" + GAMESTATE.nameEvent, 0)
-            + tt);
+            + totalCoin);
         int coin = DecodeData.Get("coin" + GAMESTATE.nameEvent, 0);
         int level = DecodeData.Get("Level" + GAMESTATE.nameEvent, 0);
         DungRequestBehaviour.mPushEvent.Requestt(coin, level);
