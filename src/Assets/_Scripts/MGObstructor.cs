@@ -15,7 +15,7 @@ public class MGObstructor : MonoBehaviour
 				if (lastBullet != null)
 				{
 					if(boss) {
-						if(PlayerController.Instance.typeBull == 8) {
+						if(PlayerController.Instance.typeBull == PlayerController.TYPE_FIRE) {
 							BulletController.SpawnImpact("EffHitBull8", c.gameObject.transform.position + Vector3.up / 3, Quaternion.identity, ImpactType.BulletImpact);
 						} else if(PlayerController.Instance.typeBull == 6 && ItemManager.indexSkinSpaceship7 == 2) {
 							BulletController.SpawnImpact("EffHitBull8", c.gameObject.transform.position + Vector3.up / 3, Quaternion.identity, ImpactType.BulletImpact);

@@ -203,7 +203,7 @@ public class Player : MonoBehaviour
 
         if (ItemManager.isPvpFullSkill)
         {
-            PlayerController.Instance.levelBull = 13;
+            PlayerController.Instance.levelBull = PlayerController.LEVEL_SUPER;
             PlayerController.Instance.levelBulletSave = 12;
         }
         if (ItemManager.IsPVPRandomShip())
@@ -296,15 +296,15 @@ public class Player : MonoBehaviour
         playerCtrl.levelBull = level;
         playerCtrl.levelBulletSave = level;
         ChangePlayer(playerCtrl.typeBull);
-        if (playerCtrl.typeBull == 4) SetLevelLaze();
+        if (playerCtrl.typeBull == PlayerController.TYPE_LASER) SetLevelLaze();
         
-        if (playerCtrl.typeBull == 9)
+        if (playerCtrl.typeBull == PlayerController.TYPE_LASER10)
         {
             if (PlayerPrefs.GetInt(GAMESTATE.STATE_GUN10_ENDLESS, 1) == 2)
                 ship10Controller.ChangeLife();
             SetLevelLaze10();
         }
-        if (playerCtrl.typeBull == 8)
+        if (playerCtrl.typeBull == PlayerController.TYPE_FIRE)
         {
             SetLevelLaze9();
         }
@@ -542,7 +542,7 @@ public class Player : MonoBehaviour
             {
                 if (GameManager.Instance.endlessLife > 0 || (mode == GamePlayMode.PVP && PvPGameManager.playerData.life > 0))
                 {
-                    if (playerCtrl.typeBull == 9)
+                    if (playerCtrl.typeBull == PlayerController.TYPE_LASER10)
                     {
                         ship10Controller.DisableSkill();
                         if (!ship10Controller.isRelife)
@@ -581,7 +581,7 @@ public class Player : MonoBehaviour
                     int i = ((playerCtrl.levelBull + 1) / 2) - 1;
                     if (i < 0) i = 0;
                     playerCtrl.DownBull(i);
-                    if (playerCtrl.typeBull == 4)
+                    if (playerCtrl.typeBull == PlayerController.TYPE_LASER)
                         SetLevelLaze();
                     EndLife();
                     if (SingletonGame<PowerController>.Instance != null)
@@ -595,7 +595,7 @@ public class Player : MonoBehaviour
                 }
             }
 
-            if (!endless && playerCtrl.typeBull == 9)
+            if (!endless && playerCtrl.typeBull == PlayerController.TYPE_LASER10)
             {
                 ship10Controller.DisableSkill();
 
@@ -641,9 +641,9 @@ public class Player : MonoBehaviour
         int i = ((playerCtrl.levelBull + 1) / 2) - 1;
         if (i < 0) i = 0;
         playerCtrl.DownBull(i);
-        if (playerCtrl.typeBull == 4)
+        if (playerCtrl.typeBull == PlayerController.TYPE_LASER)
             SetLevelLaze();
-        if (playerCtrl.typeBull == 9) SetLevelLaze10();
+        if (playerCtrl.typeBull == PlayerController.TYPE_LASER10) SetLevelLaze10();
         EndLife();
         if (SingletonGame<PowerController>.Instance != null)
             SingletonGame<PowerController>.Instance.UpdateText();
@@ -700,7 +700,7 @@ public class Player : MonoBehaviour
         for (int k = 0; k < laserSkills.Length; k++) laserSkills[k].SetActive(false);
         laserSkills[ItemManager.indexSkinSpaceship5].SetActive(true);
         var lvl = (float)playerCtrl.levelBull;
-        if (sp || playerCtrl.super) lvl = 13;
+        if (sp || playerCtrl.super) lvl = PlayerController.LEVEL_SUPER;
         lvl *= laser5sizeMult;
         var newWidthMain = 0.3f + 0.15f * lvl;
         var newWidthVien = 0.1f + 0.01f * lvl;
@@ -710,7 +710,7 @@ public class Player : MonoBehaviour
             newWidthVien = 0.2f + 0.01f * lvl;
         }
         TwoDLaserPack.LineBasedLaser lbl = null;
-        if (playerCtrl.typeBull != 4)
+        if (playerCtrl.typeBull != PlayerController.TYPE_LASER)
         {
             lbl = playerType[playerCtrl.typeBull].GetComponentInChildren<TwoDLaserPack.LineBasedLaser>();
         }
@@ -727,7 +727,7 @@ public class Player : MonoBehaviour
         }
         lazeMain[ItemManager.indexSkinSpaceship5].startWidth = newWidthMain * laserStartScale;
         lazeMain[ItemManager.indexSkinSpaceship5].endWidth = newWidthMain * laserEndScale;
-        if (playerCtrl.typeBull == 4)
+        if (playerCtrl.typeBull == PlayerController.TYPE_LASER)
         {
             psLaserMuzzle5[ItemManager.indexSkinSpaceship5].transform.localScale = Vector3.one * (1f + lvl * 0.6f);
             psLaserImpact5[ItemManager.indexSkinSpaceship5].transform.localScale = Vector3.one * (1f + lvl * 0.2f);
@@ -756,7 +756,7 @@ public class Player : MonoBehaviour
         imgHeadFire2.sprite = sprHead[ItemManager.indexSkinSpaceship9];
 
         int lvl = playerCtrl.levelBull;
-        if (sp || playerCtrl.super) lvl = 13;
+        if (sp || playerCtrl.super) lvl = PlayerController.LEVEL_SUPER;
         float dem = 0;
         if (sp) dem = 1.4f;
         else dem = 0.5f + 0.075f * lvl;
@@ -771,7 +771,7 @@ public class Player : MonoBehaviour
         laserSkills[ItemManager.indexSkinSpaceship5].SetActive(true);
 
         int lvl = playerCtrl.levelBull;
-        if (sp || playerCtrl.super) lvl = 13;
+        if (sp || playerCtrl.super) lvl = PlayerController.LEVEL_SUPER;
 
         var newWidthMain = 0.6f + 0.1f * lvl * 0.7f;
         var newWidthVien = 0.2f + 0.005f * lvl;
@@ -849,8 +849,8 @@ public class Player : MonoBehaviour
             if (mTransform.GetChild(k).childCount > 3)
                 mTransform.GetChild(k).GetChild(0).gameObject.SetActive(true);
         }
-        if (playerCtrl.typeBull == 4) SetLevelLaze(true);
-        if (playerCtrl.typeBull == 9) SetLevelLaze10(true);
+        if (playerCtrl.typeBull == PlayerController.TYPE_LASER) SetLevelLaze(true);
+        if (playerCtrl.typeBull == PlayerController.TYPE_LASER10) SetLevelLaze10(true);
         if (Singleton<ItemManager>.Instance.GetSuperWingUsing() == 4)
         {
             if (!goldenWingsEff.activeInHierarchy)

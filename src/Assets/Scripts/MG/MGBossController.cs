@@ -1261,11 +1261,11 @@ public class MGBossController : MGBaseModule {
 
       if (randRange1 < 50)
       {
-        if (randRange2 < (100 - 10 * GameManager.Instance.GetLevelBullPlayer()) && BonusController.IsDropBonusTimePass(10, false))
+        if (randRange2 < (100 - 10 * GameManager.Instance.GetLevelBullPlayer()) && BonusController.IsDropBonusTimePass(BonusController.TYPE_POWER, false))
         {
           BonusController bonus = PoolUtils.Spawn<BonusController>("Bonus", mTransform.position, Quaternion.identity);
 
-          bonus.SetType(10);
+          bonus.SetType(BonusController.TYPE_POWER);
         }
       }
       else if (randRange2 < 51)

@@ -1153,7 +1153,7 @@ public class Enemy : MonoBehaviour
     protected virtual void DoCollideWithBullet(Collider2D c)
     {
         BulletController bc = c.gameObject.GetComponent<BulletController>();
-        if (PlayerController.Instance.typeBull == 8)
+        if (PlayerController.Instance.typeBull == PlayerController.TYPE_FIRE)
         {
             if (bc.dmgPercentagePerEnemy == 0 && bc.dmgPercentagePerBoss == 0)
             {
@@ -1189,7 +1189,7 @@ public class Enemy : MonoBehaviour
                 }
             }
         }
-        else if (PlayerController.Instance.typeBull == 9)
+        else if (PlayerController.Instance.typeBull == PlayerController.TYPE_LASER10)
         {
             if (!boss)
             {
@@ -1215,7 +1215,7 @@ public class Enemy : MonoBehaviour
 
         if (boss || enemy18 || enemyOld)
         {
-            if (PlayerController.Instance.typeBull == 8)
+            if (PlayerController.Instance.typeBull == PlayerController.TYPE_FIRE)
             {
                 BulletController.SpawnImpact("EffHitBull8", c.gameObject.transform.position + Vector3.up / 3, Quaternion.identity, ImpactType.BulletImpact);
             }
@@ -1673,7 +1673,7 @@ public class Enemy : MonoBehaviour
         if (!boss)
         {
             mTransform.GetChild(0).DOLocalJump(mTransform.GetChild(0).localPosition, mTransform.GetChild(0).localPosition.y + 0.1f, 1, 0.2f).OnComplete(EndTake);
-            if (mPlayerController.typeBull == 8)
+            if (mPlayerController.typeBull == PlayerController.TYPE_FIRE)
             {
                 BulletController.SpawnImpact("EffHitBull8", mTransform.position + Vector3.up / 2, Quaternion.identity, ImpactType.BulletImpact);
             }
@@ -1710,12 +1710,12 @@ public class Enemy : MonoBehaviour
                 if(percentBonus >= 50)
                 {
                     var t = UnityEngine.Random.Range(0, 100) < 50;
-                    if (BonusController.IsDropBonusTimePass(t ? 11 : 10))
+                    if (BonusController.IsDropBonusTimePass(t ? BonusController.TYPE_SUPER : BonusController.TYPE_POWER))
                     {
                         BonusController bonus = PoolUtils.Spawn<BonusController>("Bonus", mTransform.position, Quaternion.identity);
                         if (t)
                             bonus.SuperPower();
-                        else bonus.SetType(10);
+                        else bonus.SetType(BonusController.TYPE_POWER);
                     }
                     return;
                 }
