@@ -854,8 +854,7 @@ public class Enemy : MonoBehaviour
         this.randomTimeShot = 0;
         if (randomTimeShot != 0)
         {
-            float randomTimeShoot = UnityEngine.Random.Range(-randomTimeShot, randomTimeShot);
-            this.randomTimeShot = randomTimeShoot;
+            this.randomTimeShot = UnityEngine.Random.Range(-randomTimeShot, randomTimeShot);
         }
         if (timeLoop + randomTimeShot < 2 && randomTimeShot != 0)
         {
@@ -1012,7 +1011,7 @@ public class Enemy : MonoBehaviour
                 if (!GameManager.Instance.multiPlayer && !GameManager.Instance.fourPvP
                     && !GameManager.Instance.isEvent && !GameManager.Instance.bossCampaign)
                 {
-                    Drop(10);
+                    Drop(BonusController.TYPE_POWER);
                     ItemManager.powerUp = false;
                     AchivermentManager.coutBoosterUse += 1;
                     Singleton<AchivermentManager>.Instance.UpdateData();
@@ -1027,7 +1026,7 @@ public class Enemy : MonoBehaviour
             {
                 if (!GameManager.Instance.multiPlayer && !GameManager.Instance.fourPvP)
                 {
-                    Drop(11);
+                    Drop(BonusController.TYPE_SUPER);
                     ItemManager.superPower = false;
                     AchivermentManager.coutBoosterUse += 1;
                     Singleton<AchivermentManager>.Instance.UpdateData();
@@ -1442,7 +1441,7 @@ public class Enemy : MonoBehaviour
                     if (!GameManager.Instance.multiPlayer && !GameManager.Instance.fourPvP
                         && !GameManager.Instance.isEvent && !GameManager.Instance.bossCampaign)
                     {
-                        Drop(10);
+                        Drop(BonusController.TYPE_POWER);
                         ItemManager.powerUp = false;
                         AchivermentManager.coutBoosterUse += 1;
                         Singleton<AchivermentManager>.Instance.UpdateData();
@@ -1457,7 +1456,7 @@ public class Enemy : MonoBehaviour
                 {
                     if (!GameManager.Instance.multiPlayer && !GameManager.Instance.fourPvP)
                     {
-                        Drop(11);
+                        Drop(BonusController.TYPE_SUPER);
                         ItemManager.superPower = false;
                         AchivermentManager.coutBoosterUse += 1;
                         Singleton<AchivermentManager>.Instance.UpdateData();
@@ -1685,10 +1684,10 @@ public class Enemy : MonoBehaviour
         checkTake = false;
     }
 
-    void Drop(int index)
+    void Drop(int type)
     {
         BonusController bonus = PoolUtils.Spawn<BonusController>("Bonus", mTransform.position, Quaternion.identity);
-        bonus.SetType(index);
+        bonus.SetType(type);
     }
 
     void Drop()
@@ -1709,11 +1708,11 @@ public class Enemy : MonoBehaviour
                 if (r >= percentBonus) return;
                 if(percentBonus >= 50)
                 {
-                    var t = UnityEngine.Random.Range(0, 100) < 50;
-                    if (BonusController.IsDropBonusTimePass(t ? BonusController.TYPE_SUPER : BonusController.TYPE_POWER))
+                    var isSuper = UnityEngine.Random.Range(0, 100) < 50;
+                    if (BonusController.IsDropBonusTimePass(isSuper ? BonusController.TYPE_SUPER : BonusController.TYPE_POWER))
                     {
                         BonusController bonus = PoolUtils.Spawn<BonusController>("Bonus", mTransform.position, Quaternion.identity);
-                        if (t)
+                        if (isSuper)
                             bonus.SuperPower();
                         else bonus.SetType(BonusController.TYPE_POWER);
                     }
