@@ -40,8 +40,8 @@ public class PowerController : SingletonGame<PowerController>
         levelPower = playerCtrl.levelBull;
         if (playerCtrl.super)
             return TSingleton<LocalizationManager>.Instance.GetLocalizedValue("txt_smax");
-        if (playerCtrl.levelBull == 9 + DecodeData.Get(GAMESTATE.LIMIT_POWER + (Player.Instance.GetTypeShip() + 1), 0) ||
-            (ItemManager.isPvpFullSkill && playerCtrl.levelBull == 13))
+        if (playerCtrl.levelBull == PlayerController.MAX_LEVEL + DecodeData.Get(GAMESTATE.LIMIT_POWER + (Player.Instance.GetTypeShip() + 1), 0) ||
+            (ItemManager.isPvpFullSkill && playerCtrl.levelBull == PlayerController.LEVEL_SUPER))
             return TSingleton<LocalizationManager>.Instance.GetLocalizedValue(LocalizationKey.title_max);
         return (playerCtrl.levelBull + 1) + "";
     }
