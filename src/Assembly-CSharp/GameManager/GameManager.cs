@@ -303,7 +303,7 @@ public class GameManager : PvPGameMonoBehaviour
         InitSpawn();
         goldMake = 0;
         goldBossMake = 0;
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < BonusController.MAX_SHIP; i++)
         {
             GAMESTATE.turnDropSpaceShip[i] = 0;
         }
@@ -578,7 +578,7 @@ public class GameManager : PvPGameMonoBehaviour
         {
             if (PlayerPrefs.GetInt("SaveGameNew") == 0)
             {
-                if (PlayerPrefs.GetInt("SaveTypeShip", 0) == 9)
+                if (PlayerPrefs.GetInt("SaveTypeShip", 0) == PlayerController.TYPE_LASER10)
                 {
                     PlayerPrefs.SetInt(GAMESTATE.STATE_GUN10_ENDLESS, 1);
                 }
