@@ -1583,9 +1583,9 @@ public class GameManager : PvPGameMonoBehaviour
                     gold += config.bet * 2;
                 }
             }
-            int n = DecodeData.Get(GAMESTATE.PVP_POINT, 0);
-            n += RoomManager.winPointEnd;
-            DecodeData.Set(GAMESTATE.PVP_POINT, n);
+            int pvpPoint = DecodeData.Get(GAMESTATE.PVP_POINT, 0);
+            pvpPoint += RoomManager.winPointEnd;
+            DecodeData.Set(GAMESTATE.PVP_POINT, pvpPoint);
             DailyTaskManager.UpdateData(0, 0, 0, gold);
             StartCoroutine(GoldUp(gold));
             Singleton<GoldInapp>.Instance.UpdateGold(gold, CollectGold.PvP);
@@ -1597,7 +1597,7 @@ public class GameManager : PvPGameMonoBehaviour
             PlayerPrefs.SetInt("WinMulti2", PlayerPrefs.GetInt("WinMulti2", 0) + 1);
             PvPGameManager.playerData.winPercent = ItemManager.Instance.GetWLPercent(2);
             TSingleton<PvPGameFlowHandler>.Instance.FireGameEvent(PvPSyncDataCode.GameDataChange,PvPGameManager.playerData);
-            DailyQuestManager.UpdateData(n, TypeDailyQuest.PVP, 21);
+            DailyQuestManager.UpdateData(pvpPoint, TypeDailyQuest.PVP, 21);
             ItemManager.loadSuccess = false;
             ItemManager.peerLoadSuccess = false;
             Singleton<AnalysticManager>.Instance.WinPVP(TypePvP.PVP2, config.bet);
@@ -1613,10 +1613,10 @@ public class GameManager : PvPGameMonoBehaviour
         {
             this.uiGameplayController.fxLose.SetActive(true);
             this.uiGameplayController.dialogLose.SetActive(true);
-            int n = DecodeData.Get(GAMESTATE.PVP_POINT, 0);
-            n -= RoomManager.losePointEnd;
-            if (n < 0) n = 0;
-            DecodeData.Set(GAMESTATE.PVP_POINT, n);
+            int pvpPoint = DecodeData.Get(GAMESTATE.PVP_POINT, 0);
+            pvpPoint -= RoomManager.losePointEnd;
+            if (pvpPoint < 0) pvpPoint = 0;
+            DecodeData.Set(GAMESTATE.PVP_POINT, pvpPoint);
             uiGameplayController.HideUiObj();
             ItemManager.loadSuccess = false;
             ItemManager.peerLoadSuccess = false;
@@ -1643,10 +1643,10 @@ public class GameManager : PvPGameMonoBehaviour
         if (gold < 0)
             gold = 0;
 
-        int n = DecodeData.Get(GAMESTATE.PVP_POINT, 0);
-        n -= RoomManager.losePointEnd;
-        if (n < 0) n = 0;
-        DecodeData.Set(GAMESTATE.PVP_POINT, n);
+        int pvpPoint = DecodeData.Get(GAMESTATE.PVP_POINT, 0);
+        pvpPoint -= RoomManager.losePointEnd;
+        if (pvpPoint < 0) pvpPoint = 0;
+        DecodeData.Set(GAMESTATE.PVP_POINT, pvpPoint);
         uiGameplayController.HideUiObj();
         ItemManager.loadSuccess = false;
         PlayerPrefs.SetInt("LoseMulti4", PlayerPrefs.GetInt("LoseMulti4", 0) + 1);
@@ -1678,10 +1678,10 @@ public class GameManager : PvPGameMonoBehaviour
             Singleton<GoldInapp>.Instance.UpdateGold(gold, CollectGold.PvP);
         }
 
-        int n = DecodeData.Get(GAMESTATE.PVP_POINT, 0);
-        n += RoomManager.winPointEnd;
-        DailyQuestManager.UpdateData(n, TypeDailyQuest.PVP, 21);
-        DecodeData.Set(GAMESTATE.PVP_POINT, n);
+        int pvpPoint = DecodeData.Get(GAMESTATE.PVP_POINT, 0);
+        pvpPoint += RoomManager.winPointEnd;
+        DailyQuestManager.UpdateData(pvpPoint, TypeDailyQuest.PVP, 21);
+        DecodeData.Set(GAMESTATE.PVP_POINT, pvpPoint);
         uiGameplayController.HideUiObj();
         ItemManager.loadSuccess = false;
         PlayerPrefs.SetInt("WinMulti4", PlayerPrefs.GetInt("WinMulti4", 0) + 1);
