@@ -59,10 +59,10 @@ public class ItemInGamePlay : Singleton<ItemInGamePlay>
 
         ene.TakeDamageByLazer(1000, bossDamagePercent);
     }
-    IEnumerator DestroyStone(float delayTime, Stone ene)
+    IEnumerator DestroyStone(float delayTime, Stone stone)
     {
         yield return new WaitForSeconds(delayTime);
-        ene.TakeDamageByLaser(1000);
+        stone.TakeDamageByLaser(1000);
     }
     IEnumerator CreateBoom(float delayTime)
     {
