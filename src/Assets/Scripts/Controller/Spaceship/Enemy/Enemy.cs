@@ -854,8 +854,7 @@ public class Enemy : MonoBehaviour
         this.randomTimeShot = 0;
         if (randomTimeShot != 0)
         {
-            float randomTimeShoot = UnityEngine.Random.Range(-randomTimeShot, randomTimeShot);
-            this.randomTimeShot = randomTimeShoot;
+            this.randomTimeShot = UnityEngine.Random.Range(-randomTimeShot, randomTimeShot);
         }
         if (timeLoop + randomTimeShot < 2 && randomTimeShot != 0)
         {
@@ -1012,7 +1011,7 @@ public class Enemy : MonoBehaviour
                 if (!GameManager.Instance.multiPlayer && !GameManager.Instance.fourPvP
                     && !GameManager.Instance.isEvent && !GameManager.Instance.bossCampaign)
                 {
-                    Drop(10);
+                    Drop(BonusController.TYPE_POWER);
                     ItemManager.powerUp = false;
                     AchivermentManager.coutBoosterUse += 1;
                     Singleton<AchivermentManager>.Instance.UpdateData();
@@ -1027,7 +1026,7 @@ public class Enemy : MonoBehaviour
             {
                 if (!GameManager.Instance.multiPlayer && !GameManager.Instance.fourPvP)
                 {
-                    Drop(11);
+                    Drop(BonusController.TYPE_SUPER);
                     ItemManager.superPower = false;
                     AchivermentManager.coutBoosterUse += 1;
                     Singleton<AchivermentManager>.Instance.UpdateData();
@@ -1153,7 +1152,7 @@ public class Enemy : MonoBehaviour
     protected virtual void DoCollideWithBullet(Collider2D c)
     {
         BulletController bc = c.gameObject.GetComponent<BulletController>();
-        if (PlayerController.Instance.typeBull == 8)
+        if (PlayerController.Instance.typeBull == PlayerController.TYPE_FIRE)
         {
             if (bc.dmgPercentagePerEnemy == 0 && bc.dmgPercentagePerBoss == 0)
             {
@@ -1189,7 +1188,7 @@ public class Enemy : MonoBehaviour
                 }
             }
         }
-        else if (PlayerController.Instance.typeBull == 9)
+        else if (PlayerController.Instance.typeBull == PlayerController.TYPE_LASER10)
         {
             if (!boss)
             {
@@ -1215,7 +1214,7 @@ public class Enemy : MonoBehaviour
 
         if (boss || enemy18 || enemyOld)
         {
-            if (PlayerController.Instance.typeBull == 8)
+            if (PlayerController.Instance.typeBull == PlayerController.TYPE_FIRE)
             {
                 BulletController.SpawnImpact("EffHitBull8", c.gameObject.transform.position + Vector3.up / 3, Quaternion.identity, ImpactType.BulletImpact);
             }
@@ -1442,7 +1441,7 @@ public class Enemy : MonoBehaviour
                     if (!GameManager.Instance.multiPlayer && !GameManager.Instance.fourPvP
                         && !GameManager.Instance.isEvent && !GameManager.Instance.bossCampaign)
                     {
-                        Drop(10);
+                        Drop(BonusController.TYPE_POWER);
                         ItemManager.powerUp = false;
                         AchivermentManager.coutBoosterUse += 1;
                         Singleton<AchivermentManager>.Instance.UpdateData();
@@ -1457,7 +1456,7 @@ public class Enemy : MonoBehaviour
                 {
                     if (!GameManager.Instance.multiPlayer && !GameManager.Instance.fourPvP)
                     {
-                        Drop(11);
+                        Drop(BonusController.TYPE_SUPER);
                         ItemManager.superPower = false;
                         AchivermentManager.coutBoosterUse += 1;
                         Singleton<AchivermentManager>.Instance.UpdateData();
@@ -1673,7 +1672,7 @@ public class Enemy : MonoBehaviour
         if (!boss)
         {
             mTransform.GetChild(0).DOLocalJump(mTransform.GetChild(0).localPosition, mTransform.GetChild(0).localPosition.y + 0.1f, 1, 0.2f).OnComplete(EndTake);
-            if (mPlayerController.typeBull == 8)
+            if (mPlayerController.typeBull == PlayerController.TYPE_FIRE)
             {
                 BulletController.SpawnImpact("EffHitBull8", mTransform.position + Vector3.up / 2, Quaternion.identity, ImpactType.BulletImpact);
             }
@@ -1685,10 +1684,10 @@ public class Enemy : MonoBehaviour
         checkTake = false;
     }
 
-    void Drop(int index)
+    void Drop(int type)
     {
         BonusController bonus = PoolUtils.Spawn<BonusController>("Bonus", mTransform.position, Quaternion.identity);
-        bonus.SetType(index);
+        bonus.SetType(type);
     }
 
     void Drop()
@@ -1709,13 +1708,13 @@ public class Enemy : MonoBehaviour
                 if (r >= percentBonus) return;
                 if(percentBonus >= 50)
                 {
-                    var t = UnityEngine.Random.Range(0, 100) < 50;
-                    if (BonusController.IsDropBonusTimePass(t ? 11 : 10))
+                    var isSuper = UnityEngine.Random.Range(0, 100) < 50;
+                    if (BonusController.IsDropBonusTimePass(isSuper ? BonusController.TYPE_SUPER : BonusController.TYPE_POWER))
                     {
                         BonusController bonus = PoolUtils.Spawn<BonusController>("Bonus", mTransform.position, Quaternion.identity);
-                        if (t)
+                        if (isSuper)
                             bonus.SuperPower();
-                        else bonus.SetType(10);
+                        else bonus.SetType(BonusController.TYPE_POWER);
                     }
                     return;
                 }
