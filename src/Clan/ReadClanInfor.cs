@@ -45,7 +45,7 @@ public class ReadClanInfor : ClanRequestBehaviour<Clan.ReadClanInfoRequest, Clan
                 }
                 result.Invoke(true);
             }
-            else if (data.status == 101)
+            else if (data.status == (int)ClanStt.NotInClan)
             {
                 Debug.Log("2321321 Not Join Clan");
                 GAMESTATE.clanInfo = new ClanInfo();
