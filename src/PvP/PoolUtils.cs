@@ -5,30 +5,18 @@ public static class PoolUtils
     public static string POOL_KEY = "Pools";
 	public static T Spawn<T>( Transform transform ,Vector3 position, Quaternion rotation) where T : Component
 	{
-        Transform tmp = PoolManager.Pools[POOL_KEY].Spawn(transform, position, rotation);
-
-        T component = tmp.GetComponent<T>();
-
-        return component;
+        return PoolManager.Pools[POOL_KEY].Spawn(transform, position, rotation).GetComponent<T>();
 	}
 
     public static T Spawn<T>(string prefapName, Vector3 position, Quaternion rotation, string poolkey = null) where T : Component
 	{
         if (poolkey == null)
         {
-            Transform tmp = PoolManager.Pools[POOL_KEY].Spawn(prefapName, position, rotation);
-
-            T component2 = tmp.GetComponent<T>();
-
-            return component2;
+            return PoolManager.Pools[POOL_KEY].Spawn(prefapName, position, rotation).GetComponent<T>();
         }
         else
         {
-            Transform tmpx = PoolManager.Pools[poolkey].Spawn(prefapName, position, rotation);
-
-            T component1 = tmpx.GetComponent<T>();
-
-            return component1;
+            return PoolManager.Pools[poolkey].Spawn(prefapName, position, rotation).GetComponent<T>();
         }
 	}
     public static Transform Spawn(string prefapName, Vector3 position, Quaternion rotation)
