@@ -138,12 +138,12 @@ public class PvPLevelGenerator : TSingleton<PvPLevelGenerator> {
     {
         PvPLevelData data = new PvPLevelData();
         data.B = false;
-        int l = RandomNormalLevel(cpRange, pvpWave);
-		int w1 = pvpWave <= 8 ? pvpWave : Random.Range (1, 10);
-		if (l % 4 != 0 && pvpWave > 8)
-			w1 = Random.Range (1, 11);
-		data.L = l;
-		data.W = w1;
+        int level = RandomNormalLevel(cpRange, pvpWave);
+		int wave = pvpWave <= 8 ? pvpWave : Random.Range (1, 10);
+		if (level % CAMPAIN_BOSS_WAVE_DELTA != 0 && pvpWave > 8)
+			wave = Random.Range (1, 11);
+		data.L = level;
+		data.W = wave;
 		return data;
     }
 
