@@ -144,31 +144,30 @@ public class ClanRoomManager : PvPRoomMonoBehaviour {
 	}
 
 	public void OnClickCreate(string nameRoom) {
-		int maxPlayer = 10000;
+		int bet = 10000;
 		BetType betType = BetType.Gold;
 		if (GAMESTATE.turnPlayClanPvP <= 0)
 		{
-			maxPlayer = 4;
+			bet = 4;
 			betType = BetType.Crystal;
 		}
 		else if (GAMESTATE.turnPlayClanPvP >= 3)
 		{
-			maxPlayer = 10000;
+			bet = 10000;
 			betType = BetType.Gold;
 		}
 		else if (GAMESTATE.turnPlayClanPvP == 2)
 		{
-			maxPlayer = 2;
+			bet = 2;
 			betType = BetType.Crystal;
 		}
 		else
 		{
-			maxPlayer = 4;
+			bet = 4;
 			betType = BetType.Crystal;
 		}
 
-		string keyRoom = nameRoom;
-		PvPGameConfig config = PvPGameConfig.CreateGameConfig(2, maxPlayer, betType, keyRoom, PVPType.PvP1vs1Clan, 3);
+		PvPGameConfig config = PvPGameConfig.CreateGameConfig(2, bet, betType, nameRoom, PVPType.PvP1vs1Clan, 3);
 
 		config.roomFilters = new int[] { 1111111 };
 		this.maxPlayer = config.maxPlayer;
@@ -188,31 +187,30 @@ public class ClanRoomManager : PvPRoomMonoBehaviour {
 	}
 
 	public void OnClickJoin(string nameRoom) {
-		int maxPlayer = 10000;
+		int bet = 10000;
 		BetType betType = BetType.Gold;
 		if (GAMESTATE.turnPlayClanPvP <= 0)
 		{
-			maxPlayer = 4;
+			bet = 4;
 			betType = BetType.Crystal;
 		}
 		else if (GAMESTATE.turnPlayClanPvP >= 3)
 		{
-			maxPlayer = 10000;
+			bet = 10000;
 			betType = BetType.Gold;
 		}
 		else if (GAMESTATE.turnPlayClanPvP == 2)
 		{
-			maxPlayer = 2;
+			bet = 2;
 			betType = BetType.Crystal;
 		}
 		else
 		{
-			maxPlayer = 4;
+			bet = 4;
 			betType = BetType.Crystal;
 		}
 
-		string keyRoom = nameRoom;
-		PvPGameConfig config = PvPGameConfig.CreateGameConfig(2, maxPlayer, betType, keyRoom, PVPType.PvP1vs1Clan, 3);
+		PvPGameConfig config = PvPGameConfig.CreateGameConfig(2, bet, betType, nameRoom, PVPType.PvP1vs1Clan, 3);
 
 		config.roomFilters = new int[] { 1111111 };
 		this.maxPlayer = config.maxPlayer;
