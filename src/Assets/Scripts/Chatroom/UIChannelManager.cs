@@ -36,8 +36,7 @@ public class UIChannelManager : MonoBehaviour
 
         if (!string.IsNullOrEmpty(PlayerPrefs.GetString("OptId", string.Empty)))
         {
-            var parse = ChatUserData.Parse(PlayerPrefs.GetString("OptId", string.Empty));
-            var channelData = ChannelData.Parse(parse);
+            var channelData = ChannelData.Parse(ChatUserData.Parse(PlayerPrefs.GetString("OptId", string.Empty)));
             ShowOrCreatePrivateChannel(channelData);
             PlayerPrefs.SetString("OptId", string.Empty);
         }

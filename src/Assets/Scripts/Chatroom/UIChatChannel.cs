@@ -75,8 +75,7 @@ public class UIChatChannel : MonoBehaviour
 
     private void CheckActiveClanTab()
     {
-        var value = PlayerPrefs.GetInt("showClanTab", 0);
-        if (value == 1 && channelType == ChannelType.Clan)
+        if (PlayerPrefs.GetInt("showClanTab", 0) == 1 && channelType == ChannelType.Clan)
         {
             tabToggle.isOn = true;
             rectTransform.SetAsLastSibling();
@@ -148,11 +147,11 @@ public class UIChatChannel : MonoBehaviour
     {
         if (msg.cmd == MessageCmd.RaisePWM)
         {
-            var onMyTurn = !ChatHandler.Instance.IsItMe(user);
-            var pwming = Instantiate(pwmItemPrefab, Vector3.zero, Quaternion.identity, content);
-            pwming.gameObject.name = messageIndex.ToString();
-            pwming.SetAdapter(user, PWMData.Parse(msg.content), channelInfo, onMyTurn, channelType == ChannelType.Individual);
-            mMessages.Add(pwming);
+            var isOtherUser = !ChatHandler.Instance.IsItMe(user);
+            var pwmItem = Instantiate(pwmItemPrefab, Vector3.zero, Quaternion.identity, content);
+            pwmItem.gameObject.name = messageIndex.ToString();
+            pwmItem.SetAdapter(user, PWMData.Parse(msg.content), channelInfo, isOtherUser, channelType == ChannelType.Individual);
+            mMessages.Add(pwmItem);
             mLastSenderMessage = null;
             messageIndex++;
             TruncateMessages();
@@ -163,23 +162,23 @@ public class UIChatChannel : MonoBehaviour
             {
                 if (mMessages[i].IsOfType<UIPlayWithMeItem>())
                 {
-                    var pwmingItem = (UIPlayWithMeItem)mMessages[i];
-                    if (pwmingItem.data.roomCode.Equals(PWMData.Parse(msg.content).roomCode))
+                    var pwmItem = (UIPlayWithMeItem)mMessages[i];
+                    if (pwmItem.data.roomCode.Equals(PWMData.Parse(msg.content).roomCode))
                     {
                         BPDebug.LogMessage("DisablePWM AddNewMessage");
-                        pwmingItem.DisablePWM();
+                        pwmItem.DisablePWM();
                     }
                 }
             }
         }
         else if (msg.cmd == MessageCmd.ClanAid)
         {
-            var onMyTurn = !ChatHandler.Instance.IsItMe(user);
+            var isOtherUser = !ChatHandler.Instance.IsItMe(user);
             var clanAidItem = Instantiate(clanAidItemPrefab, Vector3.zero, Quaternion.identity, content);
             clanAidItem.gameObject.name = messageIndex.ToString();
             var clanAidData = ClanAidData.Parse(msg.content);
             user.fbId = msg.fbId;
-            clanAidItem.SetAdapter(user, clanAidData, channelInfo, onMyTurn);
+            clanAidItem.SetAdapter(user, clanAidData, channelInfo, isOtherUser);
             mMessages.Add(clanAidItem);
             mLastSenderMessage = null;
             messageIndex++;
@@ -448,11 +447,11 @@ public class UIChatChannel : MonoBehaviour
 
     private void InstanceNewSenderWithMessage(ChatUserData userInfo, MessageData msgInfo, Sprite emotionSprite)
     {
-        var onMyTurn = !ChatHandler.Instance.IsItMe(userInfo);
-        var chatItem = Instantiate(onMyTurn ? optChatMessage : myChatMessage, Vector3.zero, Quaternion.identity,
+        var isOtherUser = !ChatHandler.Instance.IsItMe(userInfo);
+        var chatItem = Instantiate(isOtherUser ? optChatMessage : myChatMessage, Vector3.zero, Quaternion.identity,
             content);
         chatItem.gameObject.name = messageIndex.ToString();
-        chatItem.SetAdapter(userInfo, onMyTurn, msgInfo, channelType == ChannelType.Individual, emotionSprite);
+        chatItem.SetAdapter(userInfo, isOtherUser, msgInfo, channelType == ChannelType.Individual, emotionSprite);
         mMessages.Add(chatItem);
         mLastSenderMessage = chatItem;
         messageIndex++;
@@ -465,8 +464,7 @@ public class UIChatChannel : MonoBehaviour
         var truncateIndex = mMessages.Count - messageLimit;
         for (int i = 0; i < truncateIndex; i++)
         {
-            var message = mMessages[i];
-            message.Delete();
+            mMessages[i].Delete();
         }
 
         mMessages.RemoveRange(0, truncateIndex);
