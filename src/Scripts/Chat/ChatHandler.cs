@@ -421,12 +421,12 @@ public class ChatHandler : MonoBehaviour, IChatClientListener
             if (!GAMESTATE.firstTimeInitChat.Contains(channel) && !"ADIDIDIDC0World".Equals(channel))
             {
                 Debug.Log("Load infor channel" + channel);
-                DungRequestBehaviour.mLoadChannelHisTory.Request(channel, (List<ChannelMsg> callBack, string nameChannel) =>
+                DungRequestBehaviour.mLoadChannelHisTory.Request(channel, (List<ChannelMsg> history, string nameChannel) =>
                 {
-                    if (callBack != null && nameChannel != null)
+                    if (history != null && nameChannel != null)
                     {
-                        int sizeHis = callBack.Count;
-                        Debug.Log("Load infor channel" + callBack.Count + "=====" + nameChannel + firtTimeInit);
+                        int sizeHis = history.Count;
+                        Debug.Log("Load infor channel" + history.Count + "=====" + nameChannel + firtTimeInit);
                         if (sizeHis <= 0)
                         {
                             GAMESTATE.firstTimeInitChat.Add(nameChannel);
@@ -445,8 +445,8 @@ public class ChatHandler : MonoBehaviour, IChatClientListener
                         {
                             for (int i = sizeHis - 1; i >= 0; i--)
                             {
-                                usersWorld.Insert(0, ChatUserData.Parse(callBack[i].Sender));
-                                msgWorld.Insert(0, MessageData.Parse(callBack[i].Message));
+                                usersWorld.Insert(0, ChatUserData.Parse(history[i].Sender));
+                                msgWorld.Insert(0, MessageData.Parse(history[i].Message));
                             }
                             Debug.Log("vào đây không" + usersWorld.Count);
                             PublishMessagesDelegate(ChannelData.Parse(nameChannel), ref usersWorld, ref msgWorld);
@@ -456,8 +456,8 @@ public class ChatHandler : MonoBehaviour, IChatClientListener
                         {
                             for (int i = sizeHis - 1; i >= 0; i--)
                             {
-                                users.Insert(0, ChatUserData.Parse(callBack[i].Sender));
-                                msg.Insert(0, MessageData.Parse(callBack[i].Message));
+                                users.Insert(0, ChatUserData.Parse(history[i].Sender));
+                                msg.Insert(0, MessageData.Parse(history[i].Message));
                             }
                             Debug.Log("vào đây không" + users.Count);
                             PublishMessagesDelegate(ChannelData.Parse(nameChannel), ref users, ref msg);
@@ -674,7 +674,7 @@ public class ChatHandler : MonoBehaviour, IChatClientListener
                 string clanId = PlayerPrefs.GetString("clanId", string.Empty);
                 if (!string.IsNullOrEmpty(clanId))
                 {
-                    channelData[i] = new ChannelData(clanId.ToString(), channelNames[i]);
+                    channelData[i] = new ChannelData(clanId, channelNames[i]);
                 }
             }
         }
