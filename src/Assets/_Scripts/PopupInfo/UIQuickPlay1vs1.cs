@@ -95,7 +95,7 @@ public class UIQuickPlay1vs1 : SingletonPopup<UIQuickPlay1vs1>
 			});
 			btnCrystal7.onClick.AddListener(delegate
 			{
-				ClickOnlineCrystal(7);
+				ClickOnlineCrystal(PVP_CRAZY_CRYSTAL);
 			});
 			txtTittle.text = LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.btn_quick_play);
 		}
@@ -123,7 +123,7 @@ public class UIQuickPlay1vs1 : SingletonPopup<UIQuickPlay1vs1>
 			});
 			btnCrystal7.onClick.AddListener(delegate
 			{
-				ClickOnlineCrystal(7, true);
+				ClickOnlineCrystal(PVP_CRAZY_CRYSTAL, true);
 			});
 			txtTittle.text = LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.btn_create_room);
 		}
@@ -177,15 +177,15 @@ public class UIQuickPlay1vs1 : SingletonPopup<UIQuickPlay1vs1>
 	private void ClickOnlineCrystal(int crystal, bool isCreate = false)
 	{
 		Singleton<SoundManager>.Instance.PlaySoundUI(GAMESTATE.SOUND_CLICK);
-		PVPType pVPType = ((crystal != 7) ? PVPType.PvP1vs1 : PVPType.PvP1vs1Super);
-		PvPGameConfig config = PvPGameConfig.CreateGameConfig(2, crystal, BetType.Crystal, string.Empty, pVPType, 3);
+		PVPType pvpType = crystal != PVP_CRAZY_CRYSTAL ? PVPType.PvP1vs1 : PVPType.PvP1vs1Super;
+		PvPGameConfig config = PvPGameConfig.CreateGameConfig(2, crystal, BetType.Crystal, string.Empty, pvpType, 3);
 		if (!CheckPlayCondition(4, 0, true))
 		{
 			return;
 		}
 		if (Singleton<GoldInapp>.Instance.CheckCrystal(crystal))
 		{
-			if (crystal == 7)
+			if (crystal == PVP_CRAZY_CRYSTAL)
 			{
 				if (!CheckCPCrazyMode(crystal, 200000))
 				{
@@ -229,8 +229,7 @@ public class UIQuickPlay1vs1 : SingletonPopup<UIQuickPlay1vs1>
 
 	public static int[] GetCreateRoomFilter()
 	{
-		float aliveMinCp = (float)RoomManager.CalcCPRange();
-		return RoomManager.CalcDevideCPRange(true, (int)aliveMinCp);
+		return RoomManager.CalcDevideCPRange(true, (int)RoomManager.CalcCPRange());
 	}
 
 	public static bool IsCanPlayPVPRandomShip(PvPGameConfig config)
@@ -242,14 +241,14 @@ public class UIQuickPlay1vs1 : SingletonPopup<UIQuickPlay1vs1>
 	{
 		if (IsCanPlayPVPRandomShip(config))
 		{
-			UserShip us = UserShip.CreateData();
+			UserShip userShip = UserShip.CreateData();
 			Singleton<WaitScene>.Instance.ShowLoading();
-			Singleton<RequestMananger>.Instance.PvPRandomTrafficBehaviour.Request(us, delegate(int roomFilter, int returnShip)
+			Singleton<RequestMananger>.Instance.PvPRandomTrafficBehaviour.Request(userShip, delegate(int roomFilter, int returnShip)
 			{
 				Singleton<WaitScene>.Instance.HideLoading();
 				if (roomFilter == -1)
 				{
-					returnShip = us.getRandomShip();
+					returnShip = userShip.getRandomShip();
 					roomFilter = returnShip;
 				}
 				ItemManager.pvpRandomShip = returnShip - 1;
@@ -279,16 +278,16 @@ public class UIQuickPlay1vs1 : SingletonPopup<UIQuickPlay1vs1>
 			return;
 		}
 		Singleton<WaitScene>.Instance.ShowLoading();
-		PvPBalanceTrafficBehaviour pvPBalanceTrafficBehaviour1Vs = Singleton<RequestMananger>.Instance.PvPBalanceTrafficBehaviour1Vs1;
+		PvPBalanceTrafficBehaviour trafficBehaviour = Singleton<RequestMananger>.Instance.PvPBalanceTrafficBehaviour1Vs1;
 		if (config.pvpType == PVPType.PvP1vs3)
 		{
-			pvPBalanceTrafficBehaviour1Vs = Singleton<RequestMananger>.Instance.PvPBalanceTrafficBehaviour1Vs3;
+			trafficBehaviour = Singleton<RequestMananger>.Instance.PvPBalanceTrafficBehaviour1Vs3;
 		}
 		else if (config.pvpType == PVPType.PvP2vs2)
 		{
-			pvPBalanceTrafficBehaviour1Vs = Singleton<RequestMananger>.Instance.PvPBalanceTrafficBehaviour2Vs2;
+			trafficBehaviour = Singleton<RequestMananger>.Instance.PvPBalanceTrafficBehaviour2Vs2;
 		}
-		pvPBalanceTrafficBehaviour1Vs.Request(cp, (int)config.pvpType, config.bet, config.betType, config.maxPlayer, string.Empty, delegate(int returnIndex, string msg, string actionLink)
+		trafficBehaviour.Request(cp, (int)config.pvpType, config.bet, config.betType, config.maxPlayer, string.Empty, delegate(int returnIndex, string msg, string actionLink)
 		{
 			Singleton<WaitScene>.Instance.HideLoading();
 			if (!string.IsNullOrEmpty(msg))
@@ -417,7 +416,7 @@ public class UIQuickPlay1vs1 : SingletonPopup<UIQuickPlay1vs1>
 
 	public static bool CheckCPCrazyMode(int crystal, int cp)
 	{
-		if (crystal == 7)
+		if (crystal == PVP_CRAZY_CRYSTAL)
 		{
 			if (ItemManager.combatPower < cp)
 			{

@@ -41,7 +41,7 @@ public class UIQuickPlay1vs3 : SingletonPopup<UIQuickPlay1vs3>
 		});
 		btnCrystal7.onClick.AddListener(delegate
 		{
-			ClickOnlineCrystal(7);
+			ClickOnlineCrystal(UIQuickPlay1vs1.PVP_CRAZY_CRYSTAL);
 		});
 		btnHelp.onClick.AddListener(delegate
 		{
@@ -97,11 +97,11 @@ public class UIQuickPlay1vs3 : SingletonPopup<UIQuickPlay1vs3>
 		{
 			return;
 		}
-		PVPType pVPType = ((crystal != 7) ? PVPType.PvP1vs3 : PVPType.PvP1vs3Super);
-		PvPGameConfig config = PvPGameConfig.CreateGameConfig(4, crystal, BetType.Crystal, string.Empty, pVPType, 3);
+		PVPType pvpType = crystal != UIQuickPlay1vs1.PVP_CRAZY_CRYSTAL ? PVPType.PvP1vs3 : PVPType.PvP1vs3Super;
+		PvPGameConfig config = PvPGameConfig.CreateGameConfig(4, crystal, BetType.Crystal, string.Empty, pvpType, 3);
 		if (Singleton<GoldInapp>.Instance.CheckCrystal(crystal))
 		{
-			if (crystal == 7)
+			if (crystal == UIQuickPlay1vs1.PVP_CRAZY_CRYSTAL)
 			{
 				if (!UIQuickPlay1vs1.CheckCPCrazyMode(crystal, 200000))
 				{
@@ -112,8 +112,7 @@ public class UIQuickPlay1vs3 : SingletonPopup<UIQuickPlay1vs3>
 			}
 			else if (ItemManager.combatPower < 70000)
 			{
-				string localizedValue = LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.txt_cp_at_least_x, 70000);
-				SingletonPopup<DialogConfirm>.Instance.Show(localizedValue);
+				SingletonPopup<DialogConfirm>.Instance.Show(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.txt_cp_at_least_x, 70000));
 				return;
 			}
 			GameManager.difficultLevelCampaign = 0;

@@ -41,7 +41,7 @@ public class UIQickPlay2vs2 : SingletonPopup<UIQickPlay2vs2>
 		});
 		btnCrystal7.onClick.AddListener(delegate
 		{
-			ClickOnlineCrystal(7);
+			ClickOnlineCrystal(UIQuickPlay1vs1.PVP_CRAZY_CRYSTAL);
 		});
 		btnHelp.onClick.AddListener(delegate
 		{
@@ -100,7 +100,7 @@ public class UIQickPlay2vs2 : SingletonPopup<UIQickPlay2vs2>
 		}
 		if (Singleton<GoldInapp>.Instance.CheckCrystal(crystal))
 		{
-			if (crystal == 7)
+			if (crystal == UIQuickPlay1vs1.PVP_CRAZY_CRYSTAL)
 			{
 				if (!UIQuickPlay1vs1.CheckCPCrazyMode(crystal, 200000))
 				{
@@ -111,13 +111,12 @@ public class UIQickPlay2vs2 : SingletonPopup<UIQickPlay2vs2>
 			}
 			else if (ItemManager.combatPower < 70000)
 			{
-				string localizedValue = LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.txt_cp_at_least_x, 70000);
-				SingletonPopup<DialogConfirm>.Instance.Show(localizedValue);
+				SingletonPopup<DialogConfirm>.Instance.Show(LocalizationManager.Instance.GetLocalizedValue(LocalizationKey.txt_cp_at_least_x, 70000));
 				return;
 			}
 			GameManager.difficultLevelCampaign = 0;
-			PVPType pVPType = ((crystal != 7) ? PVPType.PvP2vs2 : PVPType.PvP2vs2Super);
-			PvPGameConfig config = PvPGameConfig.CreateGameConfig(4, crystal, BetType.Crystal, string.Empty, pVPType, 5);
+			PVPType pvpType = crystal != UIQuickPlay1vs1.PVP_CRAZY_CRYSTAL ? PVPType.PvP2vs2 : PVPType.PvP2vs2Super;
+			PvPGameConfig config = PvPGameConfig.CreateGameConfig(4, crystal, BetType.Crystal, string.Empty, pvpType, 5);
 			Hide(delegate
 			{
 				UIQuickPlay1vs1.GetQuickRoomFilter(config, ItemManager.combatPower, delegate(int[] roomFilter)
