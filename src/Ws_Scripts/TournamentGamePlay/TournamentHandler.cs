@@ -152,10 +152,10 @@ public class TournamentHandler : TSingleton<TournamentHandler>
     }
     private int SaveLocalTotalScore(int additionalScore)
     {
-        var scc = PlayerPrefs.GetInt("ttscore", 0);
-        scc = scc + additionalScore;
-        PlayerPrefs.SetInt("ttscore", scc);
-        return scc;
+        var totalScore = PlayerPrefs.GetInt("ttscore", 0);
+        totalScore = totalScore + additionalScore;
+        PlayerPrefs.SetInt("ttscore", totalScore);
+        return totalScore;
     }
     private void UpdateRewardInfo(PlayerInfo[] playerInfos, int totalRewards)
     {
@@ -210,8 +210,7 @@ public class TournamentHandler : TSingleton<TournamentHandler>
         for (int i = 0; i < player.Length; i++)
         {
             var item = player[i];
-            var x = new PlayerInfo(item.id, item.userId, item.nickname, item.wave, item.maTime);
-            rs.Add(x);
+            rs.Add(new PlayerInfo(item.id, item.userId, item.nickname, item.wave, item.maTime));
         }
         return rs;
     }
@@ -230,8 +229,7 @@ public class TournamentHandler : TSingleton<TournamentHandler>
     }
     public bool IsPlayerGetOnTop()
     {
-        int isGetOnTop = PlayerPrefs.GetInt("playerOnTop", 0);
-        return isGetOnTop == 1;
+        return PlayerPrefs.GetInt("playerOnTop", 0) == 1;
     }
     private EventState GetEventState(DateTime now, TournamentConfig tournamentConfig, TournamentTimeInfo tourTime)
     {
@@ -318,8 +316,7 @@ public class TournamentHandler : TSingleton<TournamentHandler>
                     mFirebaseTour.ReadTournamentDetail(mTourConfig.date, mTourTimeInfo.start, (tourDetail) =>
                     {
                         this.mTourDetail = tourDetail;
-                        var currentSCVersion = (CPRange)ItemManager.tournamentLeague;
-                        if (mTourDetail != null && (int)this.myLeague == (int)currentSCVersion)
+                        if (mTourDetail != null && (int)this.myLeague == ItemManager.tournamentLeague)
                         {
                             CheckSetLocalPlayerInfo(mTourDetail.playerInfos);
                             UpdateRewardInfo(mTourDetail.playerInfos, mTourDetail.rewards);
@@ -371,8 +368,8 @@ public class TournamentHandler : TSingleton<TournamentHandler>
         var currentTime = AsynDateTime.Now;
         for (int i = 0; i < tournamentTimeList.Length; i++)
         {
-            var tTime = GetEventState(currentTime, mTourConfig, tournamentTimeList[i]);
-            if (tTime == state)
+            var tourState = GetEventState(currentTime, mTourConfig, tournamentTimeList[i]);
+            if (tourState == state)
             {
                 return tournamentTimeList[i];
             }
