@@ -70,11 +70,11 @@ public class ReadClanInfor : ClanRequestBehaviour<Clan.ReadClanInfoRequest, Clan
     {
         string ID = clanId.ToString();
         int length = 10 - ID.Length;
-        string re = ID;
+        string paddedId = ID;
         for (int i = 0; i < length; i++)
         {
-            re += "X";
+            paddedId += "X";
         }
-        return re;
+        return paddedId;
     }
 }
