@@ -712,7 +712,6 @@ public class BaseRankItem : MonoBehaviour
     public BaseRankItem Clone(string name)
     {
         var goClone = new GameObject(name);
-        var uiRankClone = goClone.AddComponent<BaseRankItem>();
-        return uiRankClone;
+        return goClone.AddComponent<BaseRankItem>();
     }
 }
