@@ -159,11 +159,11 @@ public class PvPLevelGenerator : TSingleton<PvPLevelGenerator> {
 
     void ValideCPRange(ref CPRange cpRange)
     {
-        if ((int)cpRange > 5)
+        if (cpRange > CPRange.Range_5)
         {
             cpRange = CPRange.Range_5;
         }
-        else if ((int)cpRange < 1)
+        else if (cpRange < CPRange.Range_1)
         {
             cpRange = CPRange.Range_1;
         }
