@@ -45,7 +45,7 @@ public class ReadClanInfor : ClanRequestBehaviour<Clan.ReadClanInfoRequest, Clan
                 }
                 result.Invoke(true);
             }
-            else if (data.status == 101)
+            else if (data.status == (int)ClanStt.NotInClan)
             {
                 Debug.Log("2321321 Not Join Clan");
                 GAMESTATE.clanInfo = new ClanInfo();
@@ -70,11 +70,11 @@ public class ReadClanInfor : ClanRequestBehaviour<Clan.ReadClanInfoRequest, Clan
     {
         string ID = clanId.ToString();
         int length = 10 - ID.Length;
-        string re = ID;
+        string paddedId = ID;
         for (int i = 0; i < length; i++)
         {
-            re += "X";
+            paddedId += "X";
         }
-        return re;
+        return paddedId;
     }
 }
