@@ -25,7 +25,7 @@ public static partial class Scenes
         RegisterButtons();
         RegisterChat();
         RegisterChoseLevel();
-        // Scenes the joined scripts load, not built yet.
+        // Scenes the scripts load that the start has no builder for: they open empty.
         foreach (string name in new[] { "Gift", "Vip", "NewLeaderBoard", "BossWorldLoopy" })
             EngineHost.RegisterScene(name, () => { });
         RegisterEndless();
