@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Loader;
 using System.Text.Json.Nodes;
+using ExitGames.Client.Photon.Chat;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -212,11 +213,11 @@ public class ChatTests : SceneTest, IDisposable
 
         ChatHandler.Instance.AddFriend(beeUser);
         EngineHost.Run(1f);
-        Assert.Equal(new[] { (beeUser.SenderID, 2) }, statuses);
+        Assert.Equal(new[] { (beeUser.SenderID, ChatUserStatus.Online) }, statuses);
         bee.Static("ChatHandler", "Instance").SetPlayingStatus();
         EngineHost.Run(1f);
-        Assert.Equal((beeUser.SenderID, 6), statuses.Last());
-        Assert.Equal(6, ChatHandler.Instance.GetFriendStatus(beeUser));
+        Assert.Equal((beeUser.SenderID, ChatUserStatus.Playing), statuses.Last());
+        Assert.Equal(ChatUserStatus.Playing, ChatHandler.Instance.GetFriendStatus(beeUser));
 
         ChatHandler.Instance.RemoveFriend(beeUser);
         Assert.Empty(ChatHandler.Instance.FriendList);
