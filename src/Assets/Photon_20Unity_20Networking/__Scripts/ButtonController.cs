@@ -7,7 +7,6 @@ using ABIPlugins;
 using Firebase.Analytics;
 using JsonFx.Json;
 using Localization;
-using UIDialogBuyItem = DialogBuyItem;
 
 public class ButtonController : MonoBehaviour
 {
@@ -142,7 +141,7 @@ public class ButtonController : MonoBehaviour
             }
             else
             {
-                SingletonPopup<UIDialogBuyItem>.Instance.Show(2, 5000, () =>
+                SingletonPopup<DialogBuyItem>.Instance.Show(2, 5000, () =>
                     {
                         if (Singleton<GoldInapp>.Instance.CheckGold(5000))
                         {
@@ -190,7 +189,7 @@ public class ButtonController : MonoBehaviour
             }
             else
             {
-                SingletonPopup<UIDialogBuyItem>.Instance.Show(0, 1000, () =>
+                SingletonPopup<DialogBuyItem>.Instance.Show(0, 1000, () =>
                 {
                     if (Singleton<GoldInapp>.Instance.CheckGold(1000))
                     {
@@ -230,7 +229,7 @@ public class ButtonController : MonoBehaviour
             }
             else
             {
-                SingletonPopup<UIDialogBuyItem>.Instance.Show(1, ButtonController.goldPower, () =>
+                SingletonPopup<DialogBuyItem>.Instance.Show(1, ButtonController.goldPower, () =>
                 {
                     if (Singleton<GoldInapp>.Instance.CheckGold(goldPower))
                     {
@@ -750,7 +749,7 @@ public class ButtonController : MonoBehaviour
             }
             else
             {
-                SingletonPopup<UIDialogBuyItem>.Instance.Show(3, 4000, () =>
+                SingletonPopup<DialogBuyItem>.Instance.Show(3, 4000, () =>
                     {
                         if (Singleton<GoldInapp>.Instance.CheckGold(4000))
                         {
@@ -794,7 +793,7 @@ public class ButtonController : MonoBehaviour
             }
             else
             {
-                SingletonPopup<UIDialogBuyItem>.Instance.Show(4, ButtonController.goldSuper, () =>
+                SingletonPopup<DialogBuyItem>.Instance.Show(4, ButtonController.goldSuper, () =>
                     {
                         if (Singleton<GoldInapp>.Instance.CheckGold(goldSuper))
                         {
