@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-// The game's remote config: the values are the code's defaults.
+// The game's remote config. Firebase Remote Config is a service that is not rebuilt: the values are the code's defaults.
 public class FBRemoteConfigManager : TSingleton<FBRemoteConfigManager>
 {
 	private readonly Dictionary<RemoteConfigKey, string> values = new Dictionary<RemoteConfigKey, string>
